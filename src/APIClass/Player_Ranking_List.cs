@@ -1,0 +1,18 @@
+#pragma warning disable 0219
+#pragma warning disable 0168
+
+using UnityEngine;
+using ElneRo;
+using Generator;
+
+namespace APIClass
+{
+	public partial class Player_Ranking_List
+	{
+		/// <summary>
+		/// Hook that builds a Player_Ranking_List from parsed JSON, given the parent instance and
+		/// the raw data node.
+		/// </summary>
+		public delegate object OnCreate(Player_Ranking_List Parent, DynamicData JSONData);
+	}
+}
