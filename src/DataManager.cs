@@ -79,7 +79,7 @@ public class DataManager : MonoBehaviourSingleton<DataManager>
         {
             public bool is_default;
             public string str;
-            public int sn_id;
+            public string sn_id;
         }
     }
 
@@ -330,13 +330,13 @@ public class DataManager : MonoBehaviourSingleton<DataManager>
     }
 
     /// <summary>
-    /// Flat stats are shown as whole numbers, every rate stat as a percentage.
+    /// Flat stats are shown as numbers, every rate stat as a percentage.
     /// </summary>
     public string GetValueString(int valueType, float value)
     {
         if (IsFlatValueType(valueType))
         {
-            return Mathf.Round(value).ToString();
+            return value.ToString("0.##");
         }
         return value.ToString("0.##") + "%";
     }
@@ -1629,14 +1629,14 @@ public class DataManager : MonoBehaviourSingleton<DataManager>
             travelShopCloseTime = 0;
             m_ShopInfos.Remove(ENUM.SHOP_STORE_TYPE.Travel);
         }
-        if (shopInfo == null || shopInfo.shop_data == null)
+        if (shopInfo == null || shopInfo.shop_info == null)
         {
             return;
         }
-        foreach (string key in shopInfo.shop_data.data_Dict.Keys)
+        foreach (string key in shopInfo.shop_info.data_Dict.Keys)
         {
             ENUM.SHOP_STORE_TYPE type = (ENUM.SHOP_STORE_TYPE)Utility.LoadInt(key, 0);
-            Player_Shop_Info.Shop_Type shop = shopInfo.shop_data.GetData(key);
+            Player_Shop_Info.Shop_Type shop = shopInfo.shop_info.GetData(key);
             m_ShopInfos[type] = shop;
             if (type == ENUM.SHOP_STORE_TYPE.Travel)
             {
