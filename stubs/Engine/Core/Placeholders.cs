@@ -1,0 +1,194 @@
+// Stand-in for the game's missing art (Unity engine's scenes, prefabs and bundles): blank placeholders by path, and the
+// placeholder rules (Find makes children, GetComponent adds, null serialized object fields get blank children).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.U2D;
+using UnityEngine.Video;
+
+namespace StandIn
+{
+    internal static class Placeholders
+    {
+        static readonly Dictionary<string, UnityEngine.Object> s_Cache = new Dictionary<string, UnityEngine.Object>();
+        static readonly Dictionary<string, Type> s_GameTypes = new Dictionary<string, Type>();
+        static int s_AssemblyCount;
+        const int ArrayEntries = 12;
+        const int MaxDepth = 8;
+
+        internal static void Reset() { s_Cache.Clear(); }
+
+        static Type EngineType(string fullName) { return typeof(Placeholders).Assembly.GetType(fullName); }
+
+        // The type a path stands for, as the contract says.
+        static Type TypeOfPath(string path)
+        {
+            string p = path.Replace('\\', '/');
+            string lower = p.ToLowerInvariant();
+            if (lower.EndsWith("_skeletondata.asset")) return EngineType("Spine.Unity.SkeletonDataAsset") ?? typeof(ScriptableObject);
+            string ext = Path.GetExtension(lower);
+            switch (ext)
+            {
+                case ".png": case ".jpg": return typeof(Texture2D);
+                case ".mp3": case ".wav": case ".ogg": return typeof(AudioClip);
+                case ".mp4": return typeof(VideoClip);
+                case ".spriteatlas": return typeof(SpriteAtlas);
+                case ".mat": return typeof(Material);
+                case ".prefab": return typeof(GameObject);
+                case "": break;
+                default: return typeof(GameObject);
+            }
+            string first = p.TrimStart('/').Split('/')[0];
+            if (first == "Materials") return typeof(Material);
+            if (first == "Character" || first == "Texture" || first == "Background") return typeof(Texture2D);
+            return typeof(GameObject);
+        }
+
+        internal static UnityEngine.Object ForPath(string path, Type type)
+        {
+            if (path == null) return null;
+            if (type == null || type == typeof(UnityEngine.Object)) type = TypeOfPath(path);
+            string key = type.FullName + "|" + path;
+            UnityEngine.Object o;
+            if (s_Cache.TryGetValue(key, out o) && o) return o;
+            o = Make(Path.GetFileNameWithoutExtension(path.Replace('\\', '/')), type);
+            if (o != null) s_Cache[key] = o;
+            return o;
+        }
+
+        static UnityEngine.Object Make(string name, Type type)
+        {
+            if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
+            {
+                GameObject g = new GameObject(name, true, false) { m_IsAsset = true, isPlaceholder = true };
+                Type game = FindGameType(name);
+                if (game != null) g.AddComponent(game);
+                if (type == typeof(GameObject)) return g;
+                return g.GetComponent(type);
+            }
+            if (type.IsAbstract) return null;
+            UnityEngine.Object o;
+            if (typeof(ScriptableObject).IsAssignableFrom(type)) o = ScriptableObject.CreateInstance(type);
+            else
+            {
+                try { o = (UnityEngine.Object)Activator.CreateInstance(type, true); }
+                catch (MissingMethodException) { return null; }
+            }
+            o.name = name;
+            return o;
+        }
+
+        // The game's MonoBehaviour of that name, in any loaded assembly (the game's first).
+        internal static Type FindGameType(string name)
+        {
+            Assembly[] all = AppDomain.CurrentDomain.GetAssemblies();
+            if (all.Length != s_AssemblyCount)
+            {
+                s_AssemblyCount = all.Length;
+                s_GameTypes.Clear();
+            }
+            Type found;
+            if (s_GameTypes.TryGetValue(name, out found)) return found;
+            foreach (Assembly a in all)
+            {
+                if (a.IsDynamic) continue;
+                Type[] types;
+                try { types = a.GetTypes(); }
+                catch (ReflectionTypeLoadException e) { types = e.Types; }
+                foreach (Type t in types)
+                {
+                    if (t == null || t.Name != name || t.IsAbstract || t.ContainsGenericParameters || !typeof(MonoBehaviour).IsAssignableFrom(t)) continue;
+                    if (found == null || a.GetName().Name == "Game") found = t;
+                }
+            }
+            s_GameTypes[name] = found;
+            return found;
+        }
+
+        // A blank child of a placeholder (itself a placeholder).
+        internal static GameObject NewChild(Transform parent, string name)
+        {
+            GameObject g = new GameObject(name, true, false) { isPlaceholder = true, m_FillDepth = parent.gameObject.m_FillDepth + 1 };
+            g.transform.Attach(parent);
+            return g;
+        }
+
+        internal static bool IsSerialized(FieldInfo f)
+        {
+            if (f.IsStatic || f.IsInitOnly || f.IsLiteral || f.IsDefined(typeof(NonSerializedAttribute), false)) return false;
+            return f.IsPublic || f.IsDefined(typeof(SerializeField), false);
+        }
+
+        static bool Fillable(Type t)
+        {
+            if (t == typeof(GameObject)) return true;
+            if (!typeof(Component).IsAssignableFrom(t) || t.IsAbstract || t.ContainsGenericParameters) return false;
+            if (t == typeof(Component) || t == typeof(Behaviour) || t == typeof(MonoBehaviour)) return false;
+            // Singletons are found through their Instance, never wired as a blank child.
+            for (Type b = t.BaseType; b != null; b = b.BaseType)
+                if (b.IsGenericType && b.Name.StartsWith("MonoBehaviour") && b.Name.Contains("Singleton")) return false;
+            return true;
+        }
+
+        // Fills the null serialized object fields of a placeholder's component with blank children.
+        internal static void Fill(Component c)
+        {
+            GameObject owner = c.gameObject;
+            if (owner.m_FillDepth >= MaxDepth) return;
+            for (Type t = c.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
+            {
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (!IsSerialized(f) || f.IsDefined(typeof(HideInInspector), false)) continue;
+                    Type ft = f.FieldType;
+                    object value = f.GetValue(c);
+                    if (ft.IsArray && Fillable(ft.GetElementType()))
+                    {
+                        Array arr = value as Array;
+                        if (arr == null || arr.Length == 0) arr = Array.CreateInstance(ft.GetElementType(), ArrayEntries);
+                        for (int i = 0; i < arr.Length; i++)
+                        {
+                            if (arr.GetValue(i) is UnityEngine.Object e && e) continue;
+                            if (Cycles(owner, ft.GetElementType())) break;
+                            arr.SetValue(Blank(owner, f.Name + i, ft.GetElementType()), i);
+                        }
+                        f.SetValue(c, arr);
+                    }
+                    else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
+                    {
+                        if (value == null) f.SetValue(c, Activator.CreateInstance(ft));
+                    }
+                    else if (Fillable(ft))
+                    {
+                        if (value is UnityEngine.Object o && o) continue;
+                        if (Cycles(owner, ft)) continue;
+                        f.SetValue(c, Blank(owner, f.Name, ft));
+                    }
+                }
+            }
+        }
+
+        // A game component type already held by the object or one of its parents would fill forever.
+        static bool Cycles(GameObject owner, Type t)
+        {
+            if (t == typeof(GameObject) || t.Assembly == typeof(Placeholders).Assembly) return false;
+            for (Transform p = owner.transform; p != null; p = p.m_Parent)
+                if (p.gameObject.Find(t) != null) return true;
+            return false;
+        }
+
+        static object Blank(GameObject owner, string name, Type t)
+        {
+            GameObject child = new GameObject(name, true, false) { isPlaceholder = true, m_FillDepth = owner.m_FillDepth + 1 };
+            child.m_ActiveSelf = false;
+            child.transform.Attach(owner.transform);
+            object result = child;
+            if (t != typeof(GameObject)) result = child.GetComponent(t);
+            child.SetActive(true);
+            return result;
+        }
+    }
+}
