@@ -100,14 +100,14 @@ namespace DG.Tweening
                 isComplete = false;
         }
 
-        /// <summary>Runs a callback as DOTween's safe mode does (an error is logged, not thrown); false if the tween
-        /// got killed meanwhile.</summary>
+        /// <summary>Runs a callback as DOTween's safe mode does (an error is reported to the player and logged, not
+        /// thrown, so the other tweens go on); false if the tween got killed meanwhile.</summary>
         internal bool Fire(TweenCallback cb)
         {
             if (cb != null)
             {
                 try { cb(); }
-                catch (Exception e) { Debug.LogWarning("DOTween: an error inside a tween callback was taken care of: " + e); }
+                catch (Exception e) { StandIn.Player.Report(e); }
             }
             return active;
         }
@@ -412,7 +412,7 @@ namespace DG.Tweening
             if (t.onKill != null)
             {
                 try { t.onKill(); }
-                catch (Exception e) { Debug.LogWarning("DOTween: an error inside a tween callback was taken care of: " + e); }
+                catch (Exception e) { StandIn.Player.Report(e); }
             }
         }
 

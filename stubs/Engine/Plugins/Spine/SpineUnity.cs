@@ -111,7 +111,8 @@ namespace Spine.Unity
             {
                 if (g == null) { s_Live.Remove(g); continue; }
                 if (g.freeze || !g.isActiveAndEnabled) continue;
-                g.Update(g.unscaledTime ? Time.unscaledDeltaTime : Time.deltaTime);
+                try { g.Update(g.unscaledTime ? Time.unscaledDeltaTime : Time.deltaTime); }
+                catch (Exception e) { StandIn.Player.Report(e); }
             }
         }
     }
