@@ -3,7 +3,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using static ENUM;
+using ENUM;
 
 /// <summary>
 /// Debug panel for a party member's soul slots. Each row has an ID and a level, and slot i maps to

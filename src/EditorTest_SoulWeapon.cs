@@ -3,7 +3,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using static ENUM;
+using ENUM;
 
 /// <summary>
 /// Debug panel for soul weapon slots, following the same pattern as the soul panel.

@@ -2,8 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using UnityEngine.UI;
 using ElneRo;
-using ENUM = ENUM_GAME;
-using CLASS = GAME_CLASS;
 using APIClass;
 
 public class Event_AccumulationConsumption : MonoBehaviour, IReset, IInitial

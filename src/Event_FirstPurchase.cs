@@ -297,8 +297,8 @@ public class Event_FirstPurchase : MonoBehaviour, IReset, IInitial
             {
                 // Character and equipment rewards also pass a level; other items do not, and
                 // resources get no long-press detail.
-                if (MonoBehaviourSingleton<DataManager>.Instance.GetItemType(rewardInfo.reward_id) == (int)UI.ITEM.ItemType.CHAR ||
-                    MonoBehaviourSingleton<DataManager>.Instance.GetItemType(rewardInfo.reward_id) == (int)UI.ITEM.ItemType.EQUIP)
+                if (MonoBehaviourSingleton<DataManager>.Instance.GetItemType(rewardInfo.reward_id) == (int)ItemType.CHAR ||
+                    MonoBehaviourSingleton<DataManager>.Instance.GetItemType(rewardInfo.reward_id) == (int)ItemType.EQUIP)
                 {
                     itemOneSlot.SetInfo(rewardInfo.reward_id, rewardInfo.quantity, rewardInfo.reward_lv, (ItemOneSlotType)rewardInfo.reward_type).EnableLongPressShowItemDetail();
                 }

@@ -1,7 +1,6 @@
 using APIClass;
 using CLASS;
 using ENUM;
-using GameDataDefinition;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using ENUM = ConstantEnum;
 using DG.Tweening;
 using Spine.Unity;
 using Spine;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using ENUM = ConstantEnum;
 using DG.Tweening;
 using CLASS;
 using CodeStage.AntiCheat.ObscuredTypes;

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 using DG.Tweening;
-using ENUM = ConstantEnum;
 using System.Collections.Generic;
 using ElneRo;
 

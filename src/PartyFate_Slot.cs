@@ -161,7 +161,7 @@ public class PartyFate_Slot : MonoBehaviour
             }
 
             // For type "3", key "4" picks the medal slot; any other key picks the seal.
-            if (data.type == "3") equipType = fateKey == "4" ? EquipType.medal : EquipType.seal;
+            if (data.type == "3") equipType = fateKey == "4" ? EquipType.Medal : EquipType.Seal;
 
             equipKey = MonoBehaviourSingleton<DataManager>.Instance.GetEquipName(unitID, equipType, data.fate_list[fateKey]);
             

@@ -1,6 +1,5 @@
 using GameEnum;
 using ElneRo;
-using ElneRo.Definition;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

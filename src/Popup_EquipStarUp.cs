@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using ElneRo;
-using ENUM = ENUM_GAME;
-using CLASS = GAME_CLASS;
 using UnityEngine.UI;
 
 using DG.Tweening;

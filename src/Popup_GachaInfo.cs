@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using ENUM = ConstantEnum;
 using System.Linq;
 using System.Collections.Generic;
 using ElneRo;

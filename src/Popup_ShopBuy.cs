@@ -110,7 +110,7 @@ public class Popup_ShopBuy : GamePanel
 			// The store's refresh time is sent with the purchase request.
 			int shopStoreRefreshTime = MonoBehaviourSingleton<DataManager>.Instance.GetPlayer_Shop_Infos () [shopStoreType].refresh_time;
 
-			if (shopItemInfo.currency_type == (int)ENUM.Currency.Quartz)
+			if (shopItemInfo.currency_type == (int)ENUM.Currency.quartz)
 			{
 				currencyNumber = MonoBehaviourSingleton<DataManager>.Instance.GetPlayerTotalQuartz ();
 			}

@@ -309,8 +309,8 @@ public class SignIn_Main : GamePanel
                 {
                     // Only collection items and units take a level. Other unit-type rewards use
                     // the overload without a level.
-                    if (DataManager.Instance.GetItemType(data.item_id) == (int)GameCommon.ItemType.COLLECTION_ITEM
-                        || DataManager.Instance.GetItemType(data.item_id) == (int)GameCommon.ItemType.UNIT)
+                    if (DataManager.Instance.GetItemType(data.item_id) == (int)ItemType.COLLECTION_ITEM
+                        || DataManager.Instance.GetItemType(data.item_id) == (int)ItemType.UNIT)
                     {
                         giftItem.SetInfo(data.item_id, data.count, data.lv, (ItemOneSlotType)data.type)
                             .EnableLongPressShowItemDetail()

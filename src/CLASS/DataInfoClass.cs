@@ -349,7 +349,7 @@ namespace CLASS
         public int unit_star;
     }
 
-    public class ItemInfo
+    public partial class ItemInfo
     {
         public ItemInfo()
         { }

@@ -1,0 +1,35 @@
+using System;
+using UnityEngine;
+
+namespace ElneRo {
+	/// <summary>
+	/// The game's text by key ("016000012", error codes ...), from the translation data that
+	/// GameAPI loads (trans_data), in the language set in the options.
+	/// </summary>
+	public static class Localization {
+		/// <summary>
+		/// The text of <paramref name="key"/>, formatted with <paramref name="args"/> by string.Format.
+		/// A key with no text gives the key itself.
+		/// </summary>
+		public static string GetString(string key, params object[] args) {
+			if(key == null) return string.Empty;
+			string text = FindText(key);
+			if(text == null) text = key;
+			if(args == null || args.Length == 0) return text;
+			try {
+				return string.Format(text, args);
+			} catch(FormatException) {
+				Debug.LogWarning("Localization.GetString : bad format for " + key + " : " + text);
+				return text;
+			}
+		}
+
+		/// <summary>
+		/// The text of key in the current language, or null when there is none.
+		/// </summary>
+		private static string FindText(string key) {
+			// The translation reply class is not in the build yet; until then every key shows as itself.
+			return null;
+		}
+	}
+}
