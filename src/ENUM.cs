@@ -29,6 +29,8 @@ namespace ENUM
         public const int warrior = 0;
     }
 
+    public enum ChangeNameType { Player }
+
     public enum CharDisplayType { narrow, wide }
 
     /// <summary>Quality frame index (quality_disp_data.equip_frame); keys of the CONST colour tables.</summary>

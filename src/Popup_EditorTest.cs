@@ -1,4 +1,3 @@
-using GameEnum;
 using ElneRo;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Master;
 using ElneRo;
 
 /// <summary>
