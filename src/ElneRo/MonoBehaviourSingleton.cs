@@ -10,9 +10,16 @@ namespace ElneRo {
 	public class MonoBehaviourSingleton<T> : MonoBehaviour where T : MonoBehaviourSingleton<T> {
 		private static T _instance;
 		/// <summary>
-		/// Set when the application quits, so nothing creates a new instance during shutdown.
+		/// True once the application quits, so nothing creates a new instance during shutdown.
+		/// A player started again (its clock back before the quit) runs normally again.
 		/// </summary>
-		protected static bool applicationIsQuitting = false;
+		protected static bool applicationIsQuitting {
+			get {
+				if(_quitTime >= 0f && Time.realtimeSinceStartup < _quitTime) _quitTime = -1f;
+				return _quitTime >= 0f;
+			}
+		}
+		private static float _quitTime = -1f;
 
 		public static T Instance {
 			get {
@@ -43,7 +50,7 @@ namespace ElneRo {
 		}
 
 		private void OnApplicationQuit() {
-			applicationIsQuitting = true;
+			_quitTime = Time.realtimeSinceStartup;
 		}
 	}
 
@@ -58,7 +65,13 @@ namespace ElneRo {
 	/// </summary>
 	public class MonoBehaviourExtendSingleton<T> : MonoBehaviourExtend where T : MonoBehaviourExtendSingleton<T> {
 		private static T _instance;
-		protected static bool applicationIsQuitting = false;
+		protected static bool applicationIsQuitting {
+			get {
+				if(_quitTime >= 0f && Time.realtimeSinceStartup < _quitTime) _quitTime = -1f;
+				return _quitTime >= 0f;
+			}
+		}
+		private static float _quitTime = -1f;
 
 		public static T Instance {
 			get {
@@ -84,7 +97,7 @@ namespace ElneRo {
 		}
 
 		private void OnApplicationQuit() {
-			applicationIsQuitting = true;
+			_quitTime = Time.realtimeSinceStartup;
 		}
 	}
 
