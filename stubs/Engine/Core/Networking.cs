@@ -236,7 +236,7 @@ namespace UnityEngine
             {
                 if (m_Texture == null)
                 {
-                    m_Texture = new Texture2D(2, 2) { name = System.IO.Path.GetFileNameWithoutExtension(new Uri(url).AbsolutePath) };
+                    m_Texture = new Texture2D(2, 2) { name = System.IO.Path.GetFileNameWithoutExtension(PathOf(url)) };
                     m_Texture.LoadImage(bytes);
                 }
                 return m_Texture;
@@ -247,9 +247,15 @@ namespace UnityEngine
         {
             get
             {
-                if (m_Bundle == null && isDone && error == null) m_Bundle = AssetBundle.FromBytes(bytes, new Uri(url).AbsolutePath);
+                if (m_Bundle == null && isDone && error == null) m_Bundle = AssetBundle.FromBytes(bytes, PathOf(url));
                 return m_Bundle;
             }
+        }
+
+        static string PathOf(string url)
+        {
+            Uri uri;
+            return Uri.TryCreate(url, UriKind.Absolute, out uri) ? uri.AbsolutePath : url;
         }
 
         public void Dispose() { m_Request.Dispose(); }

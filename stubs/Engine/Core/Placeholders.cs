@@ -81,7 +81,7 @@ namespace StandIn
             return o;
         }
 
-        // The game's MonoBehaviour of that name, in any loaded assembly (the game's first).
+        // The game's MonoBehaviour of that name, in any loaded assembly that builds on the engine (the game's first).
         internal static Type FindGameType(string name)
         {
             Assembly[] all = AppDomain.CurrentDomain.GetAssemblies();
@@ -89,22 +89,26 @@ namespace StandIn
             {
                 s_AssemblyCount = all.Length;
                 s_GameTypes.Clear();
-            }
-            Type found;
-            if (s_GameTypes.TryGetValue(name, out found)) return found;
-            foreach (Assembly a in all)
-            {
-                if (a.IsDynamic) continue;
-                Type[] types;
-                try { types = a.GetTypes(); }
-                catch (ReflectionTypeLoadException e) { types = e.Types; }
-                foreach (Type t in types)
+                string engine = typeof(MonoBehaviour).Assembly.GetName().Name;
+                foreach (Assembly a in all)
                 {
-                    if (t == null || t.Name != name || t.IsAbstract || t.ContainsGenericParameters || !typeof(MonoBehaviour).IsAssignableFrom(t)) continue;
-                    if (found == null || a.GetName().Name == "Game") found = t;
+                    if (a.IsDynamic || a == typeof(MonoBehaviour).Assembly) continue;
+                    bool usesEngine = false;
+                    foreach (AssemblyName r in a.GetReferencedAssemblies()) if (r.Name == engine) { usesEngine = true; break; }
+                    if (!usesEngine) continue;
+                    Type[] types;
+                    try { types = a.GetTypes(); }
+                    catch (ReflectionTypeLoadException e) { types = e.Types; }
+                    bool game = a.GetName().Name == "Game";
+                    foreach (Type t in types)
+                    {
+                        if (t == null || t.IsAbstract || t.ContainsGenericParameters || !typeof(MonoBehaviour).IsAssignableFrom(t)) continue;
+                        if (game || !s_GameTypes.ContainsKey(t.Name)) s_GameTypes[t.Name] = t;
+                    }
                 }
             }
-            s_GameTypes[name] = found;
+            Type found;
+            s_GameTypes.TryGetValue(name, out found);
             return found;
         }
 
