@@ -4,6 +4,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace Spine.Unity
 {
@@ -35,7 +36,7 @@ namespace Spine.Unity
         }
     }
 
-    public class SkeletonGraphic : MonoBehaviour
+    public class SkeletonGraphic : MaskableGraphic
     {
         public SkeletonDataAsset skeletonDataAsset;
         public string initialSkinName;
@@ -52,10 +53,6 @@ namespace Spine.Unity
         public SkeletonData SkeletonData { get { return skeleton == null ? null : skeleton.Data; } }
         public AnimationState AnimationState { get { return state; } }
         public bool IsValid { get { return skeleton != null; } }
-
-        // Until SkeletonGraphic derives from the UI stand-in's MaskableGraphic, it keeps its own colour.
-        Color m_Color = Color.white;
-        public virtual Color color { get { return m_Color; } set { m_Color = value; } }
 
         static readonly List<SkeletonGraphic> s_Live = new List<SkeletonGraphic>();
 
