@@ -113,20 +113,15 @@ namespace UnityEngine
             return g;
         }
 
-        static readonly Assembly s_EngineAssembly = typeof(Object).Assembly;
-
         static void CopyFields(Component src, Component dst, Dictionary<object, object> map)
         {
             if (src is Behaviour sb) ((Behaviour)dst).m_Enabled = sb.m_Enabled;
+            // Unity copies the serialized fields; UnityEvents come fresh (runtime listeners are not copied).
             for (Type t = src.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
             {
-                bool engine = t.Assembly == s_EngineAssembly;
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsInitOnly || f.IsLiteral) continue;
-                    if (typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
-                    if (typeof(Events.UnityEventBase).IsAssignableFrom(f.FieldType)) continue;
-                    if (!engine && !Placeholders.IsSerialized(f)) continue;
+                    if (!Placeholders.IsSerialized(f) || typeof(Events.UnityEventBase).IsAssignableFrom(f.FieldType)) continue;
                     f.SetValue(dst, Remap(f.GetValue(src), map));
                 }
             }

@@ -70,6 +70,8 @@ namespace StandIn
                 return g.GetComponent(type);
             }
             if (type.IsAbstract) return null;
+            if (type == typeof(Sprite))
+                return Sprite.Create(new Texture2D(2, 2) { name = name }, new Rect(0, 0, 2, 2), new Vector2(0.5f, 0.5f));
             UnityEngine.Object o;
             if (typeof(ScriptableObject).IsAssignableFrom(type)) o = ScriptableObject.CreateInstance(type);
             else
@@ -120,10 +122,23 @@ namespace StandIn
             return g;
         }
 
+        // Unity's rule: public or [SerializeField], not [NonSerialized], of a type Unity serializes.
         internal static bool IsSerialized(FieldInfo f)
         {
             if (f.IsStatic || f.IsInitOnly || f.IsLiteral || f.IsDefined(typeof(NonSerializedAttribute), false)) return false;
-            return f.IsPublic || f.IsDefined(typeof(SerializeField), false);
+            return (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && SerializableType(f.FieldType, 0);
+        }
+
+        static bool SerializableType(Type t, int depth)
+        {
+            if (t.IsPrimitive || t.IsEnum || t == typeof(string) || t == typeof(decimal)) return true;
+            if (typeof(UnityEngine.Object).IsAssignableFrom(t) || typeof(UnityEngine.Events.UnityEventBase).IsAssignableFrom(t)) return true;
+            if (depth > 0) { if (t.IsArray || t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return false; }
+            if (t.IsArray) return t.GetArrayRank() == 1 && SerializableType(t.GetElementType(), depth + 1);
+            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return SerializableType(t.GetGenericArguments()[0], depth + 1);
+            if (typeof(Delegate).IsAssignableFrom(t) || t.IsInterface || t.IsAbstract || t == typeof(object)) return false;
+            if (t.IsValueType && t.Namespace == "UnityEngine") return true;
+            return !t.IsGenericType && (t.Attributes & TypeAttributes.Serializable) != 0;
         }
 
         static bool Fillable(Type t)

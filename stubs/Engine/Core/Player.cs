@@ -172,7 +172,9 @@ namespace StandIn
 
         public static void ResetAll()
         {
-            foreach (GameObject g in s_Roots.ToArray()) Lifecycle.DestroyNow(g);
+            // OnDestroy handlers may make new objects (a singleton's Instance): a few passes.
+            for (int pass = 0; pass < 4 && s_Roots.Count > 0; pass++)
+                foreach (GameObject g in s_Roots.ToArray()) Lifecycle.DestroyNow(g);
             s_Roots.Clear();
             foreach (MonoBehaviour mb in s_Behaviours) mb.m_Destroyed = true;
             s_Behaviours.Clear();
