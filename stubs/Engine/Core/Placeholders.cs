@@ -138,7 +138,9 @@ namespace StandIn
             if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return SerializableType(t.GetGenericArguments()[0], depth + 1);
             if (typeof(Delegate).IsAssignableFrom(t) || t.IsInterface || t.IsAbstract || t == typeof(object)) return false;
             if (t.IsValueType && t.Namespace == "UnityEngine") return true;
+#pragma warning disable SYSLIB0050
             return !t.IsGenericType && (t.Attributes & TypeAttributes.Serializable) != 0;
+#pragma warning restore SYSLIB0050
         }
 
         static bool Fillable(Type t)
