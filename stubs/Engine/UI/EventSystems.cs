@@ -170,10 +170,6 @@ namespace UnityEngine.EventSystems
         public void SetSelectedGameObject(GameObject selected) { m_CurrentSelected = selected; }
         public void SetSelectedGameObject(GameObject selected, BaseEventData pointer) { m_CurrentSelected = selected; }
 
-        // No pointer hovers a text screen.
-        public bool IsPointerOverGameObject() { return false; }
-        public bool IsPointerOverGameObject(int pointerId) { return false; }
-
         protected void OnEnable() { if (s_Current == null) s_Current = this; }
         protected void OnDisable() { if (s_Current == this) s_Current = null; }
     }

@@ -18,8 +18,6 @@ namespace UnityEngine.UI
 
         // Sizes follow the art; a text screen has none to follow.
         public virtual void SetNativeSize() { }
-        public virtual void SetAllDirty() { }
-        public virtual void SetVerticesDirty() { }
     }
 
     public abstract class MaskableGraphic : Graphic
