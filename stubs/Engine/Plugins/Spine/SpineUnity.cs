@@ -46,8 +46,19 @@ namespace Spine.Unity
         public bool freeze;
         public bool unscaledTime;
 
-        [NonSerialized] Skeleton skeleton;
-        [NonSerialized] AnimationState state;
+        // The runtime state is not serialized: a copy made by Instantiate builds its own (see Awake).
+        sealed class Built
+        {
+            public SkeletonGraphic owner;
+            public Skeleton skeleton;
+            public AnimationState state;
+        }
+
+        [NonSerialized] Built built;
+
+        Built Mine { get { return built != null && built.owner == this ? built : null; } }
+        Skeleton skeleton { get { return Mine == null ? null : built.skeleton; } }
+        AnimationState state { get { return Mine == null ? null : built.state; } }
 
         public Skeleton Skeleton { get { return skeleton; } }
         public SkeletonData SkeletonData { get { return skeleton == null ? null : skeleton.Data; } }
@@ -64,6 +75,7 @@ namespace Spine.Unity
 
         void Awake()
         {
+            if (built != null && built.owner != this) built = null;
             Register();
             if (!IsValid) Initialize(false);
         }
@@ -83,16 +95,19 @@ namespace Spine.Unity
             SkeletonData data = skeletonDataAsset.GetSkeletonData(false);
             if (data == null) return;
             Register();
-            skeleton = new Skeleton(data);
-            state = new AnimationState(skeletonDataAsset.GetAnimationStateData());
+            built = new Built
+            {
+                owner = this,
+                skeleton = new Skeleton(data),
+                state = new AnimationState(skeletonDataAsset.GetAnimationStateData()),
+            };
             if (!string.IsNullOrEmpty(initialSkinName)) skeleton.SetSkin(initialSkinName);
             if (!string.IsNullOrEmpty(startingAnimation)) state.SetAnimation(0, startingAnimation, startingLoop);
         }
 
         public void Clear()
         {
-            skeleton = null;
-            state = null;
+            built = null;
         }
 
         public void Update(float deltaTime)
