@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using ElneRo;
-using ElneRo.ApiGenerator;
+using static ElneRo.ApiGenerator;
 using UnityEngine.UI;
 using UnityEngine.UI.Extensions;
 using DG.Tweening;

@@ -538,7 +538,7 @@ public sealed partial class GameAPI : MonoBehaviourSingleton<GameAPI>
 	}
 
 	// 主資料版本
-	public void Master_Version(OnCallback callback, bool lockButton = true, object userData = null)
+	public void Master_Version(OnCallback callback = null, bool lockButton = true, object userData = null)
 	{
 		ListenPack listener = createListenPack(OnMaster_Version, callback, userData);
 

@@ -134,7 +134,7 @@ public sealed partial class GameAPI : ElneRo.MonoBehaviourSingleton<GameAPI> {
 	/// Carries a condition and stack trace to the server. lockButton defaults to true as on every
 	/// other call, so pass false if this runs from a background error handler.
 	/// </summary>
-	public void System_Error_Report(string condition, string stack_trace, OnCallback callback, bool lockButton = true, object userData = null) {
+	public void System_Error_Report(string condition, string stack_trace, OnCallback callback = null, bool lockButton = true, object userData = null) {
 		ListenPack lListenPack		= createListenPack(null, callback, userData);
 		Dictionary<string, object>	lParams	= new Dictionary<string, object>();
 		lParams.Add("condition", condition);

@@ -1,5 +1,4 @@
 using CodeStage.AntiCheat.ObscuredTypes;
-using Newtonsoft.Json;
 using ElneRo;
 using System.Collections.Generic;
 using System.Net.Security;

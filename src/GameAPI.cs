@@ -440,40 +440,4 @@ public sealed partial class GameAPI : ElneRo.MonoBehaviourSingleton<GameAPI>{
 		iData.Add("map_id",map_id);
 		HttpRequestToServer(ACTION_EXPLORE_EXPLORE_ID_UNLOCK, iData, RequestType.POST, pack, lockButton);
 	}
-#region API 
-	/// <summary>
-	/// Each field holds only the most recent parsed reply for one endpoint. A new reply replaces
-	/// the old one, and there is no reset here, so stale data stays readable after later failures
-	/// unless a handler writes over it.
-	/// </summary>
-	private APIClass.Dungeon_List mDungeon_List; 
-	private APIClass.Dungeon_Sweep mDungeon_Sweep; 
-	private APIClass.Master_Data mEditor_Data; 
-	private APIClass.Event_Check_Activity_Event mEvent_Check_Activity_Event; 
-	private APIClass.Event_Dau_Reclaim mEvent_Dau_Reclaim; 
-	private APIClass.Event_Dau_Sign_In mEvent_Dau_Sign_In; 
-	private APIClass.Event_Exchange_Receive mEvent_Exchange_Receive; 
-	private APIClass.Event_First_Reward_List mEvent_First_Reward_List; 
-	private APIClass.Event_First_Transaction mEvent_First_Transaction; 
-	private APIClass.Event_First_Transaction_Receive mEvent_First_Transaction_Receive; 
-	private APIClass.Event_Get_Activity_List mEvent_Get_Activity_List; 
-	private APIClass.Event_Get_Cost_Reward_List mEvent_Get_Cost_Reward_List; 
-	private APIClass.Event_Get_Dau_Reward_List mEvent_Get_Dau_Reward_List; 
-	private APIClass.Event_Get_Exchange_List mEvent_Get_Exchange_List; 
-	private APIClass.Event_Get_Grand_Total_Comsume_Reward_List mEvent_Get_Grand_Total_Comsume_Reward_List; 
-	private APIClass.Event_Get_Grand_Total_Cost_Reward_List mEvent_Get_Grand_Total_Cost_Reward_List; 
-	private APIClass.Event_Get_Iap_List mEvent_Get_Iap_List; 
-	private APIClass.Event_Get_Shop_Sale_List mEvent_Get_Shop_Sale_List; 
-	private APIClass.Event_Get_Sign_In_Form mEvent_Get_Sign_In_Form; 
-	private APIClass.Event_Get_Sign_In_Reward mEvent_Get_Sign_In_Reward; 
-	private APIClass.Event_Get_Turntable_Data mEvent_Get_Turntable_Data; 
-	private APIClass.Event_Get_Turntable_List mEvent_Get_Turntable_List; 
-	private APIClass.Event_Grand_Total_Comsume_Receive mEvent_Grand_Total_Comsume_Receive; 
-	private APIClass.Event_Grand_Total_Cost_Receive mEvent_Grand_Total_Cost_Receive; 
-	private APIClass.Event_List_Of_Awards mEvent_List_Of_Awards; 
-	private APIClass.Event_Shop_Sale_Receive mEvent_Shop_Sale_Receive; 
-	private APIClass.Event_Single_Cost_Receive mEvent_Single_Cost_Receive; 
-	private APIClass.Event_Turntable_List_Receive mEvent_Turntable_List_Receive; 
-	private APIClass.Event_Turntable_Lottery mEvent_Turntable_Lottery; 
-#endregion
 }

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using ElneRo;
 
-using MiniJSON;
 
 public sealed partial class GameAPI : MonoBehaviourSingleton<GameAPI>
 {
@@ -198,7 +197,7 @@ public sealed partial class GameAPI : MonoBehaviourSingleton<GameAPI>
 	/// <summary>
 	/// Fetches the full list; the parsed result is cached.
 	/// </summary>
-	public void Player_Get_Lng_List(OnCallback callback, bool lockButton = true, object userData = null)
+	public void Player_Get_Lng_List(OnCallback callback = null, bool lockButton = true, object userData = null)
 	{		
 		ListenPack words = createListenPack(OnPlayer_Get_Lng_List, callback, userData);
         			
@@ -230,7 +229,7 @@ public sealed partial class GameAPI : MonoBehaviourSingleton<GameAPI>
 	/// <summary>
 	/// Fetches the soul list; the parsed result is cached.
 	/// </summary>
-	public void Player_Get_Soul_List(OnCallback callback, bool lockButton = true, object userData = null)
+	public void Player_Get_Soul_List(OnCallback callback = null, bool lockButton = true, object userData = null)
 	{		
 		ListenPack words = createListenPack(OnPlayer_Get_Soul_List, callback, userData);
         			
@@ -457,7 +456,7 @@ public sealed partial class GameAPI : MonoBehaviourSingleton<GameAPI>
 	/// <summary>
 	/// Fetches the player's own profile; the parsed result is cached.
 	/// </summary>
-	public void Player_Me(OnCallback callback, bool lockButton = true, object userData = null)
+	public void Player_Me(OnCallback callback = null, bool lockButton = true, object userData = null)
 	{		
 		ListenPack words = createListenPack(OnPlayer_Me, callback, userData);
         			
@@ -545,7 +544,7 @@ public sealed partial class GameAPI : MonoBehaviourSingleton<GameAPI>
 	/// <summary>
 	/// Fetches practice state; the parsed result is cached.
 	/// </summary>
-	public void Player_Practice_Query(OnCallback callback, bool lockButton = true, object userData = null)
+	public void Player_Practice_Query(OnCallback callback = null, bool lockButton = true, object userData = null)
 	{		
 		ListenPack words = createListenPack(OnPlayer_Practice_Query, callback, userData);
         			
@@ -654,7 +653,7 @@ public sealed partial class GameAPI : MonoBehaviourSingleton<GameAPI>
 	/// <summary>
 	/// Queries VIP pack state; the parsed result is cached.
 	/// </summary>
-	public void Player_Query_Vip_Pack(OnCallback callback, bool lockButton = true, object userData = null)
+	public void Player_Query_Vip_Pack(OnCallback callback = null, bool lockButton = true, object userData = null)
 	{		
 		ListenPack words = createListenPack(OnPlayer_Query_Vip_Pack, callback, userData);
         			

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using ElneRo;
 using System;
-using APIClass.Master_Data;
+using static APIClass.Master_Data;
 using System.Collections.Generic;
 using UnityEngine.Events;
 

@@ -1,9 +1,9 @@
 using APIClass;
-using APIClass.Master_Data;
+using static APIClass.Master_Data;
 using DG.Tweening;
 using ENUM;
 using ElneRo;
-using ElneRo.ApiGenerator;
+using static ElneRo.ApiGenerator;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,4 @@
-using APIClass.Master_Data;
+using static APIClass.Master_Data;
 using ElneRo;
 using UnityEngine;
 using UnityEngine.UI;

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-using APIClass.Master_Data;
+using static APIClass.Master_Data;
 using ElneRo;
 using ENUM;
 

@@ -3,7 +3,7 @@ using UnityEngine.UI;
 using ElneRo;
 using DG.Tweening;
 using CodeStage.AntiCheat.ObscuredTypes;
-using APIClass.Server_List;
+using static APIClass.Server_List;
 
 /// <summary>
 /// Title panel flow: intro animation, then platform sign-in with retries, then server list, master

@@ -1,6 +1,6 @@
 using ElneRo;
 using System.Collections.Generic;
-using ElneRo.ApiGenerator;
+using static ElneRo.ApiGenerator;
 using CodeStage.AntiCheat.ObscuredTypes;
 
 namespace APIClass

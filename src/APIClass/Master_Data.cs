@@ -1,4 +1,4 @@
-using ElneRo.ApiGenerator;
+using static ElneRo.ApiGenerator;
 using System;
 using System.Collections.Generic;
 using CodeStage.AntiCheat.ObscuredTypes;

@@ -4,6 +4,7 @@
 using UnityEngine;
 using ElneRo;
 using Generator;
+using static ElneRo.ApiGenerator;
 
 namespace APIClass
 {
@@ -14,5 +15,7 @@ namespace APIClass
 		/// and the raw data node.
 		/// </summary>
 		public delegate object OnCreate(Player_Buy_Quartz_Result Parent, DynamicData JSONData);
+
+		public bool is_first_topup;
 	}
 }

@@ -4,6 +4,8 @@
 using UnityEngine;
 using ElneRo;
 using Generator;
+using CodeStage.AntiCheat.ObscuredTypes;
+using static ElneRo.ApiGenerator;
 
 namespace APIClass
 {
@@ -14,5 +16,20 @@ namespace APIClass
 		/// the raw data node.
 		/// </summary>
 		public delegate object OnCreate(Player_Enter_Stage Parent, DynamicData JSONData);
+
+		public Stage_Loot[] stage_loot;
+		public Support_Unit_Data support_unit_data;
+
+		public partial class Stage_Loot : ApiResponseData
+		{
+			//編輯請在上方特別註解中編輯
+			//---[START]---Add your code here
+
+			public string reward_id;
+			public int reward_type;
+			public int quantity;
+
+			//---[END]---Add your code end
+		}
 	}
 }

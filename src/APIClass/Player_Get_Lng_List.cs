@@ -4,6 +4,7 @@
 using UnityEngine;
 using ElneRo;
 using Generator;
+using static ElneRo.ApiGenerator;
 
 namespace APIClass
 {
@@ -14,5 +15,25 @@ namespace APIClass
 		/// the raw data node.
 		/// </summary>
 		public delegate object OnCreate(Player_Get_Lng_List Parent, DynamicData JSONData);
+
+		/// <summary>
+		/// lng_data is keyed by the soul weapon's own id; OnPlayer_Get_Lng_List copies the key into id.
+		/// </summary>
+		public Dict<Lng_Data> lng_data;
+		public int lng_number;
+
+		public partial class Lng_Data : ApiTemplate
+		{
+			//編輯請在上方特別註解中編輯
+			//---[START]---Add your code here
+
+			public string id;
+			public string item_id;
+			public int lv;
+			public int unit_id;
+			public int space;
+
+			//---[END]---Add your code end
+		}
 	}
 }

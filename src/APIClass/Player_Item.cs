@@ -4,6 +4,8 @@
 using UnityEngine;
 using ElneRo;
 using Generator;
+using System.Collections.Generic;
+using static ElneRo.ApiGenerator;
 
 namespace APIClass
 {
@@ -14,5 +16,10 @@ namespace APIClass
 		/// data node.
 		/// </summary>
 		public delegate object OnCreate(Player_Item Parent, DynamicData JSONData);
+
+		/// <summary>
+		/// item_data maps item id to the count held.
+		/// </summary>
+		public Dictionary<string, int> item_data;
 	}
 }

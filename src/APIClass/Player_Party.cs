@@ -4,6 +4,8 @@
 using UnityEngine;
 using ElneRo;
 using Generator;
+using System.Collections.Generic;
+using static ElneRo.ApiGenerator;
 
 namespace APIClass
 {
@@ -14,5 +16,11 @@ namespace APIClass
 		/// data node.
 		/// </summary>
 		public delegate object OnCreate(Player_Party Parent, DynamicData JSONData);
+
+		/// <summary>
+		/// party_data maps the party number ("1".."6") to its five unit ids (0 = empty slot).
+		/// </summary>
+		public Dictionary<string, int[]> party_data;
+		public int use_party;
 	}
 }

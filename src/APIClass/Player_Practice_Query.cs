@@ -4,6 +4,8 @@
 using UnityEngine;
 using ElneRo;
 using Generator;
+using System.Collections.Generic;
+using static ElneRo.ApiGenerator;
 
 namespace APIClass
 {
@@ -14,5 +16,10 @@ namespace APIClass
 		/// the raw data node.
 		/// </summary>
 		public delegate object OnCreate(Player_Practice_Query Parent, DynamicData JSONData);
+
+		/// <summary>
+		/// practice_data maps unit id to practice type to level.
+		/// </summary>
+		public Dictionary<string, Dictionary<string, int>> practice_data;
 	}
 }

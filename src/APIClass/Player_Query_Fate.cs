@@ -4,6 +4,8 @@
 using UnityEngine;
 using ElneRo;
 using Generator;
+using System.Collections.Generic;
+using static ElneRo.ApiGenerator;
 
 namespace APIClass
 {
@@ -14,5 +16,20 @@ namespace APIClass
 		/// raw data node.
 		/// </summary>
 		public delegate object OnCreate(Player_Query_Fate Parent, DynamicData JSONData);
+
+		public Dict<Fate_Data> fate_data;
+
+		public partial class Fate_Data : ApiTemplate
+		{
+			//編輯請在上方特別註解中編輯
+			//---[START]---Add your code here
+
+			public string type;
+			public int property;
+			public float prop_value;
+			public Dictionary<string, int> fate_list;
+
+			//---[END]---Add your code end
+		}
 	}
 }

@@ -4,6 +4,8 @@
 using UnityEngine;
 using ElneRo;
 using Generator;
+using System.Collections.Generic;
+using static ElneRo.ApiGenerator;
 
 namespace APIClass
 {
@@ -14,5 +16,7 @@ namespace APIClass
 		/// the raw data node.
 		/// </summary>
 		public delegate object OnCreate(Player_Query_Quartz Parent, DynamicData JSONData);
+
+		public Dictionary<string, int> quartz_data;
 	}
 }

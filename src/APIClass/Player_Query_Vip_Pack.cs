@@ -4,6 +4,8 @@
 using UnityEngine;
 using ElneRo;
 using Generator;
+using System.Collections.Generic;
+using static ElneRo.ApiGenerator;
 
 namespace APIClass
 {
@@ -14,5 +16,10 @@ namespace APIClass
 		/// the raw data node.
 		/// </summary>
 		public delegate object OnCreate(Player_Query_Vip_Pack Parent, DynamicData JSONData);
+
+		/// <summary>
+		/// query_vip_pack maps a VIP level to whether its pack was bought.
+		/// </summary>
+		public Dictionary<string, bool> query_vip_pack;
 	}
 }

@@ -4,6 +4,7 @@
 using UnityEngine;
 using ElneRo;
 using Generator;
+using static ElneRo.ApiGenerator;
 
 namespace APIClass
 {
@@ -14,5 +15,7 @@ namespace APIClass
 		/// the raw data node.
 		/// </summary>
 		public delegate object OnCreate(Player_Ranking_List Parent, DynamicData JSONData);
+
+		// No caller reads a field of this reply; the game uses only the request callback.
 	}
 }

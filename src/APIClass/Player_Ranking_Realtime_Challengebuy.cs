@@ -4,6 +4,7 @@
 using UnityEngine;
 using ElneRo;
 using Generator;
+using static ElneRo.ApiGenerator;
 
 namespace APIClass
 {
@@ -14,5 +15,8 @@ namespace APIClass
 		/// parent instance and the raw data node.
 		/// </summary>
 		public delegate object OnCreate(Player_Ranking_Realtime_Challengebuy Parent, DynamicData JSONData);
+
+		public int arena_remaining_count;
+		public int buy_arena_count;
 	}
 }
