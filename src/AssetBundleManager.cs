@@ -76,9 +76,11 @@ public class AssetBundleManager : MonoBehaviourSingleton<AssetBundleManager>
         }
     }
 
+    public void Preload(bool croutine, UnityAction onFinished) { Preload(onFinished, croutine); }
+
     #region LOAD
 
-    public void LoadCharacter(string id, RawImage target = null, bool isPreload = false, UnityAction targetAction = null)
+    public void LoadCharacter(string id, RawImage target = null, bool checkBaseAsset = false, UnityAction targetAction = null)
     {
         string path = CHARACTER + id + "/character.png";
         // Paths already held in m_TempDict are applied straight away, without touching the loader
@@ -97,7 +99,7 @@ public class AssetBundleManager : MonoBehaviourSingleton<AssetBundleManager>
                     CheckProgress();
                 });
             });
-            ExecuteAction(path, action, target, target == null || isPreload);
+            ExecuteAction(path, action, target, target == null || checkBaseAsset);
         }
     }
 
@@ -355,7 +357,7 @@ public class AssetBundleManager : MonoBehaviourSingleton<AssetBundleManager>
         }
     }
 
-    public void LoadUI(string id, RawImage target = null, bool isPreload = false, UnityAction targetAction = null)
+    public void LoadUI(string id, RawImage target = null, bool checkBaseAsset = false, UnityAction targetAction = null)
     {
         string path = UI + id + ".png";
         if (m_TempDict.ContainsKey(path))
@@ -372,7 +374,7 @@ public class AssetBundleManager : MonoBehaviourSingleton<AssetBundleManager>
                     CheckProgress();
                 });
             });
-            ExecuteAction(path, action, target, target == null || isPreload);
+            ExecuteAction(path, action, target, target == null || checkBaseAsset);
         }
     }
     #endregion

@@ -191,7 +191,7 @@ public class AssetbundleLoader : MonoBehaviour
 			}
 			else
 			{
-				obj = ll.Data.asset.mainAsset;
+				obj = ll.Data.asset.LoadAsset(ll.Data.fullPath);
 			}
 			// Callbacks are copied first so a callback that queues another load of the same file
 			// doesn't change the list being walked.

@@ -6,7 +6,6 @@ using UnityEngine.Video;
 using UnityEngine.UI;
 using UnityEngine.Events;
 using System.Collections.Generic;
-using Firebase.Messaging;
 using DG.Tweening;
 
 /// <summary>
