@@ -48,6 +48,19 @@ namespace APIClass
 			public int vip_exp;
 			public int leader_unit;
 			public int nickname_free;
+			public Nickname nickname;
+
+			//---[END]---Add your code end
+		}
+
+		public partial class Nickname : ApiResponseData
+		{
+			//編輯請在上方特別註解中編輯
+			//---[START]---Add your code here
+
+			public bool is_default;
+			public string str;
+			public string sn_id;
 
 			//---[END]---Add your code end
 		}
