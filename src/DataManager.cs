@@ -1809,7 +1809,7 @@ public class DataManager : MonoBehaviourSingleton<DataManager>
             {
                 return new Player_Get_Soul_List.Soul_Data[0];
             }
-            return soulList.soul_data.data_Dict.Values;
+            return soulList.soul_data.data_Dict.Values.Cast<Player_Get_Soul_List.Soul_Data>();
         }
     }
 
@@ -1822,7 +1822,7 @@ public class DataManager : MonoBehaviourSingleton<DataManager>
             {
                 return new Player_Get_Lng_List.Lng_Data[0];
             }
-            return lngList.lng_data.data_Dict.Values;
+            return lngList.lng_data.data_Dict.Values.Cast<Player_Get_Lng_List.Lng_Data>();
         }
     }
 
@@ -2011,7 +2011,7 @@ public class DataManager : MonoBehaviourSingleton<DataManager>
         {
             return null;
         }
-        return dataList.data_Dict.Values.ElementAt(group);
+        return dataList.GetDataByIndex(group);
     }
 
     private static int GetQuenchPowerCount(Master_Data.Data_List group, List<EquippedSoul> souls)
