@@ -543,6 +543,10 @@ public class DataManager : MonoBehaviourSingleton<DataManager>
         {
             return string.Empty;
         }
+        if (nickname is string)
+        {
+            return (string)nickname;
+        }
         Type type = nickname.GetType();
         object isDefaultValue = GetFieldValue(type, nickname, "is_default");
         object strValue = GetFieldValue(type, nickname, "str");
@@ -700,6 +704,9 @@ public class DataManager : MonoBehaviourSingleton<DataManager>
         return areaData.stage.GetData(stageId);
     }
 
+    /// <summary>
+    /// Stars of a main or elite stage: the three-star conditions its best clears met.
+    /// </summary>
     public int GetStageStarCount(string stageId)
     {
         Player_Stage.Stage_Data.Stage stage = GetPlayerStageData(stageId);
