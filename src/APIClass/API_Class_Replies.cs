@@ -11,9 +11,57 @@ namespace APIClass
 		//編輯請在上方特別註解中編輯
 		//---[START]---Add your code here
 
-		// No caller reads a field of this reply; the game uses only the request callback.
+		/// <summary>
+		/// Same form as Friend_Agree: friend_list_data is keyed by the friend's uid.
+		/// </summary>
+		public Dict<Friend_List_Data> friend_list_data;
+		public bool is_gift_max_today;
+		public bool is_receive_max_today;
+		public int gift_last_count_today;
+		public int receive_last_count_today;
+		public int friend_max_count;
+		public int friend_count;
 
 		//---[END]---Add your code end
+	}
+
+
+	public partial class Friend_List
+	{
+		//編輯請在下方Add your code here
+
+		//---[START]---Add your code here
+		public partial class Friend_List_Data : ApiTemplate
+		{
+			//編輯請在上方特別註解中編輯
+			//---[START]---Add your code here
+
+			public Nickname nickname;
+			public int level;
+			public int vip_level;
+			public int last_login;
+			public bool is_can_ap_gift_today;
+			public bool is_can_ap_receive_today;
+			public string leader_unit;
+			public int leader_unit_lv;
+			public int leader_unit_quality_lv;
+			public int leader_unit_star_lv;
+
+			//---[END]---Add your code end
+		}
+		public partial class Nickname : ApiResponseData
+		{
+			//編輯請在上方特別註解中編輯
+			//---[START]---Add your code here
+
+			public bool is_default;
+			public string str;
+			public string sn_id;
+
+			//---[END]---Add your code end
+		}
+		//---[END]---Add your code end
+
 	}
 
 
@@ -1355,6 +1403,11 @@ namespace APIClass.PlayerObj
 		public bool sss_reward;
 		public int sweep_count;
 		public int charge_sweep_count;
+		/// <summary>
+		/// evaluate holds one entry per star condition (1 = met); score is the best score kept by the server.
+		/// </summary>
+		public int[] evaluate;
+		public int score;
 
 		//---[END]---Add your code end
 	}
