@@ -169,7 +169,1257 @@ namespace GameServer
                 accounts.Add(S(r, "platform_id") + "|" + S(r, "server_number"));
                 return new JObject();
             };
+
+            // ---- the player's own records (the Menu loading batch and the lobby) ----
+            a["player/me"] = r => Of("user_data");
+            a["player/unit"] = r => Of("unit_data");
+            a["player/party"] = r => Of("party_data", "use_party");
+            a["player/item"] = r => Of("item_data");
+            a["player/query_quartz"] = r => Of("quartz_data");
+            a["player/guardian"] = r => Of("guardian_data");
+            a["player/get_soul_list"] = r => Of("soul_data", "soul_number");
+            a["player/get_lng_list"] = r => Of("lng_data", "lng_number");
+            a["player/practice_query"] = r => Of("practice_data");
+            a["player/vip_status"] = r => Of("vip_status");
+            a["player/query_vip_pack"] = r => Of("query_vip_pack");
+            a["player/stage_treasure_info"] = r => Of("treasure_data");
+            a["player/stage"] = r => Of("stage_data");
+            a["player/user_info"] = r => new JObject { ["userinfo_data"] = UserInfo(S(r, "uid")) };
+            a["player/user_teaminfo"] = r => new JObject { ["teaminfo_data"] = TeamInfo(S(r, "uid")) };
+            a["player/query_fate"] = r => new JObject { ["fate_data"] = Fates(I(r, "unit_id").ToString()) };
+            a["player/query_buy_ap"] = r => new JObject { ["buy_ap_count"] = new JObject { ["buy_ap_count"] = P["vip_status"]["buy_ap_count"], ["vip_level"] = Player.User["vip_level"] } };
+            a["player/query_buy_gold"] = r => new JObject { ["buy_gold_count"] = new JObject { ["buy_gold_count"] = P["vip_status"]["buy_gold_count"], ["vip_level"] = Player.User["vip_level"], ["first_buy_free"] = (int)P["vip_status"]["buy_gold_count"] == 0 } };
+            a["player/set_party"] = r => { P["party_data"][I(r, "party_num").ToString()] = r["party_data"]; return new JObject(); };
+            a["player/set_party_all"] = r =>
+            {
+                foreach (JProperty slot in ((JObject)r["party_list"] ?? new JObject()).Properties()) P["party_data"][slot.Name] = slot.Value;
+                if (r["use_party"] != null) P["use_party"] = I(r, "use_party");
+                return new JObject();
+            };
+            a["player/set_leader"] = r => { Need(Player.Units[I(r, "unit_id").ToString()] != null, BadRequest); Player.User["leader_unit"] = I(r, "unit_id"); return new JObject(); };
+            a["player/modify_nickname"] = r =>
+            {
+                string name = S(r, "new_nickname").Trim();
+                Need(name.Length > 0 && name.Length <= 12, BadRequest);
+                if ((bool)Player.User["nickname_free"]) Player.User["nickname_free"] = false;
+                else Need(Player.Spend("quartz", RenameCost));
+                Player.User["nickname"] = name;
+                P["nickname"]["str"] = name;
+                return new JObject();
+            };
+            a["player/set_signature"] = r => { P["signature"] = S(r, "signature"); return new JObject(); };
+            a["player/redeem_code"] = r =>
+            {
+                Need(S(r, "redeem_code") == "WELCOME" && P["redeemed"] == null, BadRequest);
+                P["redeemed"] = true;
+                Player.Add("quartz", 100);
+                return new JObject { ["receive_list"] = new JArray(Rw(PlayerState.RewardCurrency, "2", 100)) };
+            };
+
+            // ---- currencies bought with quartz ----
+            a["player/buy_ap"] = r =>
+            {
+                Need(Player.Spend("quartz", 50));
+                Player.AddAp((int)Player.User["ap_max"]);
+                P["vip_status"]["buy_ap_count"] = (int)P["vip_status"]["buy_ap_count"] + 1;
+                return new JObject();
+            };
+            a["player/buy_gold"] = r =>
+            {
+                int gained = 0;
+                for (int i = 0; i < Math.Max(1, I(r, "quantity")); i++)
+                {
+                    int n = (int)P["vip_status"]["buy_gold_count"];
+                    JObject row = Master.Table("money_charge_data")[(n + 1).ToString()] as JObject ?? (JObject)Master.Table("money_charge_data").Properties().Last().Value;
+                    Need(Player.Spend("quartz", (int)row["cost_dia"]));
+                    Player.Add("gold", (int)row["money"]);
+                    gained += (int)row["money"];
+                    P["vip_status"]["buy_gold_count"] = n + 1;
+                }
+                return new JObject { ["buy_gold"] = new JObject { ["cost"] = gained } };
+            };
+            a["player/buy_skill_point"] = r =>
+            {
+                Need(Player.Spend("quartz", 20));
+                Player.User["skill_point"] = (int)Player.User["skill_point"] + 10;
+                P["vip_status"]["buy_sp_count"] = (int)P["vip_status"]["buy_sp_count"] + 1;
+                return new JObject { ["skill_point"] = Player.User["skill_point"] };
+            };
+            a["player/buy_vip_pack"] = r =>
+            {
+                string lv = I(r, "vip_lv").ToString();
+                JObject pack = Master.Table("vip_pack_data")[lv] as JObject;
+                Need(pack != null && (int)Player.User["vip_level"] >= I(r, "vip_lv") && !(bool)P["query_vip_pack"][lv], BadRequest);
+                Need(Player.Spend("quartz", (int)pack["price"]));
+                foreach (JObject g in pack["vip_pack"]) Player.Grant((int)g["type"], (string)g["id"], (int)g["quantity"]);
+                P["query_vip_pack"][lv] = true;
+                return new JObject();
+            };
+            a["player/buy_quartz_list"] = r => Static("player/buy_quartz_list");
+            a["player/buy_quartz_order"] = r =>
+            {
+                JObject item = ((JObject)replies["player/buy_quartz_list"]["buy_quartz_list"]).Properties().Select(p => (JObject)p.Value).FirstOrDefault(x => (string)x["product_id"] == S(r, "id")) ?? (JObject)replies["player/buy_quartz_list"]["buy_quartz_list"][S(r, "id")];
+                Need(item != null, BadRequest);
+                string order = "G" + (orders.Count + 1).ToString("D6");
+                orders[order] = new JObject { ["product_id"] = item["product_id"], ["quartz"] = item["quartz"], ["paid"] = false };
+                return new JObject { ["buy_quartz_order"] = new JObject { ["gameorder"] = order, ["product_id"] = item["product_id"], ["server_number"] = "S1" } };
+            };
+            a["player/buy_quartz_result"] = r =>
+            {
+                // The store must have confirmed the order (PayOrder); an unpaid or unknown order is refused.
+                Need(orders.TryGetValue(S(r, "gameorder"), out JObject order) && (bool)order["paid"] && order["done"] == null, NotPaid);
+                order["done"] = true;
+                bool first = (int)P["first_transaction"] == 0;
+                P["first_transaction"] = 1;
+                Player.AddPaidQuartz((int)order["quartz"]);
+                return new JObject { ["is_first_topup"] = first };
+            };
+
+            // ---- shops ----
+            a["player/shop_info"] = r => new JObject { ["shop_info"] = new JObject(((JArray)r["shop_type"] ?? new JArray()).Select(t => new JProperty(t.ToString(), Shop(t.ToString())))) };
+            a["player/refresh_shop"] = r =>
+            {
+                string t = I(r, "shop_type").ToString();
+                Need(Player.Spend("quartz", 10));
+                ((JObject)P["shops"]).Remove(t);
+                return new JObject { ["shop_info"] = new JObject { [t] = Shop(t) } };
+            };
+            a["player/buy_shop_item"] = r =>
+            {
+                JObject item = Shop(I(r, "shop_type").ToString())["item_list"][I(r, "item_index")] as JObject;
+                Need(item != null && (int)item["item_stock"] > 0, BadRequest);
+                int cur = (int)item["currency_type"];
+                Need(Player.Spend(PlayerState.Currencies[cur], (int)item["price"]));
+                item["item_stock"] = (int)item["item_stock"] - 1;
+                Player.AddItem((string)item["item_id"], (int)item["item_count"]);
+                return new JObject();
+            };
+
+            // ---- units ----
+            a["player/unit_merge_fragment"] = r =>
+            {
+                string id = I(r, "unit_id").ToString();
+                JObject ch = Master.Table("character_data")[id] as JObject;
+                Need(ch != null && Player.Units[id] == null, BadRequest);
+                Need(Player.UseItem((string)ch["frag"], (int)(float)ch["call_frag"]));
+                Player.AddUnit(id);
+                return new JObject();
+            };
+            a["player/unit_quality_up"] = r => EachUnit(r, "quality_up_list", (u, id, v) =>
+            {
+                JObject row = Master.Table("char_quality_data")[((int)u["quality_lv"] + 1).ToString()] as JObject;
+                Need(row != null, BadRequest);
+                foreach (JProperty m in ((JObject)row["material"]).Properties()) Need(Player.ItemCount(m.Name) >= (int)m.Value);
+                Need(Player.Spend("gold", (int)row["gold_cost"]));
+                foreach (JProperty m in ((JObject)row["material"]).Properties()) Player.UseItem(m.Name, (int)m.Value);
+                u["quality_lv"] = (int)u["quality_lv"] + 1;
+            });
+            a["player/unit_star_up"] = r => EachUnit(r, "star_up_list", (u, id, v) =>
+            {
+                JObject row = Master.Table("char_rarity_data")[((int)u["star_lv"] + 1).ToString()] as JObject;
+                Need(row != null, BadRequest);
+                Need(Player.ItemCount(Master.CharFrag(id)) >= (int)row["frag_cost"]);
+                Need(Player.Spend("gold", (int)row["gold_cost"]));
+                Player.UseItem(Master.CharFrag(id), (int)row["frag_cost"]);
+                u["star_lv"] = (int)u["star_lv"] + 1;
+            });
+            a["player/unit_skill_up"] = r => EachUnit(r, "skill_up_list", (u, id, v) =>
+            {
+                JArray skills = (JArray)u["skill_info"];
+                for (int i = 0; i < ((JArray)v).Count; i++)
+                {
+                    int add = (int)v[i];
+                    if (add <= 0) continue;
+                    while (skills.Count <= i) skills.Add(1);
+                    JObject row = Master.Table("skill_level_data")[((int)skills[i] + add).ToString()] as JObject;
+                    Need(row != null, BadRequest);
+                    Need((int)Player.User["skill_point"] >= add);
+                    Need(Player.Spend("gold", (int?)row["gold_cost_sk" + Math.Min(i, 4)] ?? 0));
+                    Player.User["skill_point"] = (int)Player.User["skill_point"] - add;
+                    skills[i] = (int)skills[i] + add;
+                }
+            });
+            a["player/unit_strengthen"] = r =>
+            {
+                JObject u = Unit(I(r, "unit_id"));
+                int exp = 0;
+                foreach (JProperty it in ((JObject)r["item_list"] ?? new JObject()).Properties())
+                {
+                    Need(Player.UseItem(it.Name, (int)it.Value));
+                    exp += ((int?)Master.Table("item_data")[it.Name]?["exp"] ?? 0) * (int)it.Value;
+                }
+                UnitExp(I(r, "unit_id").ToString(), u, exp);
+                return new JObject();
+            };
+            a["player/universal_fragment"] = r =>
+            {
+                foreach (JProperty c in ((JObject)r["conversion_list"] ?? new JObject()).Properties())
+                {
+                    Need(Master.CharFrag(c.Name) != null, BadRequest);
+                    Need(Player.UseItem(UniversalFragment, (int)c.Value));
+                    Player.AddItem(Master.CharFrag(c.Name), (int)c.Value);
+                }
+                return new JObject();
+            };
+            a["player/unit_intimacy_up"] = r => Intimacy(I(r, "unit_id"), 1);
+            a["player/unit_intimacy_batch_up"] = r => Intimacy(I(r, "unit_id"), Math.Max(1, ((JArray)r["material_list"] ?? new JArray()).Sum(t => (int)t)));
+
+            // ---- equipment (equip_info rows are [level, quality, star, exp], index = equip type) ----
+            a["player/equip_strengthen"] = r =>
+            {
+                foreach (JProperty c in ((JObject)r["strengthen_list"] ?? new JObject()).Properties())
+                {
+                    JObject u = Unit(int.Parse(c.Name));
+                    for (int t = 0; t < ((JArray)c.Value).Count; t++)
+                        for (int n = 0; n < (int)c.Value[t]; n++)
+                        {
+                            JArray e = Equip(u, t);
+                            JObject row = Master.Table("equip_level_data")[((int)e[0] + 1).ToString()] as JObject;
+                            Need(row != null, BadRequest);
+                            Need(Player.Spend("gold", (int)row["gold_cost"]));
+                            e[0] = (int)e[0] + 1;
+                        }
+                }
+                return new JObject();
+            };
+            a["player/equip_quality_up"] = r =>
+            {
+                JObject u = Unit(I(r, "unit_id"));
+                foreach (JToken t in (JArray)r["quality_up_list"] ?? new JArray())
+                {
+                    JArray e = Equip(u, (int)t);
+                    JObject row = Master.Table("equip_quality_data")[((int)e[1] + 1).ToString()] as JObject;
+                    Need(row != null, BadRequest);
+                    foreach (JProperty m in ((JObject)row["materials"]).Properties()) Need(Player.UseItem(m.Name, (int)m.Value));
+                    Need(Player.Spend("gold", (int)row["gold_consumpt"]));
+                    e[1] = (int)e[1] + 1;
+                }
+                return new JObject();
+            };
+            a["player/equip_star_up"] = r => EquipStep(r, 2, +1, "equip_rarity_data");
+            a["player/equip_star_down"] = r => EquipStep(r, 2, -1, null);
+            a["player/special_equip_quality_up"] = r => EquipStep(r, 1, +1, "equip_quality_data");
+            a["player/special_equip_strengthen"] = r =>
+            {
+                JArray e = Equip(Unit(I(r, "unit_id")), I(r, "equip_type"));
+                int exp = 0;
+                foreach (JProperty it in ((JObject)r["item_list"] ?? new JObject()).Properties())
+                {
+                    Need(Player.UseItem(it.Name, (int)it.Value));
+                    exp += 10 * (int)it.Value;
+                }
+                e[3] = (int)e[3] + exp;
+                while ((int)e[3] >= 100) { e[3] = (int)e[3] - 100; e[0] = (int)e[0] + 1; }
+                return new JObject();
+            };
+
+            // ---- items ----
+            a["player/item_sell"] = r =>
+            {
+                int q = I(r, "quantity");
+                Need(q > 0 && Player.UseItem(S(r, "item_id"), q));
+                Player.Add("gold", ((int?)Master.Table("item_data")[S(r, "item_id")]?["sale_price"] ?? 0) * q);
+                return new JObject();
+            };
+            a["player/item_frag"] = r =>
+            {
+                int q = I(r, "quantity");
+                Need(q > 0 && Player.UseItem(S(r, "item_id"), q));
+                Player.Add("equip_frag_gold", q);
+                return new JObject();
+            };
+            a["player/item_use"] = r =>
+            {
+                string id = S(r, "item_id");
+                int q = int.TryParse(S(r, "quantity"), out int n) ? n : 1;
+                Need(q > 0 && Player.UseItem(id, q));
+                JArray got = new JArray();
+                for (int i = 0; i < q; i++)
+                {
+                    if (id == "1002") { Player.AddAp(30); got.Add(Rw(PlayerState.RewardCurrency, "0", 30)); }
+                    else if (S(r, "exchange_item_idid") != "") { Player.AddItem(S(r, "exchange_item_idid"), 1); got.Add(Rw(PlayerState.RewardItem, S(r, "exchange_item_idid"), 1)); }
+                    else foreach (JObject g in GiftBox("gb1")) { Player.Grant((int)g["reward_type"], (string)g["reward_id"], (int)g["quantity"]); got.Add(g); }
+                }
+                return new JObject { ["receive_list"] = got };
+            };
+
+            // ---- souls (soul_data) and soul weapons (lng_data); *_using 1 = put on, 2 = take off ----
+            a["player/soul_equipped"] = r => Wear("soul_data", r, "soul_using");
+            a["player/lng_equipped"] = r => Wear("lng_data", r, "lng_using");
+            a["player/soul_expansion"] = r => Expand("soul_number", "soul_number_data", I(r, "number"));
+            a["player/lng_expansion"] = r => Expand("lng_number", "soul_weapon_number_data", I(r, "number"));
+            a["player/soul_frag_mixing"] = r =>
+            {
+                Need(Player.UseItem(S(r, "item_id"), Math.Max(1, I(r, "number"))));
+                AddPiece("soul_data", new JObject { ["item_id"] = S(r, "item_id"), ["star"] = Math.Max(1, I(r, "star")), ["unit_id"] = 0, ["space"] = 0 });
+                return new JObject();
+            };
+            a["player/soul_star_up"] = r =>
+            {
+                JObject souls = (JObject)P["soul_data"];
+                List<JProperty> same = souls.Properties().Where(p => (string)p.Value["item_id"] == S(r, "item_id") && (int)p.Value["star"] == I(r, "star") && (int)p.Value["unit_id"] == 0).ToList();
+                int n = Math.Max(1, I(r, "number"));
+                Need(same.Count >= n);
+                Need(Player.Spend("gold", 100 * n));
+                foreach (JProperty p in same.Take(n)) p.Remove();
+                AddPiece("soul_data", new JObject { ["item_id"] = S(r, "item_id"), ["star"] = I(r, "star") + 1, ["unit_id"] = 0, ["space"] = 0 });
+                return new JObject();
+            };
+            a["player/lng_lv_up"] = r =>
+            {
+                JProperty w = ((JObject)P["lng_data"]).Properties().FirstOrDefault(p => (string)p.Value["item_id"] == S(r, "item_id") && (int)p.Value["lv"] == I(r, "lv"));
+                Need(w != null, BadRequest);
+                Need(Player.UseItem(S(r, "item_id"), Math.Max(1, I(r, "number"))));
+                w.Value["lv"] = (int)w.Value["lv"] + 1;
+                return new JObject();
+            };
+
+            // ---- guardians and training ----
+            a["player/guardian_unlock"] = r =>
+            {
+                string id = I(r, "guardian_id").ToString();
+                JObject g = Master.Table("guardian_data")[id] as JObject;
+                Need(g != null && P["guardian_data"][id] == null, BadRequest);
+                Need(Player.UseItem((string)g["lock_item"], 1));
+                P["guardian_data"][id] = new JObject { ["guardian_using"] = 0, ["lv"] = 1, ["is_unlock"] = true };
+                return new JObject();
+            };
+            a["player/guardian_lv_up"] = r =>
+            {
+                JObject g = P["guardian_data"][I(r, "guardian_id").ToString()] as JObject;
+                Need(g != null, BadRequest);
+                JObject row = Master.Table("guardian_lv_data")[((int)g["lv"] + 1).ToString()] as JObject;
+                Need(row != null, BadRequest);
+                Need(Player.Spend("gold", (int)row["cost_gold"]));
+                g["lv"] = (int)g["lv"] + 1;
+                return new JObject();
+            };
+            a["player/guardian_using"] = r =>
+            {
+                string id = I(r, "guardian_id").ToString();
+                Need(P["guardian_data"][id] != null, BadRequest);
+                foreach (JProperty g in ((JObject)P["guardian_data"]).Properties()) g.Value["guardian_using"] = g.Name == id ? 1 : 0;
+                return new JObject();
+            };
+            a["player/practice_lv_up"] = r =>
+            {
+                string unit = I(r, "unit_id").ToString(), type = I(r, "type").ToString();
+                Need(Player.Units[unit] != null, BadRequest);
+                JObject row = Master.Table("practice_data")[unit]?["value_type"]?[type] as JObject;
+                Need(row != null, BadRequest);
+                Need(Player.Spend("gold", (int)row["lingling_consumption"]));
+                JObject pr = P["practice_data"][unit] as JObject ?? (JObject)(P["practice_data"][unit] = new JObject());
+                pr[type] = ((int?)pr[type] ?? 0) + 1;
+                return new JObject();
+            };
+
+            // ---- stages: enter spends AP and shows the loot, victory gives it and opens the next stages ----
+            a["player/enter_stage"] = r =>
+            {
+                string id = S(r, "stage_id");
+                JObject stage = Master.Table("stage_data")[id] as JObject;
+                Need(stage != null && StageEntry(id) != null, BadRequest);
+                Need((int)Player.User["ap"] >= (int)stage["ap_cost"]);
+                Player.SpendAp((int)stage["ap_cost"]);
+                JArray loot = StageLoot(id);
+                P["current_stage"] = new JObject { ["stage_id"] = id, ["loot"] = loot };
+                string helper = S(r, "support_uid");
+                JObject support = helper != "" && replies["npc"][helper] != null
+                    ? new JObject { ["unit_id"] = replies["npc"][helper]["leader_unit"], ["lv"] = replies["npc"][helper]["level"], ["star_lv"] = 1, ["quality_lv"] = 1, ["addition_ability_info"] = new JObject() }
+                    : null;
+                return new JObject { ["stage_loot"] = loot.DeepClone(), ["support_unit_data"] = support };
+            };
+            a["player/stage_victory"] = r =>
+            {
+                JObject cur = P["current_stage"] as JObject;
+                Need(cur != null, BadRequest);
+                string id = (string)cur["stage_id"];
+                P["current_stage"] = null;
+                Player.Grant((JArray)cur["loot"]);
+                JObject stage = (JObject)Master.Table("stage_data")[id];
+                Player.AddExp((int)stage["exp"]);
+                JObject entry = StageEntry(id);
+                int stars = ((JArray)r["evaluate"] ?? new JArray()).Count(t => t.Type == JTokenType.Boolean ? (bool)t : (int)t > 0);
+                entry["is_finished"] = true;
+                entry["star"] = Math.Max((int?)entry["star"] ?? 0, stars);
+                foreach (JToken next in (JArray)stage["next_stage"] ?? new JArray()) OpenStage((string)next);
+                CountMission("m1", 1);
+                return new JObject { ["shop_mystic_is_active"] = false, ["stage_loot"] = cur["loot"] };
+            };
+            a["player/stage_sweep"] = r =>
+            {
+                string id = S(r, "stage_id");
+                JObject entry = StageEntry(id);
+                JObject stage = Master.Table("stage_data")[id] as JObject;
+                int count = Math.Max(1, I(r, "count"));
+                Need(stage != null && entry != null && (bool)entry["is_finished"], BadRequest);
+                Need((int)Player.User["ap"] >= (int)stage["ap_cost"] * count);
+                Player.SpendAp((int)stage["ap_cost"] * count);
+                JArray all = new JArray();
+                for (int i = 0; i < count; i++)
+                {
+                    JArray loot = StageLoot(id);
+                    Player.Grant(loot);
+                    all.Add(loot);
+                }
+                Player.AddExp((int)stage["exp"] * count);
+                entry["sweep_count"] = (int)entry["sweep_count"] + count;
+                return new JObject { ["stage_loot"] = all, ["shop_mystic_is_active"] = false };
+            };
+            a["player/stage_charge_sweep_count"] = r =>
+            {
+                JObject entry = StageEntry(S(r, "stage_id"));
+                Need(entry != null, BadRequest);
+                Need(Player.Spend("quartz", 20));
+                entry["sweep_count"] = 0;
+                entry["charge_sweep_count"] = (int)entry["charge_sweep_count"] + 1;
+                return new JObject { ["sweep_count"] = 0, ["charge_sweep_count"] = entry["charge_sweep_count"] };
+            };
+            a["player/stage_support"] = r => new JObject
+            {
+                ["support_data"] = new JObject(((JObject)replies["npc"]).Properties().Select(n => new JProperty(n.Name, new JObject
+                {
+                    ["nickname"] = n.Value["nickname"], ["is_friend"] = ((JArray)P["friends"]).Any(f => (string)f == n.Name), ["lv"] = n.Value["level"],
+                    ["leader_unit"] = n.Value["leader_unit"], ["unit_star_lv"] = 1, ["unit_quality_lv"] = 1, ["unit_power"] = 300, ["is_today_used"] = false
+                })))
+            };
+            a["player/accept_stage_treasure"] = r =>
+            {
+                string box = S(r, "box_id");
+                Need(!((JArray)P["treasure_data"]).Any(t => (string)t == box), BadRequest);
+                JObject row = (Master.Table("area_box_data")[box] ?? Master.Table("star_box_data")[box]) as JObject;
+                Need(row != null, BadRequest);
+                ((JArray)P["treasure_data"]).Add(box);
+                JArray got = GiftBox((string)row["drop_id"]);
+                Player.Grant(got);
+                return new JObject { ["receive_list"] = got };
+            };
+
+            // ---- dungeons, cave, explore, story ----
+            a["dungeon/list"] = r => Static("dungeon/list", o => o["today_last_fight_count"] = (int?)P["dungeon_count"] ?? 3);
+            a["dungeon/fight_start"] = r =>
+            {
+                int left = (int?)P["dungeon_count"] ?? 3;
+                Need(left > 0);
+                P["dungeon_count"] = left - 1;
+                return Static("dungeon/fight_start");
+            };
+            a["dungeon/fight_victory"] = r =>
+            {
+                Player.Grant((JArray)replies["dungeon/fight_start"]["dungeon_loot"]);
+                return GrantStatic("dungeon/fight_victory", "bonus_loot");
+            };
+            a["dungeon/sweep"] = r =>
+            {
+                int left = (int?)P["dungeon_count"] ?? 3;
+                Need(left > 0);
+                P["dungeon_count"] = left - 1;
+                Player.Grant((JArray)replies["dungeon/sweep"]["dungeon_loot"]);
+                return GrantStatic("dungeon/sweep", "bonus_loot");
+            };
+            a["cave/current"] = r => CaveCurrent();
+            a["cave/fight_start"] = r => CaveStart();
+            a["cave/special_fight_start"] = r => CaveStart();
+            a["cave/fight_end"] = r =>
+            {
+                JObject cave = (JObject)P["cave"];
+                JObject buffs = new JObject();
+                if (I(r, "is_win") == 1)
+                {
+                    if (P["cave_loot"] is JArray loot) Player.Grant(loot);
+                    cave["max_floor"] = Math.Max((int)cave["max_floor"], (int)cave["today_floor"]);
+                    cave["today_floor"] = Math.Min((int)cave["today_floor"] + 1, Master.Table("cave_data").Count);
+                    buffs["1"] = 1;
+                }
+                P["cave_loot"] = null;
+                return new JObject { ["get_buff_list"] = buffs };
+            };
+            a["cave/sweep"] = r =>
+            {
+                JObject cave = (JObject)P["cave"], list = new JObject();
+                for (int f = 1; f <= (int)cave["max_floor"]; f++)
+                {
+                    JArray got = GiftBox((string)Master.Table("cave_data")[f.ToString()]["reward_id"]);
+                    Player.Grant(got);
+                    list[f.ToString()] = new JObject { ["reward_list"] = got };
+                }
+                cave["today_floor"] = Math.Min((int)cave["max_floor"] + 1, Master.Table("cave_data").Count);
+                return new JObject { ["receive_list"] = list };
+            };
+            a["cave/reset"] = r =>
+            {
+                JObject cave = (JObject)P["cave"];
+                Need((int)cave["today_last_reset_count"] > 0);
+                cave["today_last_reset_count"] = (int)cave["today_last_reset_count"] - 1;
+                cave["today_floor"] = 1;
+                cave["today_last_fight_count"] = 3;
+                return new JObject();
+            };
+            a["cave/buy_reset_count"] = r =>
+            {
+                Need(Player.Spend("quartz", 20));
+                P["cave"]["today_last_reset_count"] = (int)P["cave"]["today_last_reset_count"] + 1;
+                return new JObject();
+            };
+            a["explore/get_explore_list"] = r => new JObject
+            {
+                ["explore_data"] = P["explore"].DeepClone(),
+                ["unit_id_list"] = new JArray(((JObject)P["explore"]).Properties().SelectMany(p => p.Value["unit_id_list"]).Select(t => t.DeepClone()))
+            };
+            a["explore/explore_start"] = r =>
+            {
+                JObject map = P["explore"][S(r, "map_id")] as JObject;
+                Need(map != null && (int)map["map_unlock"] == 1 && (int)map["end_at"] == 0, BadRequest);
+                int secs = (int?)Master.Data["explore_timereward_data"]?[I(r, "explore_timereward_id").ToString()] ?? 3600;
+                map["difficulty_type"] = I(r, "difficulty_type");
+                map["unit_id_list"] = r["unit_list"] ?? new JArray();
+                map["end_at"] = Now + secs;
+                return new JObject();
+            };
+            a["explore/explore_finish_quartz"] = r =>
+            {
+                JObject map = P["explore"][S(r, "map_id")] as JObject;
+                Need(map != null && (int)map["end_at"] > 0, BadRequest);
+                Need(Player.Spend("quartz", 20));
+                map["end_at"] = Now;
+                return new JObject();
+            };
+            a["explore/explore_receive_award"] = r =>
+            {
+                JObject map = P["explore"][S(r, "map_id")] as JObject;
+                Need(map != null && (int)map["end_at"] > 0 && (int)map["end_at"] <= Now, BadRequest);
+                string reward = (string)Master.Table("explore_data")[S(r, "map_id")]?["difficulty_type"]?[Math.Max(1, (int)map["difficulty_type"]).ToString()]?["reward_id"] ?? "gb1";
+                JArray got = GiftBox(reward);
+                Player.Grant(got);
+                map["end_at"] = 0;
+                map["unit_id_list"] = new JArray();
+                return new JObject { ["receive_list"] = got };
+            };
+            a["explore/explore_lv_up"] = r =>
+            {
+                JObject map = P["explore"][S(r, "map_id")] as JObject;
+                Need(map != null, BadRequest);
+                JObject row = Master.Table("explore_level_data")[((int)map["map_lv"] + 1).ToString()] as JObject;
+                Need(row != null, BadRequest);
+                if ((bool?)r["useItem"] == true) Need(Player.UseItem("1003", (int)row["item_cost"]));
+                else Need(Player.Spend("quartz", (int)row["quartz_cost"]));
+                map["map_lv"] = (int)map["map_lv"] + 1;
+                return new JObject();
+            };
+            a["explore/explore_id_unlock"] = r =>
+            {
+                JObject map = P["explore"][S(r, "map_id")] as JObject;
+                Need(map != null && (int)map["map_unlock"] == 0, BadRequest);
+                Need(Player.Spend("quartz", (int?)Master.Table("explore_data")[S(r, "map_id")]?["act_quartz_cost"] ?? 0));
+                map["map_unlock"] = 1;
+                return new JObject();
+            };
+            a["story/list"] = r => new JObject { ["story_list"] = new JObject(Master.Table("story_data").Properties().Select(p => new JProperty(p.Name, new JObject { ["story_id"] = p.Name, ["is_read"] = ((JArray)P["stories"]).Any(t => (string)t == p.Name) }))) };
+            a["story/check_point"] = r => { foreach (JToken t in (JArray)r["story_id"] ?? new JArray()) if (!((JArray)P["stories"]).Any(x => (string)x == (string)t)) ((JArray)P["stories"]).Add((string)t); return new JObject(); };
+            a["story/reset"] = r => { P["stories"] = new JArray(); return new JObject(); };
+
+            // ---- gacha: costs the listed price in the pool's currency, gives rows of the pool's list ----
+            a["gacha/list"] = r => Static("gacha/list", o =>
+            {
+                foreach (JObject g in o["gacha_list"])
+                    g["daily_free_last_count"] = (int?)P["gacha_free"]?[(string)g["gacha_series_id"]] ?? (int)g["daily_free_last_count"];
+            });
+            a["gacha/draw"] = r =>
+            {
+                JObject series = ((JArray)replies["gacha/list"]["gacha_list"]).Cast<JObject>().FirstOrDefault(g => (string)g["gacha_series_id"] == S(r, "gacha_series_id"));
+                JObject gacha = series?["gachas"].Cast<JObject>().FirstOrDefault(g => (string)g["gacha_id"] == S(r, "gacha_id"));
+                Need(gacha != null, BadRequest);
+                if (P["gacha_free"] == null) P["gacha_free"] = new JObject();
+                int free = (int?)P["gacha_free"][S(r, "gacha_series_id")] ?? (int)series["daily_free_count"];
+                int times = (int)gacha["frequency"];
+                if (times == 1 && free > 0) P["gacha_free"][S(r, "gacha_series_id")] = free - 1;
+                else Need(Player.Spend(PlayerState.Currencies[(int)series["consumption"]], (int)gacha["cost"]));
+                JArray pool = (JArray)series["reward_list"], draws = new JArray();
+                for (int i = 0; i < times; i++)
+                {
+                    JObject pick = (JObject)pool[rng.Next(pool.Count)];
+                    bool had = (int)pick["type"] == PlayerState.RewardUnit && Player.Units[(string)pick["id"]] != null;
+                    Player.Grant((int)pick["type"], (string)pick["id"], (int)pick["quantity"]);
+                    draws.Add(new JObject
+                    {
+                        ["reward_id"] = had ? Master.CharFrag((string)pick["id"]) : pick["id"], ["reward_type"] = had ? PlayerState.RewardItem : (int)pick["type"],
+                        ["reward_qty"] = had ? 10 : pick["quantity"], ["reward_lv"] = pick["lv"], ["unit_id"] = (int)pick["type"] == PlayerState.RewardUnit ? pick["id"] : ""
+                    });
+                }
+                CountMission("m2", 1);
+                return new JObject { ["draw_list"] = draws, ["is_wards"] = false };
+            };
+
+            // ---- events: the lists are data; a claim gives the listed rewards once ----
+            foreach (string e in new[] { "event/check_activity_event", "event/get_iap_list", "event/get_activity_list", "event/first_reward_list", "event/get_cost_reward_list",
+                "event/get_grand_total_comsume_reward_list", "event/get_grand_total_cost_reward_list", "event/get_dau_reward_list", "event/get_exchange_list", "event/get_shop_sale_list",
+                "event/get_turntable_data", "event/get_turntable_list", "event/list_of_awards" })
+            {
+                string name = e;
+                a[name] = r => Claimed(Static(name), name);
+            }
+            a["event/first_transaction"] = r => Static("event/first_transaction", o => o["received_status"] = P["first_transaction"]);
+            a["event/first_transaction_receive"] = r =>
+            {
+                Need((int)P["first_transaction"] == 1, BadRequest);
+                P["first_transaction"] = 2;
+                return GrantRewards((JArray)replies["event/first_transaction"]["first_activity_data"]["1"]["reward_list"]);
+            };
+            a["event/get_sign_in_form"] = r => new JObject { ["daily_reward_data"] = P["sign_in"].DeepClone() };
+            a["event/get_sign_in_reward"] = r =>
+            {
+                JObject sign = (JObject)P["sign_in"];
+                Need(!(bool)sign["today_sign_in"], BadRequest);
+                int day = (int)sign["month_sign_in_count"] + 1;
+                string id = (string)Master.Table("daily_reward_data")[DateTime.Now.Month.ToString()]?["day"]?[day.ToString()]?["reward_id"] ?? "gb1";
+                JArray got = GiftBox(id);
+                Player.Grant(got);
+                sign["today_sign_in"] = true;
+                sign["month_sign_in_count"] = day;
+                return new JObject { ["receive_list"] = got.Count > 0 ? got[0] : Rw(PlayerState.RewardItem, "1001", 1) };
+            };
+            a["event/dau_sign_in"] = r => ClaimTier("event/get_dau_reward_list", "dau_activity_data", S(r, "day"), 0);
+            a["event/dau_reclaim"] = r => ClaimTier("event/get_dau_reward_list", "dau_activity_data", S(r, "day"), 20);
+            a["event/single_cost_receive"] = r => ClaimTier("event/get_cost_reward_list", "single_cost_activity_data", S(r, "aid"), 0);
+            a["event/grand_total_comsume_receive"] = r => ClaimTier("event/get_grand_total_comsume_reward_list", "grand_total_comsume_activity_data", S(r, "aid"), 0);
+            a["event/grand_total_cost_receive"] = r => ClaimTier("event/get_grand_total_cost_reward_list", "grand_total_cost_activity_data", S(r, "aid"), 0);
+            a["event/turntable_list_receive"] = r =>
+            {
+                JObject row = replies["event/get_turntable_list"]["activity_reward_list"][S(r, "aid")] as JObject;
+                Need(row != null && TurntableCount >= (int)row["need_extraction_qty"] && !Claim("turntable/" + S(r, "aid")), BadRequest);
+                return GrantRewards((JArray)row["reward_list"]);
+            };
+            a["event/turntable_lottery"] = r =>
+            {
+                JObject data = (JObject)replies["event/get_turntable_data"];
+                int count = Math.Max(1, I(r, "buy_count"));
+                Need(Player.Spend("quartz", (int)data["need_quartz"] * count));
+                JArray picks = new JArray();
+                for (int i = 0; i < count; i++)
+                {
+                    int n = rng.Next(((JArray)data["reward_list"]).Count);
+                    JObject rw = (JObject)data["reward_list"][n];
+                    Player.Grant((int)rw["reward_type"], (string)rw["reward_id"], (int)rw["quantity"]);
+                    picks.Add(n);
+                }
+                P["turntable"] = TurntableCount + count;
+                return new JObject { ["lottery_list"] = picks };
+            };
+            a["event/exchange_receive"] = r =>
+            {
+                JObject row = replies["event/get_exchange_list"]["exchange_activity_data"]["activity_reward_list"][S(r, "store_id")] as JObject;
+                int n = Math.Max(1, I(r, "exchange_count"));
+                Need(row != null, BadRequest);
+                foreach (JObject o in row["original_reward_list"]) Need(Player.ItemCount((string)o["reward"]["reward_id"]) >= (int)o["reward"]["quantity"] * n);
+                foreach (JObject o in row["original_reward_list"]) Player.UseItem((string)o["reward"]["reward_id"], (int)o["reward"]["quantity"] * n);
+                JArray got = new JArray(row["exchange_reward_list"].Select(x => { JObject g = (JObject)x["reward"].DeepClone(); g["quantity"] = (int)g["quantity"] * n; return g; }));
+                return GrantRewards(got);
+            };
+            a["event/shop_sale_receive"] = r =>
+            {
+                JObject row = replies["event/get_shop_sale_list"]["shop_activity_data"]["activity_reward_list"][S(r, "store_id")] as JObject;
+                int n = Math.Max(1, I(r, "buy_count"));
+                Need(row != null, BadRequest);
+                Need(Player.Spend("quartz", (int)row["amount"] * n));
+                return GrantRewards(new JArray(row["reward_list"].Select(x => { JObject g = (JObject)x.DeepClone(); g["quantity"] = (int)g["quantity"] * n; return g; })));
+            };
+
+            // ---- missions ----
+            a["mission/list"] = r => new JObject { ["refresh_type"] = Missions(null) };
+            a["player/arena_mission_list"] = r => new JObject { ["refresh_type"] = Missions(3) };
+            a["mission/complete"] = r =>
+            {
+                string id = S(r, "mission_id");
+                JObject m = P["missions"][id] as JObject, row = Master.Table("mission_data")[id] as JObject;
+                Need(m != null && row != null && (int)m["status"] == 1, BadRequest);
+                m["status"] = 2;
+                JArray got = CmnReward((string)row["reward_id"]);
+                Player.Grant(got);
+                return new JObject { ["receive_list"] = got };
+            };
+
+            // ---- mail ----
+            a["mail/list"] = r => new JObject { ["mail_list"] = MailList() };
+            a["mail/detail"] = r =>
+            {
+                JObject m = P["mails"][I(r, "mail_id").ToString()] as JObject;
+                Need(m != null, BadRequest);
+                m["is_read"] = true;
+                return new JObject { ["mail_detail"] = m.DeepClone() };
+            };
+            a["mail/receive"] = r => ReceiveMail(((JArray)r["mail_id"] ?? new JArray()).Select(t => t.ToString()));
+            a["mail/receiveall"] = r => ReceiveMail(((JObject)P["mails"]).Properties().Select(p => p.Name).ToList());
+            a["mail/delete"] = r =>
+            {
+                foreach (JToken t in (JArray)r["mail_id"] ?? new JArray()) ((JObject)P["mails"]).Remove(t.ToString());
+                return new JObject { ["mail_list"] = MailList() };
+            };
+
+            // ---- friends (the other players are the npc rows of replies.json) ----
+            a["friend/list"] = r => FriendList("friends");
+            a["friend/agree_list"] = r => FriendList("friend_requests");
+            a["friend/recommend_list"] = r => Recommend();
+            a["friend/refresh_recommend"] = r => Recommend();
+            a["friend/search"] = r => new JObject { ["friend_list_data"] = new JObject(((JObject)replies["npc"]).Properties().Where(n => ((string)n.Value["nickname"]["str"]).IndexOf(S(r, "nickname"), StringComparison.OrdinalIgnoreCase) >= 0).Select(n => new JProperty(n.Name, Friend(n.Name)))) };
+            a["friend/apply"] = r => { Need(replies["npc"][S(r, "uid")] != null, BadRequest); return new JObject(); };
+            a["friend/agree"] = r => { Move(S(r, "uid"), true); return FriendList("friends"); };
+            a["friend/agree_all"] = r => { foreach (string u in ((JArray)P["friend_requests"]).Select(t => (string)t).ToList()) Move(u, true); return FriendList("friends"); };
+            a["friend/reject"] = r => { Move(S(r, "uid"), false); return new JObject(); };
+            a["friend/reject_all"] = r => { P["friend_requests"] = new JArray(); return new JObject(); };
+            a["friend/remove"] = r => { ((JArray)P["friends"]).Where(t => (string)t == S(r, "uid")).ToList().ForEach(t => t.Remove()); return new JObject(); };
+            a["friend/giftap"] = r => { Need(!Claim("giftap/" + S(r, "uid")), BadRequest); Player.Add("friend_point", 5); return new JObject(); };
+            a["friend/giftap_all"] = r =>
+            {
+                JArray done = new JArray();
+                foreach (string u in ((JArray)P["friends"]).Select(t => (string)t)) if (!Claim("giftap/" + u)) { Player.Add("friend_point", 5); done.Add(u); }
+                return new JObject { ["success_uid_list"] = done };
+            };
+            a["friend/receiveap"] = r => { Need(!Claim("receiveap/" + S(r, "uid")), BadRequest); Player.AddAp(5); return new JObject(); };
+            a["friend/receiveap_all"] = r =>
+            {
+                JArray done = new JArray();
+                foreach (string u in ((JArray)P["friends"]).Select(t => (string)t)) if (!Claim("receiveap/" + u)) { Player.AddAp(5); done.Add(u); }
+                return new JObject { ["success_uid_list"] = done };
+            };
+            a["friend/disable_new"] = r => new JObject();
+
+            // ---- arena and rankings ----
+            a["player/arena_ranking_list"] = r => Static("player/arena_ranking_list");
+            a["player/ranking_list"] = r => Static("player/ranking_list");
+            a["player/ranking_realtime_list"] = r => Arena();
+            a["player/refresh_ranking_realtime_list"] = r => Arena();
+            a["player/ranking_realtime_dojo"] = r => Static("player/ranking_realtime_dojo");
+            a["player/ranking_realtime_challengetarget"] = r =>
+            {
+                Need(replies["npc"][S(r, "target_player_uid")] != null, BadRequest);
+                Need((int)P["arena"]["arena_remaining_count"] > 0);
+                P["arena"]["arena_remaining_count"] = (int)P["arena"]["arena_remaining_count"] - 1;
+                P["arena_target"] = S(r, "target_player_uid");
+                return Static("player/ranking_realtime_challengetarget");
+            };
+            a["player/ranking_realtime_challengeresult"] = r =>
+            {
+                Need(P["arena_target"] != null && P["arena_target"].Type != JTokenType.Null, BadRequest);
+                P["arena_target"] = null;
+                JObject arena = (JObject)P["arena"];
+                JArray got = new JArray(Rw(PlayerState.RewardCurrency, "3", (bool?)r["battle_results"] == true ? 20 : 5));
+                if ((bool?)r["battle_results"] == true)
+                {
+                    arena["arena_rank"] = Math.Max(1, (int)arena["arena_rank"] - 5);
+                    arena["arena_max_rank"] = Math.Min((int)arena["arena_max_rank"], (int)arena["arena_rank"]);
+                    CountMission("a1", 1);
+                }
+                Player.Grant(got);
+                return new JObject { ["arena_rank"] = arena["arena_rank"], ["reward_list"] = got };
+            };
+            a["player/ranking_realtime_challengebuy"] = r =>
+            {
+                Need(Player.Spend("quartz", 20));
+                JObject arena = (JObject)P["arena"];
+                arena["arena_remaining_count"] = (int)arena["arena_remaining_count"] + 1;
+                arena["buy_arena_count"] = (int)arena["buy_arena_count"] + 1;
+                return new JObject { ["arena_remaining_count"] = arena["arena_remaining_count"], ["buy_arena_count"] = arena["buy_arena_count"] };
+            };
+
+            // ---- guild ("corps"): one guild of the player's own ----
+            a["system/corps_create_check"] = r => { Need(S(r, "name").Trim() != "", BadRequest); return new JObject(); };
+            a["system/corps_create"] = r =>
+            {
+                Need(S(r, "name").Trim() != "" && !InGuild, BadRequest);
+                Need(Player.Spend("quartz", (int)Master.Data["game_settings_table_data"]["corps_create_cost"]));
+                P["corps"] = new JObject { ["corps_id"] = 1, ["corps_name"] = S(r, "name"), ["image"] = S(r, "image"), ["level"] = 1, ["corps_info"] = "", ["corps_type"] = 1, ["level_limit"] = 1,
+                    ["members"] = new JObject { [Player.Uid] = 1 }, ["applications"] = new JArray("20002"), ["messages"] = new JArray() };
+                return new JObject();
+            };
+            a["system/corps_join_quickly"] = r => { Need(!InGuild, BadRequest); JoinDefaultGuild(); return new JObject(); };
+            a["system/corps_application"] = r => { Need(!InGuild, BadRequest); JoinDefaultGuild(); return new JObject(); };
+            a["system/corps_application_cancel"] = r => new JObject();
+            a["system/corps_exit"] = r => { Need(InGuild, BadRequest); P["corps"] = null; return new JObject(); };
+            a["system/corps_edit"] = r => GuildSet("corps_name", S(r, "name"), 50);
+            a["system/corps_edit_icon"] = r => GuildSet("image", S(r, "image"), 0);
+            a["system/corps_info_setting"] = r => GuildSet("corps_info", S(r, "corps_info"), 0);
+            a["system/corps_setting"] = r => { GuildSet("corps_type", I(r, "corps_type"), 0); return GuildSet("level_limit", I(r, "level_limit"), 0); };
+            a["system/corps_edit_position"] = r =>
+            {
+                Need(InGuild, BadRequest);
+                foreach (JProperty p in ((JObject)r["position_list"] ?? new JObject()).Properties())
+                {
+                    JProperty m = Members().FirstOrDefault(x => MemberId(x.Name).ToString() == p.Name);
+                    Need(m != null, BadRequest);
+                    m.Value = (int)p.Value;
+                }
+                return new JObject();
+            };
+            a["system/corps_kick_member"] = r =>
+            {
+                Need(InGuild, BadRequest);
+                JProperty m = Members().FirstOrDefault(x => MemberId(x.Name) == I(r, "id") && x.Name != Player.Uid);
+                Need(m != null, BadRequest);
+                m.Remove();
+                return new JObject();
+            };
+            a["system/corps_application_query"] = r => new JObject
+            {
+                ["corps_application_query"] = new JObject((InGuild ? ((JArray)P["corps"]["applications"]).Select(t => (string)t) : new string[0])
+                    .Select(u => new JProperty(u, new JObject { ["id"] = u, ["nickname"] = replies["npc"][u]["nickname"], ["level"] = replies["npc"][u]["level"] })))
+            };
+            a["system/corps_approved"] = r => Approve(new[] { I(r, "id").ToString() }, I(r, "type"));
+            a["system/corps_approved_all"] = r => Approve(InGuild ? ((JArray)P["corps"]["applications"]).Select(t => (string)t).ToArray() : new string[0], I(r, "type"));
+            a["system/corps_query"] = r => Static("system/corps_query", o =>
+            {
+                if (InGuild) o["corps_query_data"]["1"]["corps_name"] = P["corps"]["corps_name"];
+                if (S(r, "corps_name") != "")
+                    foreach (JProperty p in ((JObject)o["corps_query_data"]).Properties().ToList())
+                        if (((string)p.Value["corps_name"]).IndexOf(S(r, "corps_name"), StringComparison.OrdinalIgnoreCase) < 0) p.Remove();
+            });
+            a["system/corps_query_member"] = r =>
+            {
+                Need(InGuild, BadRequest);
+                return new JObject { ["corps_member"] = new JObject(Members().Select(m => new JProperty(m.Name, new JObject
+                {
+                    ["id"] = MemberId(m.Name), ["position"] = m.Value, ["nickname"] = m.Name == Player.Uid ? P["nickname"] : replies["npc"][m.Name]["nickname"],
+                    ["level"] = m.Name == Player.Uid ? Player.User["level"] : replies["npc"][m.Name]["level"]
+                }))) };
+            };
+            a["system/corps_get_message"] = r => new JObject { ["message_list"] = InGuild ? P["corps"]["messages"].DeepClone() : new JArray() };
+            a["system/corps_send_message"] = r =>
+            {
+                Need(InGuild && S(r, "message") != "", BadRequest);
+                ((JArray)P["corps"]["messages"]).Add(new JObject { ["nickname"] = P["nickname"].DeepClone(), ["message"] = S(r, "message"), ["send_at"] = Now });
+                return new JObject();
+            };
+
+            // ---- system ----
+            a["system/get_setting"] = r => Static("system/get_setting", o => { if (P["setting"] != null) o["setting_data"] = P["setting"].DeepClone(); });
+            a["system/set_setting"] = r => { P["setting"] = new JObject { ["language"] = S(r, "language"), ["push_notification_on"] = I(r, "push_notification_on") }; return new JObject(); };
+            a["system/get_banner"] = r => Static("system/get_banner");
+            a["system/get_marquee"] = r => Static("system/get_marquee");
+            a["system/error_report"] = r => new JObject();
+            a["system/receive_systemreward"] = r =>
+            {
+                Need(!Claim("systemreward/" + S(r, "reward_id")), BadRequest);
+                return GrantRewards(new JArray(Rw(PlayerState.RewardCurrency, "2", 50)));
+            };
+            a["DataConvert/convert_editor_data"] = r => new JObject();
+
+            // ---- test actions of the editor-test screens ----
+            a["test_add_point"] = r =>
+            {
+                foreach (JProperty p in ((JObject)r["point_list"] ?? new JObject()).Properties())
+                    if (int.TryParse(p.Name, out int c) && c > 0 && c < PlayerState.Currencies.Length) Player.Add(PlayerState.Currencies[c], (int)p.Value);
+                return new JObject();
+            };
+            a["test_item"] = r => { foreach (JProperty p in ((JObject)r["item_list"] ?? new JObject()).Properties()) Player.AddItem(p.Name, (int)p.Value); return new JObject(); };
+            a["test_quartz_add"] = r => { Player.Add("quartz", I(r, "point")); return new JObject(); };
+            a["test_unit_equip_reset"] = r =>
+            {
+                foreach (JToken t in (JArray)r["unit_id_list"] ?? new JArray())
+                    if (Player.Units[t.ToString()] is JObject u) u["equip_info"] = new JArray(Enumerable.Range(0, 6).Select(_ => new JArray(1, 1, 1, 0)));
+                return new JObject();
+            };
             return a;
+        }
+
+        // ---------------- helpers of the answers ----------------
+        const int RenameCost = 100, NotPaid = 1003;
+        const string UniversalFragment = "9001";
+        readonly Random rng = new Random(7);
+        readonly Dictionary<string, JObject> orders = new Dictionary<string, JObject>();
+        static long Now { get { return DateTimeOffset.UtcNow.ToUnixTimeSeconds(); } }
+
+        /// <summary>The store's confirmation of a quartz order (what the platform's billing would send); tests call it.</summary>
+        public void PayOrder(string gameorder) { lock (orders) if (orders.TryGetValue(gameorder, out JObject o)) o["paid"] = true; }
+
+        static JObject Rw(int type, string id, int quantity, int lv = 0)
+        {
+            return new JObject { ["reward_type"] = type, ["reward_id"] = id, ["quantity"] = quantity, ["reward_lv"] = lv };
+        }
+
+        /// <summary>A giftbox_reward_data row as reward rows.</summary>
+        JArray GiftBox(string id)
+        {
+            JArray rows = Master.Table("giftbox_reward_data")[id]?["reward_list"] as JArray ?? new JArray();
+            return new JArray(rows.Select(g => Rw((int)g["type"], (string)g["item_id"], (int)g["count"], (int)g["lv"])));
+        }
+
+        /// <summary>A cmn_reward_data row ([type, id, quantity, lv] each) as reward rows.</summary>
+        JArray CmnReward(string id)
+        {
+            JArray rows = Master.Data["cmn_reward_data"]?[id] as JArray ?? new JArray();
+            return new JArray(rows.Select(g => Rw((int)g[0], g[1].ToString(), (int)g[2], g.Count() > 3 ? (int)g[3] : 0)));
+        }
+
+        JObject GrantRewards(JArray rows)
+        {
+            Player.Grant(rows);
+            return new JObject { ["receive_list"] = rows.DeepClone() };
+        }
+
+        JObject GrantStatic(string action, string key)
+        {
+            JObject o = Static(action);
+            Player.Grant((JArray)o[key]);
+            return o;
+        }
+
+        /// <summary>Marks a one-time claim; true if it was already claimed.</summary>
+        bool Claim(string key)
+        {
+            JObject c = P["claims"] as JObject ?? (JObject)(P["claims"] = new JObject());
+            if (c[key] != null) return true;
+            c[key] = true;
+            return false;
+        }
+
+        bool Claimed(string key) { return P["claims"]?[key] != null; }
+
+        /// <summary>Sets receiving_status 2 on the tiers of an event list that were claimed.</summary>
+        JObject Claimed(JObject list, string action)
+        {
+            foreach (JObject tier in list.Descendants().OfType<JProperty>().Where(p => p.Name == "activity_reward_list").SelectMany(p => p.Value.Children<JProperty>()).Select(p => p.Value).OfType<JObject>().ToList())
+                if (Claimed(action + "/" + ((JProperty)tier.Parent).Name)) tier["receiving_status"] = 2;
+            return list;
+        }
+
+        JObject ClaimTier(string listAction, string dataKey, string tier, int quartz)
+        {
+            JObject row = replies[listAction]?[dataKey]?["activity_reward_list"]?[tier] as JObject;
+            Need(row != null, BadRequest);
+            Need(!Claimed(listAction + "/" + tier), BadRequest);
+            Need(Player.Spend("quartz", quartz));
+            Claim(listAction + "/" + tier);
+            return GrantRewards(new JArray(row["reward_list"].Select(x => { JObject g = (JObject)x.DeepClone(); g.Remove("reward_sp"); return g; })));
+        }
+
+        int TurntableCount { get { return (int?)P["turntable"] ?? 0; } }
+
+        JObject Unit(int id)
+        {
+            JObject u = Player.Units[id.ToString()] as JObject;
+            Need(u != null, BadRequest);
+            return u;
+        }
+
+        JObject EachUnit(JObject r, string key, Action<JObject, string, JToken> change)
+        {
+            foreach (JProperty p in ((JObject)r[key] ?? new JObject()).Properties()) change(Unit(int.Parse(p.Name)), p.Name, p.Value);
+            return new JObject();
+        }
+
+        /// <summary>Unit exp; the next level needs char_level_data[lv+1].talent_&lt;talent&gt;.</summary>
+        void UnitExp(string id, JObject u, int exp)
+        {
+            u["exp"] = (int)u["exp"] + exp;
+            string talent = "talent_" + ((int?)Master.Table("character_data")[id]?["talent"] ?? 11);
+            while (Master.Table("char_level_data")[((int)u["lv"] + 1).ToString()] is JObject next && (int)u["exp"] >= ((int?)next[talent] ?? int.MaxValue) && (int)u["lv"] < (int)Player.User["level"])
+            {
+                u["exp"] = (int)u["exp"] - (int)next[talent];
+                u["lv"] = (int)u["lv"] + 1;
+            }
+            u["power"] = 100 + 40 * (int)u["lv"] + 30 * (int)u["star_lv"];
+        }
+
+        JObject Intimacy(int unitId, int times)
+        {
+            JObject u = Unit(unitId);
+            Need(Player.UseItem("1003", times));
+            u["favorite_exp"] = (int)u["favorite_exp"] + 50 * times;
+            while (Master.Table("intimacy_lv_data")[((int)u["favorite_lv"]).ToString()] is JObject row && (int)u["favorite_exp"] >= (int)row["exp"] && Master.Table("intimacy_lv_data")[((int)u["favorite_lv"] + 1).ToString()] != null)
+            {
+                u["favorite_exp"] = (int)u["favorite_exp"] - (int)row["exp"];
+                u["favorite_lv"] = (int)u["favorite_lv"] + 1;
+            }
+            return new JObject { ["favorite_lv"] = u["favorite_lv"], ["favorite_exp"] = u["favorite_exp"] };
+        }
+
+        static JArray Equip(JObject unit, int type)
+        {
+            JArray e = unit["equip_info"][type] as JArray;
+            Need(e != null, BadRequest);
+            return e;
+        }
+
+        JObject EquipStep(JObject r, int slot, int step, string costTable)
+        {
+            JArray e = Equip(Unit(I(r, "unit_id")), I(r, "equip_type"));
+            int to = (int)e[slot] + step;
+            Need(to >= 1, BadRequest);
+            if (costTable != null)
+            {
+                JObject row = Master.Table(costTable)[to.ToString()] as JObject;
+                Need(row != null, BadRequest);
+                Need(Player.Spend("gold", (int?)row["gold_consumpt"] ?? 0) && Player.Spend("quartz", (int?)row["quartz_cost"] ?? 0));
+            }
+            e[slot] = to;
+            return new JObject();
+        }
+
+        JObject Wear(string listKey, JObject r, string usingKey)
+        {
+            JObject piece = P[listKey][I(r, "id").ToString()] as JObject;
+            Need(piece != null && Player.Units[I(r, "unit_id").ToString()] != null, BadRequest);
+            bool on = I(r, usingKey) == 1;
+            piece["unit_id"] = on ? I(r, "unit_id") : 0;
+            piece["space"] = on ? I(r, "space") : 0;
+            return new JObject();
+        }
+
+        JObject Expand(string countKey, string costTable, int number)
+        {
+            int now = (int)P[countKey];
+            int step = (now / 5);
+            JObject row = Master.Table(costTable)[Math.Max(1, step).ToString()] as JObject;
+            Need(row != null, BadRequest);
+            Need(Player.Spend("quartz", (int)row["paid_quartz"]));
+            P[countKey] = now + Math.Max(1, number);
+            return new JObject();
+        }
+
+        void AddPiece(string listKey, JObject piece)
+        {
+            JObject list = (JObject)P[listKey];
+            int id = list.Properties().Select(p => int.TryParse(p.Name, out int n) ? n : 0).DefaultIfEmpty(0).Max() + 1;
+            list[id.ToString()] = piece;
+        }
+
+        JObject Shop(string type)
+        {
+            JObject shops = (JObject)P["shops"];
+            if (shops[type] == null) shops[type] = replies["shops"][type]?.DeepClone() ?? new JObject { ["item_list"] = new JArray(), ["refresh_time"] = 0 };
+            shops[type]["refresh_time"] = Now + 3600;
+            return (JObject)shops[type];
+        }
+
+        /// <summary>The player's entry of a stage in stage_data[group].stage (null if it is not open).</summary>
+        JObject StageEntry(string stageId)
+        {
+            string group = (string)Master.Table("stage_data")[stageId]?["type"];
+            return group == null ? null : P["stage_data"][group]?["stage"]?[stageId] as JObject;
+        }
+
+        void OpenStage(string stageId)
+        {
+            string group = (string)Master.Table("stage_data")[stageId]?["type"];
+            if (group == null || StageEntry(stageId) != null) return;
+            if (P["stage_data"][group] == null) P["stage_data"][group] = new JObject { ["stage"] = new JObject() };
+            P["stage_data"][group]["stage"][stageId] = new JObject { ["is_finished"] = false, ["sss_reward"] = false, ["sweep_count"] = 0, ["charge_sweep_count"] = 0, ["star"] = 0 };
+        }
+
+        /// <summary>The stage's gold and its drop rows.</summary>
+        JArray StageLoot(string stageId)
+        {
+            JArray loot = new JArray(Rw(PlayerState.RewardCurrency, "1", (int)Master.Table("stage_data")[stageId]["gold"]));
+            foreach (JObject d in (JArray)Master.Table("stage_drop_data")[stageId]?["drop_list"] ?? new JArray())
+                loot.Add(Rw((int)d["type"], (string)d["item_id"], (int)d["count"]));
+            return loot;
+        }
+
+        void CountMission(string id, int add)
+        {
+            JObject m = P["missions"][id] as JObject;
+            JObject row = Master.Table("mission_data")[id] as JObject;
+            if (m == null || row == null || (int)m["status"] == 2) return;
+            m["mission_value"] = (int)m["mission_value"] + add;
+            if ((int)m["mission_value"] >= (int)row["threshold"]) m["status"] = 1;
+        }
+
+        /// <summary>mission rows grouped by refresh_type: { "1": { "mission_data": { id: {mission_value, status} } } }.</summary>
+        JObject Missions(int? onlyType)
+        {
+            JObject types = new JObject();
+            foreach (JProperty m in ((JObject)P["missions"]).Properties())
+            {
+                string t = ((int?)Master.Table("mission_data")[m.Name]?["refresh_type"] ?? 1).ToString();
+                if (onlyType != null && t != onlyType.ToString()) continue;
+                if (types[t] == null) types[t] = new JObject { ["mission_data"] = new JObject() };
+                types[t]["mission_data"][m.Name] = m.Value.DeepClone();
+            }
+            return types;
+        }
+
+        JObject CaveCurrent()
+        {
+            JObject cave = (JObject)P["cave"];
+            return new JObject
+            {
+                ["today_floor"] = cave["today_floor"], ["today_last_fight_count"] = cave["today_last_fight_count"], ["today_last_reset_count"] = cave["today_last_reset_count"],
+                ["is_can_buy_reset_count"] = true, ["today_vip_buy_reset_count"] = 0, ["max_floor"] = cave["max_floor"], ["buff_list"] = new JObject(),
+                ["enemy_list"] = new JObject { ["1"] = new JObject { ["last_fight_count"] = cave["today_last_fight_count"], ["expired_at"] = 0 } }
+            };
+        }
+
+        JObject CaveStart()
+        {
+            JObject cave = (JObject)P["cave"];
+            Need((int)cave["today_last_fight_count"] > 0);
+            cave["today_last_fight_count"] = (int)cave["today_last_fight_count"] - 1;
+            JObject floor = (JObject)Master.Table("cave_data")[cave["today_floor"].ToString()];
+            JArray loot = GiftBox((string)floor["reward_id"]), special = GiftBox((string)floor["special_reward_id"]);
+            P["cave_loot"] = new JArray(loot.Concat(special).Select(t => t.DeepClone()));
+            return new JObject { ["cave_loot"] = loot, ["cave_special_loot"] = special };
+        }
+
+        JObject UserInfo(string uid)
+        {
+            if (uid == "" || uid == Player.Uid)
+            {
+                JObject u = Player.User;
+                string leader = u["leader_unit"].ToString();
+                JObject lu = Player.Units[leader] as JObject ?? new JObject();
+                string last = ((JObject)P["stage_data"]["1"]["stage"]).Properties().Last().Name;
+                return new JObject
+                {
+                    ["nickname"] = P["nickname"].DeepClone(), ["level"] = u["level"], ["signature"] = P["signature"], ["guild_name"] = InGuild ? P["corps"]["corps_name"] : "",
+                    ["main_stage"] = "main_" + (int.Parse(last) / 1000).ToString("D2") + (int.Parse(last) % 1000).ToString("D2"),
+                    ["leader_unit"] = leader, ["leader_unit_lv"] = lu["lv"] ?? 1, ["leader_unit_star_lv"] = lu["star_lv"] ?? 1, ["leader_unit_quality_lv"] = lu["quality_lv"] ?? 1,
+                    ["unit_list"] = new JArray(Player.Units.Properties().Select(p => int.Parse(p.Name))), ["unit_total_power"] = Player.Units.Properties().Sum(p => (int)p.Value["power"]),
+                    ["rename_cost"] = (bool)u["nickname_free"] ? 0 : RenameCost, ["used_team_id"] = P["use_party"].ToString()
+                };
+            }
+            JObject npc = replies["npc"][uid] as JObject;
+            Need(npc != null, BadRequest);
+            return new JObject
+            {
+                ["nickname"] = npc["nickname"], ["level"] = npc["level"], ["signature"] = "", ["guild_name"] = "", ["main_stage"] = "main_0101", ["leader_unit"] = npc["leader_unit"],
+                ["leader_unit_lv"] = npc["level"], ["leader_unit_star_lv"] = 1, ["leader_unit_quality_lv"] = 1, ["unit_list"] = new JArray(int.Parse((string)npc["leader_unit"])),
+                ["unit_total_power"] = 300, ["rename_cost"] = 0, ["used_team_id"] = "1"
+            };
+        }
+
+        JArray TeamInfo(string uid)
+        {
+            if (uid == "" || uid == Player.Uid)
+            {
+                JArray team = (JArray)P["party_data"][P["use_party"].ToString()] ?? new JArray();
+                return new JArray(team.Where(t => (int)t != 0 && Player.Units[t.ToString()] != null).Select(t => new JObject
+                {
+                    ["unit_id"] = t.ToString(), ["lv"] = Player.Units[t.ToString()]["lv"], ["star_lv"] = Player.Units[t.ToString()]["star_lv"], ["quality_lv"] = Player.Units[t.ToString()]["quality_lv"]
+                }));
+            }
+            JObject npc = replies["npc"][uid] as JObject;
+            Need(npc != null, BadRequest);
+            return new JArray(new JObject { ["unit_id"] = npc["leader_unit"], ["lv"] = npc["level"], ["star_lv"] = 1, ["quality_lv"] = 1 });
+        }
+
+        /// <summary>fate_data of a unit: each fate of char_fate_data with which of its partners the player has.</summary>
+        JObject Fates(string unitId)
+        {
+            JObject result = new JObject();
+            foreach (JToken f in (JArray)Master.Table("char_fate_data")[unitId]?["fates"] ?? new JArray())
+            {
+                JObject row = Master.Table("fate_data")[(string)f] as JObject;
+                if (row == null) continue;
+                result[(string)f] = new JObject
+                {
+                    ["type"] = row["type"].ToString(), ["property"] = row["property"], ["prop_value"] = row["prop_value"],
+                    ["fate_list"] = new JObject(((JArray)row["para_list"]).Select(c => new JProperty((string)c, Player.Units[(string)c] != null ? 1 : 0)))
+                };
+            }
+            return result;
+        }
+
+        JObject MailList()
+        {
+            return new JObject(((JObject)P["mails"]).Properties().Select(p => new JProperty(p.Name, new JObject
+            {
+                ["title"] = p.Value["title"], ["sender"] = p.Value["sender"], ["send_at"] = p.Value["send_at"], ["is_read"] = p.Value["is_read"], ["is_receive"] = p.Value["is_receive"],
+                ["has_reward"] = ((JArray)p.Value["reward_list"]).Count > 0
+            })));
+        }
+
+        JObject ReceiveMail(IEnumerable<string> ids)
+        {
+            JArray got = new JArray();
+            foreach (string id in ids)
+            {
+                JObject m = P["mails"][id] as JObject;
+                if (m == null || (bool)m["is_receive"]) continue;
+                m["is_receive"] = true;
+                m["is_read"] = true;
+                foreach (JObject rw in m["reward_list"]) got.Add(rw.DeepClone());
+            }
+            Player.Grant(got);
+            return new JObject { ["receive_list"] = got, ["mail_list"] = MailList() };
+        }
+
+        JObject Friend(string uid)
+        {
+            JObject npc = (JObject)replies["npc"][uid];
+            return new JObject
+            {
+                ["nickname"] = npc["nickname"], ["level"] = npc["level"], ["vip_level"] = 0, ["last_login"] = Now - 3600, ["is_new"] = false,
+                ["is_can_ap_gift_today"] = !Claimed("giftap/" + uid), ["is_can_ap_receive_today"] = !Claimed("receiveap/" + uid),
+                ["leader_unit"] = npc["leader_unit"], ["leader_unit_lv"] = npc["level"], ["leader_unit_quality_lv"] = 1, ["leader_unit_star_lv"] = 1
+            };
+        }
+
+        JObject FriendList(string key)
+        {
+            JArray ids = (JArray)P[key];
+            return new JObject
+            {
+                ["friend_list_data"] = new JObject(ids.Select(t => (string)t).Where(u => replies["npc"][u] != null).Select(u => new JProperty(u, Friend(u)))),
+                ["is_gift_max_today"] = false, ["is_receive_max_today"] = false, ["gift_last_count_today"] = 20, ["receive_last_count_today"] = 20,
+                ["friend_max_count"] = 20, ["friend_count"] = ((JArray)P["friends"]).Count
+            };
+        }
+
+        JObject Recommend()
+        {
+            IEnumerable<string> others = ((JObject)replies["npc"]).Properties().Select(p => p.Name)
+                .Where(u => !((JArray)P["friends"]).Any(t => (string)t == u) && !((JArray)P["friend_requests"]).Any(t => (string)t == u));
+            return new JObject { ["friend_list_data"] = new JObject(others.Select(u => new JProperty(u, Friend(u)))) };
+        }
+
+        /// <summary>Takes a friend request away; agree makes the sender a friend.</summary>
+        void Move(string uid, bool agree)
+        {
+            JToken req = ((JArray)P["friend_requests"]).FirstOrDefault(t => (string)t == uid);
+            Need(req != null, BadRequest);
+            req.Remove();
+            if (agree) ((JArray)P["friends"]).Add(uid);
+        }
+
+        JObject Arena()
+        {
+            JObject o = Static("player/ranking_realtime_list");
+            foreach (JProperty p in ((JObject)P["arena"]).Properties()) o[p.Name] = p.Value.DeepClone();
+            return o;
+        }
+
+        bool InGuild { get { return P["corps"] is JObject; } }
+
+        IEnumerable<JProperty> Members() { return ((JObject)P["corps"]["members"]).Properties().ToList(); }
+
+        int MemberId(string uid) { return int.Parse(uid); }
+
+        void JoinDefaultGuild()
+        {
+            P["corps"] = new JObject { ["corps_id"] = 1, ["corps_name"] = (string)replies["system/corps_query"]["corps_query_data"]["1"]["corps_name"], ["image"] = "1", ["level"] = 1, ["corps_info"] = "",
+                ["corps_type"] = 1, ["level_limit"] = 1, ["members"] = new JObject { ["20001"] = 1, [Player.Uid] = 3 }, ["applications"] = new JArray(), ["messages"] = new JArray() };
+        }
+
+        JObject GuildSet(string key, JToken value, int quartz)
+        {
+            Need(InGuild, BadRequest);
+            Need(Player.Spend("quartz", quartz));
+            P["corps"][key] = value;
+            return new JObject();
+        }
+
+        /// <summary>type 2 accepts, 3 rejects (what Guild_Option sends; the doc comment says 1/2, so 1 also accepts).</summary>
+        JObject Approve(string[] uids, int type)
+        {
+            Need(InGuild, BadRequest);
+            JArray apps = (JArray)P["corps"]["applications"];
+            foreach (string u in uids)
+            {
+                JToken t = apps.FirstOrDefault(x => (string)x == u);
+                Need(t != null, BadRequest);
+                t.Remove();
+                if (type == 1 || type == 2) P["corps"]["members"][u] = 3;
+            }
+            return new JObject();
         }
     }
 }

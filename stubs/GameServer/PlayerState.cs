@@ -63,6 +63,13 @@ namespace GameServer
             changed.Add(currency);
         }
 
+        /// <summary>Bought quartz (paid stock).</summary>
+        public void AddPaidQuartz(int amount)
+        {
+            Quartz["n"] = (int)Quartz["n"] + amount;
+            changed.Add("quartz");
+        }
+
         public void SpendAp(int amount)
         {
             if (amount <= 0) return;
