@@ -9,7 +9,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Video;
 
-public static class Program
+public static class Host
 {
     /// <summary>Registers every scene's start objects. <paramref name="start"/> picks the first scene:
     /// "Opening" (the game), "Gameplay_Test" (the battle-only test start) or "GameplayTest" (the editor-test scene).</summary>
