@@ -524,9 +524,12 @@ namespace GameServer
                 JArray loot = StageLoot(id);
                 P["current_stage"] = new JObject { ["stage_id"] = id, ["loot"] = loot };
                 string helper = S(r, "support_uid");
-                JObject support = helper != "" && replies["npc"][helper] != null
-                    ? new JObject { ["unit_id"] = replies["npc"][helper]["leader_unit"], ["lv"] = replies["npc"][helper]["level"], ["star_lv"] = 1, ["quality_lv"] = 1, ["addition_ability_info"] = new JObject() }
-                    : null;
+                JObject npc = helper != "" ? replies["npc"][helper] as JObject : null;
+                JObject support = new JObject
+                {
+                    ["unit_id"] = npc != null ? npc["leader_unit"] : "", ["lv"] = npc != null ? npc["level"] : 0, ["star_lv"] = 1, ["quality_lv"] = 1, ["favorite_lv"] = 1,
+                    ["skill_info"] = new JArray(1, 1, 1, 1), ["equip_info"] = new JArray(Enumerable.Range(0, 6).Select(_ => new JArray(1, 1, 1, 0))), ["addition_ability_info"] = new JObject()
+                };
                 return new JObject { ["stage_loot"] = loot.DeepClone(), ["support_unit_data"] = support };
             };
             a["player/stage_victory"] = r =>
@@ -1179,6 +1182,7 @@ namespace GameServer
         {
             JObject list = (JObject)P[listKey];
             int id = list.Properties().Select(p => int.TryParse(p.Name, out int n) ? n : 0).DefaultIfEmpty(0).Max() + 1;
+            piece["id"] = id.ToString();
             list[id.ToString()] = piece;
         }
 
