@@ -10,6 +10,7 @@ public static class Program
         int port = 5080;
         string arg = args.Length > 0 ? args[0] : Environment.GetEnvironmentVariable("GAME_SERVER_PORT");
         if (!string.IsNullOrEmpty(arg)) port = int.Parse(arg);
+        GameServer.Server.Verbose = true;
         using (GameServer.Server server = GameServerHost.Start(port))
         {
             Console.WriteLine("Game server stand-in on http://127.0.0.1:" + server.Port + "/");
