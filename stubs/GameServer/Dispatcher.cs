@@ -203,8 +203,8 @@ namespace GameServer
                 Need(name.Length > 0 && name.Length <= 12, BadRequest);
                 if ((bool)Player.User["nickname_free"]) Player.User["nickname_free"] = false;
                 else Need(Player.Spend("quartz", RenameCost));
-                Player.User["nickname"] = name;
                 P["nickname"]["str"] = name;
+                Player.User["nickname"]["str"] = name;
                 return new JObject();
             };
             a["player/set_signature"] = r => { P["signature"] = S(r, "signature"); return new JObject(); };
@@ -542,9 +542,12 @@ namespace GameServer
                 JObject stage = (JObject)Master.Table("stage_data")[id];
                 Player.AddExp((int)stage["exp"]);
                 JObject entry = StageEntry(id);
-                int stars = ((JArray)r["evaluate"] ?? new JArray()).Count(t => t.Type == JTokenType.Boolean ? (bool)t : (int)t > 0);
+                // evaluate: one 0/1 per star condition; the best of each is kept, as is the best score.
+                JArray eval = new JArray(((JArray)r["evaluate"] ?? new JArray()).Select(t => t.Type == JTokenType.Boolean ? ((bool)t ? 1 : 0) : (int)t));
+                JArray best = entry["evaluate"] as JArray ?? new JArray();
+                entry["evaluate"] = new JArray(Enumerable.Range(0, Math.Max(eval.Count, best.Count)).Select(i => Math.Max(i < eval.Count ? (int)eval[i] : 0, i < best.Count ? (int)best[i] : 0)));
+                entry["score"] = Math.Max((int?)entry["score"] ?? 0, I(r, "score"));
                 entry["is_finished"] = true;
-                entry["star"] = Math.Max((int?)entry["star"] ?? 0, stars);
                 foreach (JToken next in (JArray)stage["next_stage"] ?? new JArray()) OpenStage((string)next);
                 CountMission("m1", 1);
                 return new JObject { ["shop_mystic_is_active"] = false, ["stage_loot"] = cur["loot"] };
@@ -1210,7 +1213,7 @@ namespace GameServer
             string group = (string)Master.Table("stage_data")[stageId]?["type"];
             if (group == null || StageEntry(stageId) != null) return;
             if (P["stage_data"][group] == null) P["stage_data"][group] = new JObject { ["stage"] = new JObject() };
-            P["stage_data"][group]["stage"][stageId] = new JObject { ["is_finished"] = false, ["sss_reward"] = false, ["sweep_count"] = 0, ["charge_sweep_count"] = 0, ["star"] = 0 };
+            P["stage_data"][group]["stage"][stageId] = new JObject { ["is_finished"] = false, ["sss_reward"] = false, ["sweep_count"] = 0, ["charge_sweep_count"] = 0, ["evaluate"] = new JArray(0, 0, 0), ["score"] = 0 };
         }
 
         /// <summary>The stage's gold and its drop rows.</summary>
