@@ -115,7 +115,6 @@ namespace AlmeFen
 						return "/../AssetBundle/";	// AssetBundle専用パス
 					case RuntimePlatform.OSXPlayer:
 					case RuntimePlatform.WindowsPlayer:
-					case RuntimePlatform.LinuxPlayer:
 						return "/StreamingAssets/";
 					case RuntimePlatform.IPhonePlayer:
 					case RuntimePlatform.Android:
