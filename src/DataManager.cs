@@ -119,6 +119,11 @@ public class DataManager : MonoBehaviourSingleton<DataManager>
         return data == null ? string.Empty : Localization.GetString((string)data.name);
     }
 
+    public string GetCharacterName(int charId)
+    {
+        return GetCharacterName(charId.ToString());
+    }
+
     public Master_Data.Char_Info_Data GetCharacterInfo(string charId)
     {
         Master_Data masterData = MasterData;
