@@ -102,6 +102,17 @@ public class DataManager : MonoBehaviourSingleton<DataManager>
     }
     #endregion
 
+    #region Unity
+    /// <summary>
+    /// The session state (stage id, last entered stage, arena enemy, shop and banner data) is
+    /// handed across scene loads, so the manager outlives them.
+    /// </summary>
+    protected override void OnAwake()
+    {
+        DontDestroyOnLoad(gameObject);
+    }
+    #endregion
+
     #region Master Data - Character
     public Master_Data.Character_Data GetCharacterData(string charId)
     {
