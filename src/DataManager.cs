@@ -479,7 +479,7 @@ public class DataManager : MonoBehaviourSingleton<DataManager>
 
     /// <summary>
     /// Takes from the cached inventory what the server has already spent. Taking more than is
-    /// owned leaves none; an item with none left is removed from the bag.
+    /// owned leaves none; the entry stays at 0 (screens index it directly, the bag skips it).
     /// </summary>
     public void DeductPlayerItem(string itemId, int count)
     {
@@ -488,15 +488,7 @@ public class DataManager : MonoBehaviourSingleton<DataManager>
         {
             return;
         }
-        int left = items[itemId] - count;
-        if (left > 0)
-        {
-            items[itemId] = left;
-        }
-        else
-        {
-            items.Remove(itemId);
-        }
+        items[itemId] = Mathf.Max(0, items[itemId] - count);
     }
 
     public int GetCharacterFrag(string charId)
