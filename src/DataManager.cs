@@ -1202,8 +1202,8 @@ public class DataManager : MonoBehaviourSingleton<DataManager>
     #region Rule - Treasure Box
     /// <summary>
     /// State of a star box (star_box_data key) or area box (key of an area's area_box): Opened once
-    /// claimed; CanOpen when the area has the stars the star box costs, or when the stages the
-    /// area box asks for (area.conditions[key], else every stage of the area) are cleared.
+    /// claimed; CanOpen when the area has the stars the star box costs, or, for an area box, when
+    /// every stage of its area is cleared.
     /// </summary>
     public ENUM.BoxOpenType GetBoxOpenType(string boxKey)
     {
@@ -1237,10 +1237,11 @@ public class DataManager : MonoBehaviourSingleton<DataManager>
             {
                 continue;
             }
-            IEnumerable<string> needStages = area.conditions != null && area.conditions.ContainsKey(boxKey)
-                ? (IEnumerable<string>)area.conditions[boxKey]
-                : (area.stages != null ? (IEnumerable<string>)area.stages.Keys : new string[0]);
-            foreach (string stageId in needStages)
+            if (area.stages == null)
+            {
+                return ENUM.BoxOpenType.CanOpen;
+            }
+            foreach (string stageId in area.stages.Keys)
             {
                 if (!IsStageFinished(stageId))
                 {
