@@ -18,6 +18,8 @@ namespace StandIn
         static int s_AssemblyCount;
         const int ArrayEntries = 12;
         const int MaxDepth = 8;
+        const int BlankBudget = 4000;      // blank objects one placeholder may get in all (guards against wide nesting)
+        static int s_FillNesting, s_Budget;
 
         internal static void Reset() { s_Cache.Clear(); }
 
@@ -159,6 +161,13 @@ namespace StandIn
         {
             GameObject owner = c.gameObject;
             if (owner.m_FillDepth >= MaxDepth) return;
+            if (s_FillNesting++ == 0) s_Budget = BlankBudget;
+            try { FillFields(c, owner); }
+            finally { s_FillNesting--; }
+        }
+
+        static void FillFields(Component c, GameObject owner)
+        {
             for (Type t = c.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
             {
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
@@ -203,6 +212,7 @@ namespace StandIn
 
         static object Blank(GameObject owner, string name, Type t)
         {
+            if (--s_Budget < 0) return null;
             GameObject child = new GameObject(name, true, false) { isPlaceholder = true, m_FillDepth = owner.m_FillDepth + 1 };
             child.m_ActiveSelf = false;
             child.transform.Attach(owner.transform);
