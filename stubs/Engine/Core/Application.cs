@@ -24,8 +24,6 @@ namespace UnityEngine
         // The game's target platform.
         public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
         public static bool isPlaying { get { return true; } }
-        public static bool isEditor { get { return false; } }
-        public static string version { get { return "1.0"; } }
 
         // GAME_DATA_PATH, read each time (default: <temp>/game-data); the folder is made when missing.
         public static string persistentDataPath
@@ -40,7 +38,6 @@ namespace UnityEngine
         }
         public static string dataPath { get { return Path.Combine(AppContext.BaseDirectory, "Data"); } }
         public static string streamingAssetsPath { get { return Path.Combine(dataPath, "StreamingAssets"); } }
-        public static string temporaryCachePath { get { return Path.GetTempPath(); } }
 
         internal static bool s_QuitRequested;
         public static void Quit()
@@ -81,7 +78,6 @@ namespace UnityEngine
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; private set; }
         public static float realtimeSinceStartup { get { return (float)Real; } }
-        public static float fixedDeltaTime { get; set; } = 0.02f;
 
         internal static void Advance(float dt)
         {
@@ -105,7 +101,6 @@ namespace UnityEngine
     {
         public static int width { get { return 1280; } }
         public static int height { get { return 720; } }
-        public static float dpi { get { return 160f; } }
     }
 
     public enum KeyCode
@@ -149,12 +144,8 @@ namespace UnityEngine
         }
 
         public static bool GetMouseButtonDown(int button) { return button == 0 && s_FrameMouse; }
-        public static bool GetMouseButtonUp(int button) { return button == 0 && s_FrameMouse; }
-        public static bool GetMouseButton(int button) { return button == 0 && s_FrameMouse; }
         public static bool GetKeyDown(KeyCode key) { return s_FrameKeys.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return s_FrameKeys.Contains(key); }
-        public static bool GetKey(KeyCode key) { return s_FrameKeys.Contains(key); }
-        public static int touchCount { get { return 0; } }
     }
 
     public interface ILogger
@@ -171,7 +162,6 @@ namespace UnityEngine
     {
         static readonly Logger s_Logger = new Logger();
         public static ILogger unityLogger { get { return s_Logger; } }
-        public static bool isDebugBuild { get { return true; } }
 
         internal static void Reset() { s_Logger.logEnabled = true; }
 
@@ -186,13 +176,10 @@ namespace UnityEngine
 
         public static void Log(object message) { Write(LogType.Log, message); }
         public static void Log(object message, Object context) { Write(LogType.Log, message); }
-        public static void LogFormat(string format, params object[] args) { Write(LogType.Log, string.Format(format, args)); }
         public static void LogWarning(object message) { Write(LogType.Warning, message); }
         public static void LogWarning(object message, Object context) { Write(LogType.Warning, message); }
-        public static void LogWarningFormat(string format, params object[] args) { Write(LogType.Warning, string.Format(format, args)); }
         public static void LogError(object message) { Write(LogType.Error, message); }
         public static void LogError(object message, Object context) { Write(LogType.Error, message); }
-        public static void LogErrorFormat(string format, params object[] args) { Write(LogType.Error, string.Format(format, args)); }
         public static void LogException(Exception exception) { LogException(exception, null); }
         public static void LogException(Exception exception, Object context)
         {
@@ -203,9 +190,5 @@ namespace UnityEngine
             Application.Log(text, exception.StackTrace ?? "", LogType.Exception);
         }
         public static void LogAssertion(object message) { Write(LogType.Assert, message); }
-        public static void Assert(bool condition) { if (!condition) Write(LogType.Assert, "Assertion failed"); }
-        public static void Assert(bool condition, object message) { if (!condition) Write(LogType.Assert, message); }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-        public static void Break() { }
     }
 }

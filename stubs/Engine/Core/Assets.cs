@@ -1,5 +1,5 @@
 // Stand-in for Unity's asset types and loaders (Unity engine): ScriptableObject, Texture/Texture2D, Sprite, SpriteAtlas,
-// Material, Shader, AudioClip, VideoClip, TextAsset, Resources, AssetBundle. Nothing is on disk: loads give blank placeholders.
+// Material, Shader, AudioClip, VideoClip, Resources, AssetBundle. Nothing is on disk: loads give blank placeholders.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -30,33 +30,17 @@ namespace UnityEngine
         public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
     }
 
-    public class TextAsset : Object
-    {
-        readonly string m_Text;
-        public TextAsset() : this("") { }
-        public TextAsset(string text) { m_Text = text; }
-        public string text { get { return m_Text; } }
-        public byte[] bytes { get { return Encoding.UTF8.GetBytes(m_Text); } }
-    }
-
-    public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
-    public enum TextureWrapMode { Repeat = 0, Clamp = 1 }
-    public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
-
     public class Texture : Object
     {
         internal int m_Width = 2, m_Height = 2;
-        public int width { get { return m_Width; } set { m_Width = value; } }
-        public int height { get { return m_Height; } set { m_Height = value; } }
-        public FilterMode filterMode { get; set; }
-        public TextureWrapMode wrapMode { get; set; }
+        public int width { get { return m_Width; } }
+        public int height { get { return m_Height; } }
     }
 
     public sealed class Texture2D : Texture
     {
         internal Texture2D() { }
         public Texture2D(int width, int height) { m_Width = width; m_Height = height; }
-        public Texture2D(int width, int height, TextureFormat format, bool mipChain) : this(width, height) { }
 
         // Reads the size from a PNG or JPEG header; the pixels themselves are not kept.
         public bool LoadImage(byte[] data)
@@ -95,12 +79,10 @@ namespace UnityEngine
         public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
         public Vector2 pivot { get; private set; }
-        public float pixelsPerUnit { get; private set; } = 100f;
 
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return Create(texture, rect, pivot, 100f); }
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
-            return new Sprite { texture = texture, rect = rect, pivot = pivot, pixelsPerUnit = pixelsPerUnit, name = texture != null ? texture.name : "" };
+            return new Sprite { texture = texture, rect = rect, pivot = pivot, name = texture != null ? texture.name : "" };
         }
     }
 
@@ -121,18 +103,8 @@ namespace UnityEngine
         readonly Dictionary<string, Vector2> m_TextureScales = new Dictionary<string, Vector2>();
         internal Material() { }
         public Material(Shader shader) { this.shader = shader; }
-        public Material(Material source)
-        {
-            shader = source.shader;
-            color = source.color;
-            mainTexture = source.mainTexture;
-            name = source.name;
-        }
         public Shader shader { get; set; }
-        public Color color { get; set; } = Color.white;
-        public Texture mainTexture { get; set; }
         public void SetTextureScale(string name, Vector2 value) { m_TextureScales[name] = value; }
-        public Vector2 GetTextureScale(string name) { Vector2 v; return m_TextureScales.TryGetValue(name, out v) ? v : Vector2.one; }
     }
 
     public enum AudioDataLoadState { Unloaded = 0, Loading = 1, Loaded = 2, Failed = 3 }
@@ -143,7 +115,6 @@ namespace UnityEngine
         public float length { get { return m_Length; } }
         public AudioDataLoadState loadState { get; private set; }
         public bool LoadAudioData() { loadState = AudioDataLoadState.Loaded; return true; }
-        public bool UnloadAudioData() { loadState = AudioDataLoadState.Unloaded; return true; }
     }
 
     public static class Resources
@@ -157,12 +128,6 @@ namespace UnityEngine
             op.Complete();
             return op;
         }
-        public static void UnloadAsset(Object assetToUnload) { }
-    }
-
-    public class AssetBundleCreateRequest : AsyncOperation
-    {
-        public AssetBundle assetBundle { get; internal set; }
     }
 
     // A bundle holds no data: its assets are placeholders by path. mainAsset uses the bundle's own path, which is the
@@ -190,25 +155,11 @@ namespace UnityEngine
             return FromBytes(File.ReadAllBytes(path), path);
         }
         public static AssetBundle LoadFromMemory(byte[] binary) { return FromBytes(binary, null); }
-        public static AssetBundleCreateRequest LoadFromFileAsync(string path)
-        {
-            var r = new AssetBundleCreateRequest { assetBundle = LoadFromFile(path) };
-            r.Complete();
-            return r;
-        }
-        public static AssetBundleCreateRequest LoadFromMemoryAsync(byte[] binary)
-        {
-            var r = new AssetBundleCreateRequest { assetBundle = LoadFromMemory(binary) };
-            r.Complete();
-            return r;
-        }
 
         public Object mainAsset { get { return Placeholders.ForPath(m_AssetPath ?? name, null); } }
         public Object LoadAsset(string name) { return Placeholders.ForPath(name, null); }
         public Object LoadAsset(string name, Type type) { return Placeholders.ForPath(name, type); }
         public T LoadAsset<T>(string name) where T : Object { return (T)Placeholders.ForPath(name, typeof(T)); }
-        public string[] GetAllAssetNames() { return m_AssetPath != null ? new[] { m_AssetPath.ToLowerInvariant() } : new string[0]; }
-        public bool Contains(string name) { return true; }
         public void Unload(bool unloadAllLoadedObjects) { m_Destroyed = true; }
     }
 }
@@ -218,7 +169,6 @@ namespace UnityEngine.U2D
     public class SpriteAtlas : Object
     {
         readonly Dictionary<string, Sprite> m_Sprites = new Dictionary<string, Sprite>();
-        public int spriteCount { get { return m_Sprites.Count; } }
 
         // Every name gives a blank sprite (the same one each time).
         public Sprite GetSprite(string name)

@@ -57,8 +57,6 @@ namespace UnityEngine
             else if (was && !now) Lifecycle.Deactivate(this);
         }
 
-        public bool CompareTag(string tag) { return this.tag == tag; }
-
         // ---------- components ----------
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
         public Component AddComponent(Type componentType)
@@ -118,25 +116,12 @@ namespace UnityEngine
 
         public T GetComponent<T>() { return (T)(object)FindOrAdd(typeof(T)); }
         public Component GetComponent(Type type) { return FindOrAdd(type); }
-        public Component GetComponent(string type)
-        {
-            foreach (Component c in m_Components)
-                if (!c.m_Destroyed && c.GetType().Name == type) return c;
-            return null;
-        }
 
         public T[] GetComponents<T>()
         {
             var list = new List<T>();
             foreach (Component c in m_Components)
                 if (!c.m_Destroyed && c is T t) list.Add(t);
-            return list.ToArray();
-        }
-        public Component[] GetComponents(Type type)
-        {
-            var list = new List<Component>();
-            foreach (Component c in m_Components)
-                if (!c.m_Destroyed && type.IsInstanceOfType(c)) list.Add(c);
             return list.ToArray();
         }
 

@@ -11,8 +11,6 @@ namespace UnityEngine
     {
         internal bool m_Awoken, m_Started, m_OnEnabled;
 
-        public bool useGUILayout { get; set; }
-
         public Coroutine StartCoroutine(IEnumerator routine)
         {
             if (routine == null) throw new NullReferenceException("routine is null");
@@ -48,13 +46,6 @@ namespace UnityEngine
         {
             foreach (var i in Player.s_Invokes) if (i.owner == this && i.method == methodName) i.cancelled = true;
         }
-        public bool IsInvoking(string methodName)
-        {
-            foreach (var i in Player.s_Invokes) if (i.owner == this && i.method == methodName && !i.cancelled) return true;
-            return false;
-        }
-
-        public static void print(object message) { Debug.Log(message); }
     }
 
     // The Unity message pump: finds the message methods by name (any visibility, never Reset) and calls them,

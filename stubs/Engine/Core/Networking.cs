@@ -14,7 +14,6 @@ namespace UnityEngine.Networking
     {
         internal byte[] m_Data;
         public byte[] data { get { return m_Data; } }
-        public string contentType { get; set; }
         public void Dispose() { }
     }
 
@@ -28,7 +27,6 @@ namespace UnityEngine.Networking
         internal byte[] m_Data;
         public byte[] data { get { return m_Data; } }
         public string text { get { return m_Data == null ? "" : Encoding.UTF8.GetString(m_Data); } }
-        public bool isDone { get; internal set; }
         public void Dispose() { }
     }
 
@@ -41,9 +39,6 @@ namespace UnityEngine.Networking
 
     public class UnityWebRequest : IDisposable
     {
-        public const string kHttpVerbGET = "GET";
-        public const string kHttpVerbPOST = "POST";
-
         static readonly HttpClient s_Client = new HttpClient(new SocketsHttpHandler { UseCookies = false, UseProxy = false }) { Timeout = Timeout.InfiniteTimeSpan };
         static readonly List<UnityWebRequest> s_Running = new List<UnityWebRequest>();
         static int s_Generation;
@@ -55,18 +50,10 @@ namespace UnityEngine.Networking
         string m_PendingError;
         long m_PendingCode;
         byte[] m_PendingData;
-        Dictionary<string, string> m_PendingHeaders;
-        Dictionary<string, string> m_ResponseHeaders;
 
-        public UnityWebRequest() { method = kHttpVerbGET; }
-        public UnityWebRequest(string url) { this.url = url; method = kHttpVerbGET; }
         public UnityWebRequest(string url, string method) { this.url = url; this.method = method; }
-        public UnityWebRequest(string url, string method, DownloadHandler downloadHandler, UploadHandler uploadHandler)
-        {
-            this.url = url; this.method = method; this.downloadHandler = downloadHandler; this.uploadHandler = uploadHandler;
-        }
 
-        public static UnityWebRequest Get(string uri) { return new UnityWebRequest(uri, kHttpVerbGET, new DownloadHandlerBuffer(), null); }
+        public static UnityWebRequest Get(string uri) { return new UnityWebRequest(uri, "GET") { downloadHandler = new DownloadHandlerBuffer() }; }
 
         public string url { get; set; }
         public string method { get; set; }
@@ -76,19 +63,8 @@ namespace UnityEngine.Networking
         public string error { get; private set; }
         public long responseCode { get; private set; }
         public bool isDone { get; private set; }
-        public bool isNetworkError { get; private set; }
-        public bool isHttpError { get; private set; }
-        public float downloadProgress { get { return isDone ? 1f : 0f; } }
-        public float uploadProgress { get { return isDone ? 1f : 0f; } }
-        public ulong downloadedBytes { get { return downloadHandler != null && downloadHandler.m_Data != null ? (ulong)downloadHandler.m_Data.Length : 0; } }
 
         public void SetRequestHeader(string name, string value) { m_Headers[name] = value; }
-        public string GetResponseHeader(string name)
-        {
-            string v = null;
-            if (m_ResponseHeaders != null) m_ResponseHeaders.TryGetValue(name.ToLowerInvariant(), out v);
-            return v;
-        }
 
         public AsyncOperation Send() { return SendWebRequest(); }
         public UnityWebRequestAsyncOperation SendWebRequest()
@@ -99,15 +75,14 @@ namespace UnityEngine.Networking
             lock (s_Running) s_Running.Add(this);
             string target = Rewrite(url);
             byte[] body = uploadHandler != null ? uploadHandler.m_Data : null;
-            string contentType = uploadHandler != null ? uploadHandler.contentType : null;
             var headers = new Dictionary<string, string>(m_Headers);
-            string verb = method ?? kHttpVerbGET;
+            string verb = method ?? "GET";
             int seconds = timeout;
-            Task.Run(() => Fetch(target, verb, body, contentType, headers, seconds));
+            Task.Run(() => Fetch(target, verb, body, headers, seconds));
             return m_Op;
         }
 
-        async Task Fetch(string target, string verb, byte[] body, string contentType, Dictionary<string, string> headers, int seconds)
+        async Task Fetch(string target, string verb, byte[] body, Dictionary<string, string> headers, int seconds)
         {
             try
             {
@@ -124,7 +99,7 @@ namespace UnityEngine.Networking
                     if (body != null)
                     {
                         req.Content = new ByteArrayContent(body);
-                        req.Content.Headers.TryAddWithoutValidation("Content-Type", contentType ?? "application/octet-stream");
+                        req.Content.Headers.TryAddWithoutValidation("Content-Type", "application/octet-stream");
                     }
                     foreach (var h in headers)
                         if (!req.Headers.TryAddWithoutValidation(h.Key, h.Value) && req.Content != null)
@@ -133,10 +108,6 @@ namespace UnityEngine.Networking
                     {
                         m_PendingData = await resp.Content.ReadAsByteArrayAsync(cts.Token);
                         m_PendingCode = (long)resp.StatusCode;
-                        var rh = new Dictionary<string, string>();
-                        foreach (var h in resp.Headers) rh[h.Key.ToLowerInvariant()] = string.Join(",", h.Value);
-                        foreach (var h in resp.Content.Headers) rh[h.Key.ToLowerInvariant()] = string.Join(",", h.Value);
-                        m_PendingHeaders = rh;
                         if (m_PendingCode >= 400) m_PendingError = "HTTP/1.1 " + m_PendingCode + " " + resp.ReasonPhrase;
                     }
                 }
@@ -164,14 +135,7 @@ namespace UnityEngine.Networking
         {
             responseCode = m_PendingCode;
             error = m_PendingError;
-            m_ResponseHeaders = m_PendingHeaders;
-            isNetworkError = error != null && responseCode == 0;
-            isHttpError = responseCode >= 400;
-            if (downloadHandler != null)
-            {
-                downloadHandler.m_Data = m_PendingData;
-                downloadHandler.isDone = true;
-            }
+            if (downloadHandler != null) downloadHandler.m_Data = m_PendingData;
             isDone = true;
             m_Op.Complete();
         }
@@ -182,7 +146,6 @@ namespace UnityEngine.Networking
             lock (s_Running) s_Running.Clear();
         }
 
-        public void Abort() { }
         public void Dispose() { }
 
         // GAME_HOSTS: "host=127.0.0.1:5080,other=127.0.0.1:5081". A mapped host becomes http://that/ with path and query kept.
@@ -214,15 +177,15 @@ namespace UnityEngine
         AssetBundle m_Bundle;
         Texture2D m_Texture;
 
-        public WWW(string url) : this(url, null) { }
-        public WWW(string url, byte[] postData)
+        readonly string m_Url;
+
+        public WWW(string url)
         {
-            this.url = url;
-            m_Request = new UnityWebRequest(url, postData == null ? "GET" : "POST", new DownloadHandlerBuffer(), postData == null ? null : new UploadHandlerRaw(postData));
+            m_Url = url;
+            m_Request = UnityWebRequest.Get(url);
             m_Request.SendWebRequest();
         }
 
-        public string url { get; private set; }
         public bool isDone { get { return m_Request.isDone; } }
         public float progress { get { return m_Request.isDone ? 1f : 0f; } }
         public string error { get { return m_Request.error; } }
@@ -236,7 +199,7 @@ namespace UnityEngine
             {
                 if (m_Texture == null)
                 {
-                    m_Texture = new Texture2D(2, 2) { name = System.IO.Path.GetFileNameWithoutExtension(PathOf(url)) };
+                    m_Texture = new Texture2D(2, 2) { name = System.IO.Path.GetFileNameWithoutExtension(PathOf(m_Url)) };
                     m_Texture.LoadImage(bytes);
                 }
                 return m_Texture;
@@ -247,7 +210,7 @@ namespace UnityEngine
         {
             get
             {
-                if (m_Bundle == null && isDone && error == null) m_Bundle = AssetBundle.FromBytes(bytes, PathOf(url));
+                if (m_Bundle == null && isDone && error == null) m_Bundle = AssetBundle.FromBytes(bytes, PathOf(m_Url));
                 return m_Bundle;
             }
         }

@@ -41,13 +41,6 @@ namespace UnityEngine
         public static Object Instantiate(Object original) { return Clone(original, null); }
         public static Object Instantiate(Object original, Transform parent) { return Clone(original, parent); }
         public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) { return Clone(original, parent); }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            Object o = Clone(original, null);
-            Transform t = TransformOf(o);
-            if (t != null) { t.position = position; t.rotation = rotation; }
-            return o;
-        }
         public static T Instantiate<T>(T original) where T : Object { return (T)Clone(original, null); }
         public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Clone(original, parent); }
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)Clone(original, parent); }
@@ -153,14 +146,11 @@ namespace UnityEngine
         }
 
         // ---------- Destroy ----------
-        public static void Destroy(Object obj) { Destroy(obj, 0f); }
-        public static void Destroy(Object obj, float t)
+        public static void Destroy(Object obj)
         {
-            if (IsNull(obj)) return;
-            Player.s_DestroyQueue.Add(new KeyValuePair<Object, float>(obj, Time.time + t));
+            if (!IsNull(obj)) Player.s_DestroyQueue.Add(obj);
         }
         public static void DestroyImmediate(Object obj) { Lifecycle.DestroyNow(obj); }
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { Lifecycle.DestroyNow(obj); }
 
         public static void DontDestroyOnLoad(Object target)
         {
@@ -168,27 +158,5 @@ namespace UnityEngine
             if (t == null) return;
             t.root.gameObject.m_DontDestroy = true;
         }
-
-        // ---------- Find ----------
-        public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
-        public static Object FindObjectOfType(Type type)
-        {
-            foreach (GameObject g in Player.Roots)
-            {
-                Component c = g.FindInChildren(type, false);
-                if (c != null) return c;
-            }
-            return null;
-        }
-        public static T[] FindObjectsOfType<T>() where T : Object
-        {
-            var result = new List<T>();
-            foreach (GameObject g in Player.Roots)
-                foreach (Component c in g.GetComponentsInChildren(typeof(T), false))
-                    result.Add((T)(Object)c);
-            return result.ToArray();
-        }
     }
-
-    public enum HideFlags { None = 0, DontSave = 52, HideAndDontSave = 61 }
 }

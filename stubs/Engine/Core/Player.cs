@@ -14,7 +14,7 @@ namespace StandIn
         internal static readonly List<MonoBehaviour> s_Behaviours = new List<MonoBehaviour>();
         internal static readonly List<Coroutine> s_Coroutines = new List<Coroutine>();
         internal static readonly List<PendingInvoke> s_Invokes = new List<PendingInvoke>();
-        internal static readonly List<KeyValuePair<UnityEngine.Object, float>> s_DestroyQueue = new List<KeyValuePair<UnityEngine.Object, float>>();
+        internal static readonly List<UnityEngine.Object> s_DestroyQueue = new List<UnityEngine.Object>();
         internal static readonly Dictionary<string, Action> s_Scenes = new Dictionary<string, Action>();
         static double s_LastStep = -1;
 
@@ -55,7 +55,7 @@ namespace StandIn
 
         public static void LoadFirstScene(Action createStartObjects)
         {
-            SceneManager.s_Active = new Scene("", 0);
+            SceneManager.s_Active = new Scene("");
             if (createStartObjects != null)
             {
                 try { createStartObjects(); }
@@ -125,14 +125,8 @@ namespace StandIn
 
         static void EndOfFrameDestroy()
         {
-            if (s_DestroyQueue.Count == 0) return;
-            var due = new List<UnityEngine.Object>();
-            s_DestroyQueue.RemoveAll(p =>
-            {
-                if (p.Value > Time.time) return false;
-                due.Add(p.Key);
-                return true;
-            });
+            UnityEngine.Object[] due = s_DestroyQueue.ToArray();
+            s_DestroyQueue.Clear();
             foreach (UnityEngine.Object o in due) Lifecycle.DestroyNow(o);
         }
 

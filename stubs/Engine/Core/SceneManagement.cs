@@ -7,25 +7,17 @@ using UnityEngine.Events;
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single = 0, Additive = 1 }
-
     public struct Scene
     {
         readonly string m_Name;
-        readonly int m_BuildIndex;
-        internal Scene(string name, int buildIndex) { m_Name = name; m_BuildIndex = buildIndex; }
+        internal Scene(string name) { m_Name = name; }
         public string name { get { return m_Name; } }
-        public int buildIndex { get { return m_BuildIndex; } }
-        public bool isLoaded { get { return m_Name != null; } }
-        public bool IsValid() { return m_Name != null; }
     }
 
     public static class SceneManager
     {
-        internal static Scene s_Active = new Scene("", 0);
+        internal static Scene s_Active = new Scene("");
         static readonly List<Pending> s_Pending = new List<Pending>();
-        static int s_NextIndex = 1;
-        static readonly Dictionary<string, int> s_Indexes = new Dictionary<string, int>();
 
         sealed class Pending
         {
@@ -35,16 +27,12 @@ namespace UnityEngine.SceneManagement
         }
 
         public static event UnityAction<Scene, Scene> activeSceneChanged;
-        public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
 
         public static Scene GetActiveScene() { return s_Active; }
-        public static int sceneCount { get { return 1; } }
 
         // Both complete on a later frame, as in Unity.
         public static void LoadScene(string sceneName) { Queue(sceneName, null, 0); }
-        public static void LoadScene(string sceneName, LoadSceneMode mode) { Queue(sceneName, null, 0); }
-        public static AsyncOperation LoadSceneAsync(string sceneName) { return LoadSceneAsync(sceneName, LoadSceneMode.Single); }
-        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
+        public static AsyncOperation LoadSceneAsync(string sceneName)
         {
             var op = new AsyncOperation();
             Queue(sceneName, op, 1);
@@ -77,29 +65,22 @@ namespace UnityEngine.SceneManagement
             foreach (GameObject g in Player.s_Roots.ToArray())
                 if (!g.m_DontDestroy) Lifecycle.DestroyNow(g);
             Scene old = s_Active;
-            int index;
-            if (!s_Indexes.TryGetValue(name, out index)) s_Indexes[name] = index = s_NextIndex++;
-            s_Active = new Scene(name, index);
+            s_Active = new Scene(name);
             Action start;
             if (Player.s_Scenes.TryGetValue(name, out start) && start != null)
             {
                 try { start(); }
                 catch (Exception e) { Player.Report(e); }
             }
-            try
-            {
-                sceneLoaded?.Invoke(s_Active, LoadSceneMode.Single);
-                activeSceneChanged?.Invoke(old, s_Active);
-            }
+            try { activeSceneChanged?.Invoke(old, s_Active); }
             catch (Exception e) { Player.Report(e); }
         }
 
         internal static void Reset()
         {
-            s_Active = new Scene("", 0);
+            s_Active = new Scene("");
             s_Pending.Clear();
             activeSceneChanged = null;
-            sceneLoaded = null;
         }
     }
 }
