@@ -88,7 +88,7 @@ namespace UnityEngine
             rt.m_Parent = old.m_Parent;
             rt.m_Children.AddRange(old.m_Children);
             foreach (Transform c in rt.m_Children) c.m_Parent = rt;
-            if (old.m_Parent != null) old.m_Parent.m_Children[old.m_Parent.m_Children.IndexOf(old)] = rt;
+            if (old.m_Parent != null) old.m_Parent.m_Children[Player.IndexOf(old.m_Parent.m_Children, old)] = rt;
             m_Components[0] = rt;
             old.m_Destroyed = true;
         }

@@ -168,8 +168,8 @@ namespace UnityEngine
             else if (obj is Component c)
             {
                 if (c is MonoBehaviour mb) DestroyBehaviour(mb, c.gameObject.activeInHierarchy);
+                c.gameObject.m_Components.RemoveAll(x => ReferenceEquals(x, c));
                 c.m_Destroyed = true;
-                c.gameObject.m_Components.Remove(c);
             }
             else obj.m_Destroyed = true;
         }
@@ -190,7 +190,7 @@ namespace UnityEngine
         {
             if (go.activeInHierarchy) Deactivate(go);
             Transform t = go.transform;
-            if (t.m_Parent != null) t.m_Parent.m_Children.Remove(t);
+            if (t.m_Parent != null) t.m_Parent.m_Children.RemoveAt(Player.IndexOf(t.m_Parent.m_Children, t));
             else Player.RemoveRoot(go);
             MarkDestroyed(go);
         }

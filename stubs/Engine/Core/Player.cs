@@ -42,8 +42,15 @@ namespace StandIn
             }
         }
 
-        internal static void AddRoot(GameObject g) { if (!s_Roots.Contains(g)) s_Roots.Add(g); }
-        internal static void RemoveRoot(GameObject g) { s_Roots.Remove(g); }
+        internal static void AddRoot(GameObject g) { if (IndexOf(s_Roots, g) < 0) s_Roots.Add(g); }
+        internal static void RemoveRoot(GameObject g) { int i = IndexOf(s_Roots, g); if (i >= 0) s_Roots.RemoveAt(i); }
+
+        // By reference: Unity's Equals makes every destroyed object equal to null and to each other.
+        internal static int IndexOf<T>(List<T> list, T item) where T : class
+        {
+            for (int i = 0; i < list.Count; i++) if (ReferenceEquals(list[i], item)) return i;
+            return -1;
+        }
 
         internal static void Report(Exception e)
         {

@@ -90,7 +90,7 @@ namespace UnityEngine
 
         internal void Detach()
         {
-            if (m_Parent != null) m_Parent.m_Children.Remove(this);
+            if (m_Parent != null) m_Parent.m_Children.RemoveAt(Player.IndexOf(m_Parent.m_Children, this));
             else Player.RemoveRoot(gameObject);
             m_Parent = null;
         }
@@ -103,12 +103,12 @@ namespace UnityEngine
             else if (!gameObject.m_IsAsset) Player.AddRoot(gameObject);
         }
 
-        public int GetSiblingIndex() { return m_Parent != null ? m_Parent.m_Children.IndexOf(this) : Player.s_Roots.IndexOf(gameObject); }
+        public int GetSiblingIndex() { return m_Parent != null ? Player.IndexOf(m_Parent.m_Children, this) : Player.IndexOf(Player.s_Roots, gameObject); }
         public void SetSiblingIndex(int index)
         {
             if (m_Parent == null) return;
             List<Transform> list = m_Parent.m_Children;
-            list.Remove(this);
+            list.RemoveAt(Player.IndexOf(list, this));
             if (index < 0) index = 0;
             if (index > list.Count) index = list.Count;
             list.Insert(index, this);
