@@ -146,7 +146,7 @@ namespace UnityEngine
         public Component GetComponentInChildren(Type type, bool includeInactive)
         {
             Component c = FindInChildren(type, includeInactive);
-            if (c == null && isPlaceholder && CanAdd(type)) c = AddComponent(type);
+            if (c == null && isPlaceholder && CanAdd(type)) c = FindInChildren(type, true) ?? AddComponent(type);
             return c;
         }
 
@@ -210,6 +210,7 @@ namespace UnityEngine
         {
             path = path.TrimStart('/');
             int slash = path.IndexOf('/');
+            if (slash < 0) return root.name == path ? root : null;
             if (root.name != path.Substring(0, slash)) return null;
             Transform t = root.transform.FindExisting(path.Substring(slash + 1));
             return t != null && t.gameObject.activeInHierarchy ? t.gameObject : null;

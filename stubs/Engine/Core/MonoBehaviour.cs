@@ -189,8 +189,13 @@ namespace UnityEngine
         static void DestroyGameObject(GameObject go)
         {
             if (go.activeInHierarchy) Deactivate(go);
+            if (go.m_Destroyed) return;   // an OnDisable destroyed it already
             Transform t = go.transform;
-            if (t.m_Parent != null) t.m_Parent.m_Children.RemoveAt(Player.IndexOf(t.m_Parent.m_Children, t));
+            if (t.m_Parent != null)
+            {
+                int i = Player.IndexOf(t.m_Parent.m_Children, t);
+                if (i >= 0) t.m_Parent.m_Children.RemoveAt(i);
+            }
             else Player.RemoveRoot(go);
             MarkDestroyed(go);
         }

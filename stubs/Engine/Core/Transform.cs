@@ -90,7 +90,11 @@ namespace UnityEngine
 
         internal void Detach()
         {
-            if (m_Parent != null) m_Parent.m_Children.RemoveAt(Player.IndexOf(m_Parent.m_Children, this));
+            if (m_Parent != null)
+            {
+                int i = Player.IndexOf(m_Parent.m_Children, this);
+                if (i >= 0) m_Parent.m_Children.RemoveAt(i);
+            }
             else Player.RemoveRoot(gameObject);
             m_Parent = null;
         }
