@@ -197,8 +197,25 @@ namespace StandIn
                         if (Cycles(owner, ft)) continue;
                         f.SetValue(c, Blank(owner, f.Name, ft));
                     }
+                    else if (value == null) f.SetValue(c, Default(ft, 0));
                 }
             }
+        }
+
+        // What Unity's serializer leaves in a serialized field of a loaded prefab: "" for strings, empty arrays and
+        // lists, new instances of [Serializable] classes (their own fields likewise). Object references stay null.
+        static object Default(Type ft, int depth)
+        {
+            if (ft == typeof(string)) return "";
+            if (ft.IsArray) return Array.CreateInstance(ft.GetElementType(), 0);
+            if (ft.IsValueType || typeof(UnityEngine.Object).IsAssignableFrom(ft) || depth > 3) return null;
+            object o;
+            try { o = Activator.CreateInstance(ft, true); }
+            catch (Exception) { return null; }
+            for (Type t = ft; t != null && t != typeof(object); t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (IsSerialized(f) && f.GetValue(o) == null) f.SetValue(o, Default(f.FieldType, depth + 1));
+            return o;
         }
 
         // A game component type already held by the object or one of its parents would fill forever.
