@@ -57,8 +57,6 @@ namespace UnityEngine
             else if (was && !now) Lifecycle.Deactivate(this);
         }
 
-        public bool CompareTag(string tag) { return this.tag == tag; }
-
         // ---------- components ----------
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
         public Component AddComponent(Type componentType)
@@ -90,7 +88,7 @@ namespace UnityEngine
             rt.m_Parent = old.m_Parent;
             rt.m_Children.AddRange(old.m_Children);
             foreach (Transform c in rt.m_Children) c.m_Parent = rt;
-            if (old.m_Parent != null) old.m_Parent.m_Children[old.m_Parent.m_Children.IndexOf(old)] = rt;
+            if (old.m_Parent != null) old.m_Parent.m_Children[Player.IndexOf(old.m_Parent.m_Children, old)] = rt;
             m_Components[0] = rt;
             old.m_Destroyed = true;
         }
@@ -118,25 +116,12 @@ namespace UnityEngine
 
         public T GetComponent<T>() { return (T)(object)FindOrAdd(typeof(T)); }
         public Component GetComponent(Type type) { return FindOrAdd(type); }
-        public Component GetComponent(string type)
-        {
-            foreach (Component c in m_Components)
-                if (!c.m_Destroyed && c.GetType().Name == type) return c;
-            return null;
-        }
 
         public T[] GetComponents<T>()
         {
             var list = new List<T>();
             foreach (Component c in m_Components)
                 if (!c.m_Destroyed && c is T t) list.Add(t);
-            return list.ToArray();
-        }
-        public Component[] GetComponents(Type type)
-        {
-            var list = new List<Component>();
-            foreach (Component c in m_Components)
-                if (!c.m_Destroyed && type.IsInstanceOfType(c)) list.Add(c);
             return list.ToArray();
         }
 
@@ -161,7 +146,7 @@ namespace UnityEngine
         public Component GetComponentInChildren(Type type, bool includeInactive)
         {
             Component c = FindInChildren(type, includeInactive);
-            if (c == null && isPlaceholder && CanAdd(type)) c = AddComponent(type);
+            if (c == null && isPlaceholder && CanAdd(type)) c = FindInChildren(type, true) ?? AddComponent(type);
             return c;
         }
 
@@ -225,6 +210,7 @@ namespace UnityEngine
         {
             path = path.TrimStart('/');
             int slash = path.IndexOf('/');
+            if (slash < 0) return root.name == path ? root : null;
             if (root.name != path.Substring(0, slash)) return null;
             Transform t = root.transform.FindExisting(path.Substring(slash + 1));
             return t != null && t.gameObject.activeInHierarchy ? t.gameObject : null;

@@ -18,6 +18,8 @@ namespace StandIn
         static int s_AssemblyCount;
         const int ArrayEntries = 12;
         const int MaxDepth = 8;
+        const int BlankBudget = 4000;      // blank objects one placeholder may get in all (guards against wide nesting)
+        static int s_FillNesting, s_Budget;
 
         internal static void Reset() { s_Cache.Clear(); }
 
@@ -159,6 +161,13 @@ namespace StandIn
         {
             GameObject owner = c.gameObject;
             if (owner.m_FillDepth >= MaxDepth) return;
+            if (s_FillNesting++ == 0) s_Budget = BlankBudget;
+            try { FillFields(c, owner); }
+            finally { s_FillNesting--; }
+        }
+
+        static void FillFields(Component c, GameObject owner)
+        {
             for (Type t = c.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
             {
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
@@ -188,8 +197,25 @@ namespace StandIn
                         if (Cycles(owner, ft)) continue;
                         f.SetValue(c, Blank(owner, f.Name, ft));
                     }
+                    else if (value == null) f.SetValue(c, Default(ft, 0));
                 }
             }
+        }
+
+        // What Unity's serializer leaves in a serialized field of a loaded prefab: "" for strings, empty arrays and
+        // lists, new instances of [Serializable] classes (their own fields likewise). Object references stay null.
+        static object Default(Type ft, int depth)
+        {
+            if (ft == typeof(string)) return "";
+            if (ft.IsArray) return Array.CreateInstance(ft.GetElementType(), 0);
+            if (ft.IsValueType || typeof(UnityEngine.Object).IsAssignableFrom(ft) || depth > 3) return null;
+            object o;
+            try { o = Activator.CreateInstance(ft, true); }
+            catch (Exception) { return null; }
+            for (Type t = ft; t != null && t != typeof(object); t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (IsSerialized(f) && f.GetValue(o) == null) f.SetValue(o, Default(f.FieldType, depth + 1));
+            return o;
         }
 
         // A game component type already held by the object or one of its parents would fill forever.
@@ -203,6 +229,7 @@ namespace StandIn
 
         static object Blank(GameObject owner, string name, Type t)
         {
+            if (--s_Budget < 0) return null;
             GameObject child = new GameObject(name, true, false) { isPlaceholder = true, m_FillDepth = owner.m_FillDepth + 1 };
             child.m_ActiveSelf = false;
             child.transform.Attach(owner.transform);
