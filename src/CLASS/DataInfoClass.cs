@@ -361,6 +361,8 @@ namespace CLASS
             count = m_count;
             lv = m_lv;
         }
+        public ItemInfo(string m_id, ENUM.ItemOneSlotType m_type, int m_count) : this(m_id, m_type, m_count, 0)
+        { }
         public string id;
         public ENUM.ItemOneSlotType type;
         public int count;
