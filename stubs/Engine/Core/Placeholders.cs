@@ -18,6 +18,8 @@ namespace StandIn
         static int s_AssemblyCount;
         const int ArrayEntries = 12;
         const int MaxDepth = 8;
+        const int BlankBudget = 4000;      // blank objects one placeholder may get in all (guards against wide nesting)
+        static int s_FillNesting, s_Budget;
 
         internal static void Reset() { s_Cache.Clear(); }
 
@@ -70,6 +72,8 @@ namespace StandIn
                 return g.GetComponent(type);
             }
             if (type.IsAbstract) return null;
+            if (type == typeof(Sprite))
+                return Sprite.Create(new Texture2D(2, 2) { name = name }, new Rect(0, 0, 2, 2), new Vector2(0.5f, 0.5f));
             UnityEngine.Object o;
             if (typeof(ScriptableObject).IsAssignableFrom(type)) o = ScriptableObject.CreateInstance(type);
             else
@@ -81,7 +85,7 @@ namespace StandIn
             return o;
         }
 
-        // The game's MonoBehaviour of that name, in any loaded assembly (the game's first).
+        // The game's MonoBehaviour of that name, in any loaded assembly that builds on the engine (the game's first).
         internal static Type FindGameType(string name)
         {
             Assembly[] all = AppDomain.CurrentDomain.GetAssemblies();
@@ -89,22 +93,26 @@ namespace StandIn
             {
                 s_AssemblyCount = all.Length;
                 s_GameTypes.Clear();
-            }
-            Type found;
-            if (s_GameTypes.TryGetValue(name, out found)) return found;
-            foreach (Assembly a in all)
-            {
-                if (a.IsDynamic) continue;
-                Type[] types;
-                try { types = a.GetTypes(); }
-                catch (ReflectionTypeLoadException e) { types = e.Types; }
-                foreach (Type t in types)
+                string engine = typeof(MonoBehaviour).Assembly.GetName().Name;
+                foreach (Assembly a in all)
                 {
-                    if (t == null || t.Name != name || t.IsAbstract || t.ContainsGenericParameters || !typeof(MonoBehaviour).IsAssignableFrom(t)) continue;
-                    if (found == null || a.GetName().Name == "Game") found = t;
+                    if (a.IsDynamic || a == typeof(MonoBehaviour).Assembly) continue;
+                    bool usesEngine = false;
+                    foreach (AssemblyName r in a.GetReferencedAssemblies()) if (r.Name == engine) { usesEngine = true; break; }
+                    if (!usesEngine) continue;
+                    Type[] types;
+                    try { types = a.GetTypes(); }
+                    catch (ReflectionTypeLoadException e) { types = e.Types; }
+                    bool game = a.GetName().Name == "Game";
+                    foreach (Type t in types)
+                    {
+                        if (t == null || t.IsAbstract || t.ContainsGenericParameters || !typeof(MonoBehaviour).IsAssignableFrom(t)) continue;
+                        if (game || !s_GameTypes.ContainsKey(t.Name)) s_GameTypes[t.Name] = t;
+                    }
                 }
             }
-            s_GameTypes[name] = found;
+            Type found;
+            s_GameTypes.TryGetValue(name, out found);
             return found;
         }
 
@@ -116,10 +124,25 @@ namespace StandIn
             return g;
         }
 
+        // Unity's rule: public or [SerializeField], not [NonSerialized], of a type Unity serializes.
         internal static bool IsSerialized(FieldInfo f)
         {
             if (f.IsStatic || f.IsInitOnly || f.IsLiteral || f.IsDefined(typeof(NonSerializedAttribute), false)) return false;
-            return f.IsPublic || f.IsDefined(typeof(SerializeField), false);
+            return (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && SerializableType(f.FieldType, 0);
+        }
+
+        static bool SerializableType(Type t, int depth)
+        {
+            if (t.IsPrimitive || t.IsEnum || t == typeof(string) || t == typeof(decimal)) return true;
+            if (typeof(UnityEngine.Object).IsAssignableFrom(t) || typeof(UnityEngine.Events.UnityEventBase).IsAssignableFrom(t)) return true;
+            if (depth > 0) { if (t.IsArray || t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return false; }
+            if (t.IsArray) return t.GetArrayRank() == 1 && SerializableType(t.GetElementType(), depth + 1);
+            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return SerializableType(t.GetGenericArguments()[0], depth + 1);
+            if (typeof(Delegate).IsAssignableFrom(t) || t.IsInterface || t.IsAbstract || t == typeof(object)) return false;
+            if (t.IsValueType && t.Namespace == "UnityEngine") return true;
+#pragma warning disable SYSLIB0050
+            return !t.IsGenericType && (t.Attributes & TypeAttributes.Serializable) != 0;
+#pragma warning restore SYSLIB0050
         }
 
         static bool Fillable(Type t)
@@ -138,6 +161,13 @@ namespace StandIn
         {
             GameObject owner = c.gameObject;
             if (owner.m_FillDepth >= MaxDepth) return;
+            if (s_FillNesting++ == 0) s_Budget = BlankBudget;
+            try { FillFields(c, owner); }
+            finally { s_FillNesting--; }
+        }
+
+        static void FillFields(Component c, GameObject owner)
+        {
             for (Type t = c.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
             {
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
@@ -182,6 +212,7 @@ namespace StandIn
 
         static object Blank(GameObject owner, string name, Type t)
         {
+            if (--s_Budget < 0) return null;
             GameObject child = new GameObject(name, true, false) { isPlaceholder = true, m_FillDepth = owner.m_FillDepth + 1 };
             child.m_ActiveSelf = false;
             child.transform.Attach(owner.transform);
