@@ -77,14 +77,14 @@ public class GamePanel : MonoBehaviour
     }
 
     /// <summary>
-    /// Called when the panel is on top again (the last popup over it closed, or its group is shown again).
+    /// Called when the panel is on top again: the last popup over it closed.
     /// </summary>
     public virtual void OnFocus()
     {
     }
 
     /// <summary>
-    /// Called after its group became the current screen.
+    /// Called when its group became the current screen while this (shared) panel stayed shown.
     /// </summary>
     public virtual void OnUpdated()
     {

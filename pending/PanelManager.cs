@@ -17,7 +17,8 @@ public class PanelManager : MonoBehaviourSingleton<PanelManager>
 
     /// <summary>
     /// Prefab of each part of a screen group: { Main, Top, Bottom } (null: the group has no such part).
-    /// A prefab is named after the panel class on it.
+    /// A prefab is named after the panel class on it. Groups naming the same prefab share one instance
+    /// (the Member_Top bar is one panel for every sub screen, reached as the Equip group's Top).
     /// </summary>
     static readonly Dictionary<GamePanelType, string[]> PANEL_PATHS = new Dictionary<GamePanelType, string[]>
     {
@@ -126,11 +127,17 @@ public class PanelManager : MonoBehaviourSingleton<PanelManager>
     };
 
     static readonly PanelType[] PARTS = new PanelType[] { PanelType.Main, PanelType.Top, PanelType.Bottom };
+
+    /// <summary>
+    /// Order the parts of a group come in: the bars first, so the main panel can set up the shared bars.
+    /// </summary>
+    static readonly PanelType[] IN_ORDER = new PanelType[] { PanelType.Top, PanelType.Bottom, PanelType.Main };
     #endregion
 
     Transform m_PanelRoot;
     Transform m_PopPanelRoot;
     Dictionary<GamePanelType, CLASS.GamePanelInfo> m_Panels = new Dictionary<GamePanelType, CLASS.GamePanelInfo>();
+    Dictionary<string, GamePanel> m_PanelByPath = new Dictionary<string, GamePanel>();
     Dictionary<PopPanelType, GamePanel> m_PopPanels = new Dictionary<PopPanelType, GamePanel>();
     List<PopPanelType> m_OpenPopPanels = new List<PopPanelType>();
     List<GamePanelType> m_PastPanels = new List<GamePanelType>();
@@ -204,6 +211,10 @@ public class PanelManager : MonoBehaviourSingleton<PanelManager>
             ShowGroup(next);
     }
 
+    /// <summary>
+    /// Panels of the old group that the new one does not use go out; panels of the new group come in,
+    /// except shared ones already in, which only get OnUpdated.
+    /// </summary>
     void ShowGroup(CLASS.GamePanelInfo next)
     {
         // Coming to a group that is in the history drops that entry and everything after it.
@@ -213,23 +224,28 @@ public class PanelManager : MonoBehaviourSingleton<PanelManager>
 
         CLASS.GamePanelInfo previous = m_CurrentPanel;
         m_CurrentPanel = next;
+        List<GamePanel> kept = new List<GamePanel>();
         if (previous != null && previous != next)
         {
             foreach (GamePanel panel in new List<GamePanel>(previous.panels.Values))
             {
-                if (panel != null && panel.IsIn)
+                if (panel == null || !panel.IsIn)
+                    continue;
+                if (next.panels.ContainsValue(panel))
+                    kept.Add(panel);
+                else
                     panel.Out();
             }
         }
-        foreach (PanelType part in PARTS)
+        foreach (PanelType part in IN_ORDER)
         {
             GamePanel panel;
-            if (next.panels.TryGetValue(part, out panel) && panel != null)
-            {
-                panel.In();
+            if (!next.panels.TryGetValue(part, out panel) || panel == null)
+                continue;
+            if (kept.Contains(panel))
                 panel.OnUpdated();
-                panel.OnFocus();
-            }
+            else
+                panel.In();
         }
     }
 
@@ -281,9 +297,25 @@ public class PanelManager : MonoBehaviourSingleton<PanelManager>
             m_CurrentPanel = null;
         foreach (GamePanel panel in info.panels.Values)
         {
-            if (panel != null)
-                Destroy(panel.gameObject);
+            if (panel == null || IsUsed(panel))
+                continue;
+            foreach (string path in new List<string>(m_PanelByPath.Keys))
+            {
+                if (m_PanelByPath[path] == panel)
+                    m_PanelByPath.Remove(path);
+            }
+            Destroy(panel.gameObject);
         }
+    }
+
+    bool IsUsed(GamePanel panel)
+    {
+        foreach (CLASS.GamePanelInfo info in m_Panels.Values)
+        {
+            if (info.panels.ContainsValue(panel))
+                return true;
+        }
+        return false;
     }
 
     public void AddPastPanel(GamePanelType type)
@@ -335,10 +367,15 @@ public class PanelManager : MonoBehaviourSingleton<PanelManager>
         {
             if (paths[i] == null)
                 continue;
-            GamePanel panel = Create(paths[i], m_PanelRoot);
-            if (panel == null)
-                continue;
-            panel.type = PARTS[i];
+            GamePanel panel;
+            if (!m_PanelByPath.TryGetValue(paths[i], out panel) || panel == null)
+            {
+                panel = Create(paths[i], m_PanelRoot);
+                if (panel == null)
+                    continue;
+                panel.type = PARTS[i];
+                m_PanelByPath[paths[i]] = panel;
+            }
             panels.Add(panel);
         }
         info = new CLASS.GamePanelInfo(type, panels.ToArray());
@@ -474,13 +511,10 @@ public class PanelManager : MonoBehaviourSingleton<PanelManager>
     /// </summary>
     public void Clear()
     {
-        foreach (CLASS.GamePanelInfo info in m_Panels.Values)
+        foreach (GamePanel panel in m_PanelByPath.Values)
         {
-            foreach (GamePanel panel in info.panels.Values)
-            {
-                if (panel != null)
-                    Destroy(panel.gameObject);
-            }
+            if (panel != null)
+                Destroy(panel.gameObject);
         }
         foreach (GamePanel panel in m_PopPanels.Values)
         {
@@ -488,6 +522,7 @@ public class PanelManager : MonoBehaviourSingleton<PanelManager>
                 Destroy(panel.gameObject);
         }
         m_Panels.Clear();
+        m_PanelByPath.Clear();
         m_PopPanels.Clear();
         m_OpenPopPanels.Clear();
         m_PastPanels.Clear();
