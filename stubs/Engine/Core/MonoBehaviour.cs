@@ -11,8 +11,6 @@ namespace UnityEngine
     {
         internal bool m_Awoken, m_Started, m_OnEnabled;
 
-        public bool useGUILayout { get; set; }
-
         public Coroutine StartCoroutine(IEnumerator routine)
         {
             if (routine == null) throw new NullReferenceException("routine is null");
@@ -48,13 +46,6 @@ namespace UnityEngine
         {
             foreach (var i in Player.s_Invokes) if (i.owner == this && i.method == methodName) i.cancelled = true;
         }
-        public bool IsInvoking(string methodName)
-        {
-            foreach (var i in Player.s_Invokes) if (i.owner == this && i.method == methodName && !i.cancelled) return true;
-            return false;
-        }
-
-        public static void print(object message) { Debug.Log(message); }
     }
 
     // The Unity message pump: finds the message methods by name (any visibility, never Reset) and calls them,
@@ -177,8 +168,8 @@ namespace UnityEngine
             else if (obj is Component c)
             {
                 if (c is MonoBehaviour mb) DestroyBehaviour(mb, c.gameObject.activeInHierarchy);
+                c.gameObject.m_Components.RemoveAll(x => ReferenceEquals(x, c));
                 c.m_Destroyed = true;
-                c.gameObject.m_Components.Remove(c);
             }
             else obj.m_Destroyed = true;
         }
@@ -198,8 +189,13 @@ namespace UnityEngine
         static void DestroyGameObject(GameObject go)
         {
             if (go.activeInHierarchy) Deactivate(go);
+            if (go.m_Destroyed) return;   // an OnDisable destroyed it already
             Transform t = go.transform;
-            if (t.m_Parent != null) t.m_Parent.m_Children.Remove(t);
+            if (t.m_Parent != null)
+            {
+                int i = Player.IndexOf(t.m_Parent.m_Children, t);
+                if (i >= 0) t.m_Parent.m_Children.RemoveAt(i);
+            }
             else Player.RemoveRoot(go);
             MarkDestroyed(go);
         }
