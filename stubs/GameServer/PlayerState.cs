@@ -83,7 +83,7 @@ namespace GameServer
             changed.Add("ap");
         }
 
-        /// <summary>Player exp; each level needs user_level_data[level+1].exp (total), as the game's bar reads it.</summary>
+        /// <summary>Player exp within the level; the next level needs user_level_data[level+1].exp more (as the lobby bar reads it).</summary>
         public void AddExp(int amount)
         {
             if (amount <= 0) return;
@@ -92,13 +92,14 @@ namespace GameServer
             JObject levels = Master.LevelTable;
             while (levels != null && levels[((int)User["level"] + 1).ToString()] is JObject next && (int)User["exp"] >= (int)next["exp"])
             {
+                User["exp"] = (int)User["exp"] - (int)next["exp"];
                 User["level"] = (int)User["level"] + 1;
                 User["ap_max"] = (int?)next["ap_max"] ?? (int)User["ap_max"];
                 changed.Add("level");
                 changed.Add("ap");
             }
             JObject after = levels?[((int)User["level"] + 1).ToString()] as JObject;
-            User["next_exp"] = after != null ? (int)after["exp"] : (int)User["exp"];
+            User["next_exp"] = after != null ? (int)after["exp"] : 0;
         }
 
         /// <summary>The master tables the state needs (set by the dispatcher).</summary>
