@@ -188,7 +188,7 @@ namespace GameServer
             a["player/user_teaminfo"] = r => new JObject { ["teaminfo_data"] = TeamInfo(S(r, "uid")) };
             a["player/query_fate"] = r => new JObject { ["fate_data"] = Fates(I(r, "unit_id").ToString()) };
             a["player/query_buy_ap"] = r => new JObject { ["buy_ap_count"] = new JObject { ["buy_ap_count"] = P["vip_status"]["buy_ap_count"], ["vip_level"] = Player.User["vip_level"] } };
-            a["player/query_buy_gold"] = r => new JObject { ["buy_gold_count"] = new JObject { ["buy_gold_count"] = P["vip_status"]["buy_gold_count"], ["vip_level"] = Player.User["vip_level"], ["first_buy_free"] = (int)P["vip_status"]["buy_gold_count"] == 0 } };
+            a["player/query_buy_gold"] = r => new JObject { ["buy_gold_count"] = new JObject { ["buy_gold_count"] = P["vip_status"]["buy_gold_count"], ["vip_level"] = Player.User["vip_level"], ["first_buy_free"] = (int)P["vip_status"]["buy_gold_count"] == 0 ? 1 : 0 } };
             a["player/set_party"] = r => { P["party_data"][I(r, "party_num").ToString()] = r["party_data"]; return new JObject(); };
             a["player/set_party_all"] = r =>
             {
@@ -200,8 +200,9 @@ namespace GameServer
             a["player/modify_nickname"] = r =>
             {
                 string name = S(r, "new_nickname").Trim();
-                Need(name.Length > 0 && name.Length <= 12, BadRequest);
-                if ((bool)Player.User["nickname_free"]) Player.User["nickname_free"] = false;
+                // The rename popup allows 8 characters of up to 3 bytes each.
+                Need(name.Length > 0 && Encoding.UTF8.GetByteCount(name) <= 24, BadRequest);
+                if ((int)Player.User["nickname_free"] > 0) Player.User["nickname_free"] = (int)Player.User["nickname_free"] - 1;
                 else Need(Player.Spend("quartz", RenameCost));
                 P["nickname"]["str"] = name;
                 Player.User["nickname"]["str"] = name;
@@ -1284,7 +1285,7 @@ namespace GameServer
                     ["main_stage"] = "main_" + (int.Parse(last) / 1000).ToString("D2") + (int.Parse(last) % 1000).ToString("D2"),
                     ["leader_unit"] = leader, ["leader_unit_lv"] = lu["lv"] ?? 1, ["leader_unit_star_lv"] = lu["star_lv"] ?? 1, ["leader_unit_quality_lv"] = lu["quality_lv"] ?? 1,
                     ["unit_list"] = new JArray(Player.Units.Properties().Select(p => int.Parse(p.Name))), ["unit_total_power"] = Player.Units.Properties().Sum(p => (int)p.Value["power"]),
-                    ["rename_cost"] = (bool)u["nickname_free"] ? 0 : RenameCost, ["used_team_id"] = P["use_party"].ToString()
+                    ["rename_cost"] = (int)u["nickname_free"] > 0 ? 0 : RenameCost, ["used_team_id"] = P["use_party"].ToString()
                 };
             }
             JObject npc = replies["npc"][uid] as JObject;
