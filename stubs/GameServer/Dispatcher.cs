@@ -41,7 +41,6 @@ namespace GameServer
         readonly Dictionary<string, Func<JObject, JObject>> actions;
         /// <summary>platform_id + "|" + server of every account that has a character.</summary>
         readonly HashSet<string> accounts = new HashSet<string>();
-        string session = "";
 
         public Dispatcher(string dataDir)
         {
@@ -64,7 +63,12 @@ namespace GameServer
         }
 
         /// <summary>The decrypted reply text for one request: the envelope with the payload keys at top level.</summary>
-        public string Answer(string action, string requestJson, string sessionKey)
+        public string Answer(string action, string requestJson)
+        {
+            lock (this) return AnswerLocked(action, requestJson);
+        }
+
+        string AnswerLocked(string action, string requestJson)
         {
             JObject req = string.IsNullOrWhiteSpace(requestJson) ? new JObject() : JObject.Parse(requestJson);
             JObject env = new JObject { ["status"] = 200, ["message"] = "" };
@@ -160,8 +164,7 @@ namespace GameServer
             a["login"] = r =>
             {
                 Need(accounts.Contains(S(r, "platform_id") + "|" + S(r, "server_number")), NoCharacter);
-                session = Guid.NewGuid().ToString("N");
-                return new JObject { ["uid"] = Player.Uid, ["master_version"] = masterVersion, ["session"] = session };
+                return new JObject { ["uid"] = Player.Uid, ["master_version"] = masterVersion, ["session"] = Guid.NewGuid().ToString("N") };
             };
             a["player/create"] = r =>
             {
@@ -1039,7 +1042,7 @@ namespace GameServer
         static long Now { get { return DateTimeOffset.UtcNow.ToUnixTimeSeconds(); } }
 
         /// <summary>The store's confirmation of a quartz order (what the platform's billing would send); tests call it.</summary>
-        public void PayOrder(string gameorder) { lock (orders) if (orders.TryGetValue(gameorder, out JObject o)) o["paid"] = true; }
+        public void PayOrder(string gameorder) { lock (this) if (orders.TryGetValue(gameorder, out JObject o)) o["paid"] = true; }
 
         static JObject Rw(int type, string id, int quantity, int lv = 0)
         {

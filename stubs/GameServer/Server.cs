@@ -21,7 +21,6 @@ namespace GameServer
 
         readonly HttpListener listener = new HttpListener();
         readonly Thread thread;
-        readonly object gate = new object();
         public int Port { get; private set; }
         public Dispatcher Dispatcher { get; private set; }
         /// <summary>Print one line per request (the console program turns it on).</summary>
@@ -72,7 +71,7 @@ namespace GameServer
                     string body = new StreamReader(ctx.Request.InputStream, Encoding.UTF8).ReadToEnd();
                     string json = string.IsNullOrEmpty(body) ? "" : Decrypt(body);
                     string answer;
-                    lock (gate) answer = Dispatcher.Answer(action, json, ctx.Request.Headers["session_key"]);
+                    answer = Dispatcher.Answer(action, json);
                     if (Verbose) Console.WriteLine(action + " " + json + " -> " + (answer.Length > 200 ? answer.Substring(0, 200) + "..." : answer));
                     reply = Encoding.UTF8.GetBytes(Encrypt(answer));
                 }
