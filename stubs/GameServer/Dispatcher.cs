@@ -83,6 +83,13 @@ namespace GameServer
                 env["status"] = e.Code;
                 payload = null;
             }
+            catch (Exception e) when (e is InvalidCastException || e is FormatException || e is NullReferenceException || e is ArgumentException || e is JsonException)
+            {
+                // A request whose keys or types the action cannot read.
+                Console.Error.WriteLine("GameServer: " + action + " " + requestJson + ": " + e.Message);
+                env["status"] = BadRequest;
+                payload = null;
+            }
             if (payload != null) foreach (JProperty p in payload.Properties()) env[p.Name] = p.Value;
             JObject note = Player.TakeNotification();
             if (note != null && (int)env["status"] == 200) env["refresh_notification"] = note;
