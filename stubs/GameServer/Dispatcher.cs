@@ -41,7 +41,6 @@ namespace GameServer
         readonly Dictionary<string, Func<JObject, JObject>> actions;
         /// <summary>platform_id + "|" + server of every account that has a character.</summary>
         readonly HashSet<string> accounts = new HashSet<string>();
-        string session = "";
 
         public Dispatcher(string dataDir)
         {
@@ -64,7 +63,12 @@ namespace GameServer
         }
 
         /// <summary>The decrypted reply text for one request: the envelope with the payload keys at top level.</summary>
-        public string Answer(string action, string requestJson, string sessionKey)
+        public string Answer(string action, string requestJson)
+        {
+            lock (this) return AnswerLocked(action, requestJson);
+        }
+
+        string AnswerLocked(string action, string requestJson)
         {
             JObject req = string.IsNullOrWhiteSpace(requestJson) ? new JObject() : JObject.Parse(requestJson);
             JObject env = new JObject { ["status"] = 200, ["message"] = "" };
@@ -77,6 +81,13 @@ namespace GameServer
             catch (ApiError e)
             {
                 env["status"] = e.Code;
+                payload = null;
+            }
+            catch (Exception e) when (e is InvalidCastException || e is FormatException || e is NullReferenceException || e is ArgumentException || e is JsonException)
+            {
+                // A request whose keys or types the action cannot read.
+                Console.Error.WriteLine("GameServer: " + action + " " + requestJson + ": " + e.Message);
+                env["status"] = BadRequest;
                 payload = null;
             }
             if (payload != null) foreach (JProperty p in payload.Properties()) env[p.Name] = p.Value;
@@ -160,8 +171,7 @@ namespace GameServer
             a["login"] = r =>
             {
                 Need(accounts.Contains(S(r, "platform_id") + "|" + S(r, "server_number")), NoCharacter);
-                session = Guid.NewGuid().ToString("N");
-                return new JObject { ["uid"] = Player.Uid, ["master_version"] = masterVersion, ["session"] = session };
+                return new JObject { ["uid"] = Player.Uid, ["master_version"] = masterVersion, ["session"] = Guid.NewGuid().ToString("N") };
             };
             a["player/create"] = r =>
             {
@@ -188,7 +198,7 @@ namespace GameServer
             a["player/user_teaminfo"] = r => new JObject { ["teaminfo_data"] = TeamInfo(S(r, "uid")) };
             a["player/query_fate"] = r => new JObject { ["fate_data"] = Fates(I(r, "unit_id").ToString()) };
             a["player/query_buy_ap"] = r => new JObject { ["buy_ap_count"] = new JObject { ["buy_ap_count"] = P["vip_status"]["buy_ap_count"], ["vip_level"] = Player.User["vip_level"] } };
-            a["player/query_buy_gold"] = r => new JObject { ["buy_gold_count"] = new JObject { ["buy_gold_count"] = P["vip_status"]["buy_gold_count"], ["vip_level"] = Player.User["vip_level"], ["first_buy_free"] = (int)P["vip_status"]["buy_gold_count"] == 0 } };
+            a["player/query_buy_gold"] = r => new JObject { ["buy_gold_count"] = new JObject { ["buy_gold_count"] = P["vip_status"]["buy_gold_count"], ["vip_level"] = Player.User["vip_level"], ["first_buy_free"] = (int)P["vip_status"]["buy_gold_count"] == 0 ? 1 : 0 } };
             a["player/set_party"] = r => { P["party_data"][I(r, "party_num").ToString()] = r["party_data"]; return new JObject(); };
             a["player/set_party_all"] = r =>
             {
@@ -200,8 +210,9 @@ namespace GameServer
             a["player/modify_nickname"] = r =>
             {
                 string name = S(r, "new_nickname").Trim();
-                Need(name.Length > 0 && name.Length <= 12, BadRequest);
-                if ((bool)Player.User["nickname_free"]) Player.User["nickname_free"] = false;
+                // The rename popup allows 8 characters of up to 3 bytes each.
+                Need(name.Length > 0 && Encoding.UTF8.GetByteCount(name) <= 24, BadRequest);
+                if ((int)Player.User["nickname_free"] > 0) Player.User["nickname_free"] = (int)Player.User["nickname_free"] - 1;
                 else Need(Player.Spend("quartz", RenameCost));
                 P["nickname"]["str"] = name;
                 Player.User["nickname"]["str"] = name;
@@ -1038,7 +1049,7 @@ namespace GameServer
         static long Now { get { return DateTimeOffset.UtcNow.ToUnixTimeSeconds(); } }
 
         /// <summary>The store's confirmation of a quartz order (what the platform's billing would send); tests call it.</summary>
-        public void PayOrder(string gameorder) { lock (orders) if (orders.TryGetValue(gameorder, out JObject o)) o["paid"] = true; }
+        public void PayOrder(string gameorder) { lock (this) if (orders.TryGetValue(gameorder, out JObject o)) o["paid"] = true; }
 
         static JObject Rw(int type, string id, int quantity, int lv = 0)
         {
@@ -1284,7 +1295,7 @@ namespace GameServer
                     ["main_stage"] = "main_" + (int.Parse(last) / 1000).ToString("D2") + (int.Parse(last) % 1000).ToString("D2"),
                     ["leader_unit"] = leader, ["leader_unit_lv"] = lu["lv"] ?? 1, ["leader_unit_star_lv"] = lu["star_lv"] ?? 1, ["leader_unit_quality_lv"] = lu["quality_lv"] ?? 1,
                     ["unit_list"] = new JArray(Player.Units.Properties().Select(p => int.Parse(p.Name))), ["unit_total_power"] = Player.Units.Properties().Sum(p => (int)p.Value["power"]),
-                    ["rename_cost"] = (bool)u["nickname_free"] ? 0 : RenameCost, ["used_team_id"] = P["use_party"].ToString()
+                    ["rename_cost"] = (int)u["nickname_free"] > 0 ? 0 : RenameCost, ["used_team_id"] = P["use_party"].ToString()
                 };
             }
             JObject npc = replies["npc"][uid] as JObject;
