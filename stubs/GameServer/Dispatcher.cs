@@ -786,11 +786,19 @@ namespace GameServer
                 P["first_transaction"] = 2;
                 return GrantRewards((JArray)replies["event/first_transaction"]["first_activity_data"]["1"]["reward_list"]);
             };
-            a["event/get_sign_in_form"] = r => new JObject { ["daily_reward_data"] = P["sign_in"].DeepClone() };
+            a["event/get_sign_in_form"] = r => { P["sign_in"]["now_day"] = DateTime.Now.Day; return new JObject { ["daily_reward_data"] = P["sign_in"].DeepClone() }; };
+            // The day's sign-in; once it is done, the same call buys a missed day (SignIn_Main's patch button) for quartz.
             a["event/get_sign_in_reward"] = r =>
             {
                 JObject sign = (JObject)P["sign_in"];
-                Need(!(bool)sign["today_sign_in"], BadRequest);
+                sign["now_day"] = DateTime.Now.Day;
+                if ((bool)sign["today_sign_in"])
+                {
+                    int bought = (int)sign["buy_sign_in_conut"];
+                    Need((int)sign["month_sign_in_count"] < DateTime.Now.Day, BadRequest);
+                    Need(Player.Spend("quartz", bought < 1 ? 20 : 20 + (bought - 1) * 10));
+                    sign["buy_sign_in_conut"] = bought + 1;
+                }
                 int day = (int)sign["month_sign_in_count"] + 1;
                 string id = (string)Master.Table("daily_reward_data")[DateTime.Now.Month.ToString()]?["day"]?[day.ToString()]?["reward_id"] ?? "gb1";
                 JArray got = GiftBox(id);
