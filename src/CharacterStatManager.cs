@@ -323,12 +323,12 @@ public class CharacterStatManager : MonoBehaviourSingleton<CharacterStatManager>
 
     private float BuffValue(Data data, ENUM.StatType type)
     {
-        return 0f; // BUFF_VALUE
+        return data != null && data.ai != null ? StatusManager.Instance.GetBuffValue(data.ai, type, false) : 0f;
     }
 
     private float BuffRate(Data data, ENUM.StatType type)
     {
-        return 0f; // BUFF_RATE
+        return data != null && data.ai != null ? StatusManager.Instance.GetBuffRate(data.ai, type, false) : 0f;
     }
 
     private static bool IsBaseStat(ENUM.StatType type)

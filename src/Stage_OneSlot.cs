@@ -113,7 +113,7 @@ public class Stage_OneSlot : MonoBehaviour, IReset
 
 				// boss_fram picks the icon layout: 0 none, 1 boss, 2 character, 3 special. A value
 				// outside 0..3 matches no case and keeps the last position.
-				STAGE_ICON_TYPE stageIconType = (STAGE_ICON_TYPE)stageData.boss_fram;
+				STAGE_ICON_TYPE stageIconType = (STAGE_ICON_TYPE)(int)stageData.boss_fram;
 				switch (stageIconType) 
 				{
 				case STAGE_ICON_TYPE.BOSS:
@@ -165,7 +165,7 @@ public class Stage_OneSlot : MonoBehaviour, IReset
 			{
 				this.sssTextImageObj.SetActive(true);
 
-				STAGE_ICON_TYPE stageIconType = (STAGE_ICON_TYPE)stageData.boss_fram;
+				STAGE_ICON_TYPE stageIconType = (STAGE_ICON_TYPE)(int)stageData.boss_fram;
 				switch (stageIconType) 
 				{
 				case STAGE_ICON_TYPE.BOSS:

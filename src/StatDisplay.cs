@@ -255,7 +255,7 @@ public class StatDisplay : MonoBehaviour
                 status[index].count = StatusManager.Instance.StatusList[m_Data.ai][key].Count;
                 // The type shown is taken from the first entry only, so this assumes every list
                 // under a key has at least one entry.
-                status[index].type = ((StatusManager.StatusType)StatusManager.Instance.StatusList[m_Data.ai][key][0].type).ToString();
+                status[index].type = ((StatusManager.StatusType)(int)StatusManager.Instance.StatusList[m_Data.ai][key][0].type).ToString();
                 status[index].rate = StatusManager.Instance.StatusRate(key, m_Data.ai, false);
                 status[index].value = StatusManager.Instance.StatusValue(key, m_Data.ai, false);
                 status[index].buffStat = StatusManager.Instance.StatusBuffStat(key, m_Data.ai, false);
