@@ -31,7 +31,7 @@ namespace GameServer
     public sealed class Dispatcher
     {
         // Status codes the game reads.
-        public const int NoCharacter = 601, NotEnough = 1001, BadRequest = 1002;
+        public const int NoCharacter = 601, NotEnough = 1001, BadRequest = 1002, NoQuartz = 1007, NoGold = 1009, EquipStarMax = 1514, EquipStarMin = 1515, UnitLevelMax = 1402, UnitLevelPlayer = 1403;
 
         readonly string dir;
         readonly JObject replies;
@@ -120,6 +120,12 @@ namespace GameServer
         }
 
         static void Need(bool ok, int code = NotEnough) { if (!ok) throw new ApiError(code); }
+
+        /// <summary>Spends a currency or fails with the game's code: 1007 quartz, 1009 gold, 1001 others.</summary>
+        void Pay(string currency, int amount)
+        {
+            Need(Player.Spend(currency, amount), currency == "quartz" ? NoQuartz : currency == "gold" ? NoGold : NotEnough);
+        }
 
         static string S(JObject req, string key) { return (string)req[key] ?? ""; }
         static int I(JObject req, string key) { JToken t = req[key]; return t == null || t.Type == JTokenType.Null ? 0 : (int)t; }
@@ -213,7 +219,7 @@ namespace GameServer
                 // The rename popup allows 8 characters of up to 3 bytes each.
                 Need(name.Length > 0 && Encoding.UTF8.GetByteCount(name) <= 24, BadRequest);
                 if ((int)Player.User["nickname_free"] > 0) Player.User["nickname_free"] = (int)Player.User["nickname_free"] - 1;
-                else Need(Player.Spend("quartz", RenameCost));
+                else Pay("quartz", RenameCost);
                 P["nickname"]["str"] = name;
                 Player.User["nickname"]["str"] = name;
                 return new JObject();
@@ -228,11 +234,14 @@ namespace GameServer
             };
 
             // ---- currencies bought with quartz ----
+            // As Popup_BuyAp shows it: 120 AP for energy_charge_data[n+1] quartz, at most vip_data[vip].ap_buy_count a day.
             a["player/buy_ap"] = r =>
             {
-                Need(Player.Spend("quartz", 50));
-                Player.AddAp((int)Player.User["ap_max"]);
-                P["vip_status"]["buy_ap_count"] = (int)P["vip_status"]["buy_ap_count"] + 1;
+                int n = (int)P["vip_status"]["buy_ap_count"];
+                Need(n < ((int?)Master.Table("vip_data")[Player.User["vip_level"].ToString()]?["ap_buy_count"] ?? 0));
+                Pay("quartz", (int?)Master.Data["energy_charge_data"]?[(n + 1).ToString()] ?? 50);
+                Player.AddAp(120);
+                P["vip_status"]["buy_ap_count"] = n + 1;
                 return new JObject();
             };
             a["player/buy_gold"] = r =>
@@ -242,26 +251,28 @@ namespace GameServer
                 {
                     int n = (int)P["vip_status"]["buy_gold_count"];
                     JObject row = Master.Table("money_charge_data")[(n + 1).ToString()] as JObject ?? (JObject)Master.Table("money_charge_data").Properties().Last().Value;
-                    Need(Player.Spend("quartz", (int)row["cost_dia"]));
+                    Pay("quartz", (int)row["cost_dia"]);
                     Player.Add("gold", (int)row["money"]);
                     gained += (int)row["money"];
                     P["vip_status"]["buy_gold_count"] = n + 1;
                 }
                 return new JObject { ["buy_gold"] = new JObject { ["cost"] = gained } };
             };
+            // As Popup_BuySkillPoint shows it: 50 quartz times the day's purchase number, refills to 20 points.
             a["player/buy_skill_point"] = r =>
             {
-                Need(Player.Spend("quartz", 20));
-                Player.User["skill_point"] = (int)Player.User["skill_point"] + 10;
-                P["vip_status"]["buy_sp_count"] = (int)P["vip_status"]["buy_sp_count"] + 1;
-                return new JObject { ["skill_point"] = Player.User["skill_point"] };
+                int n = (int)P["vip_status"]["buy_sp_count"];
+                Pay("quartz", 50 * (n + 1));
+                Player.User["skill_point"] = 20;
+                P["vip_status"]["buy_sp_count"] = n + 1;
+                return new JObject { ["skill_point"] = 20 };
             };
             a["player/buy_vip_pack"] = r =>
             {
                 string lv = I(r, "vip_lv").ToString();
                 JObject pack = Master.Table("vip_pack_data")[lv] as JObject;
                 Need(pack != null && (int)Player.User["vip_level"] >= I(r, "vip_lv") && !(bool)P["query_vip_pack"][lv], BadRequest);
-                Need(Player.Spend("quartz", (int)pack["price"]));
+                Pay("quartz", (int)pack["price"]);
                 foreach (JObject g in pack["vip_pack"]) Player.Grant((int)g["type"], (string)g["id"], (int)g["quantity"]);
                 P["query_vip_pack"][lv] = true;
                 return new JObject();
@@ -291,7 +302,7 @@ namespace GameServer
             a["player/refresh_shop"] = r =>
             {
                 string t = I(r, "shop_type").ToString();
-                Need(Player.Spend("quartz", 10));
+                Pay("quartz", 10);
                 ((JObject)P["shops"]).Remove(t);
                 return new JObject { ["shop_info"] = new JObject { [t] = Shop(t) } };
             };
@@ -300,7 +311,7 @@ namespace GameServer
                 JObject item = Shop(I(r, "shop_type").ToString())["item_list"][I(r, "item_index")] as JObject;
                 Need(item != null && (int)item["item_stock"] > 0, BadRequest);
                 int cur = (int)item["currency_type"];
-                Need(Player.Spend(PlayerState.Currencies[cur], (int)item["price"]));
+                Pay(PlayerState.Currencies[cur], (int)item["price"]);
                 item["item_stock"] = (int)item["item_stock"] - 1;
                 Player.AddItem((string)item["item_id"], (int)item["item_count"]);
                 return new JObject();
@@ -321,7 +332,7 @@ namespace GameServer
                 JObject row = Master.Table("char_quality_data")[((int)u["quality_lv"] + 1).ToString()] as JObject;
                 Need(row != null, BadRequest);
                 foreach (JProperty m in ((JObject)row["material"]).Properties()) Need(Player.ItemCount(m.Name) >= (int)m.Value);
-                Need(Player.Spend("gold", (int)row["gold_cost"]));
+                Pay("gold", (int)row["gold_cost"]);
                 foreach (JProperty m in ((JObject)row["material"]).Properties()) Player.UseItem(m.Name, (int)m.Value);
                 u["quality_lv"] = (int)u["quality_lv"] + 1;
             });
@@ -330,7 +341,7 @@ namespace GameServer
                 JObject row = Master.Table("char_rarity_data")[((int)u["star_lv"] + 1).ToString()] as JObject;
                 Need(row != null, BadRequest);
                 Need(Player.ItemCount(Master.CharFrag(id)) >= (int)row["frag_cost"]);
-                Need(Player.Spend("gold", (int)row["gold_cost"]));
+                Pay("gold", (int)row["gold_cost"]);
                 Player.UseItem(Master.CharFrag(id), (int)row["frag_cost"]);
                 u["star_lv"] = (int)u["star_lv"] + 1;
             });
@@ -345,7 +356,7 @@ namespace GameServer
                     JObject row = Master.Table("skill_level_data")[((int)skills[i] + add).ToString()] as JObject;
                     Need(row != null, BadRequest);
                     Need((int)Player.User["skill_point"] >= add);
-                    Need(Player.Spend("gold", (int?)row["gold_cost_sk" + Math.Min(i, 4)] ?? 0));
+                    Pay("gold", (int?)row["gold_cost_sk" + Math.Min(i, 4)] ?? 0);
                     Player.User["skill_point"] = (int)Player.User["skill_point"] - add;
                     skills[i] = (int)skills[i] + add;
                 }
@@ -353,6 +364,8 @@ namespace GameServer
             a["player/unit_strengthen"] = r =>
             {
                 JObject u = Unit(I(r, "unit_id"));
+                Need((int)u["lv"] < (int)Player.User["level"], UnitLevelPlayer);
+                Need(Master.Table("char_level_data")[((int)u["lv"] + 1).ToString()] != null, UnitLevelMax);
                 int exp = 0;
                 foreach (JProperty it in ((JObject)r["item_list"] ?? new JObject()).Properties())
                 {
@@ -387,7 +400,7 @@ namespace GameServer
                             JArray e = Equip(u, t);
                             JObject row = Master.Table("equip_level_data")[((int)e[0] + 1).ToString()] as JObject;
                             Need(row != null, BadRequest);
-                            Need(Player.Spend("gold", (int)row["gold_cost"]));
+                            Pay("gold", (int)row["gold_cost"]);
                             e[0] = (int)e[0] + 1;
                         }
                 }
@@ -402,7 +415,7 @@ namespace GameServer
                     JObject row = Master.Table("equip_quality_data")[((int)e[1] + 1).ToString()] as JObject;
                     Need(row != null, BadRequest);
                     foreach (JProperty m in ((JObject)row["materials"]).Properties()) Need(Player.UseItem(m.Name, (int)m.Value));
-                    Need(Player.Spend("gold", (int)row["gold_consumpt"]));
+                    Pay("gold", (int)row["gold_consumpt"]);
                     e[1] = (int)e[1] + 1;
                 }
                 return new JObject();
@@ -471,7 +484,7 @@ namespace GameServer
                 List<JProperty> same = souls.Properties().Where(p => (string)p.Value["item_id"] == S(r, "item_id") && (int)p.Value["star"] == I(r, "star") && (int)p.Value["unit_id"] == 0).ToList();
                 int n = Math.Max(1, I(r, "number"));
                 Need(same.Count >= n);
-                Need(Player.Spend("gold", 100 * n));
+                Pay("gold", 100 * n);
                 foreach (JProperty p in same.Take(n)) p.Remove();
                 AddPiece("soul_data", new JObject { ["item_id"] = S(r, "item_id"), ["star"] = I(r, "star") + 1, ["unit_id"] = 0, ["space"] = 0 });
                 return new JObject();
@@ -501,7 +514,7 @@ namespace GameServer
                 Need(g != null, BadRequest);
                 JObject row = Master.Table("guardian_lv_data")[((int)g["lv"] + 1).ToString()] as JObject;
                 Need(row != null, BadRequest);
-                Need(Player.Spend("gold", (int)row["cost_gold"]));
+                Pay("gold", (int)row["cost_gold"]);
                 g["lv"] = (int)g["lv"] + 1;
                 return new JObject();
             };
@@ -518,7 +531,7 @@ namespace GameServer
                 Need(Player.Units[unit] != null, BadRequest);
                 JObject row = Master.Table("practice_data")[unit]?["value_type"]?[type] as JObject;
                 Need(row != null, BadRequest);
-                Need(Player.Spend("gold", (int)row["lingling_consumption"]));
+                Pay("gold", (int)row["lingling_consumption"]);
                 JObject pr = P["practice_data"][unit] as JObject ?? (JObject)(P["practice_data"][unit] = new JObject());
                 pr[type] = ((int?)pr[type] ?? 0) + 1;
                 return new JObject();
@@ -539,7 +552,7 @@ namespace GameServer
                 JObject support = new JObject
                 {
                     ["unit_id"] = npc != null ? npc["leader_unit"] : "", ["lv"] = npc != null ? npc["level"] : 0, ["star_lv"] = 1, ["quality_lv"] = 1, ["favorite_lv"] = 1,
-                    ["skill_info"] = new JArray(1, 1, 1, 1), ["equip_info"] = new JArray(Enumerable.Range(0, 6).Select(_ => new JArray(1, 1, 1, 0))), ["addition_ability_info"] = new JObject()
+                    ["skill_info"] = new JArray(1, 1, 1, 1), ["equip_info"] = new JArray(Enumerable.Range(0, 6).Select(_ => new JArray(1, 1, 0, 0))), ["addition_ability_info"] = new JObject()
                 };
                 return new JObject { ["stage_loot"] = loot.DeepClone(), ["support_unit_data"] = support };
             };
@@ -587,7 +600,7 @@ namespace GameServer
             {
                 JObject entry = StageEntry(S(r, "stage_id"));
                 Need(entry != null, BadRequest);
-                Need(Player.Spend("quartz", 20));
+                Pay("quartz", 20);
                 entry["sweep_count"] = 0;
                 entry["charge_sweep_count"] = (int)entry["charge_sweep_count"] + 1;
                 return new JObject { ["sweep_count"] = 0, ["charge_sweep_count"] = entry["charge_sweep_count"] };
@@ -674,7 +687,7 @@ namespace GameServer
             };
             a["cave/buy_reset_count"] = r =>
             {
-                Need(Player.Spend("quartz", 20));
+                Pay("quartz", 20);
                 P["cave"]["today_last_reset_count"] = (int)P["cave"]["today_last_reset_count"] + 1;
                 return new JObject();
             };
@@ -697,7 +710,7 @@ namespace GameServer
             {
                 JObject map = P["explore"][S(r, "map_id")] as JObject;
                 Need(map != null && (int)map["end_at"] > 0, BadRequest);
-                Need(Player.Spend("quartz", 20));
+                Pay("quartz", 20);
                 map["end_at"] = Now;
                 return new JObject();
             };
@@ -719,7 +732,7 @@ namespace GameServer
                 JObject row = Master.Table("explore_level_data")[((int)map["map_lv"] + 1).ToString()] as JObject;
                 Need(row != null, BadRequest);
                 if ((bool?)r["useItem"] == true) Need(Player.UseItem("1003", (int)row["item_cost"]));
-                else Need(Player.Spend("quartz", (int)row["quartz_cost"]));
+                else Pay("quartz", (int)row["quartz_cost"]);
                 map["map_lv"] = (int)map["map_lv"] + 1;
                 return new JObject();
             };
@@ -727,7 +740,7 @@ namespace GameServer
             {
                 JObject map = P["explore"][S(r, "map_id")] as JObject;
                 Need(map != null && (int)map["map_unlock"] == 0, BadRequest);
-                Need(Player.Spend("quartz", (int?)Master.Table("explore_data")[S(r, "map_id")]?["act_quartz_cost"] ?? 0));
+                Pay("quartz", (int?)Master.Table("explore_data")[S(r, "map_id")]?["act_quartz_cost"] ?? 0);
                 map["map_unlock"] = 1;
                 return new JObject();
             };
@@ -754,7 +767,7 @@ namespace GameServer
                 int free = (int?)P["gacha_free"][S(r, "gacha_series_id")] ?? (int)series["daily_free_count"];
                 int times = (int)gacha["frequency"];
                 if (times == 1 && free > 0) P["gacha_free"][S(r, "gacha_series_id")] = free - 1;
-                else Need(Player.Spend(PlayerState.Currencies[(int)series["consumption"]], (int)gacha["cost"]));
+                else Pay(PlayerState.Currencies[(int)series["consumption"]], (int)gacha["cost"]);
                 JArray pool = (JArray)series["reward_list"], draws = new JArray();
                 for (int i = 0; i < times; i++)
                 {
@@ -796,7 +809,7 @@ namespace GameServer
                 {
                     int bought = (int)sign["buy_sign_in_conut"];
                     Need((int)sign["month_sign_in_count"] < DateTime.Now.Day, BadRequest);
-                    Need(Player.Spend("quartz", bought < 1 ? 20 : 20 + (bought - 1) * 10));
+                    Pay("quartz", bought < 1 ? 20 : 20 + (bought - 1) * 10);
                     sign["buy_sign_in_conut"] = bought + 1;
                 }
                 int day = (int)sign["month_sign_in_count"] + 1;
@@ -822,7 +835,7 @@ namespace GameServer
             {
                 JObject data = (JObject)replies["event/get_turntable_data"];
                 int count = Math.Max(1, I(r, "buy_count"));
-                Need(Player.Spend("quartz", (int)data["need_quartz"] * count));
+                Pay("quartz", (int)data["need_quartz"] * count);
                 JArray picks = new JArray();
                 for (int i = 0; i < count; i++)
                 {
@@ -849,7 +862,7 @@ namespace GameServer
                 JObject row = replies["event/get_shop_sale_list"]["shop_activity_data"]["activity_reward_list"][S(r, "store_id")] as JObject;
                 int n = Math.Max(1, I(r, "buy_count"));
                 Need(row != null, BadRequest);
-                Need(Player.Spend("quartz", (int)row["amount"] * n));
+                Pay("quartz", (int)row["amount"] * n);
                 return GrantRewards(new JArray(row["reward_list"].Select(x => { JObject g = (JObject)x.DeepClone(); g["quantity"] = (int)g["quantity"] * n; return g; })));
             };
 
@@ -943,7 +956,7 @@ namespace GameServer
             };
             a["player/ranking_realtime_challengebuy"] = r =>
             {
-                Need(Player.Spend("quartz", 20));
+                Pay("quartz", 20);
                 JObject arena = (JObject)P["arena"];
                 arena["arena_remaining_count"] = (int)arena["arena_remaining_count"] + 1;
                 arena["buy_arena_count"] = (int)arena["buy_arena_count"] + 1;
@@ -955,7 +968,7 @@ namespace GameServer
             a["system/corps_create"] = r =>
             {
                 Need(S(r, "name").Trim() != "" && !InGuild, BadRequest);
-                Need(Player.Spend("quartz", (int)Master.Data["game_settings_table_data"]["corps_create_cost"]));
+                Pay("quartz", (int)Master.Data["game_settings_table_data"]["corps_create_cost"]);
                 P["corps"] = new JObject { ["corps_id"] = 1, ["corps_name"] = S(r, "name"), ["image"] = S(r, "image"), ["level"] = 1, ["corps_info"] = "", ["corps_type"] = 1, ["level_limit"] = 1,
                     ["members"] = new JObject { [Player.Uid] = 1 }, ["applications"] = new JArray("20002"), ["messages"] = new JArray() };
                 return new JObject();
@@ -1043,7 +1056,7 @@ namespace GameServer
             a["test_unit_equip_reset"] = r =>
             {
                 foreach (JToken t in (JArray)r["unit_id_list"] ?? new JArray())
-                    if (Player.Units[t.ToString()] is JObject u) u["equip_info"] = new JArray(Enumerable.Range(0, 6).Select(_ => new JArray(1, 1, 1, 0)));
+                    if (Player.Units[t.ToString()] is JObject u) u["equip_info"] = new JArray(Enumerable.Range(0, 6).Select(_ => new JArray(1, 1, 0, 0)));
                 return new JObject();
             };
             return a;
@@ -1115,7 +1128,7 @@ namespace GameServer
             JObject row = replies[listAction]?[dataKey]?["activity_reward_list"]?[tier] as JObject;
             Need(row != null, BadRequest);
             Need(!Claimed(listAction + "/" + tier), BadRequest);
-            Need(Player.Spend("quartz", quartz));
+            Pay("quartz", quartz);
             Claim(listAction + "/" + tier);
             return GrantRewards(new JArray(row["reward_list"].Select(x => { JObject g = (JObject)x.DeepClone(); g.Remove("reward_sp"); return g; })));
         }
@@ -1172,12 +1185,14 @@ namespace GameServer
         {
             JArray e = Equip(Unit(I(r, "unit_id")), I(r, "equip_type"));
             int to = (int)e[slot] + step;
-            Need(to >= 1, BadRequest);
+            Need(to >= (slot == 2 ? 0 : 1), step < 0 ? EquipStarMin : BadRequest);
             if (costTable != null)
             {
                 JObject row = Master.Table(costTable)[to.ToString()] as JObject;
-                Need(row != null, BadRequest);
-                Need(Player.Spend("gold", (int?)row["gold_consumpt"] ?? 0) && Player.Spend("quartz", (int?)row["quartz_cost"] ?? 0));
+                Need(row != null, slot == 2 ? EquipStarMax : BadRequest);
+                Need(Player.Get("gold") >= ((int?)row["gold_consumpt"] ?? 0), NoGold);
+                Pay("quartz", (int?)row["quartz_cost"] ?? 0);
+                Pay("gold", (int?)row["gold_consumpt"] ?? 0);
             }
             e[slot] = to;
             return new JObject();
@@ -1199,7 +1214,7 @@ namespace GameServer
             int step = (now / 5);
             JObject row = Master.Table(costTable)[Math.Max(1, step).ToString()] as JObject;
             Need(row != null, BadRequest);
-            Need(Player.Spend("quartz", (int)row["paid_quartz"]));
+            Pay("quartz", (int)row["paid_quartz"]);
             P[countKey] = now + Math.Max(1, number);
             return new JObject();
         }
@@ -1432,7 +1447,7 @@ namespace GameServer
         JObject GuildSet(string key, JToken value, int quartz)
         {
             Need(InGuild, BadRequest);
-            Need(Player.Spend("quartz", quartz));
+            Pay("quartz", quartz);
             P["corps"][key] = value;
             return new JObject();
         }
