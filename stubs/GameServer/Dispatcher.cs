@@ -204,7 +204,7 @@ namespace GameServer
             a["player/user_teaminfo"] = r => new JObject { ["teaminfo_data"] = TeamInfo(S(r, "uid")) };
             a["player/query_fate"] = r => new JObject { ["fate_data"] = Fates(I(r, "unit_id").ToString()) };
             a["player/query_buy_ap"] = r => new JObject { ["buy_ap_count"] = new JObject { ["buy_ap_count"] = P["vip_status"]["buy_ap_count"], ["vip_level"] = Player.User["vip_level"] } };
-            a["player/query_buy_gold"] = r => new JObject { ["buy_gold_count"] = new JObject { ["buy_gold_count"] = P["vip_status"]["buy_gold_count"], ["vip_level"] = Player.User["vip_level"], ["first_buy_free"] = (int)P["vip_status"]["buy_gold_count"] == 0 ? 1 : 0 } };
+            a["player/query_buy_gold"] = r => new JObject { ["buy_gold_count"] = new JObject { ["buy_gold_count"] = P["vip_status"]["buy_gold_count"], ["vip_level"] = Player.User["vip_level"], ["first_buy_free"] = P["vip_status"]["free_gold_used"] == null ? 1 : 0 } };
             a["player/set_party"] = r => { P["party_data"][I(r, "party_num").ToString()] = r["party_data"]; return new JObject(); };
             a["player/set_party_all"] = r =>
             {
@@ -244,17 +244,22 @@ namespace GameServer
                 P["vip_status"]["buy_ap_count"] = n + 1;
                 return new JObject();
             };
+            // As Popup_BuyGold shows it: one free purchase (money_charge_data["0"]), then paid ones at money_charge_data[n+1].
             a["player/buy_gold"] = r =>
             {
                 int gained = 0;
                 for (int i = 0; i < Math.Max(1, I(r, "quantity")); i++)
                 {
+                    JObject table = Master.Table("money_charge_data");
                     int n = (int)P["vip_status"]["buy_gold_count"];
-                    JObject row = Master.Table("money_charge_data")[(n + 1).ToString()] as JObject ?? (JObject)Master.Table("money_charge_data").Properties().Last().Value;
+                    bool free = P["vip_status"]["free_gold_used"] == null;
+                    JObject row = (JObject)(free ? table["0"] : table[(n + 1).ToString()]);
+                    Need(row != null && (free || n < ((int?)Master.Table("vip_data")[Player.User["vip_level"].ToString()]?["gold_buy_count"] ?? 0)));
                     Pay("quartz", (int)row["cost_dia"]);
                     Player.Add("gold", (int)row["money"]);
                     gained += (int)row["money"];
-                    P["vip_status"]["buy_gold_count"] = n + 1;
+                    if (free) P["vip_status"]["free_gold_used"] = true;
+                    else P["vip_status"]["buy_gold_count"] = n + 1;
                 }
                 return new JObject { ["buy_gold"] = new JObject { ["cost"] = gained } };
             };
