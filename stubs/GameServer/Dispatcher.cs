@@ -130,11 +130,10 @@ namespace GameServer
         static string S(JObject req, string key) { return (string)req[key] ?? ""; }
         static int I(JObject req, string key) { JToken t = req[key]; return t == null || t.Type == JTokenType.Null ? 0 : (int)t; }
 
-        /// <summary>The CDN asset list (see NOTES-server.md): every path in assets.json, each a blank bundle with its MD5.</summary>
+        /// <summary>The CDN asset list (see NOTES-server.md): every path in assets.json, each a blank bundle (its path as text) with its MD5.</summary>
         public string AssetList()
         {
             JObject src = Load("assets.json");
-            string md5 = Convert.ToHexString(MD5.HashData(Server.BlankBundle)).ToLowerInvariant();
             List<string> paths = src["paths"].Select(t => (string)t).ToList();
             foreach (JProperty each in ((JObject)src["each"]).Properties())
             {
@@ -145,7 +144,7 @@ namespace GameServer
             JArray list = new JArray(paths.Distinct().Select(p => new JObject
             {
                 ["path"] = p, ["fullPath"] = "Assets/AssetBundles/" + p, ["file"] = "Assets/AssetBundles/" + p + ".unity3d",
-                ["md5"] = md5, ["size"] = Server.BlankBundle.Length, ["type"] = p.EndsWith(".unity") ? "Scene" : "Asset",
+                ["md5"] = Convert.ToHexString(MD5.HashData(Encoding.UTF8.GetBytes(p))).ToLowerInvariant(), ["size"] = Encoding.UTF8.GetByteCount(p), ["type"] = p.EndsWith(".unity") ? "Scene" : "Asset",
                 ["category"] = p.Split('/')[0], ["tags"] = new JArray()
             }));
             return new JObject { ["env"] = src["env"], ["entries"] = list }.ToString(Formatting.None);
@@ -618,14 +617,19 @@ namespace GameServer
                     ["leader_unit"] = n.Value["leader_unit"], ["unit_star_lv"] = 1, ["unit_quality_lv"] = 1, ["unit_power"] = 300, ["is_today_used"] = false
                 })))
             };
+            // An area box opens when every stage of its area is finished, a star box when the area's stars reach star_cost.
             a["player/accept_stage_treasure"] = r =>
             {
                 string box = S(r, "box_id");
                 Need(!((JArray)P["treasure_data"]).Any(t => (string)t == box), BadRequest);
-                JObject row = (Master.Table("area_box_data")[box] ?? Master.Table("star_box_data")[box]) as JObject;
-                Need(row != null, BadRequest);
+                JObject areas = (JObject)Master.Data["area_data"]["area"], starBox = Master.Table("star_box_data")[box] as JObject;
+                JProperty area = starBox != null ? areas.Property((string)starBox["area_id"]) : areas.Properties().FirstOrDefault(a => a.Value["area_box"]?[box] != null);
+                Need(area != null, BadRequest);
+                List<JObject> stages = ((JObject)area.Value["stages"]).Properties().Select(p => StageEntry(p.Name)).ToList();
+                if (starBox != null) Need(stages.Sum(e => e == null ? 0 : ((JArray)e["evaluate"]).Sum(t => (int)t)) >= (int)starBox["star_cost"], BadRequest);
+                else Need(stages.All(e => e != null && (bool)e["is_finished"]), BadRequest);
                 ((JArray)P["treasure_data"]).Add(box);
-                JArray got = GiftBox((string)row["drop_id"]);
+                JArray got = GiftBox((string)(starBox ?? (JObject)Master.Table("area_box_data")[box])["drop_id"]);
                 Player.Grant(got);
                 return new JObject { ["receive_list"] = got };
             };
@@ -736,7 +740,7 @@ namespace GameServer
                 Need(map != null, BadRequest);
                 JObject row = Master.Table("explore_level_data")[((int)map["map_lv"] + 1).ToString()] as JObject;
                 Need(row != null, BadRequest);
-                if ((bool?)r["useItem"] == true) Need(Player.UseItem("1003", (int)row["item_cost"]));
+                if ((bool?)r["useItem"] == true) Need(Player.UseItem(ExploreLevelItem, (int)row["item_cost"]));
                 else Pay("quartz", (int)row["quartz_cost"]);
                 map["map_lv"] = (int)map["map_lv"] + 1;
                 return new JObject();
@@ -1069,7 +1073,7 @@ namespace GameServer
 
         // ---------------- helpers of the answers ----------------
         const int RenameCost = 100, NotPaid = 1003;
-        const string UniversalFragment = "9001";
+        const string UniversalFragment = "9001", ExploreLevelItem = "explore_lv_up";
         readonly Random rng = new Random(7);
         readonly Dictionary<string, JObject> orders = new Dictionary<string, JObject>();
         static long Now { get { return DateTimeOffset.UtcNow.ToUnixTimeSeconds(); } }
@@ -1235,7 +1239,9 @@ namespace GameServer
         JObject Shop(string type)
         {
             JObject shops = (JObject)P["shops"];
-            if (shops[type] == null) shops[type] = replies["shops"][type]?.DeepClone() ?? new JObject { ["item_list"] = new JArray(), ["refresh_time"] = 0 };
+            // A shop type without a catalogue (the travel shop, 6) is closed: no items, refresh_time 0.
+            if (replies["shops"][type] == null) return new JObject { ["item_list"] = new JArray(), ["refresh_time"] = 0 };
+            if (shops[type] == null) shops[type] = replies["shops"][type].DeepClone();
             shops[type]["refresh_time"] = Now + 3600;
             return (JObject)shops[type];
         }

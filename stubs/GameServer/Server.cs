@@ -15,8 +15,22 @@ namespace GameServer
         // The same constants the game names (GameAPI.5.cs KEY/IV): key and IV are MD5 of them, AES-CBC-PKCS7, Base64.
         const string KEY = "YOUR_AES_KEY_16B";
         const string IV = "YOUR_AES_IV_16BY";
-        /// <summary>Body of every bundle the CDN serves; the asset list names its MD5.</summary>
+        /// <summary>Body of any other file the CDN serves (banner images and the like).</summary>
         public static readonly byte[] BlankBundle = Encoding.ASCII.GetBytes("BLANK-BUNDLE");
+        const string BundleRoot = "/Assets/AssetBundles/";
+
+        /// <summary>
+        /// A blank bundle: its body is the asset's path as text ("Character/105/character.png"), from which the engine
+        /// stand-in types the bundle's main asset. The asset list names the MD5 of that body.
+        /// </summary>
+        public static byte[] Bundle(string urlPath)
+        {
+            int at = urlPath.IndexOf(BundleRoot, StringComparison.Ordinal);
+            if (at < 0) return BlankBundle;
+            string asset = Uri.UnescapeDataString(urlPath.Substring(at + BundleRoot.Length));
+            if (asset.EndsWith(".unity3d", StringComparison.Ordinal)) asset = asset.Substring(0, asset.Length - ".unity3d".Length);
+            return Encoding.UTF8.GetBytes(asset);
+        }
         public const string AssetListFile = "assetlist.json";
 
         readonly HttpListener listener = new HttpListener();
@@ -78,7 +92,7 @@ namespace GameServer
                 else if (ctx.Request.HttpMethod == "GET")
                 {
                     // CDN: the asset list, else a blank bundle (also banner and other images).
-                    reply = path.EndsWith("/" + AssetListFile, StringComparison.Ordinal) ? Encoding.UTF8.GetBytes(Dispatcher.AssetList()) : BlankBundle;
+                    reply = path.EndsWith("/" + AssetListFile, StringComparison.Ordinal) ? Encoding.UTF8.GetBytes(Dispatcher.AssetList()) : Bundle(path);
                     if (Verbose) Console.WriteLine("CDN " + path);
                 }
                 else
