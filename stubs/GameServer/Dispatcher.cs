@@ -635,26 +635,40 @@ namespace GameServer
             };
 
             // ---- dungeons, cave, explore, story ----
-            a["dungeon/list"] = r => Static("dungeon/list", o => o["today_last_fight_count"] = (int?)P["dungeon_count"] ?? 3);
+            // Dungeon type 1 coin, 2 exp, 3 challenge (SPStage_Main.CheckType) = stage_data types 4, 5, 6; stage_list keys are the difficulties.
+            a["dungeon/list"] = r => new JObject { ["today_last_fight_count"] = DungeonCount(I(r, "type")), ["stage_list"] = DungeonStages(I(r, "type")) };
             a["dungeon/fight_start"] = r =>
             {
-                int left = (int?)P["dungeon_count"] ?? 3;
-                Need(left > 0);
-                P["dungeon_count"] = left - 1;
-                return Static("dungeon/fight_start");
+                string stage = DungeonStage(I(r, "type"), I(r, "difficult"));
+                Need((int)DungeonStages(I(r, "type"))[I(r, "difficult").ToString()]["state"] != 0, BadRequest);
+                Need(DungeonCount(I(r, "type")) > 0);
+                P["dungeon"][I(r, "type").ToString()]["count"] = DungeonCount(I(r, "type")) - 1;
+                JArray loot = StageLoot(stage);
+                P["current_dungeon"] = new JObject { ["type"] = I(r, "type"), ["difficult"] = I(r, "difficult"), ["loot"] = loot };
+                return new JObject { ["dungeon_loot"] = Rows(loot, true) };
             };
             a["dungeon/fight_victory"] = r =>
             {
-                Player.Grant((JArray)replies["dungeon/fight_start"]["dungeon_loot"]);
-                return GrantStatic("dungeon/fight_victory", "bonus_loot");
+                JObject cur = P["current_dungeon"] as JObject;
+                Need(cur != null, BadRequest);
+                P["current_dungeon"] = null;
+                Player.Grant((JArray)cur["loot"]);
+                JObject stars = (JObject)P["dungeon"][cur["type"].ToString()]["stars"];
+                stars[cur["difficult"].ToString()] = Math.Max((int?)stars[cur["difficult"].ToString()] ?? 0, Math.Min(3, I(r, "star")));
+                JArray bonus = new JArray(Rw(PlayerState.RewardItem, "1003", 1));
+                Player.Grant(bonus);
+                return new JObject { ["bonus_loot"] = Rows(bonus, false) };
             };
             a["dungeon/sweep"] = r =>
             {
-                int left = (int?)P["dungeon_count"] ?? 3;
-                Need(left > 0);
-                P["dungeon_count"] = left - 1;
-                Player.Grant((JArray)replies["dungeon/sweep"]["dungeon_loot"]);
-                return GrantStatic("dungeon/sweep", "bonus_loot");
+                string stage = DungeonStage(I(r, "type"), I(r, "difficult"));
+                Need(((int?)P["dungeon"][I(r, "type").ToString()]["stars"][I(r, "difficult").ToString()] ?? 0) >= 3, BadRequest);
+                Need(DungeonCount(I(r, "type")) > 0);
+                P["dungeon"][I(r, "type").ToString()]["count"] = DungeonCount(I(r, "type")) - 1;
+                JArray loot = StageLoot(stage), bonus = new JArray(Rw(PlayerState.RewardItem, "1003", 1));
+                Player.Grant(loot);
+                Player.Grant(bonus);
+                return new JObject { ["dungeon_loot"] = Rows(loot, false), ["bonus_loot"] = Rows(bonus, false) };
             };
             a["cave/current"] = r => CaveCurrent();
             a["cave/fight_start"] = r => CaveStart();
@@ -1268,6 +1282,53 @@ namespace GameServer
             foreach (JObject d in (JArray)Master.Table("stage_drop_data")[stageId]?["drop_list"] ?? new JArray())
                 loot.Add(Rw((int)d["type"], (string)d["item_id"], (int)d["count"]));
             return loot;
+        }
+
+        /// <summary>The player's record of one dungeon type: {count: fights left today, stars: {difficulty: best}}.</summary>
+        JObject Dungeon(int type)
+        {
+            Need(type >= 1 && type <= 3, BadRequest);
+            JObject all = P["dungeon"] as JObject ?? (JObject)(P["dungeon"] = new JObject());
+            return all[type.ToString()] as JObject ?? (JObject)(all[type.ToString()] = new JObject { ["count"] = 3, ["stars"] = new JObject() });
+        }
+
+        int DungeonCount(int type) { return (int)Dungeon(type)["count"]; }
+
+        IEnumerable<JProperty> DungeonRows(int type)
+        {
+            return Master.Table("stage_data").Properties().Where(p => (int)p.Value["type"] == type + 3);
+        }
+
+        string DungeonStage(int type, int difficult)
+        {
+            JProperty row = DungeonRows(type).FirstOrDefault(p => (int)p.Value["sequence"] == difficult);
+            Need(row != null, BadRequest);
+            return row.Name;
+        }
+
+        /// <summary>
+        /// stage_list: one row per difficulty. state (ENUM.DungeonStateType): 1 can sweep (3 stars won), 0 locked (the difficulty
+        /// before it has no star yet; the first is never locked), 2 open to fight.
+        /// </summary>
+        JObject DungeonStages(int type)
+        {
+            JObject stars = (JObject)Dungeon(type)["stars"], list = new JObject();
+            foreach (JProperty p in DungeonRows(type))
+            {
+                string d = p.Value["sequence"].ToString();
+                list[d] = new JObject
+                {
+                    ["stage_id"] = p.Name, ["enemy_group"] = p.Value["ene_group"][0], ["boss_tag_img"] = "", ["got_star"] = (int?)stars[d] ?? 0,
+                    ["state"] = ((int?)stars[d] ?? 0) >= 3 ? 1 : d == "1" || ((int?)stars[(int.Parse(d) - 1).ToString()] ?? 0) > 0 ? 2 : 0
+                };
+            }
+            return list;
+        }
+
+        /// <summary>Reward rows as the dungeon replies carry them (with or without reward_lv).</summary>
+        static JArray Rows(JArray rewards, bool withLv)
+        {
+            return new JArray(rewards.Select(t => { JObject o = (JObject)t.DeepClone(); if (!withLv) o.Remove("reward_lv"); return o; }));
         }
 
         void CountMission(string id, int add)
