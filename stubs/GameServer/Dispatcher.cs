@@ -76,7 +76,11 @@ namespace GameServer
             try
             {
                 if (actions.TryGetValue(action, out Func<JObject, JObject> act)) payload = act(req);
-                else payload = Static(action);
+                else
+                {
+                    Console.Error.WriteLine("GameServer: no action " + action);
+                    payload = Static(action);
+                }
             }
             catch (ApiError e)
             {
