@@ -2,7 +2,7 @@
 using System;
 using System.Threading;
 
-public static class Program
+internal static class Program
 {
     // Port from the first argument, else GAME_SERVER_PORT, else 5080. Runs until killed.
     public static int Main(string[] args)
