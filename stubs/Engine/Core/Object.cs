@@ -41,13 +41,6 @@ namespace UnityEngine
         public static Object Instantiate(Object original) { return Clone(original, null); }
         public static Object Instantiate(Object original, Transform parent) { return Clone(original, parent); }
         public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) { return Clone(original, parent); }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            Object o = Clone(original, null);
-            Transform t = TransformOf(o);
-            if (t != null) { t.position = position; t.rotation = rotation; }
-            return o;
-        }
         public static T Instantiate<T>(T original) where T : Object { return (T)Clone(original, null); }
         public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Clone(original, parent); }
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)Clone(original, parent); }
@@ -113,20 +106,15 @@ namespace UnityEngine
             return g;
         }
 
-        static readonly Assembly s_EngineAssembly = typeof(Object).Assembly;
-
         static void CopyFields(Component src, Component dst, Dictionary<object, object> map)
         {
             if (src is Behaviour sb) ((Behaviour)dst).m_Enabled = sb.m_Enabled;
+            // Unity copies the serialized fields; UnityEvents come fresh (runtime listeners are not copied).
             for (Type t = src.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
             {
-                bool engine = t.Assembly == s_EngineAssembly;
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsInitOnly || f.IsLiteral) continue;
-                    if (typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
-                    if (typeof(Events.UnityEventBase).IsAssignableFrom(f.FieldType)) continue;
-                    if (!engine && !Placeholders.IsSerialized(f)) continue;
+                    if (!Placeholders.IsSerialized(f) || typeof(Events.UnityEventBase).IsAssignableFrom(f.FieldType)) continue;
                     f.SetValue(dst, Remap(f.GetValue(src), map));
                 }
             }
@@ -158,14 +146,11 @@ namespace UnityEngine
         }
 
         // ---------- Destroy ----------
-        public static void Destroy(Object obj) { Destroy(obj, 0f); }
-        public static void Destroy(Object obj, float t)
+        public static void Destroy(Object obj)
         {
-            if (IsNull(obj)) return;
-            Player.s_DestroyQueue.Add(new KeyValuePair<Object, float>(obj, Time.time + t));
+            if (!IsNull(obj)) Player.s_DestroyQueue.Add(obj);
         }
         public static void DestroyImmediate(Object obj) { Lifecycle.DestroyNow(obj); }
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { Lifecycle.DestroyNow(obj); }
 
         public static void DontDestroyOnLoad(Object target)
         {
@@ -173,27 +158,5 @@ namespace UnityEngine
             if (t == null) return;
             t.root.gameObject.m_DontDestroy = true;
         }
-
-        // ---------- Find ----------
-        public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
-        public static Object FindObjectOfType(Type type)
-        {
-            foreach (GameObject g in Player.Roots)
-            {
-                Component c = g.FindInChildren(type, false);
-                if (c != null) return c;
-            }
-            return null;
-        }
-        public static T[] FindObjectsOfType<T>() where T : Object
-        {
-            var result = new List<T>();
-            foreach (GameObject g in Player.Roots)
-                foreach (Component c in g.GetComponentsInChildren(typeof(T), false))
-                    result.Add((T)(Object)c);
-            return result.ToArray();
-        }
     }
-
-    public enum HideFlags { None = 0, DontSave = 52, HideAndDontSave = 61 }
 }

@@ -14,7 +14,7 @@ namespace StandIn
         internal static readonly List<MonoBehaviour> s_Behaviours = new List<MonoBehaviour>();
         internal static readonly List<Coroutine> s_Coroutines = new List<Coroutine>();
         internal static readonly List<PendingInvoke> s_Invokes = new List<PendingInvoke>();
-        internal static readonly List<KeyValuePair<UnityEngine.Object, float>> s_DestroyQueue = new List<KeyValuePair<UnityEngine.Object, float>>();
+        internal static readonly List<UnityEngine.Object> s_DestroyQueue = new List<UnityEngine.Object>();
         internal static readonly Dictionary<string, Action> s_Scenes = new Dictionary<string, Action>();
         static double s_LastStep = -1;
 
@@ -42,8 +42,15 @@ namespace StandIn
             }
         }
 
-        internal static void AddRoot(GameObject g) { if (!s_Roots.Contains(g)) s_Roots.Add(g); }
-        internal static void RemoveRoot(GameObject g) { s_Roots.Remove(g); }
+        internal static void AddRoot(GameObject g) { if (IndexOf(s_Roots, g) < 0) s_Roots.Add(g); }
+        internal static void RemoveRoot(GameObject g) { int i = IndexOf(s_Roots, g); if (i >= 0) s_Roots.RemoveAt(i); }
+
+        // By reference: Unity's Equals makes every destroyed object equal to null and to each other.
+        internal static int IndexOf<T>(List<T> list, T item) where T : class
+        {
+            for (int i = 0; i < list.Count; i++) if (ReferenceEquals(list[i], item)) return i;
+            return -1;
+        }
 
         internal static void Report(Exception e)
         {
@@ -55,7 +62,7 @@ namespace StandIn
 
         public static void LoadFirstScene(Action createStartObjects)
         {
-            SceneManager.s_Active = new Scene("", 0);
+            SceneManager.s_Active = new Scene("");
             if (createStartObjects != null)
             {
                 try { createStartObjects(); }
@@ -125,14 +132,8 @@ namespace StandIn
 
         static void EndOfFrameDestroy()
         {
-            if (s_DestroyQueue.Count == 0) return;
-            var due = new List<UnityEngine.Object>();
-            s_DestroyQueue.RemoveAll(p =>
-            {
-                if (p.Value > Time.time) return false;
-                due.Add(p.Key);
-                return true;
-            });
+            UnityEngine.Object[] due = s_DestroyQueue.ToArray();
+            s_DestroyQueue.Clear();
             foreach (UnityEngine.Object o in due) Lifecycle.DestroyNow(o);
         }
 
@@ -172,7 +173,9 @@ namespace StandIn
 
         public static void ResetAll()
         {
-            foreach (GameObject g in s_Roots.ToArray()) Lifecycle.DestroyNow(g);
+            // OnDestroy handlers may make new objects (a singleton's Instance): a few passes.
+            for (int pass = 0; pass < 4 && s_Roots.Count > 0; pass++)
+                foreach (GameObject g in s_Roots.ToArray()) Lifecycle.DestroyNow(g);
             s_Roots.Clear();
             foreach (MonoBehaviour mb in s_Behaviours) mb.m_Destroyed = true;
             s_Behaviours.Clear();
