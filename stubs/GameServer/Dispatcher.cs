@@ -778,11 +778,11 @@ namespace GameServer
             // ---- gacha: costs the listed price in the pool's currency, gives rows of the pool's list ----
             a["gacha/list"] = r => Static("gacha/list", o =>
             {
-                // gachas[].state: 1 pay, 2 free (a daily free draw is left), 3 pay with reception_item_id, 4 stopped.
+                // gachas[].state is ENUM.GACHA_STATE: 0 normal (pay), 1 free (a daily free draw is left), 2 discount, 3 use item, 4 stop.
                 foreach (JObject g in o["gacha_list"])
                 {
                     g["daily_free_last_count"] = (int?)P["gacha_free"]?[(string)g["gacha_series_id"]] ?? (int)g["daily_free_last_count"];
-                    foreach (JObject d in g["gachas"]) if ((int)d["frequency"] == 1) d["state"] = (int)g["daily_free_last_count"] > 0 ? 2 : 1;
+                    foreach (JObject d in g["gachas"]) if ((int)d["frequency"] == 1) d["state"] = (int)g["daily_free_last_count"] > 0 ? 1 : 0;
                 }
             });
             a["gacha/draw"] = r =>
