@@ -41,7 +41,6 @@ namespace GameServer
         readonly Dictionary<string, Func<JObject, JObject>> actions;
         /// <summary>platform_id + "|" + server of every account that has a character.</summary>
         readonly HashSet<string> accounts = new HashSet<string>();
-        string session = "";
 
         public Dispatcher(string dataDir)
         {
@@ -64,7 +63,12 @@ namespace GameServer
         }
 
         /// <summary>The decrypted reply text for one request: the envelope with the payload keys at top level.</summary>
-        public string Answer(string action, string requestJson, string sessionKey)
+        public string Answer(string action, string requestJson)
+        {
+            lock (this) return AnswerLocked(action, requestJson);
+        }
+
+        string AnswerLocked(string action, string requestJson)
         {
             JObject req = string.IsNullOrWhiteSpace(requestJson) ? new JObject() : JObject.Parse(requestJson);
             JObject env = new JObject { ["status"] = 200, ["message"] = "" };
@@ -77,6 +81,13 @@ namespace GameServer
             catch (ApiError e)
             {
                 env["status"] = e.Code;
+                payload = null;
+            }
+            catch (Exception e) when (e is InvalidCastException || e is FormatException || e is NullReferenceException || e is ArgumentException || e is JsonException)
+            {
+                // A request whose keys or types the action cannot read.
+                Console.Error.WriteLine("GameServer: " + action + " " + requestJson + ": " + e.Message);
+                env["status"] = BadRequest;
                 payload = null;
             }
             if (payload != null) foreach (JProperty p in payload.Properties()) env[p.Name] = p.Value;
@@ -160,8 +171,7 @@ namespace GameServer
             a["login"] = r =>
             {
                 Need(accounts.Contains(S(r, "platform_id") + "|" + S(r, "server_number")), NoCharacter);
-                session = Guid.NewGuid().ToString("N");
-                return new JObject { ["uid"] = Player.Uid, ["master_version"] = masterVersion, ["session"] = session };
+                return new JObject { ["uid"] = Player.Uid, ["master_version"] = masterVersion, ["session"] = Guid.NewGuid().ToString("N") };
             };
             a["player/create"] = r =>
             {
@@ -188,7 +198,7 @@ namespace GameServer
             a["player/user_teaminfo"] = r => new JObject { ["teaminfo_data"] = TeamInfo(S(r, "uid")) };
             a["player/query_fate"] = r => new JObject { ["fate_data"] = Fates(I(r, "unit_id").ToString()) };
             a["player/query_buy_ap"] = r => new JObject { ["buy_ap_count"] = new JObject { ["buy_ap_count"] = P["vip_status"]["buy_ap_count"], ["vip_level"] = Player.User["vip_level"] } };
-            a["player/query_buy_gold"] = r => new JObject { ["buy_gold_count"] = new JObject { ["buy_gold_count"] = P["vip_status"]["buy_gold_count"], ["vip_level"] = Player.User["vip_level"], ["first_buy_free"] = (int)P["vip_status"]["buy_gold_count"] == 0 } };
+            a["player/query_buy_gold"] = r => new JObject { ["buy_gold_count"] = new JObject { ["buy_gold_count"] = P["vip_status"]["buy_gold_count"], ["vip_level"] = Player.User["vip_level"], ["first_buy_free"] = (int)P["vip_status"]["buy_gold_count"] == 0 ? 1 : 0 } };
             a["player/set_party"] = r => { P["party_data"][I(r, "party_num").ToString()] = r["party_data"]; return new JObject(); };
             a["player/set_party_all"] = r =>
             {
@@ -200,11 +210,12 @@ namespace GameServer
             a["player/modify_nickname"] = r =>
             {
                 string name = S(r, "new_nickname").Trim();
-                Need(name.Length > 0 && name.Length <= 12, BadRequest);
-                if ((bool)Player.User["nickname_free"]) Player.User["nickname_free"] = false;
+                // The rename popup allows 8 characters of up to 3 bytes each.
+                Need(name.Length > 0 && Encoding.UTF8.GetByteCount(name) <= 24, BadRequest);
+                if ((int)Player.User["nickname_free"] > 0) Player.User["nickname_free"] = (int)Player.User["nickname_free"] - 1;
                 else Need(Player.Spend("quartz", RenameCost));
-                Player.User["nickname"] = name;
                 P["nickname"]["str"] = name;
+                Player.User["nickname"]["str"] = name;
                 return new JObject();
             };
             a["player/set_signature"] = r => { P["signature"] = S(r, "signature"); return new JObject(); };
@@ -524,9 +535,12 @@ namespace GameServer
                 JArray loot = StageLoot(id);
                 P["current_stage"] = new JObject { ["stage_id"] = id, ["loot"] = loot };
                 string helper = S(r, "support_uid");
-                JObject support = helper != "" && replies["npc"][helper] != null
-                    ? new JObject { ["unit_id"] = replies["npc"][helper]["leader_unit"], ["lv"] = replies["npc"][helper]["level"], ["star_lv"] = 1, ["quality_lv"] = 1, ["addition_ability_info"] = new JObject() }
-                    : null;
+                JObject npc = helper != "" ? replies["npc"][helper] as JObject : null;
+                JObject support = new JObject
+                {
+                    ["unit_id"] = npc != null ? npc["leader_unit"] : "", ["lv"] = npc != null ? npc["level"] : 0, ["star_lv"] = 1, ["quality_lv"] = 1, ["favorite_lv"] = 1,
+                    ["skill_info"] = new JArray(1, 1, 1, 1), ["equip_info"] = new JArray(Enumerable.Range(0, 6).Select(_ => new JArray(1, 1, 1, 0))), ["addition_ability_info"] = new JObject()
+                };
                 return new JObject { ["stage_loot"] = loot.DeepClone(), ["support_unit_data"] = support };
             };
             a["player/stage_victory"] = r =>
@@ -539,9 +553,12 @@ namespace GameServer
                 JObject stage = (JObject)Master.Table("stage_data")[id];
                 Player.AddExp((int)stage["exp"]);
                 JObject entry = StageEntry(id);
-                int stars = ((JArray)r["evaluate"] ?? new JArray()).Count(t => t.Type == JTokenType.Boolean ? (bool)t : (int)t > 0);
+                // evaluate: one 0/1 per star condition; the best of each is kept, as is the best score.
+                JArray eval = new JArray(((JArray)r["evaluate"] ?? new JArray()).Select(t => t.Type == JTokenType.Boolean ? ((bool)t ? 1 : 0) : (int)t));
+                JArray best = entry["evaluate"] as JArray ?? new JArray();
+                entry["evaluate"] = new JArray(Enumerable.Range(0, Math.Max(eval.Count, best.Count)).Select(i => Math.Max(i < eval.Count ? (int)eval[i] : 0, i < best.Count ? (int)best[i] : 0)));
+                entry["score"] = Math.Max((int?)entry["score"] ?? 0, I(r, "score"));
                 entry["is_finished"] = true;
-                entry["star"] = Math.Max((int?)entry["star"] ?? 0, stars);
                 foreach (JToken next in (JArray)stage["next_stage"] ?? new JArray()) OpenStage((string)next);
                 CountMission("m1", 1);
                 return new JObject { ["shop_mystic_is_active"] = false, ["stage_loot"] = cur["loot"] };
@@ -721,8 +738,12 @@ namespace GameServer
             // ---- gacha: costs the listed price in the pool's currency, gives rows of the pool's list ----
             a["gacha/list"] = r => Static("gacha/list", o =>
             {
+                // gachas[].state: 1 pay, 2 free (a daily free draw is left), 3 pay with reception_item_id, 4 stopped.
                 foreach (JObject g in o["gacha_list"])
+                {
                     g["daily_free_last_count"] = (int?)P["gacha_free"]?[(string)g["gacha_series_id"]] ?? (int)g["daily_free_last_count"];
+                    foreach (JObject d in g["gachas"]) if ((int)d["frequency"] == 1) d["state"] = (int)g["daily_free_last_count"] > 0 ? 2 : 1;
+                }
             });
             a["gacha/draw"] = r =>
             {
@@ -765,11 +786,19 @@ namespace GameServer
                 P["first_transaction"] = 2;
                 return GrantRewards((JArray)replies["event/first_transaction"]["first_activity_data"]["1"]["reward_list"]);
             };
-            a["event/get_sign_in_form"] = r => new JObject { ["daily_reward_data"] = P["sign_in"].DeepClone() };
+            a["event/get_sign_in_form"] = r => { P["sign_in"]["now_day"] = DateTime.Now.Day; return new JObject { ["daily_reward_data"] = P["sign_in"].DeepClone() }; };
+            // The day's sign-in; once it is done, the same call buys a missed day (SignIn_Main's patch button) for quartz.
             a["event/get_sign_in_reward"] = r =>
             {
                 JObject sign = (JObject)P["sign_in"];
-                Need(!(bool)sign["today_sign_in"], BadRequest);
+                sign["now_day"] = DateTime.Now.Day;
+                if ((bool)sign["today_sign_in"])
+                {
+                    int bought = (int)sign["buy_sign_in_conut"];
+                    Need((int)sign["month_sign_in_count"] < DateTime.Now.Day, BadRequest);
+                    Need(Player.Spend("quartz", bought < 1 ? 20 : 20 + (bought - 1) * 10));
+                    sign["buy_sign_in_conut"] = bought + 1;
+                }
                 int day = (int)sign["month_sign_in_count"] + 1;
                 string id = (string)Master.Table("daily_reward_data")[DateTime.Now.Month.ToString()]?["day"]?[day.ToString()]?["reward_id"] ?? "gb1";
                 JArray got = GiftBox(id);
@@ -1028,7 +1057,7 @@ namespace GameServer
         static long Now { get { return DateTimeOffset.UtcNow.ToUnixTimeSeconds(); } }
 
         /// <summary>The store's confirmation of a quartz order (what the platform's billing would send); tests call it.</summary>
-        public void PayOrder(string gameorder) { lock (orders) if (orders.TryGetValue(gameorder, out JObject o)) o["paid"] = true; }
+        public void PayOrder(string gameorder) { lock (this) if (orders.TryGetValue(gameorder, out JObject o)) o["paid"] = true; }
 
         static JObject Rw(int type, string id, int quantity, int lv = 0)
         {
@@ -1179,6 +1208,7 @@ namespace GameServer
         {
             JObject list = (JObject)P[listKey];
             int id = list.Properties().Select(p => int.TryParse(p.Name, out int n) ? n : 0).DefaultIfEmpty(0).Max() + 1;
+            piece["id"] = id.ToString();
             list[id.ToString()] = piece;
         }
 
@@ -1202,7 +1232,7 @@ namespace GameServer
             string group = (string)Master.Table("stage_data")[stageId]?["type"];
             if (group == null || StageEntry(stageId) != null) return;
             if (P["stage_data"][group] == null) P["stage_data"][group] = new JObject { ["stage"] = new JObject() };
-            P["stage_data"][group]["stage"][stageId] = new JObject { ["is_finished"] = false, ["sss_reward"] = false, ["sweep_count"] = 0, ["charge_sweep_count"] = 0, ["star"] = 0 };
+            P["stage_data"][group]["stage"][stageId] = new JObject { ["is_finished"] = false, ["sss_reward"] = false, ["sweep_count"] = 0, ["charge_sweep_count"] = 0, ["evaluate"] = new JArray(0, 0, 0), ["score"] = 0 };
         }
 
         /// <summary>The stage's gold and its drop rows.</summary>
@@ -1273,7 +1303,7 @@ namespace GameServer
                     ["main_stage"] = "main_" + (int.Parse(last) / 1000).ToString("D2") + (int.Parse(last) % 1000).ToString("D2"),
                     ["leader_unit"] = leader, ["leader_unit_lv"] = lu["lv"] ?? 1, ["leader_unit_star_lv"] = lu["star_lv"] ?? 1, ["leader_unit_quality_lv"] = lu["quality_lv"] ?? 1,
                     ["unit_list"] = new JArray(Player.Units.Properties().Select(p => int.Parse(p.Name))), ["unit_total_power"] = Player.Units.Properties().Sum(p => (int)p.Value["power"]),
-                    ["rename_cost"] = (bool)u["nickname_free"] ? 0 : RenameCost, ["used_team_id"] = P["use_party"].ToString()
+                    ["rename_cost"] = (int)u["nickname_free"] > 0 ? 0 : RenameCost, ["used_team_id"] = P["use_party"].ToString()
                 };
             }
             JObject npc = replies["npc"][uid] as JObject;
