@@ -773,7 +773,7 @@ namespace APIClass
         {
             public ObscuredInt type;// 類型
             public String name; // 關卡名稱
-            public ObscuredInt boss_fram; // BossFram
+            public int boss_fram; // BossFram
             public String boss_tag_img; // BOSS標籤檔名
             public ObscuredInt sequence; // 小關順序
             public String sub_title; // 小關敘述
