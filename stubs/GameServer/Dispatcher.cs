@@ -31,7 +31,7 @@ namespace GameServer
     public sealed class Dispatcher
     {
         // Status codes the game reads.
-        public const int NoCharacter = 601, NotEnough = 1001, BadRequest = 1002;
+        public const int NoCharacter = 601, NotEnough = 1001, BadRequest = 1002, NoQuartz = 1007, NoGold = 1009, EquipStarMax = 1514, EquipStarMin = 1515, UnitLevelMax = 1402, UnitLevelPlayer = 1403;
 
         readonly string dir;
         readonly JObject replies;
@@ -76,7 +76,11 @@ namespace GameServer
             try
             {
                 if (actions.TryGetValue(action, out Func<JObject, JObject> act)) payload = act(req);
-                else payload = Static(action);
+                else
+                {
+                    Console.Error.WriteLine("GameServer: no action " + action);
+                    payload = Static(action);
+                }
             }
             catch (ApiError e)
             {
@@ -121,14 +125,19 @@ namespace GameServer
 
         static void Need(bool ok, int code = NotEnough) { if (!ok) throw new ApiError(code); }
 
+        /// <summary>Spends a currency or fails with the game's code: 1007 quartz, 1009 gold, 1001 others.</summary>
+        void Pay(string currency, int amount)
+        {
+            Need(Player.Spend(currency, amount), currency == "quartz" ? NoQuartz : currency == "gold" ? NoGold : NotEnough);
+        }
+
         static string S(JObject req, string key) { return (string)req[key] ?? ""; }
         static int I(JObject req, string key) { JToken t = req[key]; return t == null || t.Type == JTokenType.Null ? 0 : (int)t; }
 
-        /// <summary>The CDN asset list (see NOTES-server.md): every path in assets.json, each a blank bundle with its MD5.</summary>
+        /// <summary>The CDN asset list (see NOTES-server.md): every path in assets.json, each a blank bundle (its path as text) with its MD5.</summary>
         public string AssetList()
         {
             JObject src = Load("assets.json");
-            string md5 = Convert.ToHexString(MD5.HashData(Server.BlankBundle)).ToLowerInvariant();
             List<string> paths = src["paths"].Select(t => (string)t).ToList();
             foreach (JProperty each in ((JObject)src["each"]).Properties())
             {
@@ -139,7 +148,7 @@ namespace GameServer
             JArray list = new JArray(paths.Distinct().Select(p => new JObject
             {
                 ["path"] = p, ["fullPath"] = "Assets/AssetBundles/" + p, ["file"] = "Assets/AssetBundles/" + p + ".unity3d",
-                ["md5"] = md5, ["size"] = Server.BlankBundle.Length, ["type"] = p.EndsWith(".unity") ? "Scene" : "Asset",
+                ["md5"] = Convert.ToHexString(MD5.HashData(Encoding.UTF8.GetBytes(p))).ToLowerInvariant(), ["size"] = Encoding.UTF8.GetByteCount(p), ["type"] = p.EndsWith(".unity") ? "Scene" : "Asset",
                 ["category"] = p.Split('/')[0], ["tags"] = new JArray()
             }));
             return new JObject { ["env"] = src["env"], ["entries"] = list }.ToString(Formatting.None);
@@ -198,7 +207,7 @@ namespace GameServer
             a["player/user_teaminfo"] = r => new JObject { ["teaminfo_data"] = TeamInfo(S(r, "uid")) };
             a["player/query_fate"] = r => new JObject { ["fate_data"] = Fates(I(r, "unit_id").ToString()) };
             a["player/query_buy_ap"] = r => new JObject { ["buy_ap_count"] = new JObject { ["buy_ap_count"] = P["vip_status"]["buy_ap_count"], ["vip_level"] = Player.User["vip_level"] } };
-            a["player/query_buy_gold"] = r => new JObject { ["buy_gold_count"] = new JObject { ["buy_gold_count"] = P["vip_status"]["buy_gold_count"], ["vip_level"] = Player.User["vip_level"], ["first_buy_free"] = (int)P["vip_status"]["buy_gold_count"] == 0 ? 1 : 0 } };
+            a["player/query_buy_gold"] = r => new JObject { ["buy_gold_count"] = new JObject { ["buy_gold_count"] = P["vip_status"]["buy_gold_count"], ["vip_level"] = Player.User["vip_level"], ["first_buy_free"] = P["vip_status"]["free_gold_used"] == null ? 1 : 0 } };
             a["player/set_party"] = r => { P["party_data"][I(r, "party_num").ToString()] = r["party_data"]; return new JObject(); };
             a["player/set_party_all"] = r =>
             {
@@ -213,7 +222,7 @@ namespace GameServer
                 // The rename popup allows 8 characters of up to 3 bytes each.
                 Need(name.Length > 0 && Encoding.UTF8.GetByteCount(name) <= 24, BadRequest);
                 if ((int)Player.User["nickname_free"] > 0) Player.User["nickname_free"] = (int)Player.User["nickname_free"] - 1;
-                else Need(Player.Spend("quartz", RenameCost));
+                else Pay("quartz", RenameCost);
                 P["nickname"]["str"] = name;
                 Player.User["nickname"]["str"] = name;
                 return new JObject();
@@ -228,40 +237,50 @@ namespace GameServer
             };
 
             // ---- currencies bought with quartz ----
+            // As Popup_BuyAp shows it: 120 AP for energy_charge_data[n+1] quartz, at most vip_data[vip].ap_buy_count a day.
             a["player/buy_ap"] = r =>
             {
-                Need(Player.Spend("quartz", 50));
-                Player.AddAp((int)Player.User["ap_max"]);
-                P["vip_status"]["buy_ap_count"] = (int)P["vip_status"]["buy_ap_count"] + 1;
+                int n = (int)P["vip_status"]["buy_ap_count"];
+                Need(n < ((int?)Master.Table("vip_data")[Player.User["vip_level"].ToString()]?["ap_buy_count"] ?? 0));
+                Pay("quartz", (int?)Master.Data["energy_charge_data"]?[(n + 1).ToString()] ?? 50);
+                Player.AddAp(120);
+                P["vip_status"]["buy_ap_count"] = n + 1;
                 return new JObject();
             };
+            // As Popup_BuyGold shows it: one free purchase (money_charge_data["0"]), then paid ones at money_charge_data[n+1].
             a["player/buy_gold"] = r =>
             {
                 int gained = 0;
                 for (int i = 0; i < Math.Max(1, I(r, "quantity")); i++)
                 {
+                    JObject table = Master.Table("money_charge_data");
                     int n = (int)P["vip_status"]["buy_gold_count"];
-                    JObject row = Master.Table("money_charge_data")[(n + 1).ToString()] as JObject ?? (JObject)Master.Table("money_charge_data").Properties().Last().Value;
-                    Need(Player.Spend("quartz", (int)row["cost_dia"]));
+                    bool free = P["vip_status"]["free_gold_used"] == null;
+                    JObject row = (JObject)(free ? table["0"] : table[(n + 1).ToString()]);
+                    Need(row != null && (free || n < ((int?)Master.Table("vip_data")[Player.User["vip_level"].ToString()]?["gold_buy_count"] ?? 0)));
+                    Pay("quartz", (int)row["cost_dia"]);
                     Player.Add("gold", (int)row["money"]);
                     gained += (int)row["money"];
-                    P["vip_status"]["buy_gold_count"] = n + 1;
+                    if (free) P["vip_status"]["free_gold_used"] = true;
+                    else P["vip_status"]["buy_gold_count"] = n + 1;
                 }
                 return new JObject { ["buy_gold"] = new JObject { ["cost"] = gained } };
             };
+            // As Popup_BuySkillPoint shows it: 50 quartz times the day's purchase number, refills to 20 points.
             a["player/buy_skill_point"] = r =>
             {
-                Need(Player.Spend("quartz", 20));
-                Player.User["skill_point"] = (int)Player.User["skill_point"] + 10;
-                P["vip_status"]["buy_sp_count"] = (int)P["vip_status"]["buy_sp_count"] + 1;
-                return new JObject { ["skill_point"] = Player.User["skill_point"] };
+                int n = (int)P["vip_status"]["buy_sp_count"];
+                Pay("quartz", 50 * (n + 1));
+                Player.User["skill_point"] = 20;
+                P["vip_status"]["buy_sp_count"] = n + 1;
+                return new JObject { ["skill_point"] = 20 };
             };
             a["player/buy_vip_pack"] = r =>
             {
                 string lv = I(r, "vip_lv").ToString();
                 JObject pack = Master.Table("vip_pack_data")[lv] as JObject;
                 Need(pack != null && (int)Player.User["vip_level"] >= I(r, "vip_lv") && !(bool)P["query_vip_pack"][lv], BadRequest);
-                Need(Player.Spend("quartz", (int)pack["price"]));
+                Pay("quartz", (int)pack["price"]);
                 foreach (JObject g in pack["vip_pack"]) Player.Grant((int)g["type"], (string)g["id"], (int)g["quantity"]);
                 P["query_vip_pack"][lv] = true;
                 return new JObject();
@@ -291,7 +310,7 @@ namespace GameServer
             a["player/refresh_shop"] = r =>
             {
                 string t = I(r, "shop_type").ToString();
-                Need(Player.Spend("quartz", 10));
+                Pay("quartz", 10);
                 ((JObject)P["shops"]).Remove(t);
                 return new JObject { ["shop_info"] = new JObject { [t] = Shop(t) } };
             };
@@ -300,7 +319,7 @@ namespace GameServer
                 JObject item = Shop(I(r, "shop_type").ToString())["item_list"][I(r, "item_index")] as JObject;
                 Need(item != null && (int)item["item_stock"] > 0, BadRequest);
                 int cur = (int)item["currency_type"];
-                Need(Player.Spend(PlayerState.Currencies[cur], (int)item["price"]));
+                Pay(PlayerState.Currencies[cur], (int)item["price"]);
                 item["item_stock"] = (int)item["item_stock"] - 1;
                 Player.AddItem((string)item["item_id"], (int)item["item_count"]);
                 return new JObject();
@@ -321,7 +340,7 @@ namespace GameServer
                 JObject row = Master.Table("char_quality_data")[((int)u["quality_lv"] + 1).ToString()] as JObject;
                 Need(row != null, BadRequest);
                 foreach (JProperty m in ((JObject)row["material"]).Properties()) Need(Player.ItemCount(m.Name) >= (int)m.Value);
-                Need(Player.Spend("gold", (int)row["gold_cost"]));
+                Pay("gold", (int)row["gold_cost"]);
                 foreach (JProperty m in ((JObject)row["material"]).Properties()) Player.UseItem(m.Name, (int)m.Value);
                 u["quality_lv"] = (int)u["quality_lv"] + 1;
             });
@@ -330,7 +349,7 @@ namespace GameServer
                 JObject row = Master.Table("char_rarity_data")[((int)u["star_lv"] + 1).ToString()] as JObject;
                 Need(row != null, BadRequest);
                 Need(Player.ItemCount(Master.CharFrag(id)) >= (int)row["frag_cost"]);
-                Need(Player.Spend("gold", (int)row["gold_cost"]));
+                Pay("gold", (int)row["gold_cost"]);
                 Player.UseItem(Master.CharFrag(id), (int)row["frag_cost"]);
                 u["star_lv"] = (int)u["star_lv"] + 1;
             });
@@ -345,7 +364,7 @@ namespace GameServer
                     JObject row = Master.Table("skill_level_data")[((int)skills[i] + add).ToString()] as JObject;
                     Need(row != null, BadRequest);
                     Need((int)Player.User["skill_point"] >= add);
-                    Need(Player.Spend("gold", (int?)row["gold_cost_sk" + Math.Min(i, 4)] ?? 0));
+                    Pay("gold", (int?)row["gold_cost_sk" + Math.Min(i, 4)] ?? 0);
                     Player.User["skill_point"] = (int)Player.User["skill_point"] - add;
                     skills[i] = (int)skills[i] + add;
                 }
@@ -353,6 +372,8 @@ namespace GameServer
             a["player/unit_strengthen"] = r =>
             {
                 JObject u = Unit(I(r, "unit_id"));
+                Need((int)u["lv"] < (int)Player.User["level"], UnitLevelPlayer);
+                Need(Master.Table("char_level_data")[((int)u["lv"] + 1).ToString()] != null, UnitLevelMax);
                 int exp = 0;
                 foreach (JProperty it in ((JObject)r["item_list"] ?? new JObject()).Properties())
                 {
@@ -387,7 +408,7 @@ namespace GameServer
                             JArray e = Equip(u, t);
                             JObject row = Master.Table("equip_level_data")[((int)e[0] + 1).ToString()] as JObject;
                             Need(row != null, BadRequest);
-                            Need(Player.Spend("gold", (int)row["gold_cost"]));
+                            Pay("gold", (int)row["gold_cost"]);
                             e[0] = (int)e[0] + 1;
                         }
                 }
@@ -402,7 +423,7 @@ namespace GameServer
                     JObject row = Master.Table("equip_quality_data")[((int)e[1] + 1).ToString()] as JObject;
                     Need(row != null, BadRequest);
                     foreach (JProperty m in ((JObject)row["materials"]).Properties()) Need(Player.UseItem(m.Name, (int)m.Value));
-                    Need(Player.Spend("gold", (int)row["gold_consumpt"]));
+                    Pay("gold", (int)row["gold_consumpt"]);
                     e[1] = (int)e[1] + 1;
                 }
                 return new JObject();
@@ -471,7 +492,7 @@ namespace GameServer
                 List<JProperty> same = souls.Properties().Where(p => (string)p.Value["item_id"] == S(r, "item_id") && (int)p.Value["star"] == I(r, "star") && (int)p.Value["unit_id"] == 0).ToList();
                 int n = Math.Max(1, I(r, "number"));
                 Need(same.Count >= n);
-                Need(Player.Spend("gold", 100 * n));
+                Pay("gold", 100 * n);
                 foreach (JProperty p in same.Take(n)) p.Remove();
                 AddPiece("soul_data", new JObject { ["item_id"] = S(r, "item_id"), ["star"] = I(r, "star") + 1, ["unit_id"] = 0, ["space"] = 0 });
                 return new JObject();
@@ -501,7 +522,7 @@ namespace GameServer
                 Need(g != null, BadRequest);
                 JObject row = Master.Table("guardian_lv_data")[((int)g["lv"] + 1).ToString()] as JObject;
                 Need(row != null, BadRequest);
-                Need(Player.Spend("gold", (int)row["cost_gold"]));
+                Pay("gold", (int)row["cost_gold"]);
                 g["lv"] = (int)g["lv"] + 1;
                 return new JObject();
             };
@@ -518,7 +539,7 @@ namespace GameServer
                 Need(Player.Units[unit] != null, BadRequest);
                 JObject row = Master.Table("practice_data")[unit]?["value_type"]?[type] as JObject;
                 Need(row != null, BadRequest);
-                Need(Player.Spend("gold", (int)row["lingling_consumption"]));
+                Pay("gold", (int)row["lingling_consumption"]);
                 JObject pr = P["practice_data"][unit] as JObject ?? (JObject)(P["practice_data"][unit] = new JObject());
                 pr[type] = ((int?)pr[type] ?? 0) + 1;
                 return new JObject();
@@ -539,7 +560,7 @@ namespace GameServer
                 JObject support = new JObject
                 {
                     ["unit_id"] = npc != null ? npc["leader_unit"] : "", ["lv"] = npc != null ? npc["level"] : 0, ["star_lv"] = 1, ["quality_lv"] = 1, ["favorite_lv"] = 1,
-                    ["skill_info"] = new JArray(1, 1, 1, 1), ["equip_info"] = new JArray(Enumerable.Range(0, 6).Select(_ => new JArray(1, 1, 1, 0))), ["addition_ability_info"] = new JObject()
+                    ["skill_info"] = new JArray(1, 1, 1, 1), ["equip_info"] = new JArray(Enumerable.Range(0, 6).Select(_ => new JArray(1, 1, 0, 0))), ["addition_ability_info"] = new JObject()
                 };
                 return new JObject { ["stage_loot"] = loot.DeepClone(), ["support_unit_data"] = support };
             };
@@ -587,7 +608,7 @@ namespace GameServer
             {
                 JObject entry = StageEntry(S(r, "stage_id"));
                 Need(entry != null, BadRequest);
-                Need(Player.Spend("quartz", 20));
+                Pay("quartz", 20);
                 entry["sweep_count"] = 0;
                 entry["charge_sweep_count"] = (int)entry["charge_sweep_count"] + 1;
                 return new JObject { ["sweep_count"] = 0, ["charge_sweep_count"] = entry["charge_sweep_count"] };
@@ -600,39 +621,58 @@ namespace GameServer
                     ["leader_unit"] = n.Value["leader_unit"], ["unit_star_lv"] = 1, ["unit_quality_lv"] = 1, ["unit_power"] = 300, ["is_today_used"] = false
                 })))
             };
+            // An area box opens when every stage of its area is finished, a star box when the area's stars reach star_cost.
             a["player/accept_stage_treasure"] = r =>
             {
                 string box = S(r, "box_id");
                 Need(!((JArray)P["treasure_data"]).Any(t => (string)t == box), BadRequest);
-                JObject row = (Master.Table("area_box_data")[box] ?? Master.Table("star_box_data")[box]) as JObject;
-                Need(row != null, BadRequest);
+                JObject areas = (JObject)Master.Data["area_data"]["area"], starBox = Master.Table("star_box_data")[box] as JObject;
+                JProperty area = starBox != null ? areas.Property((string)starBox["area_id"]) : areas.Properties().FirstOrDefault(a => a.Value["area_box"]?[box] != null);
+                Need(area != null, BadRequest);
+                List<JObject> stages = ((JObject)area.Value["stages"]).Properties().Select(p => StageEntry(p.Name)).ToList();
+                if (starBox != null) Need(stages.Sum(e => e == null ? 0 : ((JArray)e["evaluate"]).Sum(t => (int)t)) >= (int)starBox["star_cost"], BadRequest);
+                else Need(stages.All(e => e != null && (bool)e["is_finished"]), BadRequest);
                 ((JArray)P["treasure_data"]).Add(box);
-                JArray got = GiftBox((string)row["drop_id"]);
+                JArray got = GiftBox((string)(starBox ?? (JObject)Master.Table("area_box_data")[box])["drop_id"]);
                 Player.Grant(got);
                 return new JObject { ["receive_list"] = got };
             };
 
             // ---- dungeons, cave, explore, story ----
-            a["dungeon/list"] = r => Static("dungeon/list", o => o["today_last_fight_count"] = (int?)P["dungeon_count"] ?? 3);
+            // Dungeon type 1 coin, 2 exp, 3 challenge (SPStage_Main.CheckType) = stage_data types 4, 5, 6; stage_list keys are the difficulties.
+            a["dungeon/list"] = r => new JObject { ["today_last_fight_count"] = DungeonCount(I(r, "type")), ["stage_list"] = DungeonStages(I(r, "type")) };
             a["dungeon/fight_start"] = r =>
             {
-                int left = (int?)P["dungeon_count"] ?? 3;
-                Need(left > 0);
-                P["dungeon_count"] = left - 1;
-                return Static("dungeon/fight_start");
+                string stage = DungeonStage(I(r, "type"), I(r, "difficult"));
+                Need((int)DungeonStages(I(r, "type"))[I(r, "difficult").ToString()]["state"] != 0, BadRequest);
+                Need(DungeonCount(I(r, "type")) > 0);
+                P["dungeon"][I(r, "type").ToString()]["count"] = DungeonCount(I(r, "type")) - 1;
+                JArray loot = StageLoot(stage);
+                P["current_dungeon"] = new JObject { ["type"] = I(r, "type"), ["difficult"] = I(r, "difficult"), ["loot"] = loot };
+                return new JObject { ["dungeon_loot"] = Rows(loot, true) };
             };
             a["dungeon/fight_victory"] = r =>
             {
-                Player.Grant((JArray)replies["dungeon/fight_start"]["dungeon_loot"]);
-                return GrantStatic("dungeon/fight_victory", "bonus_loot");
+                JObject cur = P["current_dungeon"] as JObject;
+                Need(cur != null, BadRequest);
+                P["current_dungeon"] = null;
+                Player.Grant((JArray)cur["loot"]);
+                JObject stars = (JObject)P["dungeon"][cur["type"].ToString()]["stars"];
+                stars[cur["difficult"].ToString()] = Math.Max((int?)stars[cur["difficult"].ToString()] ?? 0, Math.Min(3, I(r, "star")));
+                JArray bonus = new JArray(Rw(PlayerState.RewardItem, "1003", 1));
+                Player.Grant(bonus);
+                return new JObject { ["bonus_loot"] = Rows(bonus, false) };
             };
             a["dungeon/sweep"] = r =>
             {
-                int left = (int?)P["dungeon_count"] ?? 3;
-                Need(left > 0);
-                P["dungeon_count"] = left - 1;
-                Player.Grant((JArray)replies["dungeon/sweep"]["dungeon_loot"]);
-                return GrantStatic("dungeon/sweep", "bonus_loot");
+                string stage = DungeonStage(I(r, "type"), I(r, "difficult"));
+                Need(((int?)P["dungeon"][I(r, "type").ToString()]["stars"][I(r, "difficult").ToString()] ?? 0) >= 3, BadRequest);
+                Need(DungeonCount(I(r, "type")) > 0);
+                P["dungeon"][I(r, "type").ToString()]["count"] = DungeonCount(I(r, "type")) - 1;
+                JArray loot = StageLoot(stage), bonus = new JArray(Rw(PlayerState.RewardItem, "1003", 1));
+                Player.Grant(loot);
+                Player.Grant(bonus);
+                return new JObject { ["dungeon_loot"] = Rows(loot, false), ["bonus_loot"] = Rows(bonus, false) };
             };
             a["cave/current"] = r => CaveCurrent();
             a["cave/fight_start"] = r => CaveStart();
@@ -674,7 +714,7 @@ namespace GameServer
             };
             a["cave/buy_reset_count"] = r =>
             {
-                Need(Player.Spend("quartz", 20));
+                Pay("quartz", 20);
                 P["cave"]["today_last_reset_count"] = (int)P["cave"]["today_last_reset_count"] + 1;
                 return new JObject();
             };
@@ -697,7 +737,7 @@ namespace GameServer
             {
                 JObject map = P["explore"][S(r, "map_id")] as JObject;
                 Need(map != null && (int)map["end_at"] > 0, BadRequest);
-                Need(Player.Spend("quartz", 20));
+                Pay("quartz", 20);
                 map["end_at"] = Now;
                 return new JObject();
             };
@@ -718,8 +758,8 @@ namespace GameServer
                 Need(map != null, BadRequest);
                 JObject row = Master.Table("explore_level_data")[((int)map["map_lv"] + 1).ToString()] as JObject;
                 Need(row != null, BadRequest);
-                if ((bool?)r["useItem"] == true) Need(Player.UseItem("1003", (int)row["item_cost"]));
-                else Need(Player.Spend("quartz", (int)row["quartz_cost"]));
+                if ((bool?)r["useItem"] == true) Need(Player.UseItem(ExploreLevelItem, (int)row["item_cost"]));
+                else Pay("quartz", (int)row["quartz_cost"]);
                 map["map_lv"] = (int)map["map_lv"] + 1;
                 return new JObject();
             };
@@ -727,7 +767,7 @@ namespace GameServer
             {
                 JObject map = P["explore"][S(r, "map_id")] as JObject;
                 Need(map != null && (int)map["map_unlock"] == 0, BadRequest);
-                Need(Player.Spend("quartz", (int?)Master.Table("explore_data")[S(r, "map_id")]?["act_quartz_cost"] ?? 0));
+                Pay("quartz", (int?)Master.Table("explore_data")[S(r, "map_id")]?["act_quartz_cost"] ?? 0);
                 map["map_unlock"] = 1;
                 return new JObject();
             };
@@ -754,7 +794,7 @@ namespace GameServer
                 int free = (int?)P["gacha_free"][S(r, "gacha_series_id")] ?? (int)series["daily_free_count"];
                 int times = (int)gacha["frequency"];
                 if (times == 1 && free > 0) P["gacha_free"][S(r, "gacha_series_id")] = free - 1;
-                else Need(Player.Spend(PlayerState.Currencies[(int)series["consumption"]], (int)gacha["cost"]));
+                else Pay(PlayerState.Currencies[(int)series["consumption"]], (int)gacha["cost"]);
                 JArray pool = (JArray)series["reward_list"], draws = new JArray();
                 for (int i = 0; i < times; i++)
                 {
@@ -796,7 +836,7 @@ namespace GameServer
                 {
                     int bought = (int)sign["buy_sign_in_conut"];
                     Need((int)sign["month_sign_in_count"] < DateTime.Now.Day, BadRequest);
-                    Need(Player.Spend("quartz", bought < 1 ? 20 : 20 + (bought - 1) * 10));
+                    Pay("quartz", bought < 1 ? 20 : 20 + (bought - 1) * 10);
                     sign["buy_sign_in_conut"] = bought + 1;
                 }
                 int day = (int)sign["month_sign_in_count"] + 1;
@@ -822,7 +862,7 @@ namespace GameServer
             {
                 JObject data = (JObject)replies["event/get_turntable_data"];
                 int count = Math.Max(1, I(r, "buy_count"));
-                Need(Player.Spend("quartz", (int)data["need_quartz"] * count));
+                Pay("quartz", (int)data["need_quartz"] * count);
                 JArray picks = new JArray();
                 for (int i = 0; i < count; i++)
                 {
@@ -849,7 +889,7 @@ namespace GameServer
                 JObject row = replies["event/get_shop_sale_list"]["shop_activity_data"]["activity_reward_list"][S(r, "store_id")] as JObject;
                 int n = Math.Max(1, I(r, "buy_count"));
                 Need(row != null, BadRequest);
-                Need(Player.Spend("quartz", (int)row["amount"] * n));
+                Pay("quartz", (int)row["amount"] * n);
                 return GrantRewards(new JArray(row["reward_list"].Select(x => { JObject g = (JObject)x.DeepClone(); g["quantity"] = (int)g["quantity"] * n; return g; })));
             };
 
@@ -943,7 +983,7 @@ namespace GameServer
             };
             a["player/ranking_realtime_challengebuy"] = r =>
             {
-                Need(Player.Spend("quartz", 20));
+                Pay("quartz", 20);
                 JObject arena = (JObject)P["arena"];
                 arena["arena_remaining_count"] = (int)arena["arena_remaining_count"] + 1;
                 arena["buy_arena_count"] = (int)arena["buy_arena_count"] + 1;
@@ -955,7 +995,7 @@ namespace GameServer
             a["system/corps_create"] = r =>
             {
                 Need(S(r, "name").Trim() != "" && !InGuild, BadRequest);
-                Need(Player.Spend("quartz", (int)Master.Data["game_settings_table_data"]["corps_create_cost"]));
+                Pay("quartz", (int)Master.Data["game_settings_table_data"]["corps_create_cost"]);
                 P["corps"] = new JObject { ["corps_id"] = 1, ["corps_name"] = S(r, "name"), ["image"] = S(r, "image"), ["level"] = 1, ["corps_info"] = "", ["corps_type"] = 1, ["level_limit"] = 1,
                     ["members"] = new JObject { [Player.Uid] = 1 }, ["applications"] = new JArray("20002"), ["messages"] = new JArray() };
                 return new JObject();
@@ -1043,7 +1083,7 @@ namespace GameServer
             a["test_unit_equip_reset"] = r =>
             {
                 foreach (JToken t in (JArray)r["unit_id_list"] ?? new JArray())
-                    if (Player.Units[t.ToString()] is JObject u) u["equip_info"] = new JArray(Enumerable.Range(0, 6).Select(_ => new JArray(1, 1, 1, 0)));
+                    if (Player.Units[t.ToString()] is JObject u) u["equip_info"] = new JArray(Enumerable.Range(0, 6).Select(_ => new JArray(1, 1, 0, 0)));
                 return new JObject();
             };
             return a;
@@ -1051,7 +1091,7 @@ namespace GameServer
 
         // ---------------- helpers of the answers ----------------
         const int RenameCost = 100, NotPaid = 1003;
-        const string UniversalFragment = "9001";
+        const string UniversalFragment = "9001", ExploreLevelItem = "explore_lv_up";
         readonly Random rng = new Random(7);
         readonly Dictionary<string, JObject> orders = new Dictionary<string, JObject>();
         static long Now { get { return DateTimeOffset.UtcNow.ToUnixTimeSeconds(); } }
@@ -1115,7 +1155,7 @@ namespace GameServer
             JObject row = replies[listAction]?[dataKey]?["activity_reward_list"]?[tier] as JObject;
             Need(row != null, BadRequest);
             Need(!Claimed(listAction + "/" + tier), BadRequest);
-            Need(Player.Spend("quartz", quartz));
+            Pay("quartz", quartz);
             Claim(listAction + "/" + tier);
             return GrantRewards(new JArray(row["reward_list"].Select(x => { JObject g = (JObject)x.DeepClone(); g.Remove("reward_sp"); return g; })));
         }
@@ -1172,12 +1212,14 @@ namespace GameServer
         {
             JArray e = Equip(Unit(I(r, "unit_id")), I(r, "equip_type"));
             int to = (int)e[slot] + step;
-            Need(to >= 1, BadRequest);
+            Need(to >= (slot == 2 ? 0 : 1), step < 0 ? EquipStarMin : BadRequest);
             if (costTable != null)
             {
                 JObject row = Master.Table(costTable)[to.ToString()] as JObject;
-                Need(row != null, BadRequest);
-                Need(Player.Spend("gold", (int?)row["gold_consumpt"] ?? 0) && Player.Spend("quartz", (int?)row["quartz_cost"] ?? 0));
+                Need(row != null, slot == 2 ? EquipStarMax : BadRequest);
+                Need(Player.Get("gold") >= ((int?)row["gold_consumpt"] ?? 0), NoGold);
+                Pay("quartz", (int?)row["quartz_cost"] ?? 0);
+                Pay("gold", (int?)row["gold_consumpt"] ?? 0);
             }
             e[slot] = to;
             return new JObject();
@@ -1199,7 +1241,7 @@ namespace GameServer
             int step = (now / 5);
             JObject row = Master.Table(costTable)[Math.Max(1, step).ToString()] as JObject;
             Need(row != null, BadRequest);
-            Need(Player.Spend("quartz", (int)row["paid_quartz"]));
+            Pay("quartz", (int)row["paid_quartz"]);
             P[countKey] = now + Math.Max(1, number);
             return new JObject();
         }
@@ -1215,7 +1257,9 @@ namespace GameServer
         JObject Shop(string type)
         {
             JObject shops = (JObject)P["shops"];
-            if (shops[type] == null) shops[type] = replies["shops"][type]?.DeepClone() ?? new JObject { ["item_list"] = new JArray(), ["refresh_time"] = 0 };
+            // A shop type without a catalogue (the travel shop, 6) is closed: no items, refresh_time 0.
+            if (replies["shops"][type] == null) return new JObject { ["item_list"] = new JArray(), ["refresh_time"] = 0 };
+            if (shops[type] == null) shops[type] = replies["shops"][type].DeepClone();
             shops[type]["refresh_time"] = Now + 3600;
             return (JObject)shops[type];
         }
@@ -1242,6 +1286,53 @@ namespace GameServer
             foreach (JObject d in (JArray)Master.Table("stage_drop_data")[stageId]?["drop_list"] ?? new JArray())
                 loot.Add(Rw((int)d["type"], (string)d["item_id"], (int)d["count"]));
             return loot;
+        }
+
+        /// <summary>The player's record of one dungeon type: {count: fights left today, stars: {difficulty: best}}.</summary>
+        JObject Dungeon(int type)
+        {
+            Need(type >= 1 && type <= 3, BadRequest);
+            JObject all = P["dungeon"] as JObject ?? (JObject)(P["dungeon"] = new JObject());
+            return all[type.ToString()] as JObject ?? (JObject)(all[type.ToString()] = new JObject { ["count"] = 3, ["stars"] = new JObject() });
+        }
+
+        int DungeonCount(int type) { return (int)Dungeon(type)["count"]; }
+
+        IEnumerable<JProperty> DungeonRows(int type)
+        {
+            return Master.Table("stage_data").Properties().Where(p => (int)p.Value["type"] == type + 3);
+        }
+
+        string DungeonStage(int type, int difficult)
+        {
+            JProperty row = DungeonRows(type).FirstOrDefault(p => (int)p.Value["sequence"] == difficult);
+            Need(row != null, BadRequest);
+            return row.Name;
+        }
+
+        /// <summary>
+        /// stage_list: one row per difficulty. state (ENUM.DungeonStateType): 1 can sweep (3 stars won), 0 locked (the difficulty
+        /// before it has no star yet; the first is never locked), 2 open to fight.
+        /// </summary>
+        JObject DungeonStages(int type)
+        {
+            JObject stars = (JObject)Dungeon(type)["stars"], list = new JObject();
+            foreach (JProperty p in DungeonRows(type))
+            {
+                string d = p.Value["sequence"].ToString();
+                list[d] = new JObject
+                {
+                    ["stage_id"] = p.Name, ["enemy_group"] = p.Value["ene_group"][0], ["boss_tag_img"] = "", ["got_star"] = (int?)stars[d] ?? 0,
+                    ["state"] = ((int?)stars[d] ?? 0) >= 3 ? 1 : d == "1" || ((int?)stars[(int.Parse(d) - 1).ToString()] ?? 0) > 0 ? 2 : 0
+                };
+            }
+            return list;
+        }
+
+        /// <summary>Reward rows as the dungeon replies carry them (with or without reward_lv).</summary>
+        static JArray Rows(JArray rewards, bool withLv)
+        {
+            return new JArray(rewards.Select(t => { JObject o = (JObject)t.DeepClone(); if (!withLv) o.Remove("reward_lv"); return o; }));
         }
 
         void CountMission(string id, int add)
@@ -1432,7 +1523,7 @@ namespace GameServer
         JObject GuildSet(string key, JToken value, int quartz)
         {
             Need(InGuild, BadRequest);
-            Need(Player.Spend("quartz", quartz));
+            Pay("quartz", quartz);
             P["corps"][key] = value;
             return new JObject();
         }
