@@ -32,6 +32,8 @@ public class GameplayManager : MonoBehaviourSingleton<GameplayManager>
     private const float WAVE_DISTANCE = 600f;
     /// <summary>The party walks this long (game seconds) before the first wave appears.</summary>
     private const float READY_TIME = 1f;
+    /// <summary>The defeat message's translation key.</summary>
+    private const string DEFEAT_MESSAGE = "battle_defeat";
     /// <summary>Pause between the last death and the result.</summary>
     private const float END_DELAY = 1.5f;
 
@@ -315,7 +317,7 @@ public class GameplayManager : MonoBehaviourSingleton<GameplayManager>
         var stageType = (ENUM.StageType)(int)m_StageData.type;
         if (!isWin)
         {
-            PanelManager.Instance.ShowCommonMessage(Localization.GetString("016000012"), Localization.GetString("016000070"), () =>
+            PanelManager.Instance.ShowCommonMessage(Localization.GetString("016000012"), Localization.GetString(DEFEAT_MESSAGE), () =>
             {
                 GameManager.Instance.SetSceneAction(null, ENUM.GamePanelType.Stage);
                 GameManager.Instance.LoadScenes("Menu");

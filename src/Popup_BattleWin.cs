@@ -163,7 +163,7 @@ public class Popup_BattleWin : GamePanel
                 continue;
             // Characters are spawned under the light pool key and list, so Reset's light despawn
             // also clears them.
-            GameObject newObj = PoolManager.Instance.SpawnInList(LIGHT_OBJ_NAME, charObj, m_LightObjList);
+            GameObject newObj = PoolManager.Instance.SpawnInList(CHAR_OBJ_NAME, charObj, m_CharObjList);
             newObj.name = monsterId.ToString();
             newObj.SetActive(true);
             // Held at zero scale so the character stays hidden until its Spine asset has loaded
@@ -215,7 +215,7 @@ public class Popup_BattleWin : GamePanel
                 fillExpImage.fillAmount = (float)fillImageLength / (float)LvUpNeedExp;
             })).AppendCallback(() =>
             {
-                ExpAnimation(charObjInstanced, charId, startLv, 0, addExp - (LvUpNeedExp - startExp));
+                ExpAnimation(charObjInstanced, charId, startLv + 1, 0, addExp - (LvUpNeedExp - startExp));
             });
             CheckSequence(seq);
         }

@@ -286,7 +286,7 @@ public class Popup_StageFinish : GamePanel
             {
                 // This recursion passes startLv unchanged, so every pass reads the same next-level
                 // requirement, and the level text is not advanced here.
-                ExpAnimation(startLv, 0, addExp - (LvUpNeedExp - startExp));
+                ExpAnimation(startLv + 1, 0, addExp - (LvUpNeedExp - startExp));
             });
         }
         else

@@ -1383,6 +1383,7 @@ public class StatusManager : MonoBehaviourSingleton<StatusManager>
                     if (Utility.StringCheck(tempStatus.status_effect))
                     {
                         tempEffect = MonoBehaviourSingleton<EffectManager>.Instance.CastParticleEffect(tempStatus.status_effect, fromAI, targetAI, string.Empty, true);
+                        if (m_EffectList.ContainsKey(targetAI) && m_EffectList[targetAI].ContainsKey(statusID)) m_EffectList[targetAI][statusID] = tempEffect;
                     }
                 };
                 MonoBehaviourSingleton<EffectManager>.Instance.CastParticleEffect(tempStatus.status_effect_ere, fromAI, targetAI, string.Empty, false, tempEffectAction);
