@@ -390,6 +390,7 @@ public class Popup_EnterStageConfirm : GamePanel
 
         //ap cost
         SetApCost();
+        SetArrows();
 
         //Left Character 
         SetLeftCharacter();
@@ -447,7 +448,7 @@ public class Popup_EnterStageConfirm : GamePanel
             {
                 openSweepTenTimesVipLimit = item.LoadInt(-1);
             }
-            if (masterData.vip_data.GetData(item).stage_sweep_10 && openSweepThreeTimesVipLimit == -1)
+            if (masterData.vip_data.GetData(item).elite_sweep_3 && openSweepThreeTimesVipLimit == -1)
             {
                 openSweepThreeTimesVipLimit = item.LoadInt(-1);
             }
