@@ -5,7 +5,8 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// The battle HUD: wave and timer, one ultimate button per party unit (with its energy), speed,
+/// The battle HUD: wave and timer, one ultimate button per party unit (with its energy), the
+/// support friend's button, speed,
 /// auto and pause, the casting mask and the boss warning.
 /// </summary>
 public class Gameplay_Main : GamePanel
@@ -21,6 +22,7 @@ public class Gameplay_Main : GamePanel
     public GameObject warning_Obj;
     public Text warning_Text;
     public GameObject skill_Obj;
+    public GameObject support_Obj;
 
     private const float WARNING_TIME = 2f;
     private static readonly float[] SPEEDS = { 1f, 2f };
@@ -33,6 +35,7 @@ public class Gameplay_Main : GamePanel
         EventListener.Get(speed_Obj).onClick = OnClickFunction;
         EventListener.Get(auto_Obj).onClick = OnClickFunction;
         EventListener.Get(pause_Obj).onClick = OnClickFunction;
+        EventListener.Get(support_Obj).onClick = OnClickFunction;
         warning_Obj.SetActive(false);
         skill_Obj.SetActive(false);
     }
@@ -66,6 +69,15 @@ public class Gameplay_Main : GamePanel
             GameplayManager.Instance.Pause(true);
             PanelManager.Instance.ShowCommonMessage(Localization.GetString("016000069"), string.Empty, MessageType.ExitGameplay);
         }
+        else if (obj == support_Obj)
+        {
+            // The support friend comes in once, for its ultimate, while the fight is on.
+            if (AIManager.Instance.Support_AI != null && GameplayManager.Instance.GameState == GameplayManager.State.Start && !GameplayManager.Instance.IsCasting)
+            {
+                support_Obj.SetActive(false);
+                AIManager.Instance.CastSupport();
+            }
+        }
         else if (m_SkillButtons.ContainsKey(obj))
         {
             SkillManager.Instance.CastSkill2(m_SkillButtons[obj]);
@@ -98,6 +110,7 @@ public class Gameplay_Main : GamePanel
         speed_Text.text = "x" + gm.TimeScale;
         auto_Text.text = gm.IsAuto ? "AUTO ON" : "AUTO OFF";
         mask_Obj.SetActive(gm.IsMask);
+        support_Obj.SetActive(AIManager.Instance.Support_AI != null && AIManager.Instance.Support_AI.gameObject.activeSelf && !AIManager.Instance.Support_AI.IsSkill_2 && gm.GameState == GameplayManager.State.Start);
 
         foreach (var ai in AIManager.Instance.PlayerAI_List)
         {
