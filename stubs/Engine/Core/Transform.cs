@@ -54,7 +54,12 @@ namespace UnityEngine
             }
         }
         public int childCount { get { return m_Children.Count; } }
-        public Transform GetChild(int index) { return m_Children[index]; }
+        // On a placeholder, missing children up to index are made (as Find does), named <name>_<i>.
+        public Transform GetChild(int index)
+        {
+            while (index >= m_Children.Count && gameObject.isPlaceholder) Placeholders.NewChild(this, name + "_" + m_Children.Count);
+            return m_Children[index];
+        }
         internal bool IsChildOf(Transform parent)
         {
             for (Transform t = this; t != null; t = t.m_Parent) if (t == parent) return true;
