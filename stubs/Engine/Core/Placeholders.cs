@@ -189,7 +189,13 @@ namespace StandIn
                     }
                     else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
                     {
-                        if (value == null) f.SetValue(c, Activator.CreateInstance(ft));
+                        // A list of a component type gets blank entries like an array; a GameObject list stays as the
+                        // code made it (the game's pools fill those).
+                        IList list = (IList)value ?? (IList)Activator.CreateInstance(ft);
+                        Type et = ft.GetGenericArguments()[0];
+                        if (list.Count == 0 && et != typeof(GameObject) && Fillable(et))
+                            for (int i = 0; i < ArrayEntries && !Cycles(owner, et); i++) list.Add(Blank(owner, f.Name + i, et));
+                        f.SetValue(c, list);
                     }
                     else if (Fillable(ft))
                     {
