@@ -4,7 +4,7 @@ using UnityEngine;
 namespace ElneRo {
 	/// <summary>
 	/// The game's text by key ("016000012", error codes ...), from the translation data that
-	/// GameAPI loads (trans_data), in the language set in the options.
+	/// GameAPI loads (trans_data, in the language the request asked for).
 	/// </summary>
 	public static class Localization {
 		/// <summary>
@@ -25,11 +25,13 @@ namespace ElneRo {
 		}
 
 		/// <summary>
-		/// The text of key in the current language, or null when there is none.
+		/// The text of key, or null when there is none (or no translation data is loaded yet).
 		/// </summary>
 		private static string FindText(string key) {
-			// The translation reply class is not in the build yet; until then every key shows as itself.
-			return null;
+			APIClass.Trans_Data trans = MonoBehaviourSingleton<GameAPI>.Instance.GetTrans_Data();
+			if(trans == null || trans.trans_data == null) return null;
+			string text;
+			return trans.trans_data.TryGetValue(key, out text) ? text : null;
 		}
 	}
 }
