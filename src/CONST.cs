@@ -54,8 +54,12 @@ public static class CONST
     /// <summary>Localization keys of the three star conditions of a stage.</summary>
     public static readonly string[] stageThreeStarConditionLocalizationKey = { "010000060", "010000061", "010000062" };
 
-    /// <summary>Message of the popup that offers to go and buy quartz.</summary>
-    public const string GO_TO_BUY_QUARTZ_HINT = "水晶不足，是否前往購買？";
+    /// <summary>Message of the popup that offers to go and buy quartz: the text the game shows elsewhere
+    /// with MessageType.GotoBuyQuartz (key "810000002", SignIn_Main, Event_TimeLimitLogin_OneSlot).</summary>
+    public static string GO_TO_BUY_QUARTZ_HINT
+    {
+        get { return ElneRo.Localization.GetString("810000002"); }
+    }
 
     #region Sprite names
     public const string CHARACTER_FRAME_BASE_SPRITE_NAME = "common_frame_character_";
