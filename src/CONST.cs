@@ -52,7 +52,7 @@ public static class CONST
     }
 
     /// <summary>Localization keys of the three star conditions of a stage.</summary>
-    public static readonly string[] stageThreeStarConditionLocalizationKey = { "010000060", "010000061", "010000062" };
+    public static readonly string[] stageThreeStarConditionLocalizationKey = { "010000071", "010000072", "010000073" };
 
     /// <summary>Message of the popup that offers to go and buy quartz: the text the game shows elsewhere
     /// with MessageType.GotoBuyQuartz (key "810000002", SignIn_Main, Event_TimeLimitLogin_OneSlot).</summary>
