@@ -28,8 +28,10 @@ namespace ElneRo {
 		/// The text of key in the current language, or null when there is none.
 		/// </summary>
 		private static string FindText(string key) {
-			// The translation reply class is not in the build yet; until then every key shows as itself.
-			return null;
+			APIClass.Trans_Data trans = MonoBehaviourSingleton<GameAPI>.Instance.GetTrans_Data();
+			if(trans == null || trans.trans_data == null) return null;
+			string text;
+			return trans.trans_data.TryGetValue(key, out text) ? text : null;
 		}
 	}
 }

@@ -190,7 +190,12 @@ namespace GameServer
             };
 
             // ---- the player's own records (the Menu loading batch and the lobby) ----
-            a["player/me"] = r => Of("user_data");
+            a["player/me"] = r =>
+            {
+                // The next stamina point's time (GameManager.StaminaTimer counts down to it and adds the point itself).
+                if ((long)Player.User["ap_surplus_timestamp"] <= Now) Player.User["ap_surplus_timestamp"] = Now + (int)Player.User["ap_restore_sec"];
+                return Of("user_data");
+            };
             a["player/unit"] = r => Of("unit_data");
             a["player/party"] = r => Of("party_data", "use_party");
             a["player/item"] = r => Of("item_data");

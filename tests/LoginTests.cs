@@ -1,0 +1,132 @@
+// Issue 7: from the Title panel a player signs in, picks a server, logs in (the character is created on 601) and reaches
+// the lobby; and issue 6's start checks (Opening to the Title panel, unknown panels reported).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using CodeStage.AntiCheat.ObscuredTypes;
+using ENUM;
+using Newtonsoft.Json.Linq;
+using StandIn;
+using UnityEngine;
+using Xunit;
+
+public class LoginTests
+{
+    const string LocalRead = "讀取本地資源中...";   // Title_Main's text while master data is read from the saved prefs
+
+    static bool Created() { return ElneRo.API.EventLogs.Any(e => e.Key == "ROLE_CREATE"); }
+
+    static string Status(Session s, string action, string request)
+    {
+        return (string)JObject.Parse(s.Server.Dispatcher.Answer(action, request))["status"];
+    }
+
+    /// <summary>Waits for the Title panel's server info, then taps to log in and waits for the lobby's top bar.</summary>
+    static void LogIn(Session s)
+    {
+        s.Until("Touch to start");
+        s.Tap("touchButton_Obj");
+        s.Until("GameLobby_Top/name_Text");
+    }
+
+    [Fact]
+    public void NewPlayerPicksServerLogsInAndSeesTheLobby()
+    {
+        using (var s = new Session(account: "newcomer"))
+        {
+            ElneRo.API.EventLogs.Clear();
+            s.Until("Touch to start");
+            Assert.Contains("Title_Main/touchButton_Obj  [tap]", s.Screen);
+            Assert.Contains("\"S1 Stand-in One\"", s.Screen);
+            Assert.Equal("601", Status(s, "login", "{\"platform_id\":\"newcomer\",\"server_number\":\"S2\"}"));
+
+            s.Tap("serverButton_Obj");
+            s.Until("Popup_ChoiceServer/S2/serverNameText");
+            s.Tap("Popup_ChoiceServer/S2");
+            s.Until("Server_Text  \"S2 Stand-in Two\"");
+
+            s.Tap("touchButton_Obj");
+            s.Until("GameLobby_Top/name_Text");
+            Player.RunUntil(() => !GamePanelManager.Instance.InTransition, 5);
+
+            JObject user = s.Server.Dispatcher.Player.User;
+            string screen = s.Screen;
+            Assert.Contains("name_Text  \"" + (string)user["nickname"]["str"] + "\"", screen);
+            Assert.Contains("lv_Text  \"" + (int)user["level"] + "\"", screen);
+            Assert.Contains("gold_Text  \"" + (int)user["gold"] + "\"", screen);
+            Assert.Contains("diamond_Text  \"" + DataManager.Instance.GetPlayerTotalQuartz() + "\"", screen);
+            Assert.Contains("stamina_Text  \"<color=#FFFFFFFF>" + (int)user["ap"] + "</color> / " + (int)user["ap_max"] + "\"", screen);
+            Assert.True(Created(), "no character was created");
+            Assert.Equal("S2", DataManager.Instance.NowLoginServerId);
+            Assert.Equal("200", Status(s, "login", "{\"platform_id\":\"newcomer\",\"server_number\":\"S2\"}"));
+        }
+    }
+
+    [Fact]
+    public void SecondStartLogsInWithoutCreatingAndReadsSavedMasterData()
+    {
+        Session first = new Session();
+        LogIn(first);
+        Assert.True(Created());
+        ElneRo.API.EventLogs.Clear();
+        using (first)
+        using (var second = new Session(dataPath: first.DataPath, server: first.Server))
+        {
+            second.Until(LocalRead);
+            LogIn(second);
+            Assert.False(Created(), "the second start created a character again");
+            Assert.NotNull(GameAPI.Instance.GetMaster_Data().character_data);
+        }
+    }
+
+    [Fact]
+    public void ChangedMasterVersionIsDownloadedAgain()
+    {
+        using (var first = new Session())
+        {
+            first.Until("Touch to start");
+            string version = ObscuredPrefs.GetString("Master_Version");
+            ObscuredPrefs.SetString("Master_Version", "stale");
+            using (var second = new Session(dataPath: first.DataPath, server: first.Server))
+            {
+                bool localRead = false;
+                Assert.True(Player.RunUntil(() => { localRead |= second.Screen.Contains(LocalRead); return second.Screen.Contains("Touch to start"); }, 30));
+                Assert.False(localRead, "a changed master version was read from the saved prefs");
+                Assert.Equal(version, ObscuredPrefs.GetString("Master_Version"));
+            }
+        }
+    }
+
+    [Fact]
+    public void NoConnectionAtStartShowsTheRestartMessage()
+    {
+        using (var s = new Session())
+        {
+            // The server cannot be reached from the first frame on: Opening's ab_version fails.
+            Environment.SetEnvironmentVariable("GAME_HOSTS", "login.example=127.0.0.1:1,cdn.example=127.0.0.1:1");
+            s.Until("連線異常！");
+            Assert.DoesNotContain("Title_Main", s.Screen);
+        }
+    }
+
+    [Fact]
+    public void UnknownPanelsAreReported()
+    {
+        using (var s = new Session())
+        {
+            s.Until("Touch to start");
+            var errors = new List<string>();
+            Application.LogCallback log = (condition, stack, type) => { if (type == LogType.Error) errors.Add(condition); };
+            Application.logMessageReceived += log;
+            try
+            {
+                PanelManager.Instance.ShowPopPanel((PopPanelType)9999);
+                PanelManager.Instance.ShowPanel((GamePanelType)9999);
+            }
+            finally { Application.logMessageReceived -= log; }
+            Assert.Contains(errors, e => e.Contains("PopPanelType.9999"));
+            Assert.Contains(errors, e => e.Contains("GamePanelType.9999"));
+            Assert.Contains("Title_Main/touchButton_Obj", s.Screen);
+        }
+    }
+}
