@@ -1396,7 +1396,7 @@ namespace GameServer
                 return new JObject
                 {
                     ["nickname"] = P["nickname"].DeepClone(), ["level"] = u["level"], ["signature"] = P["signature"], ["guild_name"] = InGuild ? P["corps"]["corps_name"] : "",
-                    ["main_stage"] = "main_" + (int.Parse(last) / 1000).ToString("D2") + (int.Parse(last) % 1000).ToString("D2"),
+                    ["main_stage"] = last,   // Popup_PlayerInfo looks it up in stage_data as it is
                     ["leader_unit"] = leader, ["leader_unit_lv"] = lu["lv"] ?? 1, ["leader_unit_star_lv"] = lu["star_lv"] ?? 1, ["leader_unit_quality_lv"] = lu["quality_lv"] ?? 1,
                     ["unit_list"] = new JArray(Player.Units.Properties().Select(p => int.Parse(p.Name))), ["unit_total_power"] = Player.Units.Properties().Sum(p => (int)p.Value["power"]),
                     ["rename_cost"] = (int)u["nickname_free"] > 0 ? 0 : RenameCost, ["used_team_id"] = P["use_party"].ToString()
@@ -1406,7 +1406,7 @@ namespace GameServer
             Need(npc != null, BadRequest);
             return new JObject
             {
-                ["nickname"] = npc["nickname"], ["level"] = npc["level"], ["signature"] = "", ["guild_name"] = "", ["main_stage"] = "main_0101", ["leader_unit"] = npc["leader_unit"],
+                ["nickname"] = npc["nickname"], ["level"] = npc["level"], ["signature"] = "", ["guild_name"] = "", ["main_stage"] = "1001", ["leader_unit"] = npc["leader_unit"],
                 ["leader_unit_lv"] = npc["level"], ["leader_unit_star_lv"] = 1, ["leader_unit_quality_lv"] = 1, ["unit_list"] = new JArray(int.Parse((string)npc["leader_unit"])),
                 ["unit_total_power"] = 300, ["rename_cost"] = 0, ["used_team_id"] = "1"
             };
