@@ -29,6 +29,14 @@ public class LoginTests
         s.Until("GameLobby_Top/name_Text");
     }
 
+    /// <summary>Taps a message button once the message has opened (its buttons take taps after its enter tween).</summary>
+    static void Confirm(Session s, string button)
+    {
+        s.Until(button);
+        Player.Run(0.5f);
+        s.Tap(button);
+    }
+
     [Fact]
     public void NewPlayerPicksServerLogsInAndSeesTheLobby()
     {
@@ -94,6 +102,35 @@ public class LoginTests
                 Assert.False(localRead, "a changed master version was read from the saved prefs");
                 Assert.Equal(version, ObscuredPrefs.GetString("Master_Version"));
             }
+        }
+    }
+
+    [Fact]
+    public void RenameWithAnEmptyNameIsRefused()
+    {
+        using (var s = new Session())
+        {
+            LogIn(s);
+            Player.RunUntil(() => !GamePanelManager.Instance.InTransition, 5);
+            Player.Run(1);
+            s.Tap("playerInfo_btn");
+            s.Until("Popup_PlayerInfo/changeName_btn");
+            s.Tap("changeName_btn");
+            s.Until("Popup_ChangeName/ok_btn");
+
+            Assert.True(ScreenText.Type("Popup_ChangeName/name_text", ""));
+            s.Tap("Popup_ChangeName/ok_btn");
+            Confirm(s, "Popup_CommonMessage/left_Button");
+            s.Until("message_Text  \"Request not accepted.\"");   // the server's 1002, shown by its trans key
+            Assert.Equal("Hero", (string)s.Server.Dispatcher.Player.User["nickname"]["str"]);
+            Assert.Contains("GameLobby_Top/name_Text  \"Hero\"", s.Screen);
+
+            Confirm(s, "Popup_CommonMessage/middle_Button");
+            Assert.True(ScreenText.Type("Popup_ChangeName/name_text", "Aki"));
+            s.Tap("Popup_ChangeName/ok_btn");
+            Confirm(s, "Popup_CommonMessage/left_Button");
+            s.Until("GameLobby_Top/name_Text  \"Aki\"");
+            Assert.Equal("Aki", (string)s.Server.Dispatcher.Player.User["nickname"]["str"]);
         }
     }
 
