@@ -170,8 +170,8 @@ public class PartyFrame : MonoBehaviourExtend, IReset {
 	/// </summary>
 	void SetTalent (string mid) {
 		grade_Image.sprite = SpriteManager.Instance.GetTalentImage (mid);
-		charBg_Image.gameObject.GetComponent<UI.Extensions.Gradient> ().vertex1 = CONST.characterQualityGradientDic [(CharacterQuality)GameAPI.Instance.GetMaster_Data ().quality_disp_data.GetData (GameAPI.Instance.GetPlayer_Unit ().unit_data.GetData (mid).quality_lv.ToString ()).equip_frame] [0];
-		charBg_Image.gameObject.GetComponent<UI.Extensions.Gradient> ().vertex2 = CONST.characterQualityGradientDic [(CharacterQuality)GameAPI.Instance.GetMaster_Data ().quality_disp_data.GetData (GameAPI.Instance.GetPlayer_Unit ().unit_data.GetData (mid).quality_lv.ToString ()).equip_frame] [1];
+		charBg_Image.gameObject.GetComponent<UnityEngine.UI.Extensions.Gradient> ().vertex1 = CONST.characterQualityGradientDic [(CharacterQuality)GameAPI.Instance.GetMaster_Data ().quality_disp_data.GetData (GameAPI.Instance.GetPlayer_Unit ().unit_data.GetData (mid).quality_lv.ToString ()).equip_frame] [0];
+		charBg_Image.gameObject.GetComponent<UnityEngine.UI.Extensions.Gradient> ().vertex2 = CONST.characterQualityGradientDic [(CharacterQuality)GameAPI.Instance.GetMaster_Data ().quality_disp_data.GetData (GameAPI.Instance.GetPlayer_Unit ().unit_data.GetData (mid).quality_lv.ToString ()).equip_frame] [1];
 	}
 	// 已得到角色之UI資訊
 	void SetCollectedInfo () {
@@ -214,8 +214,8 @@ public class PartyFrame : MonoBehaviourExtend, IReset {
 			character_Texture.color = new Color (80f / 255f, 80f / 255f, 80f / 255f, (255f - 77f) / 255f);
 			charBg_Image.color = Color.white;
 			charBg_Image.sprite = SpriteManager.Instance.LoadSprite ("member_chr_unlock_bottom");
-			charBg_Image.gameObject.GetComponent<UI.Extensions.Gradient> ().vertex1 = new Color (1f, 1f, 1f);
-			charBg_Image.gameObject.GetComponent<UI.Extensions.Gradient> ().vertex2 = new Color (1f, 1f, 1f);
+			charBg_Image.gameObject.GetComponent<UnityEngine.UI.Extensions.Gradient> ().vertex1 = new Color (1f, 1f, 1f);
+			charBg_Image.gameObject.GetComponent<UnityEngine.UI.Extensions.Gradient> ().vertex2 = new Color (1f, 1f, 1f);
 			particle_obj.SetActive (true);
 			lockWord_Image.sprite = SpriteManager.Instance.LoadSprite ("member_chr_unlock");
 		}
@@ -224,8 +224,8 @@ public class PartyFrame : MonoBehaviourExtend, IReset {
 			character_Texture.color = new Color (80f / 255f, 80f / 255f, 80f / 255f, (255f - 55f) / 255f);
 			charBg_Image.color = Color.white;
 			charBg_Image.sprite = null;
-			charBg_Image.gameObject.GetComponent<UI.Extensions.Gradient> ().vertex1 = new Color (70f / 255f, 70f / 255f, 55f / 255f);
-			charBg_Image.gameObject.GetComponent<UI.Extensions.Gradient> ().vertex2 = new Color (195f / 255f, 170f / 255f, 165f / 255f);
+			charBg_Image.gameObject.GetComponent<UnityEngine.UI.Extensions.Gradient> ().vertex1 = new Color (70f / 255f, 70f / 255f, 55f / 255f);
+			charBg_Image.gameObject.GetComponent<UnityEngine.UI.Extensions.Gradient> ().vertex2 = new Color (195f / 255f, 170f / 255f, 165f / 255f);
 			particle_obj.SetActive (false);
 			lockWord_Image.sprite = SpriteManager.Instance.LoadSprite ("equipment_icon_lock");
 		}

@@ -96,7 +96,7 @@ public class PartyUnitInfo_Info : MonoBehaviour
             if (DataManager.Instance.GetCharCareerType(unitID) == ENUM.CareerType.PhysicalType)
             {
                 atkTitle = "036000034";
-                atk = CharacterStatManager.Instance.PhysicalAtk(data);
+                atk = (int)CharacterStatManager.Instance.PhysicalAtk(data);
                 // Index 2 holds the attack icon, which depends on career type. Icon 1 is physical
                 // and icon 2 is magical; the other indices are fixed in State.
                 type_Image[2].sprite = SpriteManager.Instance.LoadSprite("member_icon_fightingValue_" + 1);
@@ -104,13 +104,13 @@ public class PartyUnitInfo_Info : MonoBehaviour
             else
             {
                 atkTitle = "036000035";
-                atk = CharacterStatManager.Instance.MagicalAtk(data);
+                atk = (int)CharacterStatManager.Instance.MagicalAtk(data);
                 type_Image[2].sprite = SpriteManager.Instance.LoadSprite("member_icon_fightingValue_" + 2);
             }
             // Crit comes before crit resist here, which matches State's parameter order of crit
             // then critDef.
-            State(atkTitle, atk, CharacterStatManager.Instance.StatValue(data, ENUM.StatType.hp),
-            CharacterStatManager.Instance.PhysicalDef(data), CharacterStatManager.Instance.MagicalDef(data),
+            State(atkTitle, atk, (int)CharacterStatManager.Instance.StatValue(data, ENUM.StatType.hp),
+            (int)CharacterStatManager.Instance.PhysicalDef(data), (int)CharacterStatManager.Instance.MagicalDef(data),
             CharacterStatManager.Instance.RateValue(data, 0, ENUM.StatType.crit_rate),
             CharacterStatManager.Instance.RateValue(data, 0, ENUM.StatType.crit_resist_rate),
             CharacterStatManager.Instance.RateValue(data, 0, ENUM.StatType.hit_rate),

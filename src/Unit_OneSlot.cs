@@ -3,11 +3,8 @@ using CodeStage.AntiCheat.ObscuredTypes;
 using DG.Tweening;
 using ENUM;
 using ElneRo;
-using TNetSdk;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.Rendering;
-using Coffee.UIEffects;
 
 /// <summary>
 /// One entry in the team-picking list. SetInfo fills it for one unit and party, and the button
@@ -180,7 +177,7 @@ public class Unit_OneSlot : MonoBehaviour,IReset{
 	void GetUnitPower()
 	{
 		string srt_TWhp = Localization.GetString("010000062");//戰力
-		CharacterData unitData = MonoBehaviourSingleton<DataManager>.Instance.GetUnitData(unitId.ToString());
+		Player_Unit.Unit_Data unitData = MonoBehaviourSingleton<DataManager>.Instance.GetUnitData(unitId.ToString());
 		var power = MonoBehaviourSingleton<CharacterStatManager>.Instance.Power(MonoBehaviourSingleton<CharacterStatManager>.Instance.ConvertToData(unitId.ToString(),unitData));
 		// The localized power label is followed directly by the number, with no separator.
 		power_text.text = srt_TWhp + power;
