@@ -104,7 +104,7 @@ namespace ENUM
         Seal = 5,
     }
 
-    public enum ExclusiveSoulStatus { None = 0, Empty, Equip, EquipReplace, EquipUnknown, EquipUnknownReplace }
+    public enum ExclusiveSoulStatus { None = 0, Empty = 1, EquipUnknown = 2, EquipReplace = 3, EquipUnknownReplace = 4, Equip = 5 }
 
     /// <summary>Value type codes, as StatType's first five.</summary>
     public enum FightingValueType { physicsAtk = 1, magicAtk = 2, hp = 3, physicsDef = 4, magicDef = 5 }
@@ -278,9 +278,9 @@ namespace ENUM
 
     public enum Projectile { }
 
-    public enum QuenchSoulBoard { None = 0, Empty, Equip, EquipReplace, EquipUnknown, EquipUnknownReplace }
+    public enum QuenchSoulBoard { None = 0, Empty = 1, EquipUnknown = 2, EquipReplace = 3, EquipUnknownReplace = 4, Equip = 5 }
 
-    public enum QuenchStatus { None = 0, Close, Equip, EquipReplace, EquipUnknown, EquipUnknownReplace }
+    public enum QuenchStatus { Close = 0, Equip = 1, EquipUnknown = 2, EquipReplace = 3, EquipUnknownReplace = 4, None = 5 }
 
     public enum QuenchTab { Power = 0, StarPower = 1 }
 

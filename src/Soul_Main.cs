@@ -82,7 +82,7 @@ public class Soul_Main : GamePanel
 		AssetBundleManager.Instance.LoadBackground ("gacha_bg", Bg_RawImage, true);
 		// Slot and soul states depend on the soul list, so the rest of the setup runs in
 		// OnGetSoulList once the list arrives.
-		GameAPI.Instance.Player_Get_Soul_List (OnGetSoulList, isAlert: true);
+		GameAPI.Instance.Player_Get_Soul_List (OnGetSoulList, lockButton: true);
 		// Each time the panel opens it starts on tab 1, whatever tab was left open before.
 		tabType = 1;
 		Utility.GetComponent <Text> (rightTab1_Obj, "Tab_Text").text = Localization.GetString ("030000004");
