@@ -408,7 +408,7 @@ namespace GameServer
                             JArray e = Equip(u, t);
                             JObject row = Master.Table("equip_level_data")[((int)e[0] + 1).ToString()] as JObject;
                             Need(row != null, BadRequest);
-                            Pay("gold", (int)row["gold_cost"]);
+                            Pay("gold", t == 0 ? (int)row["gold_cost"] : (int)((int)row["gold_cost"] * 0.5f));
                             e[0] = (int)e[0] + 1;
                         }
                 }
