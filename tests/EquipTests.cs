@@ -43,13 +43,15 @@ public class EquipTests
         using (var s = new Session())
         {
             LogIn(s);
-            PanelManager.Instance.GetPanelScript<Equip_Main>(ENUM.GamePanelType.Equip).SetFocusEquipIndex(0, FirstUnit());
-            PanelManager.Instance.ShowPanel(ENUM.GamePanelType.Equip);
-            s.Until("starUp_Btn");
-            s.Tap("enchantTab_Obj");
+            SoulWeapon_Main sw = PanelManager.Instance.GetPanelScript<SoulWeapon_Main>(ENUM.GamePanelType.SoulWeapon);
+            sw.mLayout = sw.gameObject.AddComponent<UnityEngine.UI.HorizontalLayoutGroup>();
+            Show(ENUM.GamePanelType.SoulWeapon, FirstUnit());
+            s.Until("soulWeaponList_Obj/4002");
+            Player.Run(1);
+            s.Tap("soulWeaponList_Obj/4002");
             Player.Run(1);
             output.WriteLine(s.Screen);
-            s.Tap("enhance_Btn");
+            s.Tap("equip_Btn");
             Player.Run(2);
             output.WriteLine(s.Screen);
             output.WriteLine(string.Join("\n", Player.Exceptions));
