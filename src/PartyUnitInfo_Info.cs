@@ -9,7 +9,7 @@ public class PartyUnitInfo_Info : MonoBehaviour
     public GameObject skillOneSlot_obj;
     public GameObject position_obj;
     public GameObject talent_obj;
-    public GameObject[] fates_obj;
+    public GameObject[] fates_obj = new GameObject[6];
     public GameObject page_obj;
 
     public Text name_text;

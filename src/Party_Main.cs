@@ -47,7 +47,7 @@ public class Party_Main : GamePanel
     public GameObject changeSD_btn;
     private bool isRawImage = true;
     //---[Fate]
-    public Text[] fate_Text;
+    public Text[] fate_Text = new Text[6];
     
     public Spine.Unity.SkeletonGraphic spine_Skeleton;
     public Text Fate_Title_Text;
