@@ -55,6 +55,12 @@ public class Party_Bot : GamePanel
 
     }
 
+    // Shared with the unit-select screen, the bar stays shown there; coming back it shows the party as changed.
+    public override void OnUpdated()
+    {
+        PopulatePartyHead(useParty);
+    }
+
     protected override void OnOut()
     {
         MonoBehaviourSingleton<PoolManager>.Instance.DespawnList(CHARACTER_OBJ, m_CharacterList);

@@ -1,0 +1,78 @@
+// Party, unit details and relationship, forging: tapped through from the start against the server stand-in.
+using System;
+using System.Linq;
+using ElneRo;
+using StandIn;
+using Xunit;
+using Xunit.Abstractions;
+
+public class PartyTests
+{
+    readonly ITestOutputHelper output;
+    public PartyTests(ITestOutputHelper output) { this.output = output; }
+
+    // Signs in from the title (the character is created on the first start) and waits for the lobby.
+    static void LogIn(Session s)
+    {
+        s.Until("Touch to start");
+        s.Tap("touchButton_Obj");
+        s.Until("GameLobby_Top/name_Text");
+        Player.RunUntil(() => !GamePanelManager.Instance.InTransition, 5);
+    }
+
+    // Taps once the panels have finished moving in (a panel takes no taps while it moves).
+    static void Tap(Session s, string path)
+    {
+        Player.RunUntil(() => !GamePanelManager.Instance.InTransition, 5);
+        s.Tap(path);
+    }
+
+    // Back to the lobby; the lobby shows the day's sign-in screen the first time it comes back, and back again leaves it.
+    static void BackToLobby(Session s)
+    {
+        Tap(s, "Member_Top/Back_Btn");
+        Player.RunUntil(() => !GamePanelManager.Instance.InTransition && GamePanelManager.Instance.CurrentPanel.type != ENUM.GamePanelType.Party, 10);
+        Player.Run(0.5f);
+        if (GamePanelManager.Instance.CurrentPanel.type == ENUM.GamePanelType.SignIn) Tap(s, "Member_Top/Back_Btn");
+        s.Until("GameLobby_Bottom/party_btn");
+    }
+
+    // A unit's power as the server keeps it; a party's power is the sum of its members'.
+    static int Power(string unitId) { return (int)GameAPI.Instance.GetPlayer_Unit().unit_data.GetData(unitId).power; }
+
+    [Fact]
+    public void FormsAPartySavesItAndSeesItAgainAfterReopening()
+    {
+        using var s = new Session();
+        LogIn(s);
+        Tap(s, "GameLobby_Bottom/party_btn");
+        s.Until("Party Number 1");
+        Assert.Contains("Party_Bot/power_text  \"Power" + (Power("105") + Power("107") + Power("115") + Power("117")) + "\"", s.Screen);
+
+        // A second party starts with the leader alone.
+        Tap(s, "Party_Bot/ArrowR_Btn");
+        s.Until("Party Number 2");
+        Assert.Contains("Party_Bot/power_text  \"Power" + Power("105") + "\"", s.Screen);
+
+        // An empty slot opens the unit list; the second card (Brann, 107) goes into the party.
+        Tap(s, "Party_Bot/1");
+        s.Until("PartyUnitSelect_Main/1/name_Text");
+        Assert.Contains("PartyUnitSelect_Main/1/level_Text  \"Lv.4\"", s.Screen);
+        Tap(s, "PartyUnitSelect_Main/1/use_Obj");
+        s.Until("Party_Main/name_Text  \"Brann + 1\"");
+        Assert.Contains("Party_Bot/power_text  \"Power" + (Power("105") + Power("107")) + "\"", s.Screen);
+
+        // Leaving the party screen saves every party and the one in use.
+        BackToLobby(s);
+        var saved = s.Server.Dispatcher.Player.Data;
+        Assert.Equal(2, (int)saved["use_party"]);
+        Assert.Equal(new[] { 105, 0, 0, 0, 107 }, saved["party_data"]["2"].ToObject<int[]>());
+
+        Tap(s, "GameLobby_Bottom/party_btn");
+        s.Until("Party Number 2");
+        Player.RunUntil(() => !GamePanelManager.Instance.InTransition, 5);
+        Assert.Contains("Party_Bot/power_text  \"Power" + (Power("105") + Power("107")) + "\"", s.Screen);
+        Assert.Contains("Party_Bot/4/level_Text  \"Lv.4\"", s.Screen);
+        Assert.Empty(Player.Exceptions);
+    }
+}
