@@ -75,4 +75,22 @@ public class PartyTests
         Assert.Contains("Party_Bot/4/level_Text  \"Lv.4\"", s.Screen);
         Assert.Empty(Player.Exceptions);
     }
+
+    static string Show(Session s) { return string.Join("\n", s.Screen.Split('\n').Where(l => !l.Contains("Member_Top/") && !l.Contains("GameLobby_"))); }
+
+    [Fact]
+    public void Scratch2()
+    {
+        using var s = new Session();
+        LogIn(s);
+        Tap(s, "GameLobby_Bottom/party_btn");
+        s.Until("Party Number 1");
+        Tap(s, "Party_Main/charInfo_btn");
+        Player.Run(2);
+        output.WriteLine("=== info\n" + Show(s) + GamePanelManager.Instance.CurrentPanel.type + string.Join("\n", Player.Exceptions));
+        Tap(s, "PartyUnitInfo_Main/intimate_btn");
+        Player.Run(2);
+        output.WriteLine("=== rel\n" + Show(s));
+        output.WriteLine(string.Join("\n", Player.Exceptions));
+    }
 }
