@@ -14,6 +14,12 @@ public class Equip_Main : GamePanel
 	public string nowCharId;
 	int focusIndex;
 
+	void Awake()
+	{
+		// Popup_EquipDowngradeConfirm finds the upgrade board by this name.
+		equipUpgrade.gameObject.name = "EquipUpgradeBoard";
+	}
+
 	void Start()
 	{
 		for (int i = 0; i < equipControls.Length; i++)

@@ -33,7 +33,8 @@ public class Popup_SoulSelect : GamePanel
 
 	public override void SetInfo(params object[] data)
 	{
-		nowSoul = data[0] as APIClass.Player_Get_Soul_List.Soul_Data;
+		// An empty slot passes a single null, which arrives as a null array.
+		nowSoul = data == null ? null : data[0] as APIClass.Player_Get_Soul_List.Soul_Data;
 		targetSoul = null;
 	}
 
