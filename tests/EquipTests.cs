@@ -111,6 +111,7 @@ public class EquipTests
             s.Until("Popup_EquipStarUp");
             Assert.Equal(5 - 1, GameAPI.Instance.GetPlayer_Item().item_data["rarity_stone"]);
             Assert.Equal(20 - 1, GameAPI.Instance.GetPlayer_Item().item_data["3001"]);
+            Assert.Equal(5 - 1, s.Server.Dispatcher.Player.ItemCount("rarity_stone"));
 
             PanelManager.Instance.ClosePopPanel(ENUM.PopPanelType.EquipStarUp);
             PanelManager.Instance.GetPanelScript<Equip_Main>(ENUM.GamePanelType.Equip).equipUpgrade.DoneForStarUpShow();

@@ -1218,11 +1218,26 @@ namespace GameServer
                 JObject row = Master.Table(costTable)[to.ToString()] as JObject;
                 Need(row != null, slot == 2 ? EquipStarMax : BadRequest);
                 Need(Player.Get("gold") >= ((int?)row["gold_consumpt"] ?? 0), NoGold);
+                if (slot == 2) StarMaterials(I(r, "unit_id").ToString(), I(r, "equip_type"), row);
                 Pay("quartz", (int?)row["quartz_cost"] ?? 0);
                 Pay("gold", (int?)row["gold_consumpt"] ?? 0);
             }
             e[slot] = to;
             return new JObject();
+        }
+
+        /// <summary>A star step takes the rarity stones and the equipment's rarity material, as Equip_Upgrade counts them.</summary>
+        void StarMaterials(string unit, int type, JObject row)
+        {
+            string[] kinds = { "weapon", "clothes", "artifact_a", "artifact_b", "medal", "seal" };
+            JObject ids = Master.Table("char_equip_data")[unit] as JObject;
+            string equip = ids == null ? null : (string)ids[kinds[type]];
+            string material = equip == null ? null : (string)Master.Table("equip_data")[equip]?["rarity_material"];
+            int stones = (int?)row["stone_cost"] ?? 0;
+            int cost = string.IsNullOrEmpty(material) || material == "null" ? 0 : (int?)row[type == 0 ? "w_material_cost" : type >= 4 ? "ts_material_cost" : "stone_cost"] ?? 0;
+            Need(Player.ItemCount("rarity_stone") >= stones && (cost == 0 || Player.ItemCount(material) >= cost));
+            Player.UseItem("rarity_stone", stones);
+            if (cost > 0) Player.UseItem(material, cost);
         }
 
         JObject Wear(string listKey, JObject r, string usingKey)
