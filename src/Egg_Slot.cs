@@ -64,7 +64,7 @@ public class Egg_Slot : MonoBehaviour, ElneRo.IReset
         if(unit_id.IndexOf("frag_") != -1)
         {
             string character_id = unit_id.Replace("frag_", string.Empty);
-            CharacterData tempData = ElneRo.MonoBehaviourSingleton<DataManager>.Instance.GetCharacterData(character_id);
+            APIClass.Master_Data.Character_Data tempData = ElneRo.MonoBehaviourSingleton<DataManager>.Instance.GetCharacterData(character_id);
             int targetQty = tempData.frag_replace;
 
             if((int)data.reward_qty == targetQty)

@@ -21,7 +21,7 @@ public class GachaInfo_Main : GamePanel
 
     public GameObject icon_obj;
 
-    public GachaView[] gachaView;
+    public GachaView[] gachaView = new GachaView[3];
 
     public GachaUnit unitView;
 

@@ -32,7 +32,7 @@ public class GachaShow_Main : GamePanel
 
 	private GameObject[] _ropeList;
 
-	public GameObject[] bells_obj;
+	public GameObject[] bells_obj = new GameObject[3];
 
 	public RectTransform[] portentFlowers_obj = new RectTransform[10];
 
@@ -948,8 +948,8 @@ public class GachaShow_Main : GamePanel
 	/// </summary>
 	private void CheckReGacha(APIClass.Gacha_List.Gacha_List_Data data)
 	{
-		oneGacha_btn.GetComponent<GachaButton_Slot>().SetInfo(data, 0, gachaIndex, isReGacha: true);
-		tenGacha_btn.GetComponent<GachaButton_Slot>().SetInfo(data, 1, gachaIndex, isReGacha: true);
+		oneGacha_btn.GetComponent<GachaButton_Slot>().SetInfo(data, 0, gachaIndex, reGacha: true);
+		tenGacha_btn.GetComponent<GachaButton_Slot>().SetInfo(data, 1, gachaIndex, reGacha: true);
 		oneGacha_btn.SetActive(!(DataManager.Instance.GetGahaState((int)data.gachas[0].state) == ENUM.GACHA_STATE.Stop));
 		tenGacha_btn.SetActive(!(DataManager.Instance.GetGahaState((int)data.gachas[1].state) == ENUM.GACHA_STATE.Stop));
 	}
