@@ -190,7 +190,12 @@ namespace GameServer
             };
 
             // ---- the player's own records (the Menu loading batch and the lobby) ----
-            a["player/me"] = r => Of("user_data");
+            a["player/me"] = r =>
+            {
+                // The next stamina point's time (GameManager.StaminaTimer counts down to it and adds the point itself).
+                if ((long)Player.User["ap_surplus_timestamp"] <= Now) Player.User["ap_surplus_timestamp"] = Now + (int)Player.User["ap_restore_sec"];
+                return Of("user_data");
+            };
             a["player/unit"] = r => Of("unit_data");
             a["player/party"] = r => Of("party_data", "use_party");
             a["player/item"] = r => Of("item_data");
@@ -408,7 +413,7 @@ namespace GameServer
                             JArray e = Equip(u, t);
                             JObject row = Master.Table("equip_level_data")[((int)e[0] + 1).ToString()] as JObject;
                             Need(row != null, BadRequest);
-                            Pay("gold", (int)row["gold_cost"]);
+                            Pay("gold", t == 0 ? (int)row["gold_cost"] : (int)((int)row["gold_cost"] * 0.5f));
                             e[0] = (int)e[0] + 1;
                         }
                 }
@@ -1391,7 +1396,7 @@ namespace GameServer
                 return new JObject
                 {
                     ["nickname"] = P["nickname"].DeepClone(), ["level"] = u["level"], ["signature"] = P["signature"], ["guild_name"] = InGuild ? P["corps"]["corps_name"] : "",
-                    ["main_stage"] = "main_" + (int.Parse(last) / 1000).ToString("D2") + (int.Parse(last) % 1000).ToString("D2"),
+                    ["main_stage"] = last,   // Popup_PlayerInfo looks it up in stage_data as it is
                     ["leader_unit"] = leader, ["leader_unit_lv"] = lu["lv"] ?? 1, ["leader_unit_star_lv"] = lu["star_lv"] ?? 1, ["leader_unit_quality_lv"] = lu["quality_lv"] ?? 1,
                     ["unit_list"] = new JArray(Player.Units.Properties().Select(p => int.Parse(p.Name))), ["unit_total_power"] = Player.Units.Properties().Sum(p => (int)p.Value["power"]),
                     ["rename_cost"] = (int)u["nickname_free"] > 0 ? 0 : RenameCost, ["used_team_id"] = P["use_party"].ToString()
@@ -1401,7 +1406,7 @@ namespace GameServer
             Need(npc != null, BadRequest);
             return new JObject
             {
-                ["nickname"] = npc["nickname"], ["level"] = npc["level"], ["signature"] = "", ["guild_name"] = "", ["main_stage"] = "main_0101", ["leader_unit"] = npc["leader_unit"],
+                ["nickname"] = npc["nickname"], ["level"] = npc["level"], ["signature"] = "", ["guild_name"] = "", ["main_stage"] = "1001", ["leader_unit"] = npc["leader_unit"],
                 ["leader_unit_lv"] = npc["level"], ["leader_unit_star_lv"] = 1, ["leader_unit_quality_lv"] = 1, ["unit_list"] = new JArray(int.Parse((string)npc["leader_unit"])),
                 ["unit_total_power"] = 300, ["rename_cost"] = 0, ["used_team_id"] = "1"
             };
