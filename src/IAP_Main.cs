@@ -258,9 +258,9 @@ public class IAP_Main : GamePanel {
 			}
 
 			System.DateTime _endtime = Utility.ReturnTimestamp(_player_Buy_Quartz_List.buy_quartz_list.GetData(l_key).end_time);
-            // Packs are filtered against local time once, at populate time. A pack that expires
-            // while the panel is open stays listed.
-            if (System.DateTime.Compare(_endtime, System.DateTime.Now) > 0) {
+            // Packs are filtered against local time once, at populate time (an end time of 0 has no
+            // limit). A pack that expires while the panel is open stays listed.
+            if (_player_Buy_Quartz_List.buy_quartz_list.GetData(l_key).end_time == 0 || System.DateTime.Compare(_endtime, System.DateTime.Now) > 0) {
                 GameObject _obj = MonoBehaviourSingleton<PoolManager>.Instance.SpawnInList(IAP_OBJ_NAME, iapContent_Obj, m_IapObjList);
 				_obj.transform.SetParent(_itemPage.transform);
 				_obj.name = _player_Buy_Quartz_List.buy_quartz_list.GetData(l_key).product_id;
