@@ -3,15 +3,12 @@ using System.Linq;
 using ElneRo;
 using StandIn;
 using Xunit;
-using Xunit.Abstractions;
 
 public class ShopTests
 {
-    readonly ITestOutputHelper output;
-    public ShopTests(ITestOutputHelper output) { this.output = output; }
-
-    // Until the lobby lands: the login and the lobby's first requests through GameAPI, as Title_Main and Loading_Main send them.
-    static void LogIn(Session s)
+    // Until the Menu scene's loading panel lands: the login and the lobby's first requests through GameAPI, as Title_Main
+    // and Loading_Main send them, then the lobby panel as Loading_Main shows it.
+    static void ToLobby(Session s)
     {
         s.Until("Server_Button/Texts/Server_Text");
         int code = -1;
@@ -31,33 +28,59 @@ public class ShopTests
         GameAPI.Instance.SetSession(GameAPI.Instance.GetLogin().session);
         bool done = false;
         GameAPI.Instance.SetStart();
+        GameManager.Instance.System_Get_Big_Banner(null);
         GameAPI.Instance.Event_First_Transaction(null, true);
         GameAPI.Instance.Event_Get_Sign_In_Form(null, true);
+        GameAPI.Instance.Player_Practice_Query(null, true);
+        GameAPI.Instance.Player_User_Info(GameAPI.Instance.GetLogin().uid, null, true);
+        GameAPI.Instance.Player_Ranking_Realtime_List(null, true);
         DataManager.Instance.Player_Shop_Info(new int[] { 6 }, null);
+        GameAPI.Instance.Player_Guardian(null, true);
+        GameAPI.Instance.Player_Stage(null, true);
+        GameAPI.Instance.Player_Unit(null, true);
+        GameAPI.Instance.Player_Stage_Treasure_Info(null, true);
         GameAPI.Instance.Player_Vip_Status(null, true);
         GameManager.Instance.Player_Query_Quartz(null);
         GameAPI.Instance.Player_Item(null, true);
-        GameAPI.Instance.Player_Unit(null, true);
-        GameManager.Instance.Player_Me(() => done = true);
+        GameAPI.Instance.Friend_List(null, true);
+        GameAPI.Instance.Friend_Recommend_List(null, true);
+        GameAPI.Instance.Friend_Agree_List(null, true);
+        GameManager.Instance.Player_Me(() => GameAPI.Instance.Player_Party((ok, e, u) => done = true, true));
         GameAPI.Instance.Execute();
         Assert.True(Player.RunUntil(() => done, 10));
+        PanelManager.Instance.ShowPanel(ENUM.GamePanelType.GameLobby);
+        s.Until("GameLobby_Top/diamond_btn");
+        Player.Run(0.5f);
+        Player.Exceptions.Clear(); // the lobby's own faults are the lobby's jobs; the tests here check their own path
+    }
+
+    static string Text(string key) { return Localization.GetString(key); }
+
+    // A popup takes taps once its opening animation is over.
+    static void TapPopup(Session s, string path)
+    {
+        Player.Run(1);
+        s.Tap(path);
     }
 
     [Fact]
-    public void Scratch()
+    public void ShopShowsProductsAndAPurchaseIsNotPaid()
     {
         using (var s = new Session())
         {
-            LogIn(s);
-            PanelManager.Instance.SetPanelInfo(ENUM.GamePanelType.IAP, ENUM.PanelType.Main, IAP_Main.Type.IAP);
-            PanelManager.Instance.ShowPanel(ENUM.GamePanelType.IAP);
-            s.Until("quartz.60");
-            output.WriteLine(s.Screen);
-            s.Tap("quartz.60");
-            Player.Run(1);
-            output.WriteLine("-----");
-            output.WriteLine(s.Screen);
-            output.WriteLine(string.Join("\n", Player.Exceptions));
+            ToLobby(s);
+            int quartz = s.Server.Dispatcher.Player.TotalQuartz;
+            s.Tap("GameLobby_Top/diamond_btn");
+            s.Until("quartz.60/price_Text  \"TWD: 30\"");
+            Assert.Contains("quartz.300/name_Text  \"300 Quartz\"", s.Screen);
+            s.Tap("iapLayout_Obj/quartz.60");
+            s.Until("Popup_CommonMessage/message_Text  \"" + Text("001000029") + "\"");
+            TapPopup(s, "Popup_CommonMessage/left_Button");
+            s.Until("Popup_CommonMessage/message_Text  \"" + Text("001000074") + "\"");
+            Assert.Contains(API.Purchases, p => p.StartsWith("quartz.60:"));
+            Assert.Equal(quartz, s.Server.Dispatcher.Player.TotalQuartz);
+            Assert.Contains("Member_Top/GemAmount_Text  \"" + quartz.ToString("N0") + "\"", s.Screen);
+            Assert.Empty(Player.Exceptions);
         }
     }
 }
