@@ -83,4 +83,50 @@ public class ShopTests
             Assert.Empty(Player.Exceptions);
         }
     }
+
+    [Fact]
+    public void BuyGoldWithQuartz()
+    {
+        using (var s = new Session())
+        {
+            ToLobby(s);
+            // The day's first purchase is free: gold comes, quartz stays.
+            s.Tap("GameLobby_Top/gold_btn");
+            s.Until("Popup_BuyGold/mainInfoObj/Exchange/Gold/Text  \"1200\"");
+            Assert.Contains("Right/Hint/Value_Text  \"3/3\"", s.Screen);
+            TapPopup(s, "Popup_BuyGold/chargeOneBtn");
+            s.Until("GameLobby_Top/gold_Text  \"21000\"");
+            Assert.Contains("GameLobby_Top/diamond_Text  \"1000\"", s.Screen);
+            // The next costs 10 quartz for 1200 gold.
+            s.Tap("GameLobby_Top/gold_btn");
+            s.Until("Popup_BuyGold/bottomInfoObj/Right/Hint/Value_Text  \"3/3\"");
+            TapPopup(s, "Popup_BuyGold/chargeOneBtn");
+            s.Until("GameLobby_Top/gold_Text  \"22200\"");
+            s.Until("GameLobby_Top/diamond_Text  \"990\"");
+            Assert.Equal(990, s.Server.Dispatcher.Player.TotalQuartz);
+            Assert.Empty(Player.Exceptions);
+        }
+    }
+
+    [Fact]
+    public void BuyGoldAtTheDailyLimitOffersVip()
+    {
+        using (var s = new Session())
+        {
+            var vip = (Newtonsoft.Json.Linq.JObject)s.Server.Dispatcher.Player.Data["vip_status"];
+            vip["free_gold_used"] = true;
+            vip["buy_gold_count"] = 3; // VIP 0 buys gold 3 times a day
+            ToLobby(s);
+            s.Tap("GameLobby_Top/gold_btn");
+            s.Until("Popup_BuyGold/bottomInfoObj/Right/Hint/Value_Text  \"0/3\"");
+            Assert.Contains("Left/Charge_Btn/Text  \"" + Text("015000001") + "\"", s.Screen);
+            TapPopup(s, "Popup_BuyGold/chargeOneBtn");
+            s.Until("Popup_VIPTips/UpText  \"" + Text("015000001") + "\"");
+            TapPopup(s, "Popup_VIPTips/confirmBtn");
+            s.Until("IAP_Main/typeButton_Obj/Button_Text  \"" + Text("001000016") + "\""); // the VIP page
+            Assert.DoesNotContain("Popup_BuyGold", s.Screen);
+            Assert.Equal(20000, (int)s.Server.Dispatcher.Player.User["gold"]);
+            Assert.Empty(Player.Exceptions);
+        }
+    }
 }
