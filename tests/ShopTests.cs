@@ -129,4 +129,33 @@ public class ShopTests
             Assert.Empty(Player.Exceptions);
         }
     }
+
+    [Fact]
+    public void SignInForTheDayOnce()
+    {
+        using (var s = new Session())
+        {
+            var server = s.Server.Dispatcher.Player;
+            int items = (int?)server.Items["1001"] ?? 0;
+            ToLobby(s);
+            s.Tap("GameLobby_Top/login_btn");
+            s.Until("SignIn_Main/confirmBtnObj/Text  \"" + Text("041000004") + "\"");
+            TapPopup(s, "SignIn_Main/confirmBtnObj");
+            // The day's reward (gift box gb1: 2 of item 1001 and 300 gold) is given; the button turns to the make-up sign-in.
+            s.Until("SignIn_Main/patchBtnObj/Quartz/Text  \"20\"");
+            Assert.DoesNotContain("SignIn_Main/confirmBtnObj", s.Screen);
+            Assert.Equal(20300, (int)server.User["gold"]);
+            Assert.Equal(items + 2, (int)server.Items["1001"]);
+            Assert.Equal(1, (int)server.Data["sign_in"]["month_sign_in_count"]);
+            Assert.True(GameAPI.Instance.GetEvent_Get_Sign_In_Form().daily_reward_data.today_sign_in);
+
+            // Once a day: the sign-in button, if reached again, asks nothing and gives nothing.
+            var signIn = PanelManager.Instance.GetPanelScript<SignIn_Main>(ENUM.GamePanelType.SignIn);
+            signIn.OnClickFunction(signIn.confirmBtnObj);
+            Player.Run(1);
+            Assert.Equal(1, (int)server.Data["sign_in"]["month_sign_in_count"]);
+            Assert.Equal(20300, (int)server.User["gold"]);
+            Assert.Empty(Player.Exceptions);
+        }
+    }
 }
