@@ -158,4 +158,64 @@ public class ShopTests
             Assert.Empty(Player.Exceptions);
         }
     }
+
+    // The event panel's prefab holds one board per EVENT_TYPE, in that order, each with its script; the placeholder
+    // prefab has blank boards, so the test puts the scripts on them as the prefab has them.
+    static void EventBoards()
+    {
+        var prefab = (UnityEngine.GameObject)UnityEngine.Resources.Load("UI/Panel/Event_Main");
+        var main = prefab.GetComponent<Event_Main>();
+        Type[] boards = { typeof(Event_ItemExchange), typeof(Event_TimeLimitLogin), typeof(Event_FirstPurchase), typeof(Event_TimeLimitShop),
+            typeof(Event_AccumulationConsumption), typeof(Event_OneTimesPurchase), typeof(Event_AccumulationPurchase) };
+        for (int i = 0; i < boards.Length; i++)
+        {
+            main.eventObjArray[i].name = boards[i].Name;
+            if (main.eventObjArray[i].GetComponent(boards[i]) == null) main.eventObjArray[i].AddComponent(boards[i]);
+        }
+    }
+
+    [Fact]
+    public void EventsSwitchAndAMetRewardIsReceivedWhileAnUnmetOneStaysLocked()
+    {
+        using (var s = new Session())
+        {
+            var server = s.Server.Dispatcher.Player;
+            ToLobby(s);
+            EventBoards();
+            s.Tap("GameLobby_Main/event_btn");
+            // The activity list as tabs; the first (item exchange) opens with its exchange row.
+            s.Until("Event_ItemExchange/eventItemExchangeOneSlotObj/3001/countText  \"5\"");
+            foreach (string tab in new[] { "0_4/Text  \"Item Exchange\"", "1_3/Text  \"Daily Login\"", "2_1/Text  \"First Top-up\"", "6_6/Text  \"Total Top-up\"" })
+                Assert.Contains("Event_Main/" + tab, s.Screen);
+
+            // Switch to the daily login event: day 1 is met (claimable), day 2 not yet.
+            s.Tap("Event_Main/1_3");
+            s.Until("Event_TimeLimitLogin/eventTimeLimitLoginOneSlotObj/1/countText  \"1000\"");
+            Assert.DoesNotContain("Event_ItemExchange/", s.Screen);
+            var days = PanelManager.Instance.GetPanelScript<Event_Main>(ENUM.GamePanelType.Event)
+                .GetComponentsInChildren<Event_TimeLimitLogin_OneSlot>().ToArray();
+            Assert.True(days.Length >= 2);
+            Assert.True(days[0].confirmBtnObj.transform.Find("RedPoint_Image").gameObject.activeSelf);
+            Assert.False(days[1].confirmBtnObj.transform.Find("RedPoint_Image").gameObject.activeSelf);
+
+            s.Tap("Event_TimeLimitLogin/eventTimeLimitLoginOneSlotObj/confirmBtnObj"); // day 1, the first row
+            s.Until("eventTimeLimitLoginOneSlotObj/confirmBtnObj/Text  \"" + Text("005000042") + "\"");
+            Assert.Equal(20500, (int)server.User["gold"]);
+            Assert.False(days[0].confirmBtnObj.transform.Find("RedPoint_Image").gameObject.activeSelf);
+
+            // Day 2's condition is not met: its button asks nothing and gives nothing.
+            days[1].OnClickFunction(days[1].confirmBtnObj);
+            Player.Run(1);
+            Assert.Equal(20500, (int)server.User["gold"]);
+            Assert.Equal(Text("005000026"), days[1].confirmBtnObj.GetComponent<UnityEngine.UI.Text>("Text").text);
+
+            // Reopened, the list from the server shows day 1 as received.
+            s.Tap("Event_Main/0_4");
+            s.Until("Event_ItemExchange/eventItemExchangeOneSlotObj/3001");
+            s.Tap("Event_Main/1_3");
+            s.Until("Event_TimeLimitLogin/eventTimeLimitLoginOneSlotObj/1/countText  \"1000\"");
+            Assert.Equal(3, GameAPI.Instance.GetEvent_Get_Dau_Reward_List().dau_activity_data.activity_reward_list.GetData("1").receiving_status);
+            Assert.Empty(Player.Exceptions);
+        }
+    }
 }

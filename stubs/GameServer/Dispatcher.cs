@@ -1142,11 +1142,11 @@ namespace GameServer
 
         bool Claimed(string key) { return P["claims"]?[key] != null; }
 
-        /// <summary>Sets receiving_status 2 on the tiers of an event list that were claimed.</summary>
+        /// <summary>Sets receiving_status 3 (received, as every event slot reads it) on the tiers of an event list that were claimed.</summary>
         JObject Claimed(JObject list, string action)
         {
             foreach (JObject tier in list.Descendants().OfType<JProperty>().Where(p => p.Name == "activity_reward_list").SelectMany(p => p.Value.Children<JProperty>()).Select(p => p.Value).OfType<JObject>().ToList())
-                if (Claimed(action + "/" + ((JProperty)tier.Parent).Name)) tier["receiving_status"] = 2;
+                if (Claimed(action + "/" + ((JProperty)tier.Parent).Name)) tier["receiving_status"] = 3;
             return list;
         }
 
