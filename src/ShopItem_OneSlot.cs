@@ -26,7 +26,13 @@ public class ShopItem_OneSlot : MonoBehaviour
 
 	public void SetInfo (APIClass.Player_Shop_Info.Item_List _shopItemInfo, bool _isEventItem, int _itemIndex, SHOP_STORE_TYPE _shopStoreType)
 	{
-		shopItemInfo = _shopItemInfo;
+		// The slot keeps its own copy: a purchase lowers the stock of both this copy and the cached store list.
+		shopItemInfo = new APIClass.Player_Shop_Info.Item_List ();
+		shopItemInfo.item_id = _shopItemInfo.item_id;
+		shopItemInfo.item_count = _shopItemInfo.item_count;
+		shopItemInfo.item_stock = _shopItemInfo.item_stock;
+		shopItemInfo.price = _shopItemInfo.price;
+		shopItemInfo.currency_type = _shopItemInfo.currency_type;
 		isEventItem = _isEventItem;
 		itemIndex = _itemIndex;
 		shopStoreType = _shopStoreType;

@@ -218,4 +218,36 @@ public class ShopTests
             Assert.Empty(Player.Exceptions);
         }
     }
+
+    [Fact]
+    public void TravelShop()
+    {
+        using (var s = new Session())
+        {
+            // The travel merchant is in town (as after a stage that calls it): the server holds its catalogue.
+            ((Newtonsoft.Json.Linq.JObject)s.Server.Dispatcher.Player.Data["shops"])["6"] = Newtonsoft.Json.Linq.JObject.Parse(
+                "{\"item_list\":[{\"item_id\":\"1001\",\"item_count\":2,\"item_stock\":1,\"price\":300,\"currency_type\":1}," +
+                "{\"item_id\":\"3001\",\"item_count\":5,\"item_stock\":3,\"price\":50,\"currency_type\":2}],\"refresh_time\":0}");
+            ToLobby(s);
+            s.Until("GameLobby_Main/travelShop_btn/LimitTime_Text");
+            s.Tap("GameLobby_Main/travelShop_btn");
+            s.Until("shopItemLayoutObj/shopItemObj/costValueText  \"300\"");
+            Assert.Contains("shopItemLayoutObj/shopItemObj/itemNameText  \"item_3001_name\"", s.Screen);
+            s.Until("TravelShop_Main/timeLeftText  \"<color="); // the time left before the merchant leaves
+            int items = (int?)s.Server.Dispatcher.Player.Items["1001"] ?? 0;
+
+            s.Tap("TravelShop_Main/shopItemLayoutObj/shopItemObj"); // the first: 2 of item 1001 for 300 gold, 1 in stock
+            s.Until("Popup_ShopBuy/costValueText  \"300\"");
+            Assert.Contains("Popup_ShopBuy/itemNameText  \"item_1001_name\"", s.Screen);
+            TapPopup(s, "Popup_ShopBuy/buyBtn");
+            Assert.True(Player.RunUntil(() => !s.Screen.Contains("Popup_ShopBuy/"), 10), s.Screen);
+            Assert.Equal(19700, (int)s.Server.Dispatcher.Player.User["gold"]);
+            Assert.Equal(items + 2, (int)s.Server.Dispatcher.Player.Items["1001"]);
+            Assert.Equal(0, DataManager.Instance.GetPlayer_Shop_Infos()[ENUM.SHOP_STORE_TYPE.Travel].item_list[0].item_stock);
+            var slots = PanelManager.Instance.GetPanelScript<TravelShop_Main>(ENUM.GamePanelType.TravelShop).GetComponentsInChildren<ShopItem_OneSlot>();
+            Assert.True(slots[0].soldOutObj.activeSelf);   // sold out now
+            Assert.False(slots[1].soldOutObj.activeSelf);
+            Assert.Empty(Player.Exceptions);
+        }
+    }
 }

@@ -1257,8 +1257,9 @@ namespace GameServer
         JObject Shop(string type)
         {
             JObject shops = (JObject)P["shops"];
-            // A shop type without a catalogue (the travel shop, 6) is closed: no items, refresh_time 0.
-            if (replies["shops"][type] == null) return new JObject { ["item_list"] = new JArray(), ["refresh_time"] = 0 };
+            // A shop type without a catalogue (the travel shop, 6) is closed: no items, refresh_time 0; it is open while the
+            // player's state holds one for it.
+            if (replies["shops"][type] == null && shops[type] == null) return new JObject { ["item_list"] = new JArray(), ["refresh_time"] = 0 };
             if (shops[type] == null) shops[type] = replies["shops"][type].DeepClone();
             shops[type]["refresh_time"] = Now + 3600;
             return (JObject)shops[type];
