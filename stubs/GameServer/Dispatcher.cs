@@ -1147,11 +1147,11 @@ namespace GameServer
 
         bool Claimed(string key) { return P["claims"]?[key] != null; }
 
-        /// <summary>Sets receiving_status 2 on the tiers of an event list that were claimed.</summary>
+        /// <summary>Sets receiving_status 3 (received, as every event slot reads it) on the tiers of an event list that were claimed.</summary>
         JObject Claimed(JObject list, string action)
         {
             foreach (JObject tier in list.Descendants().OfType<JProperty>().Where(p => p.Name == "activity_reward_list").SelectMany(p => p.Value.Children<JProperty>()).Select(p => p.Value).OfType<JObject>().ToList())
-                if (Claimed(action + "/" + ((JProperty)tier.Parent).Name)) tier["receiving_status"] = 2;
+                if (Claimed(action + "/" + ((JProperty)tier.Parent).Name)) tier["receiving_status"] = 3;
             return list;
         }
 
@@ -1277,8 +1277,9 @@ namespace GameServer
         JObject Shop(string type)
         {
             JObject shops = (JObject)P["shops"];
-            // A shop type without a catalogue (the travel shop, 6) is closed: no items, refresh_time 0.
-            if (replies["shops"][type] == null) return new JObject { ["item_list"] = new JArray(), ["refresh_time"] = 0 };
+            // A shop type without a catalogue (the travel shop, 6) is closed: no items, refresh_time 0; it is open while the
+            // player's state holds one for it.
+            if (replies["shops"][type] == null && shops[type] == null) return new JObject { ["item_list"] = new JArray(), ["refresh_time"] = 0 };
             if (shops[type] == null) shops[type] = replies["shops"][type].DeepClone();
             shops[type]["refresh_time"] = Now + 3600;
             return (JObject)shops[type];
