@@ -304,14 +304,14 @@ public class Guild_Option : MonoBehaviour
         else if (btn == add_btn)//通过
         {
             CloseOption();
-            // Status 2 is sent for accept, 3 for reject. There is no confirmation step; the result
+            // Type 1 is sent for accept, 2 for reject. There is no confirmation step; the result
             // arrives in OnSystem_Corps_Approved.
-            GameAPI.Instance.System_Corps_Approved(playerID, 2, OnSystem_Corps_Approved, true);
+            GameAPI.Instance.System_Corps_Approved(playerID, 1, OnSystem_Corps_Approved, true);
         }
         else if (btn == cancel_btn)//拒绝
         {
             CloseOption();
-            GameAPI.Instance.System_Corps_Approved(playerID, 3, OnSystem_Corps_Approved, true);
+            GameAPI.Instance.System_Corps_Approved(playerID, 2, OnSystem_Corps_Approved, true);
         }
     }
 }

@@ -905,8 +905,8 @@ namespace GameServer
             {
                 string id = S(r, "mission_id");
                 JObject m = P["missions"][id] as JObject, row = Master.Table("mission_data")[id] as JObject;
-                Need(m != null && row != null && (int)m["status"] == 1, BadRequest);
-                m["status"] = 2;
+                Need(m != null && row != null && (int)m["status"] == MissionComplete, BadRequest);
+                m["status"] = MissionReceived;
                 JArray got = CmnReward((string)row["reward_id"]);
                 Player.Grant(got);
                 return new JObject { ["receive_list"] = got };
@@ -1041,6 +1041,7 @@ namespace GameServer
             a["system/corps_approved_all"] = r => Approve(InGuild ? ((JArray)P["corps"]["applications"]).Select(t => (string)t).ToArray() : new string[0], I(r, "type"));
             a["system/corps_query"] = r => Static("system/corps_query", o =>
             {
+                Need(InGuild || S(r, "query_type") != "SELF", BadRequest);
                 if (InGuild) o["corps_query_data"]["1"]["corps_name"] = P["corps"]["corps_name"];
                 if (S(r, "corps_name") != "")
                     foreach (JProperty p in ((JObject)o["corps_query_data"]).Properties().ToList())
@@ -1340,13 +1341,16 @@ namespace GameServer
             return new JArray(rewards.Select(t => { JObject o = (JObject)t.DeepClone(); if (!withLv) o.Remove("reward_lv"); return o; }));
         }
 
+        /// <summary>Mission status as MissionObj and ArenaMission_OneSlot read it.</summary>
+        const int MissionComplete = 1, MissionGoing = 2, MissionReceived = 3;
+
         void CountMission(string id, int add)
         {
             JObject m = P["missions"][id] as JObject;
             JObject row = Master.Table("mission_data")[id] as JObject;
-            if (m == null || row == null || (int)m["status"] == 2) return;
+            if (m == null || row == null || (int)m["status"] != MissionGoing) return;
             m["mission_value"] = (int)m["mission_value"] + add;
-            if ((int)m["mission_value"] >= (int)row["threshold"]) m["status"] = 1;
+            if ((int)m["mission_value"] >= (int)row["threshold"]) m["status"] = MissionComplete;
         }
 
         /// <summary>mission rows grouped by refresh_type: { "1": { "mission_data": { id: {mission_value, status} } } }.</summary>
@@ -1533,7 +1537,7 @@ namespace GameServer
             return new JObject();
         }
 
-        /// <summary>type 2 accepts, 3 rejects (what Guild_Option sends; the doc comment says 1/2, so 1 also accepts).</summary>
+        /// <summary>type 1 accepts, 2 rejects (GameAPI.System_Corps_Approved).</summary>
         JObject Approve(string[] uids, int type)
         {
             Need(InGuild, BadRequest);
@@ -1543,7 +1547,7 @@ namespace GameServer
                 JToken t = apps.FirstOrDefault(x => (string)x == u);
                 Need(t != null, BadRequest);
                 t.Remove();
-                if (type == 1 || type == 2) P["corps"]["members"][u] = 3;
+                if (type == 1) P["corps"]["members"][u] = 4;
             }
             return new JObject();
         }
