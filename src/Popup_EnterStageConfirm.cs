@@ -180,13 +180,8 @@ public class Popup_EnterStageConfirm : GamePanel
                     // actually swept.
                     MonoBehaviourSingleton<PanelManager>.Instance.SetPopPanelInfo(ENUM.PopPanelType.StageSweepResult, new object[]{stageKey,1});
                     MonoBehaviourSingleton<PanelManager>.Instance.ShowPopPanel(ENUM.PopPanelType.StageSweepResult);
+                    if (areaType == ENUM.AreaType.Elite) RefreshSweepUI();
                 });
-            // This refresh runs right after the sweep request is issued, not inside its completion
-            // callback.
-            if (areaType == ENUM.AreaType.Elite)
-            {
-                RefreshSweepUI();
-            }
         }
         else if (clickedObj == sweepMultipleBtnObj)
         {
@@ -223,13 +218,10 @@ public class Popup_EnterStageConfirm : GamePanel
 
             MonoBehaviourSingleton<GameManager>.Instance.Player_Stage_sweep(stageKey, couldSweepOnceCount, () =>
             {
-                MonoBehaviourSingleton<PanelManager>.Instance.SetPopPanelInfo(ENUM.PopPanelType.StageSweepResult, new object[] { stageKey, MonoBehaviourSingleton<DataManager>.Instance.GetStageMaxSweepCount(stageKey) });
+                MonoBehaviourSingleton<PanelManager>.Instance.SetPopPanelInfo(ENUM.PopPanelType.StageSweepResult, new object[] { stageKey, couldSweepOnceCount });
                 MonoBehaviourSingleton<PanelManager>.Instance.ShowPopPanel(ENUM.PopPanelType.StageSweepResult);
+                if (areaType == ENUM.AreaType.Elite) RefreshSweepUI();
             });
-            if (areaType == ENUM.AreaType.Elite)
-            {
-                RefreshSweepUI();
-            }
         }
         else if (clickedObj == enterStageBtnObj)
         {
