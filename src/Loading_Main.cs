@@ -96,6 +96,7 @@ public class Loading_Main : GamePanel
     private void SetSpine()
     {
         SkeletonGraphic tempSkeleton = Utility.GetComponent<SkeletonGraphic>(loading_Obj, "Character_Spine");
+        if (tempSkeleton == null) return;
         // The spine starts fully transparent so it can fade in once its model is loaded.
         tempSkeleton.color = new Color(1f, 1f, 1f, 0f);
 
