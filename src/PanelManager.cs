@@ -67,7 +67,7 @@ public class PanelManager : MonoBehaviourSingleton<PanelManager>
         { PopPanelType.ArenaChallengeReward,       POP_PANEL + "Popup_ArenaChallengeReward" },
         { PopPanelType.ArenaReport,                POP_PANEL + "Popup_ArenaReport" },
         { PopPanelType.BattleWin,                  POP_PANEL + "Popup_BattleWin" },
-        { PopPanelType.BigBanner,                  POP_PANEL + "BigBanner" },
+        { PopPanelType.BigBanner,                  POP_PANEL + "Popup_BigBanner" },
         { PopPanelType.BuyAp,                      POP_PANEL + "Popup_BuyAp" },
         { PopPanelType.BuyGold,                    POP_PANEL + "Popup_BuyGold" },
         { PopPanelType.BuySkillPoint,              POP_PANEL + "Popup_BuySkillPoint" },
