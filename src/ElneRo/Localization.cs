@@ -4,7 +4,7 @@ using UnityEngine;
 namespace ElneRo {
 	/// <summary>
 	/// The game's text by key ("016000012", error codes ...), from the translation data that
-	/// GameAPI loads (trans_data), in the language set in the options.
+	/// GameAPI loads (trans_data, in the language the request asked for).
 	/// </summary>
 	public static class Localization {
 		/// <summary>
@@ -25,7 +25,7 @@ namespace ElneRo {
 		}
 
 		/// <summary>
-		/// The text of key in the current language, or null when there is none.
+		/// The text of key, or null when there is none (or no translation data is loaded yet).
 		/// </summary>
 		private static string FindText(string key) {
 			APIClass.Trans_Data trans = MonoBehaviourSingleton<GameAPI>.Instance.GetTrans_Data();
