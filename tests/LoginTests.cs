@@ -67,6 +67,10 @@ public class LoginTests
             Assert.True(Created(), "no character was created");
             Assert.Equal("S2", DataManager.Instance.NowLoginServerId);
             Assert.Equal("200", Status(s, "login", "{\"platform_id\":\"newcomer\",\"server_number\":\"S2\"}"));
+
+            // The first entry of the day shows the big banner, then the sign-in panel.
+            s.Tap("Popup_BigBanner/close_btn");
+            Assert.True(Player.RunUntil(() => GamePanelManager.Instance.CurrentPanel.type == GamePanelType.SignIn, 5));
         }
     }
 
