@@ -62,9 +62,11 @@ public class LoginTests
             Assert.Contains("name_Text  \"" + (string)user["nickname"]["str"] + "\"", screen);
             Assert.Contains("lv_Text  \"" + (int)user["level"] + "\"", screen);
             Assert.Contains("gold_Text  \"" + (int)user["gold"] + "\"", screen);
-            Assert.Contains("diamond_Text  \"" + DataManager.Instance.GetPlayerTotalQuartz() + "\"", screen);
+            int quartz = ((JObject)s.Server.Dispatcher.Player.Data["quartz_data"]).Properties().Sum(p => (int)p.Value);
+            Assert.Contains("diamond_Text  \"" + quartz + "\"", screen);
             Assert.Contains("stamina_Text  \"<color=#FFFFFFFF>" + (int)user["ap"] + "</color> / " + (int)user["ap_max"] + "\"", screen);
             Assert.True(Created(), "no character was created");
+            Assert.Empty(Player.Exceptions);
             Assert.Equal("S2", DataManager.Instance.NowLoginServerId);
             Assert.Equal("200", Status(s, "login", "{\"platform_id\":\"newcomer\",\"server_number\":\"S2\"}"));
 
@@ -77,17 +79,19 @@ public class LoginTests
     [Fact]
     public void SecondStartLogsInWithoutCreatingAndReadsSavedMasterData()
     {
-        Session first = new Session();
-        LogIn(first);
-        Assert.True(Created());
-        ElneRo.API.EventLogs.Clear();
-        using (first)
-        using (var second = new Session(dataPath: first.DataPath, server: first.Server))
+        using (var first = new Session())
         {
-            second.Until(LocalRead);
-            LogIn(second);
-            Assert.False(Created(), "the second start created a character again");
-            Assert.NotNull(GameAPI.Instance.GetMaster_Data().character_data);
+            ElneRo.API.EventLogs.Clear();
+            LogIn(first);
+            Assert.True(Created());
+            ElneRo.API.EventLogs.Clear();
+            using (var second = new Session(dataPath: first.DataPath, server: first.Server))
+            {
+                second.Until(LocalRead);
+                LogIn(second);
+                Assert.False(Created(), "the second start created a character again");
+                Assert.NotNull(GameAPI.Instance.GetMaster_Data().character_data);
+            }
         }
     }
 
