@@ -79,6 +79,44 @@ public class PartyTests
     static string Show(Session s) { return string.Join("\n", s.Screen.Split('\n').Where(l => !l.Contains("Member_Top/") && !l.Contains("GameLobby_"))); }
 
     [Fact]
+    public void OpensAUnitReadsItsStatsAndRaisesItsRelationshipWithAGift()
+    {
+        using var s = new Session();
+        LogIn(s);
+        Tap(s, "GameLobby_Bottom/party_btn");
+        s.Until("Party Number 1");
+        Tap(s, "Party_Main/charInfo_btn");
+        s.Until("PartyUnitInfo_Main/unitInfo/name_text  \"Aria\"");
+        Player.RunUntil(() => !GamePanelManager.Instance.InTransition, 5);
+
+        // Stats from CharacterStatManager for the unit as the server keeps it; skills and fates by name.
+        var stats = CharacterStatManager.Instance.ConvertToData("105", DataManager.Instance.GetUnitData("105"));
+        string screen = s.Screen;
+        Assert.Contains("unitInfo/lv_text  \"Lv5\"", screen);
+        Assert.Contains("unitInfo/states_text0  \"Hp" + (int)CharacterStatManager.Instance.StatValue(stats, ENUM.StatType.hp) + "\"", screen);
+        Assert.Contains("unitInfo/states_text4  \"P Def" + (int)CharacterStatManager.Instance.PhysicalDef(stats) + "\"", screen);
+        Assert.Contains("unitInfo/states_text6  \"M Def" + (int)CharacterStatManager.Instance.MagicalDef(stats) + "\"", screen);
+        Assert.Contains("skillOneSlot_obj/name_text  \"Strike\"", screen);
+        Assert.Contains("unitInfo/fates_obj0/name_text  \"Old Friends\"", screen);
+
+        // The story tab: the unit's profile from its info data.
+        Tap(s, "PartyUnitInfo_Main/tabs_obj1");
+        s.Until("unitWiki/info_obj/Info_Text");
+        Assert.Contains("Aria likes tea.", s.Screen);
+
+        // The relationship popup: one gift box gives its exp, the server keeps it and the box is used up.
+        Tap(s, "PartyUnitInfo_Main/intimate_btn");
+        s.Until("Popup_Relationship/level_Obj/Exp_Text  \"0/400\"");
+        Assert.Contains("Popup_Relationship/1003/countText  \"3\"", s.Screen);
+        Tap(s, "Popup_Relationship/1003/Icon");
+        s.Until("Popup_Relationship/level_Obj/Exp_Text  \"50/400\"");
+        Assert.Contains("Popup_Relationship/1003/countText  \"2\"", s.Screen);
+        var unit = s.Server.Dispatcher.Player.Units["105"];
+        Assert.Equal(50, (int)unit["favorite_exp"]);
+        Assert.Equal(2, (int)s.Server.Dispatcher.Player.Items["1003"]);
+    }
+
+    [Fact]
     public void Scratch2()
     {
         using var s = new Session();
@@ -90,7 +128,11 @@ public class PartyTests
         output.WriteLine("=== info\n" + Show(s) + GamePanelManager.Instance.CurrentPanel.type + string.Join("\n", Player.Exceptions));
         Tap(s, "PartyUnitInfo_Main/intimate_btn");
         Player.Run(2);
-        output.WriteLine("=== rel\n" + Show(s));
+        output.WriteLine("=== rel\n" + string.Join("\n", Show(s).Split('\n').Where(l => l.Contains("Popup_Relationship"))));
+        Tap(s, "Popup_Relationship/1003/Icon");
+        Player.Run(2);
+        output.WriteLine("=== gift\n" + string.Join("\n", Show(s).Split('\n').Where(l => l.Contains("Popup_Relationship"))));
+        output.WriteLine(s.Server.Dispatcher.Player.Units["105"].ToString());
         output.WriteLine(string.Join("\n", Player.Exceptions));
     }
 }
