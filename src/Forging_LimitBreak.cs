@@ -16,7 +16,7 @@ public class Forging_LimitBreak : MonoBehaviour
     public Text gold_text;
     public Text tip_text;
 
-    public GameObject[] materials_btn;
+    public GameObject[] materials_btn = new GameObject[4];
     public GameObject limitBreak_btn;
     public GameObject mat_grid;
 

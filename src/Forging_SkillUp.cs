@@ -17,7 +17,7 @@ public class Forging_SkillUp:MonoBehaviour {
     public GameObject lv_obj;
     public GameObject power_obj;
     public GameObject skill_obj;
-    public GameObject[] skills_btn;
+    public GameObject[] skills_btn = new GameObject[5];
     public GameObject star_obj;
     /// <summary>
     /// Holds one skill id per button; SetSkillInfo indexes it by button index, so it must be at

@@ -18,7 +18,7 @@ public class Forging_UpGrade:MonoBehaviour {
     public Text tip_text;
     public Text tipitem_Text;
     public Text expValue_Text;
-    public GameObject[] item_Btn;
+    public GameObject[] item_Btn = new GameObject[6];
     public GameObject matGrid;
     /// <summary>
     /// Counts of items used since the last successful sync, keyed by item id. This is the payload

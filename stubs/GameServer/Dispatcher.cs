@@ -345,8 +345,10 @@ namespace GameServer
                 JObject row = Master.Table("char_quality_data")[((int)u["quality_lv"] + 1).ToString()] as JObject;
                 Need(row != null, BadRequest);
                 foreach (JProperty m in ((JObject)row["material"]).Properties()) Need(Player.ItemCount(m.Name) >= (int)m.Value);
+                Need(Player.ItemCount("breath") >= ((int?)row["breath_cost"] ?? 0));
                 Pay("gold", (int)row["gold_cost"]);
                 foreach (JProperty m in ((JObject)row["material"]).Properties()) Player.UseItem(m.Name, (int)m.Value);
+                if (((int?)row["breath_cost"] ?? 0) > 0) Player.UseItem("breath", (int)row["breath_cost"]);
                 u["quality_lv"] = (int)u["quality_lv"] + 1;
             });
             a["player/unit_star_up"] = r => EachUnit(r, "star_up_list", (u, id, v) =>

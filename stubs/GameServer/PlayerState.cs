@@ -130,7 +130,7 @@ namespace GameServer
             {
                 ["lv"] = 1, ["exp"] = 0, ["quality_lv"] = 1, ["star_lv"] = Master.CharRarity(id), ["power"] = 100,
                 ["favorite_lv"] = 1, ["favorite_exp"] = 0,
-                ["skill_info"] = new JArray(1, 1, 1, 1),
+                ["skill_info"] = new JArray(1, 1, 1, 1, 0),
                 ["equip_info"] = new JArray(Enumerable.Range(0, 6).Select(_ => new JArray(1, 1, 0, 0)))
             };
         }
