@@ -201,4 +201,60 @@ public class EquipTests
             Assert.Empty(Player.Exceptions);
         }
     }
+
+    /// <summary>The bag prefab's layout that a blank placeholder lacks: the tabs sit under "Tabs" (Bag_Main checks the
+    /// parent's name) and the item template under the scroll view's "Item_List" (UpdateItemCount looks slots up there).</summary>
+    static void BagLayout()
+    {
+        Bag_Main bag = PanelManager.Instance.GetPanelScript<Bag_Main>(ENUM.GamePanelType.Bag);
+        UnityEngine.Transform tabs = bag.transform.Find("Tabs");
+        foreach (UnityEngine.GameObject tab in bag.tabs) tab.transform.SetParent(tabs);
+        bag.itemObj.transform.SetParent(bag.itemScrollRect.transform.Find("Item_List"));
+    }
+
+    /// <summary>The obtained-items popup's art: its "Flowers" holds (at least) six flowers that RearrangeFlower picks from.</summary>
+    static void CommonObtainLayout()
+    {
+        Popup_CommonObtain obtain = PanelManager.Instance.GetPopPanelScript<Popup_CommonObtain>(ENUM.PopPanelType.CommonObtain);
+        for (int i = 0; i < 6; i++) obtain.main_Obj.transform.Find("Flowers/Flower" + i);
+    }
+
+    [Fact]
+    public void BagTabsAndItemUse()
+    {
+        using (var s = new Session())
+        {
+            LogIn(s);
+            BagLayout();
+            CommonObtainLayout();
+            PanelManager.Instance.ShowPanel(ENUM.GamePanelType.Bag);
+            s.Until("Item_List/1001/countText  \"5\"");
+            Assert.Contains("Item_List/3001/countText  \"20\"", s.Screen);
+
+            s.Tap("Tabs/tabs1");
+            Player.Run(1);
+            Assert.Contains("Item_List/1001/countText", s.Screen);
+            Assert.DoesNotContain("Item_List/3001/countText", s.Screen);
+            s.Tap("Tabs/tabs2");
+            Player.Run(1);
+            Assert.Contains("Item_List/3001/countText", s.Screen);
+            Assert.DoesNotContain("Item_List/1001/countText", s.Screen);
+            s.Tap("Tabs/tabs1");
+            Player.Run(1);
+
+            s.Tap("Item_List/1001");
+            s.Until("ItemInfo/use_Btn");
+            s.Tap("ItemInfo/use_Btn");
+            s.Until("Item_List/1001/countText  \"4\"");
+            // What the box gave, in the obtained-items popup.
+            s.Until("item_grid_layout_obj/3001/countText  \"2\"");
+            s.Until("item_grid_layout_obj/1/countText  \"300\"");
+            Assert.Equal(4, s.Server.Dispatcher.Player.ItemCount("1001"));
+            Assert.Equal(4, DataManager.Instance.GetPlayerItem("1001"));
+            Assert.Equal(22, s.Server.Dispatcher.Player.ItemCount("3001"));
+            Assert.Equal(22, DataManager.Instance.GetPlayerItem("3001"));
+            s.Tap("Popup_CommonObtain/confirm_Obj");
+            Assert.Empty(Player.Exceptions);
+        }
+    }
 }

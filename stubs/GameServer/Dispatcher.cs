@@ -470,7 +470,7 @@ namespace GameServer
                 {
                     if (id == "1002") { Player.AddAp(30); got.Add(Rw(PlayerState.RewardCurrency, "0", 30)); }
                     else if (S(r, "exchange_item_idid") != "") { Player.AddItem(S(r, "exchange_item_idid"), 1); got.Add(Rw(PlayerState.RewardItem, S(r, "exchange_item_idid"), 1)); }
-                    else foreach (JObject g in GiftBox("gb1")) { Player.Grant((int)g["reward_type"], (string)g["reward_id"], (int)g["quantity"]); got.Add(g); }
+                    else foreach (JObject g in GiftBox("gb_item_use")) { Player.Grant((int)g["reward_type"], (string)g["reward_id"], (int)g["quantity"]); got.Add(g); }
                 }
                 return new JObject { ["receive_list"] = got };
             };
@@ -1091,7 +1091,7 @@ namespace GameServer
 
         // ---------------- helpers of the answers ----------------
         const int RenameCost = 100, NotPaid = 1003;
-        const string UniversalFragment = "9001", ExploreLevelItem = "explore_lv_up";
+        const string UniversalFragment = "universal", ExploreLevelItem = "explore_lv_up";
         readonly Random rng = new Random(7);
         readonly Dictionary<string, JObject> orders = new Dictionary<string, JObject>();
         static long Now { get { return DateTimeOffset.UtcNow.ToUnixTimeSeconds(); } }
