@@ -345,8 +345,10 @@ namespace GameServer
                 JObject row = Master.Table("char_quality_data")[((int)u["quality_lv"] + 1).ToString()] as JObject;
                 Need(row != null, BadRequest);
                 foreach (JProperty m in ((JObject)row["material"]).Properties()) Need(Player.ItemCount(m.Name) >= (int)m.Value);
+                Need(Player.ItemCount("breath") >= ((int?)row["breath_cost"] ?? 0));
                 Pay("gold", (int)row["gold_cost"]);
                 foreach (JProperty m in ((JObject)row["material"]).Properties()) Player.UseItem(m.Name, (int)m.Value);
+                if (((int?)row["breath_cost"] ?? 0) > 0) Player.UseItem("breath", (int)row["breath_cost"]);
                 u["quality_lv"] = (int)u["quality_lv"] + 1;
             });
             a["player/unit_star_up"] = r => EachUnit(r, "star_up_list", (u, id, v) =>
@@ -475,7 +477,7 @@ namespace GameServer
                 {
                     if (id == "1002") { Player.AddAp(30); got.Add(Rw(PlayerState.RewardCurrency, "0", 30)); }
                     else if (S(r, "exchange_item_idid") != "") { Player.AddItem(S(r, "exchange_item_idid"), 1); got.Add(Rw(PlayerState.RewardItem, S(r, "exchange_item_idid"), 1)); }
-                    else foreach (JObject g in GiftBox("gb1")) { Player.Grant((int)g["reward_type"], (string)g["reward_id"], (int)g["quantity"]); got.Add(g); }
+                    else foreach (JObject g in GiftBox("gb_item_use")) { Player.Grant((int)g["reward_type"], (string)g["reward_id"], (int)g["quantity"]); got.Add(g); }
                 }
                 return new JObject { ["receive_list"] = got };
             };
@@ -1097,7 +1099,7 @@ namespace GameServer
 
         // ---------------- helpers of the answers ----------------
         const int RenameCost = 100, NotPaid = 1003;
-        const string UniversalFragment = "9001", ExploreLevelItem = "explore_lv_up";
+        const string UniversalFragment = "universal", ExploreLevelItem = "explore_lv_up";
         readonly Random rng = new Random(7);
         readonly Dictionary<string, JObject> orders = new Dictionary<string, JObject>();
         static long Now { get { return DateTimeOffset.UtcNow.ToUnixTimeSeconds(); } }
