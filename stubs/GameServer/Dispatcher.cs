@@ -907,8 +907,8 @@ namespace GameServer
             {
                 string id = S(r, "mission_id");
                 JObject m = P["missions"][id] as JObject, row = Master.Table("mission_data")[id] as JObject;
-                Need(m != null && row != null && (int)m["status"] == 1, BadRequest);
-                m["status"] = 2;
+                Need(m != null && row != null && (int)m["status"] == MissionComplete, BadRequest);
+                m["status"] = MissionReceived;
                 JArray got = CmnReward((string)row["reward_id"]);
                 Player.Grant(got);
                 return new JObject { ["receive_list"] = got };
@@ -1043,6 +1043,7 @@ namespace GameServer
             a["system/corps_approved_all"] = r => Approve(InGuild ? ((JArray)P["corps"]["applications"]).Select(t => (string)t).ToArray() : new string[0], I(r, "type"));
             a["system/corps_query"] = r => Static("system/corps_query", o =>
             {
+                Need(InGuild || S(r, "query_type") != "SELF", BadRequest);
                 if (InGuild) o["corps_query_data"]["1"]["corps_name"] = P["corps"]["corps_name"];
                 if (S(r, "corps_name") != "")
                     foreach (JProperty p in ((JObject)o["corps_query_data"]).Properties().ToList())
@@ -1149,11 +1150,11 @@ namespace GameServer
 
         bool Claimed(string key) { return P["claims"]?[key] != null; }
 
-        /// <summary>Sets receiving_status 2 on the tiers of an event list that were claimed.</summary>
+        /// <summary>Sets receiving_status 3 (received, as every event slot reads it) on the tiers of an event list that were claimed.</summary>
         JObject Claimed(JObject list, string action)
         {
             foreach (JObject tier in list.Descendants().OfType<JProperty>().Where(p => p.Name == "activity_reward_list").SelectMany(p => p.Value.Children<JProperty>()).Select(p => p.Value).OfType<JObject>().ToList())
-                if (Claimed(action + "/" + ((JProperty)tier.Parent).Name)) tier["receiving_status"] = 2;
+                if (Claimed(action + "/" + ((JProperty)tier.Parent).Name)) tier["receiving_status"] = 3;
             return list;
         }
 
@@ -1225,11 +1226,26 @@ namespace GameServer
                 JObject row = Master.Table(costTable)[to.ToString()] as JObject;
                 Need(row != null, slot == 2 ? EquipStarMax : BadRequest);
                 Need(Player.Get("gold") >= ((int?)row["gold_consumpt"] ?? 0), NoGold);
+                if (slot == 2) StarMaterials(I(r, "unit_id").ToString(), I(r, "equip_type"), row);
                 Pay("quartz", (int?)row["quartz_cost"] ?? 0);
                 Pay("gold", (int?)row["gold_consumpt"] ?? 0);
             }
             e[slot] = to;
             return new JObject();
+        }
+
+        /// <summary>A star step takes the rarity stones and the equipment's rarity material, as Equip_Upgrade counts them.</summary>
+        void StarMaterials(string unit, int type, JObject row)
+        {
+            string[] kinds = { "weapon", "clothes", "artifact_a", "artifact_b", "medal", "seal" };
+            JObject ids = Master.Table("char_equip_data")[unit] as JObject;
+            string equip = ids == null ? null : (string)ids[kinds[type]];
+            string material = equip == null ? null : (string)Master.Table("equip_data")[equip]?["rarity_material"];
+            int stones = (int?)row["stone_cost"] ?? 0;
+            int cost = string.IsNullOrEmpty(material) || material == "null" ? 0 : (int?)row[type == 0 ? "w_material_cost" : type >= 4 ? "ts_material_cost" : "stone_cost"] ?? 0;
+            Need(Player.ItemCount("rarity_stone") >= stones && (cost == 0 || Player.ItemCount(material) >= cost));
+            Player.UseItem("rarity_stone", stones);
+            if (cost > 0) Player.UseItem(material, cost);
         }
 
         JObject Wear(string listKey, JObject r, string usingKey)
@@ -1264,8 +1280,9 @@ namespace GameServer
         JObject Shop(string type)
         {
             JObject shops = (JObject)P["shops"];
-            // A shop type without a catalogue (the travel shop, 6) is closed: no items, refresh_time 0.
-            if (replies["shops"][type] == null) return new JObject { ["item_list"] = new JArray(), ["refresh_time"] = 0 };
+            // A shop type without a catalogue (the travel shop, 6) is closed: no items, refresh_time 0; it is open while the
+            // player's state holds one for it.
+            if (replies["shops"][type] == null && shops[type] == null) return new JObject { ["item_list"] = new JArray(), ["refresh_time"] = 0 };
             if (shops[type] == null) shops[type] = replies["shops"][type].DeepClone();
             shops[type]["refresh_time"] = Now + 3600;
             return (JObject)shops[type];
@@ -1342,13 +1359,16 @@ namespace GameServer
             return new JArray(rewards.Select(t => { JObject o = (JObject)t.DeepClone(); if (!withLv) o.Remove("reward_lv"); return o; }));
         }
 
+        /// <summary>Mission status as MissionObj and ArenaMission_OneSlot read it.</summary>
+        const int MissionComplete = 1, MissionGoing = 2, MissionReceived = 3;
+
         void CountMission(string id, int add)
         {
             JObject m = P["missions"][id] as JObject;
             JObject row = Master.Table("mission_data")[id] as JObject;
-            if (m == null || row == null || (int)m["status"] == 2) return;
+            if (m == null || row == null || (int)m["status"] != MissionGoing) return;
             m["mission_value"] = (int)m["mission_value"] + add;
-            if ((int)m["mission_value"] >= (int)row["threshold"]) m["status"] = 1;
+            if ((int)m["mission_value"] >= (int)row["threshold"]) m["status"] = MissionComplete;
         }
 
         /// <summary>mission rows grouped by refresh_type: { "1": { "mission_data": { id: {mission_value, status} } } }.</summary>
@@ -1535,7 +1555,7 @@ namespace GameServer
             return new JObject();
         }
 
-        /// <summary>type 2 accepts, 3 rejects (what Guild_Option sends; the doc comment says 1/2, so 1 also accepts).</summary>
+        /// <summary>type 1 accepts, 2 rejects (GameAPI.System_Corps_Approved).</summary>
         JObject Approve(string[] uids, int type)
         {
             Need(InGuild, BadRequest);
@@ -1545,7 +1565,7 @@ namespace GameServer
                 JToken t = apps.FirstOrDefault(x => (string)x == u);
                 Need(t != null, BadRequest);
                 t.Remove();
-                if (type == 1 || type == 2) P["corps"]["members"][u] = 3;
+                if (type == 1) P["corps"]["members"][u] = 4;
             }
             return new JObject();
         }
