@@ -4,12 +4,9 @@ using System.Linq;
 using ElneRo;
 using StandIn;
 using Xunit;
-using Xunit.Abstractions;
 
 public class PartyTests
 {
-    readonly ITestOutputHelper output;
-    public PartyTests(ITestOutputHelper output) { this.output = output; }
 
     // Signs in from the title (the character is created on the first start) and waits for the lobby.
     static void LogIn(Session s)
@@ -76,7 +73,23 @@ public class PartyTests
         Assert.Empty(Player.Exceptions);
     }
 
-    static string Show(Session s) { return string.Join("\n", s.Screen.Split('\n').Where(l => !l.Contains("Member_Top/") && !l.Contains("GameLobby_"))); }
+
+    [Fact]
+    public void PartyNumbersWrapFromOneToFiveAndANewPartyHoldsTheLeader()
+    {
+        using var s = new Session();
+        LogIn(s);
+        Tap(s, "GameLobby_Bottom/party_btn");
+        s.Until("Party Number 1");
+        Tap(s, "Party_Bot/ArrowL_Btn");
+        s.Until("Party Number 5");
+        int leader = GameAPI.Instance.GetPlayer_Me().user_data.leader_unit;
+        Assert.Equal(new[] { leader, 0, 0, 0, 0 }, GameAPI.Instance.GetPlayer_Party().party_data["5"]);
+        Assert.Contains("Party_Bot/power_text  \"Power" + Power(leader.ToString()) + "\"", s.Screen);
+        Tap(s, "Party_Bot/ArrowR_Btn");
+        s.Until("Party Number 1");
+        Assert.Equal(1, GameAPI.Instance.GetPlayer_Party().use_party);
+    }
 
     [Fact]
     public void OpensAUnitReadsItsStatsAndRaisesItsRelationshipWithAGift()
@@ -114,25 +127,6 @@ public class PartyTests
         var unit = s.Server.Dispatcher.Player.Units["105"];
         Assert.Equal(50, (int)unit["favorite_exp"]);
         Assert.Equal(2, (int)s.Server.Dispatcher.Player.Items["1003"]);
-    }
-
-    [Fact]
-    public void Scratch2()
-    {
-        using var s = new Session();
-        LogIn(s);
-        Tap(s, "GameLobby_Bottom/party_btn");
-        s.Until("Party Number 1");
-        Tap(s, "Party_Main/charInfo_btn");
-        Player.Run(2);
-        output.WriteLine("=== info\n" + Show(s) + GamePanelManager.Instance.CurrentPanel.type + string.Join("\n", Player.Exceptions));
-        Tap(s, "PartyUnitInfo_Main/intimate_btn");
-        Player.Run(2);
-        output.WriteLine("=== rel\n" + string.Join("\n", Show(s).Split('\n').Where(l => l.Contains("Popup_Relationship"))));
-        Tap(s, "Popup_Relationship/1003/Icon");
-        Player.Run(2);
-        output.WriteLine("=== gift\n" + string.Join("\n", Show(s).Split('\n').Where(l => l.Contains("Popup_Relationship"))));
-        output.WriteLine(s.Server.Dispatcher.Player.Units["105"].ToString());
-        output.WriteLine(string.Join("\n", Player.Exceptions));
+        Assert.Empty(Player.Exceptions);
     }
 }
