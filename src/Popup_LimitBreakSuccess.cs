@@ -12,14 +12,14 @@ using UnityEngine.UI;
 public class Popup_LimitBreakSuccess : GamePanel
 {
     [Header("特效")]
-    public ParticleSystem[] fireEffect_particle;
+    public ParticleSystem[] fireEffect_particle = new ParticleSystem[4];
     public ParticleSystem slash_particle;
     public ParticleSystem levelUp_particle;
     public ParticleSystem hit_particle;
 
     [Header("素材")]
     public GameObject moveEnd_obj;
-    public GameObject[] fireRoot_obj;
+    public GameObject[] fireRoot_obj = new GameObject[4];
 
     [Header("數值")]
     public GameObject power_obj;
@@ -33,7 +33,7 @@ public class Popup_LimitBreakSuccess : GamePanel
 
     [Header("其他")]
     public GameObject tabTip_obj;
-    public GameObject[] mats_obj;
+    public GameObject[] mats_obj = new GameObject[4];
     public Vector3[] fireRootList;
     public GameObject tab_btn;
     public RawImage unit_image;
