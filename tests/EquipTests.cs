@@ -10,36 +10,39 @@ public class EquipTests
 {
     const string Unit = "105";
 
-    /// <summary>Title -> touch to log in -> "Menu", then the player's data as the loading panel asks for it.</summary>
+    /// <summary>Title -> touch to log in (the character is created on the first start) -> the lobby.</summary>
     static void LogIn(Session s)
     {
-        s.Until("Server_Text  \"S1");
-        s.Tap("touchButton_Obj");
-        Assert.True(Player.RunUntil(() => SceneManager.GetActiveScene().name == "Menu", 20));
-        bool done = false;
-        GameAPI api = GameAPI.Instance;
-        api.SetSession(api.GetLogin().session);
-        api.SetStart();
-        api.Player_Unit(null, true);
-        api.Player_Item(null, true);
-        GameManager.Instance.Player_Query_Quartz(null);
-        GameManager.Instance.Player_Me(() => done = true);
-        api.Execute();
-        Assert.True(Player.RunUntil(() => done, 20));
+        s.Until("Touch to start");
+        Tap(s, "touchButton_Obj");
+        s.Until("GameLobby_Top/name_Text");
+        Player.RunUntil(() => !GamePanelManager.Instance.InTransition, 5);
     }
 
-    static void Show(ENUM.GamePanelType type, object info)
+    /// <summary>Taps once the panels have finished moving in (a panel takes no taps while it moves).</summary>
+    static void Tap(Session s, string path)
     {
-        PanelManager.Instance.SetPanelInfo(type, ENUM.PanelType.Main, info);
-        PanelManager.Instance.ShowPanel(type);
+        Player.RunUntil(() => !GamePanelManager.Instance.InTransition, 5);
+        s.Tap(path);
     }
 
+    /// <summary>Lobby -> party -> the leader's equipment slot -> the equipment screen.</summary>
     static void OpenEquip(Session s, int slot)
     {
         LogIn(s);
-        PanelManager.Instance.GetPanelScript<Equip_Main>(ENUM.GamePanelType.Equip).SetFocusEquipIndex(slot, Unit);
-        PanelManager.Instance.ShowPanel(ENUM.GamePanelType.Equip);
+        Tap(s, "GameLobby_Bottom/party_btn");
+        s.Until("Party_Main/" + slot + "/Level_Text");
+        Tap(s, "Party_Main/" + slot);
         s.Until("starUpBeforeEquipControl/Level_Text  \"LV.1\"");
+        Assert.Equal(Unit, PanelManager.Instance.GetPanelScript<Equip_Main>(ENUM.GamePanelType.Equip).nowCharId);
+    }
+
+    /// <summary>Lobby -> practice menu -> one of its screens (button2 soul weapons, button3 souls) for party 1's leader.</summary>
+    static void OpenPractice(Session s, string button)
+    {
+        Tap(s, "GameLobby_Bottom/practice_btn");
+        s.Until("PracticeMenu_Main/" + button);
+        Tap(s, "PracticeMenu_Main/" + button);
     }
 
     static JArray ServerEquip(Session s, int slot) { return (JArray)s.Server.Dispatcher.Player.Units[Unit]["equip_info"][slot]; }
@@ -52,12 +55,12 @@ public class EquipTests
         using (var s = new Session())
         {
             OpenEquip(s, 0);
-            s.Tap("enchantTab_Obj");
+            Tap(s, "enchantTab_Obj");
             s.Until("EquipLevel_Text  \"1 / 10\"");
             Assert.Contains("EquipEffectBefore_Text  \"12\"", s.Screen);
             Assert.Contains("enhanceCost_Obj  \"[gold] 200\"", s.Screen);
 
-            s.Tap("enhance_Btn");
+            Tap(s, "enhance_Btn");
             s.Until("EquipLevel_Text  \"2 / 10\"");
             Assert.Contains("EquipEffectBefore_Text  \"13\"", s.Screen);
             Assert.Contains("Equip_Main/0/Level_Text  \"LV.2\"", s.Screen);
@@ -74,10 +77,10 @@ public class EquipTests
         using (var s = new Session())
         {
             OpenEquip(s, 0);
-            s.Tap("enchantTab_Obj");
+            Tap(s, "enchantTab_Obj");
             s.Until("EquipLevel_Text  \"1 / 10\"");
             GameAPI.Instance.GetPlayer_Me().user_data.gold = 150;
-            s.Tap("enhance_Btn");
+            Tap(s, "enhance_Btn");
             s.Until(Toast("1009"));
             Player.Run(1);
             Assert.Contains("EquipLevel_Text  \"1 / 10\"", s.Screen);
@@ -91,9 +94,9 @@ public class EquipTests
         using (var s = new Session())
         {
             OpenEquip(s, 0);
-            s.Tap("enchantTab_Obj");
+            Tap(s, "enchantTab_Obj");
             s.Until("EquipLevel_Text  \"1 / 10\"");
-            s.Tap("levelBreak_Btn");
+            Tap(s, "levelBreak_Btn");
             s.Until(Toast("015000032", 20));
             Assert.Equal(1, (int)ServerEquip(s, 0)[1]);
         }
@@ -106,7 +109,7 @@ public class EquipTests
         {
             OpenEquip(s, 0);
             Assert.Contains("starUpEffectAfter_Obj/EquipEffect_Text  \"13\"", s.Screen);
-            s.Tap("starUp_Btn");
+            Tap(s, "starUp_Btn");
             Assert.True(Player.RunUntil(() => (int)ServerEquip(s, 0)[2] == 1, 10));
             s.Until("Popup_EquipStarUp");
             Assert.Equal(5 - 1, GameAPI.Instance.GetPlayer_Item().item_data["rarity_stone"]);
@@ -116,9 +119,9 @@ public class EquipTests
             PanelManager.Instance.ClosePopPanel(ENUM.PopPanelType.EquipStarUp);
             PanelManager.Instance.GetPanelScript<Equip_Main>(ENUM.GamePanelType.Equip).equipUpgrade.DoneForStarUpShow();
             s.Until("starUpBeforeEquipControl/Level_Text");
-            s.Tap("starDown_Btn");
+            Tap(s, "starDown_Btn");
             s.Until("Popup_EquipDowngradeConfirm");
-            s.Tap("Popup_EquipDowngradeConfirm/confirmBtn");
+            Tap(s, "Popup_EquipDowngradeConfirm/confirmBtn");
             Assert.True(Player.RunUntil(() => (int)ServerEquip(s, 0)[2] == 0, 10));
             Assert.Empty(Player.Exceptions);
         }
@@ -130,18 +133,18 @@ public class EquipTests
         using (var s = new Session())
         {
             LogIn(s);
-            Show(ENUM.GamePanelType.Soul, Unit);
+            OpenPractice(s, "button3");
             s.Until("SoulBoard_Obj0/emptyorLock_Obj");
             Assert.DoesNotContain("plusValue_Obj/Value_Text", s.Screen);
-            s.Tap("rightTab1_Obj");
+            Tap(s, "rightTab1_Obj");
             s.Until("exclusive_Obj0/action_Btn/Title_Text  \"" + Localization.GetString("030000006"));
-            s.Tap("exclusive_Obj0/action_Btn");
+            Tap(s, "exclusive_Obj0/action_Btn");
             s.Until("SoulBoard_Obj0/4001");
             // The unit's soul bonus: the exclusive 0.05 plus the star-1 value 0.01.
             Assert.Contains("plusValue_Obj/Value_Text  \"+" + DataManager.Instance.GetValueString(1, 0.06f), s.Screen);
             Assert.Equal(int.Parse(Unit), (int)s.Server.Dispatcher.Player.Data["soul_data"]["1"]["unit_id"]);
 
-            s.Tap("exclusive_Obj0/action_Btn");
+            Tap(s, "exclusive_Obj0/action_Btn");
             s.Until("SoulBoard_Obj0/emptyorLock_Obj");
             Assert.Equal(0, (int)s.Server.Dispatcher.Player.Data["soul_data"]["1"]["unit_id"]);
             Assert.Empty(Player.Exceptions);
@@ -154,22 +157,22 @@ public class EquipTests
         using (var s = new Session())
         {
             LogIn(s);
-            Show(ENUM.GamePanelType.Soul, Unit);
+            OpenPractice(s, "button3");
             s.Until("SoulBoard_Obj0/emptyorLock_Obj");
-            s.Tap("SoulBoard_Obj0/emptyorLock_Obj");
+            Tap(s, "SoulBoard_Obj0/emptyorLock_Obj");
             s.Until("Popup_SoulSelect/1/4001");
-            s.Tap("Popup_SoulSelect/1/4001");
+            Tap(s, "Popup_SoulSelect/1/4001");
             s.Until("targetSoul_Control/soulName_Text");
-            s.Tap("Popup_SoulSelect/combine_Btn");
+            Tap(s, "Popup_SoulSelect/combine_Btn");
             s.Until("Popup_SoulCombine/ownCount_Text");
             Assert.Contains("changeNum_Text  \"1\"", s.Screen);
-            s.Tap("Popup_SoulCombine/combine_Btn");
+            Tap(s, "Popup_SoulCombine/combine_Btn");
             Assert.True(Player.RunUntil(() => DataManager.Instance.GetSoulCount("4001", 2) == 1, 10));
             Assert.Equal(0, DataManager.Instance.GetSoulCount("4001", 1));
             s.Until("Popup_SoulCombine/ownCount_Text  \"" + Localization.GetString("030000033", 0));
 
             // Nothing left at star 1: the server refuses and the list stays as it is.
-            s.Tap("Popup_SoulCombine/combine_Btn");
+            Tap(s, "Popup_SoulCombine/combine_Btn");
             Player.Run(1);
             Assert.Equal(1, DataManager.Instance.GetSoulCount("4001", 2));
             Assert.Single(((JObject)s.Server.Dispatcher.Player.Data["soul_data"]).Properties());
@@ -185,17 +188,17 @@ public class EquipTests
             SoulWeapon_Main sw = PanelManager.Instance.GetPanelScript<SoulWeapon_Main>(ENUM.GamePanelType.SoulWeapon);
             // The prefab's button row layout (an abstract LayoutGroup field, which a blank placeholder cannot fill).
             sw.mLayout = sw.gameObject.AddComponent<UnityEngine.UI.HorizontalLayoutGroup>();
-            Show(ENUM.GamePanelType.SoulWeapon, Unit);
+            OpenPractice(s, "button2");
             s.Until("soulWeaponList_Obj/4002");
             Assert.DoesNotContain("totalPlusValue_Obj/beforeValue_Text", s.Screen);
-            s.Tap("soulWeaponList_Obj/4002");
+            Tap(s, "soulWeaponList_Obj/4002");
             s.Until("equip_Btn/Title_Text");
-            s.Tap("equip_Btn");
+            Tap(s, "equip_Btn");
             s.Until("soulWeaponBoard_Obj0/4002");
             Assert.Contains("totalPlusValue_Obj/beforeValue_Text  \"+" + DataManager.Instance.GetValueString(1, 0.01f), s.Screen);
             Assert.Equal(int.Parse(Unit), (int)s.Server.Dispatcher.Player.Data["lng_data"]["1"]["unit_id"]);
 
-            s.Tap("remove_Btn");
+            Tap(s, "remove_Btn");
             s.Until("soulWeaponBoard_Obj0/emptyorLock_Obj");
             Assert.Equal(0, (int)s.Server.Dispatcher.Player.Data["lng_data"]["1"]["unit_id"]);
             Assert.Empty(Player.Exceptions);
@@ -227,24 +230,24 @@ public class EquipTests
             LogIn(s);
             BagLayout();
             CommonObtainLayout();
-            PanelManager.Instance.ShowPanel(ENUM.GamePanelType.Bag);
+            Tap(s, "GameLobby_Bottom/box_btn");
             s.Until("Item_List/1001/countText  \"5\"");
             Assert.Contains("Item_List/3001/countText  \"20\"", s.Screen);
 
-            s.Tap("Tabs/tabs1");
+            Tap(s, "Tabs/tabs1");
             Player.Run(1);
             Assert.Contains("Item_List/1001/countText", s.Screen);
             Assert.DoesNotContain("Item_List/3001/countText", s.Screen);
-            s.Tap("Tabs/tabs2");
+            Tap(s, "Tabs/tabs2");
             Player.Run(1);
             Assert.Contains("Item_List/3001/countText", s.Screen);
             Assert.DoesNotContain("Item_List/1001/countText", s.Screen);
-            s.Tap("Tabs/tabs1");
+            Tap(s, "Tabs/tabs1");
             Player.Run(1);
 
-            s.Tap("Item_List/1001");
+            Tap(s, "Item_List/1001");
             s.Until("ItemInfo/use_Btn");
-            s.Tap("ItemInfo/use_Btn");
+            Tap(s, "ItemInfo/use_Btn");
             s.Until("Item_List/1001/countText  \"4\"");
             // What the box gave, in the obtained-items popup.
             s.Until("item_grid_layout_obj/3001/countText  \"2\"");
@@ -253,7 +256,7 @@ public class EquipTests
             Assert.Equal(4, DataManager.Instance.GetPlayerItem("1001"));
             Assert.Equal(22, s.Server.Dispatcher.Player.ItemCount("3001"));
             Assert.Equal(22, DataManager.Instance.GetPlayerItem("3001"));
-            s.Tap("Popup_CommonObtain/confirm_Obj");
+            Tap(s, "Popup_CommonObtain/confirm_Obj");
             Assert.Empty(Player.Exceptions);
         }
     }
