@@ -47,6 +47,13 @@ public class EquipTests
 
     static JArray ServerEquip(Session s, int slot) { return (JArray)s.Server.Dispatcher.Player.Units[Unit]["equip_info"][slot]; }
 
+    /// <summary>The leader's physical attack as the party screen shows it (CharacterStatManager over the cached unit, souls, soul weapons).</summary>
+    static float Attack()
+    {
+        CharacterStatManager stats = CharacterStatManager.Instance;
+        return stats.PhysicalAtk(stats.ConvertToData(Unit, DataManager.Instance.GetUnitData(Unit)));
+    }
+
     static string Toast(string key, params object[] args) { return Localization.GetString(key, args); }
 
     [Fact]
@@ -59,12 +66,14 @@ public class EquipTests
             s.Until("EquipLevel_Text  \"1 / 10\"");
             Assert.Contains("EquipEffectBefore_Text  \"12\"", s.Screen);
             Assert.Contains("enhanceCost_Obj  \"[gold] 200\"", s.Screen);
+            float attack = Attack();
 
             Tap(s, "enhance_Btn");
             s.Until("EquipLevel_Text  \"2 / 10\"");
             Assert.Contains("EquipEffectBefore_Text  \"13\"", s.Screen);
             Assert.Contains("Equip_Main/0/Level_Text  \"LV.2\"", s.Screen);
             Assert.Equal(2, (int)ServerEquip(s, 0)[0]);
+            Assert.True(Attack() > attack, Attack() + " after, " + attack + " before");
             Assert.Equal(20000 - 200, s.Server.Dispatcher.Player.Get("gold"));
             Assert.True(Player.RunUntil(() => GameAPI.Instance.GetPlayer_Me().user_data.gold == 19800, 5));
             Assert.Empty(Player.Exceptions);
@@ -136,6 +145,7 @@ public class EquipTests
             OpenPractice(s, "button3");
             s.Until("SoulBoard_Obj0/emptyorLock_Obj");
             Assert.DoesNotContain("plusValue_Obj/Value_Text", s.Screen);
+            float attack = Attack();
             Tap(s, "rightTab1_Obj");
             s.Until("exclusive_Obj0/action_Btn/Title_Text  \"" + Localization.GetString("030000006"));
             Tap(s, "exclusive_Obj0/action_Btn");
@@ -143,6 +153,7 @@ public class EquipTests
             // The unit's soul bonus: the exclusive 0.05 plus the star-1 value 0.01.
             Assert.Contains("plusValue_Obj/Value_Text  \"+" + DataManager.Instance.GetValueString(1, 0.06f), s.Screen);
             Assert.Equal(int.Parse(Unit), (int)s.Server.Dispatcher.Player.Data["soul_data"]["1"]["unit_id"]);
+            Assert.True(Attack() > attack, Attack() + " after, " + attack + " before");
 
             Tap(s, "exclusive_Obj0/action_Btn");
             s.Until("SoulBoard_Obj0/emptyorLock_Obj");
@@ -191,12 +202,14 @@ public class EquipTests
             OpenPractice(s, "button2");
             s.Until("soulWeaponList_Obj/4002");
             Assert.DoesNotContain("totalPlusValue_Obj/beforeValue_Text", s.Screen);
+            float attack = Attack();
             Tap(s, "soulWeaponList_Obj/4002");
             s.Until("equip_Btn/Title_Text");
             Tap(s, "equip_Btn");
             s.Until("soulWeaponBoard_Obj0/4002");
             Assert.Contains("totalPlusValue_Obj/beforeValue_Text  \"+" + DataManager.Instance.GetValueString(1, 0.01f), s.Screen);
             Assert.Equal(int.Parse(Unit), (int)s.Server.Dispatcher.Player.Data["lng_data"]["1"]["unit_id"]);
+            Assert.True(Attack() > attack, Attack() + " after, " + attack + " before");
 
             Tap(s, "remove_Btn");
             s.Until("soulWeaponBoard_Obj0/emptyorLock_Obj");
