@@ -273,4 +273,31 @@ public class EquipTests
             Assert.Empty(Player.Exceptions);
         }
     }
+
+    [Fact]
+    public void FragmentExchangeFromForging()
+    {
+        using (var s = new Session())
+        {
+            LogIn(s);
+            CommonObtainLayout();
+            Tap(s, "GameLobby_Bottom/party_btn");
+            s.Until("Party_Main/charForging_btn");
+            Tap(s, "Party_Main/charForging_btn");
+            s.Until("charStarUp/multiFragment_btn");
+            int fragments = DataManager.Instance.GetPlayerItem("frag_105");
+            Tap(s, "charStarUp/multiFragment_btn");
+            s.Until("ItemExchange/exchange_Btn");
+            Tap(s, "ItemExchange/plus_Btn");
+            Tap(s, "ItemExchange/plus_Btn");
+            s.Until("ItemExchange/count_Text  \"3\"");
+            Tap(s, "ItemExchange/exchange_Btn");
+            s.Until("item_grid_layout_obj/frag_105/countText  \"3\"");
+            Assert.Equal(5 - 3, s.Server.Dispatcher.Player.ItemCount("universal"));
+            Assert.Equal(fragments + 3, s.Server.Dispatcher.Player.ItemCount("frag_105"));
+            Assert.Equal(5 - 3, DataManager.Instance.GetPlayerItem("universal"));
+            Assert.Equal(fragments + 3, DataManager.Instance.GetPlayerItem("frag_105"));
+            Assert.Empty(Player.Exceptions);
+        }
+    }
 }

@@ -471,10 +471,10 @@ namespace GameServer
                 int q = int.TryParse(S(r, "quantity"), out int n) ? n : 1;
                 Need(q > 0 && Player.UseItem(id, q));
                 JArray got = new JArray();
-                for (int i = 0; i < q; i++)
+                if (S(r, "exchange_item_idid") != "") { Player.AddItem(S(r, "exchange_item_idid"), q); got.Add(Rw(PlayerState.RewardItem, S(r, "exchange_item_idid"), q)); }
+                else for (int i = 0; i < q; i++)
                 {
                     if (id == "1002") { Player.AddAp(30); got.Add(Rw(PlayerState.RewardCurrency, "0", 30)); }
-                    else if (S(r, "exchange_item_idid") != "") { Player.AddItem(S(r, "exchange_item_idid"), 1); got.Add(Rw(PlayerState.RewardItem, S(r, "exchange_item_idid"), 1)); }
                     else foreach (JObject g in GiftBox("gb_item_use")) { Player.Grant((int)g["reward_type"], (string)g["reward_id"], (int)g["quantity"]); got.Add(g); }
                 }
                 return new JObject { ["receive_list"] = got };
