@@ -345,8 +345,10 @@ namespace GameServer
                 JObject row = Master.Table("char_quality_data")[((int)u["quality_lv"] + 1).ToString()] as JObject;
                 Need(row != null, BadRequest);
                 foreach (JProperty m in ((JObject)row["material"]).Properties()) Need(Player.ItemCount(m.Name) >= (int)m.Value);
+                Need(Player.ItemCount("breath") >= ((int?)row["breath_cost"] ?? 0));
                 Pay("gold", (int)row["gold_cost"]);
                 foreach (JProperty m in ((JObject)row["material"]).Properties()) Player.UseItem(m.Name, (int)m.Value);
+                if (((int?)row["breath_cost"] ?? 0) > 0) Player.UseItem("breath", (int)row["breath_cost"]);
                 u["quality_lv"] = (int)u["quality_lv"] + 1;
             });
             a["player/unit_star_up"] = r => EachUnit(r, "star_up_list", (u, id, v) =>
@@ -905,8 +907,8 @@ namespace GameServer
             {
                 string id = S(r, "mission_id");
                 JObject m = P["missions"][id] as JObject, row = Master.Table("mission_data")[id] as JObject;
-                Need(m != null && row != null && (int)m["status"] == 1, BadRequest);
-                m["status"] = 2;
+                Need(m != null && row != null && (int)m["status"] == MissionComplete, BadRequest);
+                m["status"] = MissionReceived;
                 JArray got = CmnReward((string)row["reward_id"]);
                 Player.Grant(got);
                 return new JObject { ["receive_list"] = got };
@@ -1041,6 +1043,7 @@ namespace GameServer
             a["system/corps_approved_all"] = r => Approve(InGuild ? ((JArray)P["corps"]["applications"]).Select(t => (string)t).ToArray() : new string[0], I(r, "type"));
             a["system/corps_query"] = r => Static("system/corps_query", o =>
             {
+                Need(InGuild || S(r, "query_type") != "SELF", BadRequest);
                 if (InGuild) o["corps_query_data"]["1"]["corps_name"] = P["corps"]["corps_name"];
                 if (S(r, "corps_name") != "")
                     foreach (JProperty p in ((JObject)o["corps_query_data"]).Properties().ToList())
@@ -1147,11 +1150,11 @@ namespace GameServer
 
         bool Claimed(string key) { return P["claims"]?[key] != null; }
 
-        /// <summary>Sets receiving_status 2 on the tiers of an event list that were claimed.</summary>
+        /// <summary>Sets receiving_status 3 (received, as every event slot reads it) on the tiers of an event list that were claimed.</summary>
         JObject Claimed(JObject list, string action)
         {
             foreach (JObject tier in list.Descendants().OfType<JProperty>().Where(p => p.Name == "activity_reward_list").SelectMany(p => p.Value.Children<JProperty>()).Select(p => p.Value).OfType<JObject>().ToList())
-                if (Claimed(action + "/" + ((JProperty)tier.Parent).Name)) tier["receiving_status"] = 2;
+                if (Claimed(action + "/" + ((JProperty)tier.Parent).Name)) tier["receiving_status"] = 3;
             return list;
         }
 
@@ -1277,8 +1280,9 @@ namespace GameServer
         JObject Shop(string type)
         {
             JObject shops = (JObject)P["shops"];
-            // A shop type without a catalogue (the travel shop, 6) is closed: no items, refresh_time 0.
-            if (replies["shops"][type] == null) return new JObject { ["item_list"] = new JArray(), ["refresh_time"] = 0 };
+            // A shop type without a catalogue (the travel shop, 6) is closed: no items, refresh_time 0; it is open while the
+            // player's state holds one for it.
+            if (replies["shops"][type] == null && shops[type] == null) return new JObject { ["item_list"] = new JArray(), ["refresh_time"] = 0 };
             if (shops[type] == null) shops[type] = replies["shops"][type].DeepClone();
             shops[type]["refresh_time"] = Now + 3600;
             return (JObject)shops[type];
@@ -1355,13 +1359,16 @@ namespace GameServer
             return new JArray(rewards.Select(t => { JObject o = (JObject)t.DeepClone(); if (!withLv) o.Remove("reward_lv"); return o; }));
         }
 
+        /// <summary>Mission status as MissionObj and ArenaMission_OneSlot read it.</summary>
+        const int MissionComplete = 1, MissionGoing = 2, MissionReceived = 3;
+
         void CountMission(string id, int add)
         {
             JObject m = P["missions"][id] as JObject;
             JObject row = Master.Table("mission_data")[id] as JObject;
-            if (m == null || row == null || (int)m["status"] == 2) return;
+            if (m == null || row == null || (int)m["status"] != MissionGoing) return;
             m["mission_value"] = (int)m["mission_value"] + add;
-            if ((int)m["mission_value"] >= (int)row["threshold"]) m["status"] = 1;
+            if ((int)m["mission_value"] >= (int)row["threshold"]) m["status"] = MissionComplete;
         }
 
         /// <summary>mission rows grouped by refresh_type: { "1": { "mission_data": { id: {mission_value, status} } } }.</summary>
@@ -1548,7 +1555,7 @@ namespace GameServer
             return new JObject();
         }
 
-        /// <summary>type 2 accepts, 3 rejects (what Guild_Option sends; the doc comment says 1/2, so 1 also accepts).</summary>
+        /// <summary>type 1 accepts, 2 rejects (GameAPI.System_Corps_Approved).</summary>
         JObject Approve(string[] uids, int type)
         {
             Need(InGuild, BadRequest);
@@ -1558,7 +1565,7 @@ namespace GameServer
                 JToken t = apps.FirstOrDefault(x => (string)x == u);
                 Need(t != null, BadRequest);
                 t.Remove();
-                if (type == 1 || type == 2) P["corps"]["members"][u] = 3;
+                if (type == 1) P["corps"]["members"][u] = 4;
             }
             return new JObject();
         }
