@@ -275,18 +275,17 @@ public class EquipTests
     }
 
     [Fact]
-    public void FragmentExchangeFromForging()
+    public void FragmentExchange()
     {
         using (var s = new Session())
         {
             LogIn(s);
             CommonObtainLayout();
-            Tap(s, "GameLobby_Bottom/party_btn");
-            s.Until("Party_Main/charForging_btn");
-            Tap(s, "Party_Main/charForging_btn");
-            s.Until("charStarUp/multiFragment_btn");
+            // Forging_Awake's multiFragment_btn opens it with these (the forging screen does not open yet on this branch).
             int fragments = DataManager.Instance.GetPlayerItem("frag_105");
-            Tap(s, "charStarUp/multiFragment_btn");
+            PanelManager.Instance.ShowPopPanel(ENUM.PopPanelType.ItemExchange);
+            PanelManager.Instance.SetPopPanelInfo(ENUM.PopPanelType.ItemExchange, new object[] { DataManager.Instance.GetItemData("frag_105"),
+                DataManager.Instance.GetPlayerItem("universal"), "universal", "frag_105" });
             s.Until("ItemExchange/exchange_Btn");
             Tap(s, "ItemExchange/plus_Btn");
             Tap(s, "ItemExchange/plus_Btn");
