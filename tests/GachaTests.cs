@@ -1,37 +1,18 @@
-// The job of issue 13: the gacha from the pools to the draw and its show, and back.
-using System;
+// The job of issue 13: the gacha from the pools to the draw and its show, back to the pools, and the units in the
+// party's unit list; and the branches it rests on (a new unit is announced, an owned one is not; not enough quartz).
 using System.Collections.Generic;
 using System.Linq;
-using ElneRo;
 using StandIn;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
 public class GachaTests
 {
-    readonly ITestOutputHelper output;
-    public GachaTests(ITestOutputHelper output) { this.output = output; }
-
-    void Dump(Session s, string what)
-    {
-        output.WriteLine("==== " + what);
-        output.WriteLine(string.Join("\n", s.Screen.Split('\n').Where(l => !l.Contains("GachaInfo_Main/gachaScrol/1") && !l.Contains("tab_Objs"))));
-        output.WriteLine(string.Join("\n", Player.Exceptions));
-        Player.Exceptions.Clear();
-    }
-
     static void ToLobby(Session s)
     {
         s.Until("Server_Text");
         s.Tap("touchButton_Obj");
-        s.Until("GameLobby_Main/gacha_btn", 40);
-    }
-
-    /// <summary>Runs frames until no loading popup covers the screen.</summary>
-    static void Settle(Session s)
-    {
-        Assert.True(Player.RunUntil(() => !s.Screen.Contains("PopPanel/Popup_Loading"), 30), s.Screen);
+        s.Until("GameLobby_Main/gacha_btn  [tap]", 40);
     }
 
     /// <summary>Waits until the object takes taps and its panel has opened (a popup takes taps only after
@@ -43,8 +24,21 @@ public class GachaTests
         s.Tap(path);
     }
 
-    /// <summary>Taps Back until the lobby stays on screen (coming back, the lobby may open its daily
-    /// sign-in panel first).</summary>
+    /// <summary>Runs frames until no loading popup covers the screen.</summary>
+    static void Settle(Session s)
+    {
+        Assert.True(Player.RunUntil(() => !s.Screen.Contains("PopPanel/Popup_Loading"), 30), s.Screen);
+    }
+
+    static void OpenPools(Session s)
+    {
+        TapWhenReady(s, "GameLobby_Main/gacha_btn");
+        s.Until("Hero Summon");
+        Settle(s);
+    }
+
+    /// <summary>Taps Back until the lobby stays on screen (coming back, the lobby may first open its daily
+    /// sign-in panel).</summary>
     static void BackToLobby(Session s)
     {
         for (int i = 0; i < 4; i++)
@@ -62,8 +56,14 @@ public class GachaTests
         return go == null ? null : go.GetComponent<T>();
     }
 
-    /// <summary>Pulls the rope, opens the eggs and closes each new-unit popup; returns the units announced.</summary>
-    List<string> PlayShow(Session s)
+    static string UnitOf(Popup_GetNewUnit popup)
+    {
+        return (string)typeof(Popup_GetNewUnit).GetField("unitId", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(popup);
+    }
+
+    /// <summary>Pulls the rope, opens the eggs and closes each new-unit popup until the show offers another
+    /// draw. Returns the units announced; <paramref name="opened"/> gets each count of open eggs seen.</summary>
+    static List<string> PlayShow(Session s, List<int> opened)
     {
         var show = Panel<GachaShow_Main>("Panel/GachaShow_Main");
         Assert.True(Player.RunUntil(() => show.shakeTip_obj.activeSelf, 20), s.Screen);
@@ -72,68 +72,135 @@ public class GachaTests
         var announced = new List<string>();
         bool done = Player.RunUntil(() =>
         {
+            int open = show.GetComponentsInChildren<Egg_Slot>().Count(e => e.gameObject != show.gachaEgg_obj && e.isOpen);
+            if (opened.Count == 0 || opened[opened.Count - 1] != open)
+                opened.Add(open);
             if (s.Screen.Contains("Popup_GetNewUnit/ok_btn  [tap]"))
             {
-                Dump(s, "new unit");
-                var popup = Panel<Popup_GetNewUnit>("PopPanel/Popup_GetNewUnit");
-                announced.Add((string)typeof(Popup_GetNewUnit).GetField("unitId", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(popup));
+                announced.Add(UnitOf(Panel<Popup_GetNewUnit>("PopPanel/Popup_GetNewUnit")));
                 TapWhenReady(s, "Popup_GetNewUnit/ok_btn");
                 Assert.True(Player.RunUntil(() => !s.Screen.Contains("Popup_GetNewUnit/ok_btn"), 10));
             }
             return show.finishUI_obj.activeSelf;
-        }, 60);
-        Dump(s, "show end");
-        Assert.True(done, s.Screen);
+        }, 90);
+        Assert.True(done, s.Screen + "\n" + string.Join("\n", Player.Exceptions));
+        return announced;
+    }
+
+    /// <summary>Draws from the middle pool with its one-draw (0) or ten-draw (1) button and plays the show.</summary>
+    static List<string> Draw(Session s, string button, string confirm, List<int> opened)
+    {
+        TapWhenReady(s, "gachaScrol/0/" + button + "/gacha_btn");
+        s.Until(confirm);
+        TapWhenReady(s, "Popup_CommonMessage/left_Button");
+        s.Until("GachaShow_Main/_drag");
+        List<string> announced = PlayShow(s, opened);
+        TapWhenReady(s, "GachaShow_Main/close_btn");
+        s.Until("Hero Summon");
+        Settle(s);
         return announced;
     }
 
     [Fact]
-    public void Scratch()
+    public void NewPlayerReadsAPoolDrawsOnceAndTenAndFindsTheUnits()
+    {
+        using (var s = new Session())
+        {
+            var player = s.Server.Dispatcher.Player;
+            Assert.Null(player.Units["108"]);
+            Assert.Null(player.Units["121"]);
+            ToLobby(s);
+            OpenPools(s);
+            string screen = s.Screen;
+            Assert.Contains("gachaScrol/0/title_text  \"Hero Summon\"", screen);
+            Assert.Contains("gachaScrol/0/oneGacha_btn/amount_obj/Amount_Text  \"50\"", screen);
+            Assert.Contains("gachaScrol/0/tenGacha_btn/amount_obj/Amount_Text  \"450\"", screen);
+            Assert.Contains("gachaScrol/0/tenGacha_btn/gacha_btn/Btn_Text  \"Gacha 10 + 1\"", screen);
+            Assert.Contains("gachaScrol/0/amount_obj/Value_Text  \"<color=#FFFFFFFF>1</color> / 1\"", screen); // one free draw today
+            Assert.Contains("GemAmount_Text  \"1,000\"", screen);
+
+            // The pool's rewards: seven, the item among them by name.
+            TapWhenReady(s, "gachaScrol/0/rewardList_btn");
+            s.Until("Popup_GachaInfo/item_Obj/1001/nameText  \"Exp Potion\"");
+            var info = Panel<Popup_GachaInfo>("PopPanel/Popup_GachaInfo");
+            Assert.Equal(7, info.GetComponentsInChildren<Gacha_OneSlot>().Count(o => o.gameObject != info.item_Obj));
+            TapWhenReady(s, "Popup_GachaInfo/confirm_Obj");
+
+            // One draw, today's free one: nothing spent, a unit gained.
+            var opened = new List<int>();
+            Draw(s, "oneGacha_btn", "Use today's free summon?", opened);
+            Assert.Equal(new[] { 0, 1 }, opened);
+            Assert.NotNull(player.Units["108"]);
+            Assert.Contains("GemAmount_Text  \"1,000\"", s.Screen);
+            Assert.Contains("gachaScrol/0/amount_obj/Value_Text  \"<color=#FF3000FF>0</color> / 1\"", s.Screen);
+
+            // Ten (10 + 1) for 450 quartz: the eggs open one by one, the new unit is announced.
+            opened.Clear();
+            List<string> announced = Draw(s, "tenGacha_btn", "Summon for [quartz] 450?", opened);
+            Assert.Equal(Enumerable.Range(0, 12), opened);
+            Assert.Equal(new[] { "121" }, announced);
+            Assert.Equal(550, player.TotalQuartz);
+            Assert.Contains("GemAmount_Text  \"550\"", s.Screen);
+
+            // The drawn units are in the party's unit list.
+            BackToLobby(s);
+            TapWhenReady(s, "GameLobby_Bottom/party_btn");
+            TapWhenReady(s, "Party_Main/changeChar_btn");
+            s.Until("PartyUnitSelect_Main/5/name_Text");
+            screen = s.Screen;
+            Assert.Contains("name_Text  \"Cyra", screen);
+            Assert.Contains("name_Text  \"Fael", screen);
+        }
+    }
+
+    [Fact]
+    public void ANewUnitIsAnnouncedAnOwnedOneIsNot()
     {
         using (var s = new Session())
         {
             ToLobby(s);
-            Player.Run(3);
-            Dump(s, "lobby");
-            output.WriteLine("load " + AssetBundleManager.Instance.CurrentDownloadCount + "/" + AssetBundleManager.Instance.TotalDownloadCount + " " + AssetBundleManager.Instance.IsLoading);
-            TapWhenReady(s, "GameLobby_Main/gacha_btn");
-            s.Until("Hero Summon");
-            Player.Run(3);
-            output.WriteLine("load " + AssetBundleManager.Instance.CurrentDownloadCount + "/" + AssetBundleManager.Instance.TotalDownloadCount + " " + AssetBundleManager.Instance.IsLoading);
-            Dump(s, "gacha info");
-            TapWhenReady(s, "gachaScrol/0/rewardList_btn");
-            s.Until("Popup_GachaInfo/item_Obj");
-            Dump(s, "reward list");
-            TapWhenReady(s, "Popup_GachaInfo/confirm_Obj");
-            TapWhenReady(s, "gachaScrol/0/oneGacha_btn/gacha_btn");
-            s.Until("Use today's free summon?");
-            TapWhenReady(s, "Popup_CommonMessage/left_Button");
-            s.Until("GachaShow_Main");
-            PlayShow(s);
-            Dump(s, "after one");
-            TapWhenReady(s, "GachaShow_Main/close_btn");
-            s.Until("Hero Summon");
-            Settle(s);
-            Dump(s, "pools again");
+            Egg_Slot newEgg = Object.Instantiate(Resources.Load("UI/Egg_Slot") as GameObject).GetComponent<Egg_Slot>();
+            newEgg.Init(); // a closed egg, as the prefab starts
+            newEgg.SetInfo(new APIClass.Gacha_Draw.Draw_List { reward_id = "121", reward_type = 1, reward_qty = 1, reward_lv = 1 });
+            newEgg.OpenGacha(0);
+            s.Until("Popup_GetNewUnit/ok_btn  [tap]");
+            Assert.Equal("121", UnitOf(Panel<Popup_GetNewUnit>("PopPanel/Popup_GetNewUnit")));
+            Assert.False(GachaShow_Main.isNewUnitShowEnd);
+            Assert.False(newEgg.universal_obj.activeSelf);
+            TapWhenReady(s, "Popup_GetNewUnit/ok_btn");
+            Assert.True(GachaShow_Main.isNewUnitShowEnd);
+
+            Egg_Slot ownedEgg = Object.Instantiate(Resources.Load("UI/Egg_Slot") as GameObject).GetComponent<Egg_Slot>();
+            ownedEgg.Init();
+            ownedEgg.SetInfo(new APIClass.Gacha_Draw.Draw_List { reward_id = "107", reward_type = 1, reward_qty = 1, reward_lv = 1 });
+            ownedEgg.OpenGacha(1);
+            Assert.True(Player.RunUntil(() => ownedEgg.isOpen, 10));
+            Assert.True(GachaShow_Main.isNewUnitShowEnd);
+            Assert.True(ownedEgg.universal_obj.activeSelf);
+            Assert.DoesNotContain("Popup_GetNewUnit/ok_btn", s.Screen);
+        }
+    }
+
+    [Fact]
+    public void ADrawWithoutEnoughQuartzIsRefusedAndOffersToBuyQuartz()
+    {
+        using (var s = new Session())
+        {
+            var player = s.Server.Dispatcher.Player;
+            player.Quartz["n"] = 0;
+            player.Quartz["o"] = 100;
+            ToLobby(s);
+            OpenPools(s);
+            Assert.Contains("GemAmount_Text  \"100\"", s.Screen);
             TapWhenReady(s, "gachaScrol/0/tenGacha_btn/gacha_btn");
-            s.Until("Popup_CommonMessage/left_Button");
-            Dump(s, "ten confirm");
+            s.Until("Summon for [quartz] 450?");
             TapWhenReady(s, "Popup_CommonMessage/left_Button");
-            Player.Run(1);
-            var got = PlayShow(s);
-            output.WriteLine("announced: " + string.Join(", ", got));
-            TapWhenReady(s, "GachaShow_Main/close_btn");
-            s.Until("Hero Summon");
-            Settle(s);
-            output.WriteLine("show gone " + Player.RunUntil(() => !s.Screen.Contains("GachaShow_Main"), 5));
-            Dump(s, "back");
-            BackToLobby(s);
-            TapWhenReady(s, "GameLobby_Bottom/party_btn");
-            Player.Run(3);
-            Dump(s, "party");
-            TapWhenReady(s, "Party_Main/changeChar_btn");
-            Player.Run(3);
-            Dump(s, "unit list");
+            s.Until("Not enough quartz. Buy quartz?");
+            TapWhenReady(s, "Popup_CommonMessage/left_Button");
+            s.Until("Panel/IAP_Main");
+            Assert.DoesNotContain("GachaShow_Main", s.Screen);
+            Assert.Equal(100, player.TotalQuartz);
+            Assert.Equal(4, player.Units.Count);
         }
     }
 }
