@@ -56,8 +56,8 @@ public class ShopTests
 
     static string Text(string key) { return Localization.GetString(key); }
 
-    // A popup takes taps once its opening animation is over.
-    static void TapPopup(Session s, string path)
+    // A popup takes taps once its opening animation is over, a new row once it has started.
+    static void TapSettled(Session s, string path)
     {
         Player.Run(1);
         s.Tap(path);
@@ -75,7 +75,7 @@ public class ShopTests
             Assert.Contains("quartz.300/name_Text  \"300 Quartz\"", s.Screen);
             s.Tap("iapLayout_Obj/quartz.60");
             s.Until("Popup_CommonMessage/message_Text  \"" + Text("001000029") + "\"");
-            TapPopup(s, "Popup_CommonMessage/left_Button");
+            TapSettled(s, "Popup_CommonMessage/left_Button");
             s.Until("Popup_CommonMessage/message_Text  \"" + Text("001000074") + "\"");
             Assert.Contains(API.Purchases, p => p.StartsWith("quartz.60:"));
             Assert.Equal(quartz, s.Server.Dispatcher.Player.TotalQuartz);
@@ -94,13 +94,13 @@ public class ShopTests
             s.Tap("GameLobby_Top/gold_btn");
             s.Until("Popup_BuyGold/mainInfoObj/Exchange/Gold/Text  \"1200\"");
             Assert.Contains("Right/Hint/Value_Text  \"3/3\"", s.Screen);
-            TapPopup(s, "Popup_BuyGold/chargeOneBtn");
+            TapSettled(s, "Popup_BuyGold/chargeOneBtn");
             s.Until("GameLobby_Top/gold_Text  \"21000\"");
             Assert.Contains("GameLobby_Top/diamond_Text  \"1000\"", s.Screen);
             // The next costs 10 quartz for 1200 gold.
             s.Tap("GameLobby_Top/gold_btn");
             s.Until("Popup_BuyGold/bottomInfoObj/Right/Hint/Value_Text  \"3/3\"");
-            TapPopup(s, "Popup_BuyGold/chargeOneBtn");
+            TapSettled(s, "Popup_BuyGold/chargeOneBtn");
             s.Until("GameLobby_Top/gold_Text  \"22200\"");
             s.Until("GameLobby_Top/diamond_Text  \"990\"");
             Assert.Equal(990, s.Server.Dispatcher.Player.TotalQuartz);
@@ -120,9 +120,9 @@ public class ShopTests
             s.Tap("GameLobby_Top/gold_btn");
             s.Until("Popup_BuyGold/bottomInfoObj/Right/Hint/Value_Text  \"0/3\"");
             Assert.Contains("Left/Charge_Btn/Text  \"" + Text("015000001") + "\"", s.Screen);
-            TapPopup(s, "Popup_BuyGold/chargeOneBtn");
+            TapSettled(s, "Popup_BuyGold/chargeOneBtn");
             s.Until("Popup_VIPTips/UpText  \"" + Text("015000001") + "\"");
-            TapPopup(s, "Popup_VIPTips/confirmBtn");
+            TapSettled(s, "Popup_VIPTips/confirmBtn");
             s.Until("IAP_Main/typeButton_Obj/Button_Text  \"" + Text("001000016") + "\""); // the VIP page
             Assert.DoesNotContain("Popup_BuyGold", s.Screen);
             Assert.Equal(20000, (int)s.Server.Dispatcher.Player.User["gold"]);
@@ -140,7 +140,7 @@ public class ShopTests
             ToLobby(s);
             s.Tap("GameLobby_Top/login_btn");
             s.Until("SignIn_Main/confirmBtnObj/Text  \"" + Text("041000004") + "\"");
-            TapPopup(s, "SignIn_Main/confirmBtnObj");
+            TapSettled(s, "SignIn_Main/confirmBtnObj");
             // The day's reward (gift box gb1: 2 of item 1001 and 300 gold) is given; the button turns to the make-up sign-in.
             s.Until("SignIn_Main/patchBtnObj/Quartz/Text  \"20\"");
             Assert.DoesNotContain("SignIn_Main/confirmBtnObj", s.Screen);
@@ -239,7 +239,7 @@ public class ShopTests
             s.Tap("TravelShop_Main/shopItemLayoutObj/shopItemObj"); // the first: 2 of item 1001 for 300 gold, 1 in stock
             s.Until("Popup_ShopBuy/costValueText  \"300\"");
             Assert.Contains("Popup_ShopBuy/itemNameText  \"item_1001_name\"", s.Screen);
-            TapPopup(s, "Popup_ShopBuy/buyBtn");
+            TapSettled(s, "Popup_ShopBuy/buyBtn");
             Assert.True(Player.RunUntil(() => !s.Screen.Contains("Popup_ShopBuy/"), 10), s.Screen);
             Assert.Equal(19700, (int)s.Server.Dispatcher.Player.User["gold"]);
             Assert.Equal(items + 2, (int)s.Server.Dispatcher.Player.Items["1001"]);
@@ -247,6 +247,29 @@ public class ShopTests
             var slots = PanelManager.Instance.GetPanelScript<TravelShop_Main>(ENUM.GamePanelType.TravelShop).GetComponentsInChildren<ShopItem_OneSlot>();
             Assert.True(slots[0].soldOutObj.activeSelf);   // sold out now
             Assert.False(slots[1].soldOutObj.activeSelf);
+            Assert.Empty(Player.Exceptions);
+        }
+    }
+
+    [Fact]
+    public void VipPackBoughtWithQuartz()
+    {
+        using (var s = new Session())
+        {
+            ToLobby(s);
+            s.Tap("GameLobby_Top/vipCollider");
+            s.Until("IAP_Main/0/nowPrice_Obj/Value_Text  \"50\"");
+            Assert.Contains("IAP_Main/typeButton_Obj/Button_Text  \"" + Text("001000016") + "\"", s.Screen);
+            Assert.Contains("IAP_Main/0/buy_Obj/Buy_Text  \"" + Text("001000017") + "\"", s.Screen);
+            TapSettled(s, "IAP_Main/0/buy_Obj"); // VIP 0's pack, open to a VIP 0 player
+            s.Until("Popup_CommonMessage/message_Text");
+            TapSettled(s, "Popup_CommonMessage/left_Button");
+            s.Until("Popup_CommonMessage/message_Text  \"" + Text("015000053") + "\"");
+            Assert.Contains("IAP_Main/0/buy_Obj/Buy_Text  \"" + Text("001000005") + "\"", s.Screen);
+            Assert.Equal(950, s.Server.Dispatcher.Player.TotalQuartz);
+            Assert.True((bool)s.Server.Dispatcher.Player.Data["query_vip_pack"]["0"]);
+            // VIP 1's pack stays closed to a VIP 0 player.
+            Assert.False(PanelManager.Instance.GetPanelScript<IAP_Main>(ENUM.GamePanelType.IAP).GetComponentsInChildren<VIP_OneSlot>()[1].buy_Obj.GetComponent<UnityEngine.UI.Button>().interactable);
             Assert.Empty(Player.Exceptions);
         }
     }
