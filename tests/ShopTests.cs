@@ -6,52 +6,31 @@ using Xunit;
 
 public class ShopTests
 {
-    // Until the Menu scene's loading panel lands: the login and the lobby's first requests through GameAPI, as Title_Main
-    // and Loading_Main send them, then the lobby panel as Loading_Main shows it.
-    static void ToLobby(Session s)
+    // From the start as a new player: touch to start, the lobby, its first-entry banner closed; the sign-in panel that
+    // the lobby then opens by itself is left open when asked, else closed with Back.
+    static void ToLobby(Session s, bool stayInSignIn = false)
     {
-        s.Until("Server_Button/Texts/Server_Text");
-        int code = -1;
-        GameAPI.Instance.Login("S1", (ok, e, u) => code = ok ? 0 : e, true);
-        Assert.True(Player.RunUntil(() => code >= 0, 10));
-        if (code == 601)
-        {
-            code = -1;
-            GameAPI.Instance.Player_Create("S1", (ok, e, u) => code = ok ? 0 : e, true);
-            Assert.True(Player.RunUntil(() => code >= 0, 10));
-            Assert.True(code == 0, "create " + code + " " + GameAPI.Instance.PlatformID);
-            code = -1;
-            GameAPI.Instance.Login("S1", (ok, e, u) => code = ok ? 0 : e, true);
-            Assert.True(Player.RunUntil(() => code >= 0, 10));
-        }
-        Assert.Equal(0, code);
-        GameAPI.Instance.SetSession(GameAPI.Instance.GetLogin().session);
-        bool done = false;
-        GameAPI.Instance.SetStart();
-        GameManager.Instance.System_Get_Big_Banner(null);
-        GameAPI.Instance.Event_First_Transaction(null, true);
-        GameAPI.Instance.Event_Get_Sign_In_Form(null, true);
-        GameAPI.Instance.Player_Practice_Query(null, true);
-        GameAPI.Instance.Player_User_Info(GameAPI.Instance.GetLogin().uid, null, true);
-        GameAPI.Instance.Player_Ranking_Realtime_List(null, true);
-        DataManager.Instance.Player_Shop_Info(new int[] { 6 }, null);
-        GameAPI.Instance.Player_Guardian(null, true);
-        GameAPI.Instance.Player_Stage(null, true);
-        GameAPI.Instance.Player_Unit(null, true);
-        GameAPI.Instance.Player_Stage_Treasure_Info(null, true);
-        GameAPI.Instance.Player_Vip_Status(null, true);
-        GameManager.Instance.Player_Query_Quartz(null);
-        GameAPI.Instance.Player_Item(null, true);
-        GameAPI.Instance.Friend_List(null, true);
-        GameAPI.Instance.Friend_Recommend_List(null, true);
-        GameAPI.Instance.Friend_Agree_List(null, true);
-        GameManager.Instance.Player_Me(() => GameAPI.Instance.Player_Party((ok, e, u) => done = true, true));
-        GameAPI.Instance.Execute();
-        Assert.True(Player.RunUntil(() => done, 10));
-        PanelManager.Instance.ShowPanel(ENUM.GamePanelType.GameLobby);
-        s.Until("GameLobby_Top/diamond_btn");
+        ObtainArt();
+        s.Until("Touch to start");
+        s.Tap("touchButton_Obj");
+        s.Until("GameLobby_Top/name_Text");
+        s.Until("Popup_BigBanner/close_btn");
+        TapSettled(s, "Popup_BigBanner/close_btn");
+        Assert.True(Player.RunUntil(() => GamePanelManager.Instance.CurrentPanel.type == ENUM.GamePanelType.SignIn && !GamePanelManager.Instance.InTransition, 10), s.Screen);
+        if (stayInSignIn) return;
+        s.Until("SignIn_Main/confirmBtnObj");
+        TapSettled(s, "Member_Top/Back_Btn");
+        Assert.True(Player.RunUntil(() => GamePanelManager.Instance.CurrentPanel.type == ENUM.GamePanelType.GameLobby && !GamePanelManager.Instance.InTransition, 10), s.Screen);
         Player.Run(0.5f);
-        Player.Exceptions.Clear(); // the lobby's own faults are the lobby's jobs; the tests here check their own path
+    }
+
+    // The obtain popup's art holds at least six flowers, of which it picks six at random (the placeholder has none, and
+    // the pick would never end).
+    static void ObtainArt()
+    {
+        var prefab = (UnityEngine.GameObject)UnityEngine.Resources.Load("UI/PopPanel/Popup_CommonObtain");
+        var flowers = prefab.GetComponent<Popup_CommonObtain>().main_Obj.transform.Find("Flowers");
+        flowers.GetChild(5);
     }
 
     static string Text(string key) { return Localization.GetString(key); }
@@ -137,8 +116,7 @@ public class ShopTests
         {
             var server = s.Server.Dispatcher.Player;
             int items = (int?)server.Items["1001"] ?? 0;
-            ToLobby(s);
-            s.Tap("GameLobby_Top/login_btn");
+            ToLobby(s, stayInSignIn: true); // the day's first entry opens the sign-in panel by itself
             s.Until("SignIn_Main/confirmBtnObj/Text  \"" + Text("041000004") + "\"");
             TapSettled(s, "SignIn_Main/confirmBtnObj");
             // The day's reward (gift box gb1: 2 of item 1001 and 300 gold) is given; the button turns to the make-up sign-in.
@@ -149,7 +127,13 @@ public class ShopTests
             Assert.Equal(1, (int)server.Data["sign_in"]["month_sign_in_count"]);
             Assert.True(GameAPI.Instance.GetEvent_Get_Sign_In_Form().daily_reward_data.today_sign_in);
 
-            // Once a day: the sign-in button, if reached again, asks nothing and gives nothing.
+            // Once a day: opened again from the lobby, the panel offers only the make-up sign-in, and the sign-in button,
+            // if reached, asks nothing and gives nothing.
+            TapSettled(s, "Member_Top/Back_Btn");
+            Assert.True(Player.RunUntil(() => GamePanelManager.Instance.CurrentPanel.type == ENUM.GamePanelType.GameLobby && !GamePanelManager.Instance.InTransition, 10), s.Screen);
+            TapSettled(s, "GameLobby_Top/login_btn");
+            s.Until("SignIn_Main/patchBtnObj/Quartz/Text  \"20\"");
+            Assert.DoesNotContain("SignIn_Main/confirmBtnObj", s.Screen);
             var signIn = PanelManager.Instance.GetPanelScript<SignIn_Main>(ENUM.GamePanelType.SignIn);
             signIn.OnClickFunction(signIn.confirmBtnObj);
             Player.Run(1);
