@@ -216,13 +216,13 @@ public class ShopTests
             s.Until("GameLobby_Main/travelShop_btn/LimitTime_Text");
             s.Tap("GameLobby_Main/travelShop_btn");
             s.Until("shopItemLayoutObj/shopItemObj/costValueText  \"300\"");
-            Assert.Contains("shopItemLayoutObj/shopItemObj/itemNameText  \"item_3001_name\"", s.Screen);
+            s.Until("shopItemLayoutObj/shopItemObj/costValueText  \"50\"");
             s.Until("TravelShop_Main/timeLeftText  \"<color="); // the time left before the merchant leaves
             int items = (int?)s.Server.Dispatcher.Player.Items["1001"] ?? 0;
 
             s.Tap("TravelShop_Main/shopItemLayoutObj/shopItemObj"); // the first: 2 of item 1001 for 300 gold, 1 in stock
             s.Until("Popup_ShopBuy/costValueText  \"300\"");
-            Assert.Contains("Popup_ShopBuy/itemNameText  \"item_1001_name\"", s.Screen);
+            Assert.Contains("Popup_ShopBuy/itemNameText  \"" + DataManager.Instance.GetItemName("1001") + "\"", s.Screen);
             TapSettled(s, "Popup_ShopBuy/buyBtn");
             Assert.True(Player.RunUntil(() => !s.Screen.Contains("Popup_ShopBuy/"), 10), s.Screen);
             Assert.Equal(19700, (int)s.Server.Dispatcher.Player.User["gold"]);
