@@ -33,6 +33,8 @@ public class Guild_JoinedView : MonoBehaviour
 
     void Start()
     {
+        // The member menu reports back to this view.
+        option_Obj.joinedView = this;
         EventListener.Get(icon_btn).onClick = OnClickFunction;
         EventListener.Get(setting_btn).onClick = OnClickFunction;
         EventListener.Get(send_btn).onClick = OnClickFunction;
@@ -147,7 +149,7 @@ public class Guild_JoinedView : MonoBehaviour
         {
             GameObject row = PoolManager.Instance.SpawnInList(WAITING_TAG, waiting_Obj, waiting_list);
             row.name = uid;
-            Utility.GetComponent<Text>(row, "Name_Text").text = uid;
+            Utility.GetComponent<Text>(row, "Name_Text").text = DataManager.Instance.GetNickName(GameAPI.Instance.GetSystem_Corps_Application_Query().corps_application_query.GetData(uid).nickname);
             EventListener.Get(row).onClick = OnClickWaiting;
             row.SetActive(true);
         }

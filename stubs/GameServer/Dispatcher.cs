@@ -1043,7 +1043,8 @@ namespace GameServer
             {
                 Need(InGuild || S(r, "query_type") != "SELF", BadRequest);
                 if (InGuild) o["corps_query_data"]["1"]["corps_name"] = P["corps"]["corps_name"];
-                if (S(r, "corps_name") != "")
+                // A name filters the ALL list; the game sends "ALL" for the whole list, and a SELF query is the own guild whatever the name.
+                if (S(r, "query_type") != "SELF" && S(r, "corps_name") != "" && S(r, "corps_name") != "ALL")
                     foreach (JProperty p in ((JObject)o["corps_query_data"]).Properties().ToList())
                         if (((string)p.Value["corps_name"]).IndexOf(S(r, "corps_name"), StringComparison.OrdinalIgnoreCase) < 0) p.Remove();
             });

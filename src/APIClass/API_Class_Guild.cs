@@ -20,4 +20,17 @@ namespace APIClass
 
 		//---[END]---Add your code end
 	}
+
+	public partial class System_Corps_Application_Query
+	{
+		public partial class WaitingList_Data
+		{
+			//---[START]---Add your code here
+
+			/// <summary>The applicant's name (Guild_JoinedView shows it).</summary>
+			public System_Corps_Query_Member.Nickname nickname;
+
+			//---[END]---Add your code end
+		}
+	}
 }
