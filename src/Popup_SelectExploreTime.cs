@@ -167,6 +167,7 @@ public class Popup_SelectExploreTime : GamePanel
         for (int index = 0; index < MAX_CLOCKS; ++index)
         {
             string timerKey = (index + 1).ToString();
+            timerObjArray[index].name = timerKey;
             Utility.GetComponent<Text>(timerObjArray[index], "Text").text = GetDisplayTimer(timerKey);
         }
 

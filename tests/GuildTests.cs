@@ -134,6 +134,124 @@ public class GuildTests
         }
     }
 
+    static JObject Area(Session s, string key) { return (JObject)s.Server.Dispatcher.Player.Data["explore"][key]; }
+
+    static int Quartz() { return DataManager.Instance.GetPlayerTotalQuartz(); }
+
+    static void OpenExploration(Session s)
+    {
+        s.Tap("GameLobby_Main/improve_btn");
+        s.Until("ImproveMenu/");
+        Settle();
+        s.Tap("ImproveMenu/button4");
+        s.Until("1/FieldArea/Name_Text  \"Old Mine\"");
+        Settle();
+    }
+
+    [Fact]
+    public void PlayerExploresAnAreaFinishesItWithQuartzAndReceivesTheReward()
+    {
+        using (var s = new Session(account: "e1"))
+        {
+            LogIn(s);
+            OpenExploration(s);
+            s.Tap("1/FieldArea/Explore/Difficulty/2");
+            s.Until("Popup_SelectExploreTime/");
+            Settle();
+            s.Tap("Popup_SelectExploreTime/startExploreBtnObj");
+            s.Until("Popup_CommonMessage/left_Button");
+            Player.Run(1);   // the message takes taps once it has opened
+            s.Tap("Popup_CommonMessage/left_Button");
+            s.Until("1/FieldArea/Exploring/Finish_Btn");
+            Settle();
+            Assert.Equal(2, (int)Area(s, "1")["difficulty_type"]);
+            Assert.Equal(new[] { "105", "107", "115", "117" }, ((JArray)Area(s, "1")["unit_id_list"]).Select(t => (string)t).ToArray());
+            int quartz = Quartz();
+
+            s.Tap("1/FieldArea/Exploring/Finish_Btn");
+            s.Until("1/FieldArea/Receive_Btn");
+            Assert.True(Player.RunUntil(() => Quartz() == quartz - 20, 5));
+
+            int gold = (int)s.Server.Dispatcher.Player.User["gold"];
+            s.Tap("1/FieldArea/Receive_Btn");
+            s.Until("Popup_ReceiveExploreReward/");
+            Settle();
+            Assert.NotEmpty(GameAPI.Instance.GetExplore_Explore_Receive_Award().receive_list);
+            Assert.True((int)s.Server.Dispatcher.Player.User["gold"] > gold);
+            s.Tap("Popup_ReceiveExploreReward/confirmBtnObj");
+            s.Until("1/FieldArea/Explore/Difficulty/1");
+            Assert.DoesNotContain("1/FieldArea/Receive_Btn", s.Screen);
+            Assert.Equal(0, (int)Area(s, "1")["end_at"]);
+        }
+    }
+
+    [Fact]
+    public void PlayerLevelsTheBlessingAndUnlocksAnArea()
+    {
+        using (var s = new Session(account: "e2"))
+        {
+            LogIn(s);
+            OpenExploration(s);
+            int quartz = Quartz();
+            s.Tap("1/FieldArea/BlessingLv/Btn");
+            s.Until("Popup_ExploreBlessingLvUpConfirm/blessingLvText  \"Lv.2\"");
+            Settle();
+            s.Tap("Popup_ExploreBlessingLvUpConfirm/quartzCostConfrimBtnObj");
+            s.Until("Popup_ExploreBlessingLvUpConfirm/blessingLvText  \"Lv.3\"");
+            Assert.Contains("1/FieldArea/BlessingLv/Lv_Text  \"Lv.2\"", s.Screen);
+            Assert.Equal(2, (int)Area(s, "1")["map_lv"]);
+            s.Tap("Popup_ExploreBlessingLvUpConfirm/closeBtnObj");
+            Settle();
+
+            s.Tap("2/FieldArea/Lock/Unlock_Btn");
+            s.Until("2/FieldArea/Explore/Difficulty/1");
+            Assert.Equal(1, (int)Area(s, "2")["map_unlock"]);
+            int spent = GameAPI.Instance.GetMaster_Data().explore_level_data.GetData("2").quartz_cost + GameAPI.Instance.GetMaster_Data().explore_data.GetData("2").act_quartz_cost;
+            Assert.True(Player.RunUntil(() => Quartz() == quartz - spent, 5), Quartz().ToString());
+        }
+    }
+
+    [Fact]
+    public void AnAreaCannotBeUnlockedWithoutEnoughQuartz()
+    {
+        using (var s = new Session(account: "e3"))
+        {
+            s.Server.Dispatcher.Player.Data["quartz_data"]["o"] = 5;
+            LogIn(s);
+            OpenExploration(s);
+            s.Tap("2/FieldArea/Lock/Unlock_Btn");
+            s.Until("Popup_CommonMessage/");
+            Player.Run(0.5f);
+            Assert.Equal(0, (int)Area(s, "2")["map_unlock"]);
+            Assert.Contains("2/FieldArea/Lock/Unlock_Btn", s.Screen);
+        }
+    }
+
+    [Fact]
+    public void PlayerCompletesAMissionAndReceivesItsReward()
+    {
+        using (var s = new Session(account: "m1"))
+        {
+            LogIn(s);
+            int quartz = Quartz();
+            s.Tap("GameLobby_Top/mission_btn");
+            s.Until("Mission_Main/m2/title_Text  \"Summon 1 times\"");
+            Settle();
+            Assert.Contains("Mission_Main/m2/confirm_Btn  [tap]", s.Screen);
+            Assert.DoesNotContain("Mission_Main/m1/confirm_Btn", s.Screen);   // still going
+            s.Tap("Mission_Main/m2/confirm_Btn");
+            Assert.True(Player.RunUntil(() => (int)s.Server.Dispatcher.Player.Data["missions"]["m2"]["status"] == 3, 5));
+            Assert.True(Player.RunUntil(() => Quartz() == quartz + 20, 5), Quartz().ToString());
+            CLASS.ItemInfo reward = DataManager.Instance.commonObtainItemInfoArray.Single();
+            Assert.Equal(20, reward.count);
+            s.Until("Mission_Main/m2/confirm_Text  \"Confirm\"");
+            Player.Run(0.5f);
+            s.Tap("Mission_Main/m2/confirm_Btn");   // received: nothing more to claim
+            Player.Run(0.5f);
+            Assert.Equal(quartz + 20, Quartz());
+        }
+    }
+
     static Guild_Main PanelManagerGuild()
     {
         return PanelManager.Instance.GetPanelScript<Guild_Main>(ENUM.GamePanelType.Guild, ENUM.PanelType.Main);
