@@ -29,6 +29,14 @@ public class LoginTests
         s.Until("GameLobby_Top/name_Text");
     }
 
+    /// <summary>Taps a message button once the message has opened (its buttons take taps after its enter tween).</summary>
+    static void Confirm(Session s, string button)
+    {
+        s.Until(button);
+        Player.Run(0.5f);
+        s.Tap(button);
+    }
+
     [Fact]
     public void NewPlayerPicksServerLogsInAndSeesTheLobby()
     {
@@ -54,28 +62,36 @@ public class LoginTests
             Assert.Contains("name_Text  \"" + (string)user["nickname"]["str"] + "\"", screen);
             Assert.Contains("lv_Text  \"" + (int)user["level"] + "\"", screen);
             Assert.Contains("gold_Text  \"" + (int)user["gold"] + "\"", screen);
-            Assert.Contains("diamond_Text  \"" + DataManager.Instance.GetPlayerTotalQuartz() + "\"", screen);
+            int quartz = ((JObject)s.Server.Dispatcher.Player.Data["quartz_data"]).Properties().Sum(p => (int)p.Value);
+            Assert.Contains("diamond_Text  \"" + quartz + "\"", screen);
             Assert.Contains("stamina_Text  \"<color=#FFFFFFFF>" + (int)user["ap"] + "</color> / " + (int)user["ap_max"] + "\"", screen);
             Assert.True(Created(), "no character was created");
+            Assert.Empty(Player.Exceptions);
             Assert.Equal("S2", DataManager.Instance.NowLoginServerId);
             Assert.Equal("200", Status(s, "login", "{\"platform_id\":\"newcomer\",\"server_number\":\"S2\"}"));
+
+            // The first entry of the day shows the big banner, then the sign-in panel.
+            s.Tap("Popup_BigBanner/close_btn");
+            Assert.True(Player.RunUntil(() => GamePanelManager.Instance.CurrentPanel.type == GamePanelType.SignIn, 5));
         }
     }
 
     [Fact]
     public void SecondStartLogsInWithoutCreatingAndReadsSavedMasterData()
     {
-        Session first = new Session();
-        LogIn(first);
-        Assert.True(Created());
-        ElneRo.API.EventLogs.Clear();
-        using (first)
-        using (var second = new Session(dataPath: first.DataPath, server: first.Server))
+        using (var first = new Session())
         {
-            second.Until(LocalRead);
-            LogIn(second);
-            Assert.False(Created(), "the second start created a character again");
-            Assert.NotNull(GameAPI.Instance.GetMaster_Data().character_data);
+            ElneRo.API.EventLogs.Clear();
+            LogIn(first);
+            Assert.True(Created());
+            ElneRo.API.EventLogs.Clear();
+            using (var second = new Session(dataPath: first.DataPath, server: first.Server))
+            {
+                second.Until(LocalRead);
+                LogIn(second);
+                Assert.False(Created(), "the second start created a character again");
+                Assert.NotNull(GameAPI.Instance.GetMaster_Data().character_data);
+            }
         }
     }
 
@@ -94,6 +110,35 @@ public class LoginTests
                 Assert.False(localRead, "a changed master version was read from the saved prefs");
                 Assert.Equal(version, ObscuredPrefs.GetString("Master_Version"));
             }
+        }
+    }
+
+    [Fact]
+    public void RenameWithAnEmptyNameIsRefused()
+    {
+        using (var s = new Session())
+        {
+            LogIn(s);
+            Player.RunUntil(() => !GamePanelManager.Instance.InTransition, 5);
+            Player.Run(1);
+            s.Tap("playerInfo_btn");
+            s.Until("Popup_PlayerInfo/changeName_btn");
+            s.Tap("changeName_btn");
+            s.Until("Popup_ChangeName/ok_btn");
+
+            Assert.True(ScreenText.Type("Popup_ChangeName/name_text", ""));
+            s.Tap("Popup_ChangeName/ok_btn");
+            Confirm(s, "Popup_CommonMessage/left_Button");
+            s.Until("message_Text  \"Request not accepted.\"");   // the server's 1002, shown by its trans key
+            Assert.Equal("Hero", (string)s.Server.Dispatcher.Player.User["nickname"]["str"]);
+            Assert.Contains("GameLobby_Top/name_Text  \"Hero\"", s.Screen);
+
+            Confirm(s, "Popup_CommonMessage/middle_Button");
+            Assert.True(ScreenText.Type("Popup_ChangeName/name_text", "Aki"));
+            s.Tap("Popup_ChangeName/ok_btn");
+            Confirm(s, "Popup_CommonMessage/left_Button");
+            s.Until("GameLobby_Top/name_Text  \"Aki\"");
+            Assert.Equal("Aki", (string)s.Server.Dispatcher.Player.User["nickname"]["str"]);
         }
     }
 

@@ -345,8 +345,10 @@ namespace GameServer
                 JObject row = Master.Table("char_quality_data")[((int)u["quality_lv"] + 1).ToString()] as JObject;
                 Need(row != null, BadRequest);
                 foreach (JProperty m in ((JObject)row["material"]).Properties()) Need(Player.ItemCount(m.Name) >= (int)m.Value);
+                Need(Player.ItemCount("breath") >= ((int?)row["breath_cost"] ?? 0));
                 Pay("gold", (int)row["gold_cost"]);
                 foreach (JProperty m in ((JObject)row["material"]).Properties()) Player.UseItem(m.Name, (int)m.Value);
+                if (((int?)row["breath_cost"] ?? 0) > 0) Player.UseItem("breath", (int)row["breath_cost"]);
                 u["quality_lv"] = (int)u["quality_lv"] + 1;
             });
             a["player/unit_star_up"] = r => EachUnit(r, "star_up_list", (u, id, v) =>
@@ -413,7 +415,7 @@ namespace GameServer
                             JArray e = Equip(u, t);
                             JObject row = Master.Table("equip_level_data")[((int)e[0] + 1).ToString()] as JObject;
                             Need(row != null, BadRequest);
-                            Pay("gold", (int)row["gold_cost"]);
+                            Pay("gold", t == 0 ? (int)row["gold_cost"] : (int)((int)row["gold_cost"] * 0.5f));
                             e[0] = (int)e[0] + 1;
                         }
                 }
@@ -475,7 +477,7 @@ namespace GameServer
                 {
                     if (id == "1002") { Player.AddAp(30); got.Add(Rw(PlayerState.RewardCurrency, "0", 30)); }
                     else if (S(r, "exchange_item_idid") != "") { Player.AddItem(S(r, "exchange_item_idid"), 1); got.Add(Rw(PlayerState.RewardItem, S(r, "exchange_item_idid"), 1)); }
-                    else foreach (JObject g in GiftBox("gb1")) { Player.Grant((int)g["reward_type"], (string)g["reward_id"], (int)g["quantity"]); got.Add(g); }
+                    else foreach (JObject g in GiftBox("gb_item_use")) { Player.Grant((int)g["reward_type"], (string)g["reward_id"], (int)g["quantity"]); got.Add(g); }
                 }
                 return new JObject { ["receive_list"] = got };
             };
@@ -1098,7 +1100,7 @@ namespace GameServer
 
         // ---------------- helpers of the answers ----------------
         const int RenameCost = 100, NotPaid = 1003;
-        const string UniversalFragment = "9001", ExploreLevelItem = "explore_lv_up";
+        const string UniversalFragment = "universal", ExploreLevelItem = "explore_lv_up";
         readonly Random rng = new Random(7);
         readonly Dictionary<string, JObject> orders = new Dictionary<string, JObject>();
         static long Now { get { return DateTimeOffset.UtcNow.ToUnixTimeSeconds(); } }
@@ -1149,11 +1151,11 @@ namespace GameServer
 
         bool Claimed(string key) { return P["claims"]?[key] != null; }
 
-        /// <summary>Sets receiving_status 2 on the tiers of an event list that were claimed.</summary>
+        /// <summary>Sets receiving_status 3 (received, as every event slot reads it) on the tiers of an event list that were claimed.</summary>
         JObject Claimed(JObject list, string action)
         {
             foreach (JObject tier in list.Descendants().OfType<JProperty>().Where(p => p.Name == "activity_reward_list").SelectMany(p => p.Value.Children<JProperty>()).Select(p => p.Value).OfType<JObject>().ToList())
-                if (Claimed(action + "/" + ((JProperty)tier.Parent).Name)) tier["receiving_status"] = 2;
+                if (Claimed(action + "/" + ((JProperty)tier.Parent).Name)) tier["receiving_status"] = 3;
             return list;
         }
 
@@ -1225,11 +1227,26 @@ namespace GameServer
                 JObject row = Master.Table(costTable)[to.ToString()] as JObject;
                 Need(row != null, slot == 2 ? EquipStarMax : BadRequest);
                 Need(Player.Get("gold") >= ((int?)row["gold_consumpt"] ?? 0), NoGold);
+                if (slot == 2) StarMaterials(I(r, "unit_id").ToString(), I(r, "equip_type"), row);
                 Pay("quartz", (int?)row["quartz_cost"] ?? 0);
                 Pay("gold", (int?)row["gold_consumpt"] ?? 0);
             }
             e[slot] = to;
             return new JObject();
+        }
+
+        /// <summary>A star step takes the rarity stones and the equipment's rarity material, as Equip_Upgrade counts them.</summary>
+        void StarMaterials(string unit, int type, JObject row)
+        {
+            string[] kinds = { "weapon", "clothes", "artifact_a", "artifact_b", "medal", "seal" };
+            JObject ids = Master.Table("char_equip_data")[unit] as JObject;
+            string equip = ids == null ? null : (string)ids[kinds[type]];
+            string material = equip == null ? null : (string)Master.Table("equip_data")[equip]?["rarity_material"];
+            int stones = (int?)row["stone_cost"] ?? 0;
+            int cost = string.IsNullOrEmpty(material) || material == "null" ? 0 : (int?)row[type == 0 ? "w_material_cost" : type >= 4 ? "ts_material_cost" : "stone_cost"] ?? 0;
+            Need(Player.ItemCount("rarity_stone") >= stones && (cost == 0 || Player.ItemCount(material) >= cost));
+            Player.UseItem("rarity_stone", stones);
+            if (cost > 0) Player.UseItem(material, cost);
         }
 
         JObject Wear(string listKey, JObject r, string usingKey)
@@ -1264,8 +1281,9 @@ namespace GameServer
         JObject Shop(string type)
         {
             JObject shops = (JObject)P["shops"];
-            // A shop type without a catalogue (the travel shop, 6) is closed: no items, refresh_time 0.
-            if (replies["shops"][type] == null) return new JObject { ["item_list"] = new JArray(), ["refresh_time"] = 0 };
+            // A shop type without a catalogue (the travel shop, 6) is closed: no items, refresh_time 0; it is open while the
+            // player's state holds one for it.
+            if (replies["shops"][type] == null && shops[type] == null) return new JObject { ["item_list"] = new JArray(), ["refresh_time"] = 0 };
             if (shops[type] == null) shops[type] = replies["shops"][type].DeepClone();
             shops[type]["refresh_time"] = Now + 3600;
             return (JObject)shops[type];

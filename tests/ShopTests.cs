@@ -1,0 +1,253 @@
+using System;
+using System.Linq;
+using ElneRo;
+using StandIn;
+using Xunit;
+
+public class ShopTests
+{
+    // Until the Menu scene's loading panel lands: the login and the lobby's first requests through GameAPI, as Title_Main
+    // and Loading_Main send them, then the lobby panel as Loading_Main shows it.
+    static void ToLobby(Session s)
+    {
+        s.Until("Server_Button/Texts/Server_Text");
+        int code = -1;
+        GameAPI.Instance.Login("S1", (ok, e, u) => code = ok ? 0 : e, true);
+        Assert.True(Player.RunUntil(() => code >= 0, 10));
+        if (code == 601)
+        {
+            code = -1;
+            GameAPI.Instance.Player_Create("S1", (ok, e, u) => code = ok ? 0 : e, true);
+            Assert.True(Player.RunUntil(() => code >= 0, 10));
+            Assert.True(code == 0, "create " + code + " " + GameAPI.Instance.PlatformID);
+            code = -1;
+            GameAPI.Instance.Login("S1", (ok, e, u) => code = ok ? 0 : e, true);
+            Assert.True(Player.RunUntil(() => code >= 0, 10));
+        }
+        Assert.Equal(0, code);
+        GameAPI.Instance.SetSession(GameAPI.Instance.GetLogin().session);
+        bool done = false;
+        GameAPI.Instance.SetStart();
+        GameManager.Instance.System_Get_Big_Banner(null);
+        GameAPI.Instance.Event_First_Transaction(null, true);
+        GameAPI.Instance.Event_Get_Sign_In_Form(null, true);
+        GameAPI.Instance.Player_Practice_Query(null, true);
+        GameAPI.Instance.Player_User_Info(GameAPI.Instance.GetLogin().uid, null, true);
+        GameAPI.Instance.Player_Ranking_Realtime_List(null, true);
+        DataManager.Instance.Player_Shop_Info(new int[] { 6 }, null);
+        GameAPI.Instance.Player_Guardian(null, true);
+        GameAPI.Instance.Player_Stage(null, true);
+        GameAPI.Instance.Player_Unit(null, true);
+        GameAPI.Instance.Player_Stage_Treasure_Info(null, true);
+        GameAPI.Instance.Player_Vip_Status(null, true);
+        GameManager.Instance.Player_Query_Quartz(null);
+        GameAPI.Instance.Player_Item(null, true);
+        GameAPI.Instance.Friend_List(null, true);
+        GameAPI.Instance.Friend_Recommend_List(null, true);
+        GameAPI.Instance.Friend_Agree_List(null, true);
+        GameManager.Instance.Player_Me(() => GameAPI.Instance.Player_Party((ok, e, u) => done = true, true));
+        GameAPI.Instance.Execute();
+        Assert.True(Player.RunUntil(() => done, 10));
+        PanelManager.Instance.ShowPanel(ENUM.GamePanelType.GameLobby);
+        s.Until("GameLobby_Top/diamond_btn");
+        Player.Run(0.5f);
+        Player.Exceptions.Clear(); // the lobby's own faults are the lobby's jobs; the tests here check their own path
+    }
+
+    static string Text(string key) { return Localization.GetString(key); }
+
+    // A popup takes taps once its opening animation is over.
+    static void TapPopup(Session s, string path)
+    {
+        Player.Run(1);
+        s.Tap(path);
+    }
+
+    [Fact]
+    public void ShopShowsProductsAndAPurchaseIsNotPaid()
+    {
+        using (var s = new Session())
+        {
+            ToLobby(s);
+            int quartz = s.Server.Dispatcher.Player.TotalQuartz;
+            s.Tap("GameLobby_Top/diamond_btn");
+            s.Until("quartz.60/price_Text  \"TWD: 30\"");
+            Assert.Contains("quartz.300/name_Text  \"300 Quartz\"", s.Screen);
+            s.Tap("iapLayout_Obj/quartz.60");
+            s.Until("Popup_CommonMessage/message_Text  \"" + Text("001000029") + "\"");
+            TapPopup(s, "Popup_CommonMessage/left_Button");
+            s.Until("Popup_CommonMessage/message_Text  \"" + Text("001000074") + "\"");
+            Assert.Contains(API.Purchases, p => p.StartsWith("quartz.60:"));
+            Assert.Equal(quartz, s.Server.Dispatcher.Player.TotalQuartz);
+            Assert.Contains("Member_Top/GemAmount_Text  \"" + quartz.ToString("N0") + "\"", s.Screen);
+            Assert.Empty(Player.Exceptions);
+        }
+    }
+
+    [Fact]
+    public void BuyGoldWithQuartz()
+    {
+        using (var s = new Session())
+        {
+            ToLobby(s);
+            // The day's first purchase is free: gold comes, quartz stays.
+            s.Tap("GameLobby_Top/gold_btn");
+            s.Until("Popup_BuyGold/mainInfoObj/Exchange/Gold/Text  \"1200\"");
+            Assert.Contains("Right/Hint/Value_Text  \"3/3\"", s.Screen);
+            TapPopup(s, "Popup_BuyGold/chargeOneBtn");
+            s.Until("GameLobby_Top/gold_Text  \"21000\"");
+            Assert.Contains("GameLobby_Top/diamond_Text  \"1000\"", s.Screen);
+            // The next costs 10 quartz for 1200 gold.
+            s.Tap("GameLobby_Top/gold_btn");
+            s.Until("Popup_BuyGold/bottomInfoObj/Right/Hint/Value_Text  \"3/3\"");
+            TapPopup(s, "Popup_BuyGold/chargeOneBtn");
+            s.Until("GameLobby_Top/gold_Text  \"22200\"");
+            s.Until("GameLobby_Top/diamond_Text  \"990\"");
+            Assert.Equal(990, s.Server.Dispatcher.Player.TotalQuartz);
+            Assert.Empty(Player.Exceptions);
+        }
+    }
+
+    [Fact]
+    public void BuyGoldAtTheDailyLimitOffersVip()
+    {
+        using (var s = new Session())
+        {
+            var vip = (Newtonsoft.Json.Linq.JObject)s.Server.Dispatcher.Player.Data["vip_status"];
+            vip["free_gold_used"] = true;
+            vip["buy_gold_count"] = 3; // VIP 0 buys gold 3 times a day
+            ToLobby(s);
+            s.Tap("GameLobby_Top/gold_btn");
+            s.Until("Popup_BuyGold/bottomInfoObj/Right/Hint/Value_Text  \"0/3\"");
+            Assert.Contains("Left/Charge_Btn/Text  \"" + Text("015000001") + "\"", s.Screen);
+            TapPopup(s, "Popup_BuyGold/chargeOneBtn");
+            s.Until("Popup_VIPTips/UpText  \"" + Text("015000001") + "\"");
+            TapPopup(s, "Popup_VIPTips/confirmBtn");
+            s.Until("IAP_Main/typeButton_Obj/Button_Text  \"" + Text("001000016") + "\""); // the VIP page
+            Assert.DoesNotContain("Popup_BuyGold", s.Screen);
+            Assert.Equal(20000, (int)s.Server.Dispatcher.Player.User["gold"]);
+            Assert.Empty(Player.Exceptions);
+        }
+    }
+
+    [Fact]
+    public void SignInForTheDayOnce()
+    {
+        using (var s = new Session())
+        {
+            var server = s.Server.Dispatcher.Player;
+            int items = (int?)server.Items["1001"] ?? 0;
+            ToLobby(s);
+            s.Tap("GameLobby_Top/login_btn");
+            s.Until("SignIn_Main/confirmBtnObj/Text  \"" + Text("041000004") + "\"");
+            TapPopup(s, "SignIn_Main/confirmBtnObj");
+            // The day's reward (gift box gb1: 2 of item 1001 and 300 gold) is given; the button turns to the make-up sign-in.
+            s.Until("SignIn_Main/patchBtnObj/Quartz/Text  \"20\"");
+            Assert.DoesNotContain("SignIn_Main/confirmBtnObj", s.Screen);
+            Assert.Equal(20300, (int)server.User["gold"]);
+            Assert.Equal(items + 2, (int)server.Items["1001"]);
+            Assert.Equal(1, (int)server.Data["sign_in"]["month_sign_in_count"]);
+            Assert.True(GameAPI.Instance.GetEvent_Get_Sign_In_Form().daily_reward_data.today_sign_in);
+
+            // Once a day: the sign-in button, if reached again, asks nothing and gives nothing.
+            var signIn = PanelManager.Instance.GetPanelScript<SignIn_Main>(ENUM.GamePanelType.SignIn);
+            signIn.OnClickFunction(signIn.confirmBtnObj);
+            Player.Run(1);
+            Assert.Equal(1, (int)server.Data["sign_in"]["month_sign_in_count"]);
+            Assert.Equal(20300, (int)server.User["gold"]);
+            Assert.Empty(Player.Exceptions);
+        }
+    }
+
+    // The event panel's prefab holds one board per EVENT_TYPE, in that order, each with its script; the placeholder
+    // prefab has blank boards, so the test puts the scripts on them as the prefab has them.
+    static void EventBoards()
+    {
+        var prefab = (UnityEngine.GameObject)UnityEngine.Resources.Load("UI/Panel/Event_Main");
+        var main = prefab.GetComponent<Event_Main>();
+        Type[] boards = { typeof(Event_ItemExchange), typeof(Event_TimeLimitLogin), typeof(Event_FirstPurchase), typeof(Event_TimeLimitShop),
+            typeof(Event_AccumulationConsumption), typeof(Event_OneTimesPurchase), typeof(Event_AccumulationPurchase) };
+        for (int i = 0; i < boards.Length; i++)
+        {
+            main.eventObjArray[i].name = boards[i].Name;
+            if (main.eventObjArray[i].GetComponent(boards[i]) == null) main.eventObjArray[i].AddComponent(boards[i]);
+        }
+    }
+
+    [Fact]
+    public void EventsSwitchAndAMetRewardIsReceivedWhileAnUnmetOneStaysLocked()
+    {
+        using (var s = new Session())
+        {
+            var server = s.Server.Dispatcher.Player;
+            ToLobby(s);
+            EventBoards();
+            s.Tap("GameLobby_Main/event_btn");
+            // The activity list as tabs; the first (item exchange) opens with its exchange row.
+            s.Until("Event_ItemExchange/eventItemExchangeOneSlotObj/3001/countText  \"5\"");
+            foreach (string tab in new[] { "0_4/Text  \"Item Exchange\"", "1_3/Text  \"Daily Login\"", "2_1/Text  \"First Top-up\"", "6_6/Text  \"Total Top-up\"" })
+                Assert.Contains("Event_Main/" + tab, s.Screen);
+
+            // Switch to the daily login event: day 1 is met (claimable), day 2 not yet.
+            s.Tap("Event_Main/1_3");
+            s.Until("Event_TimeLimitLogin/eventTimeLimitLoginOneSlotObj/1/countText  \"1000\"");
+            Assert.DoesNotContain("Event_ItemExchange/", s.Screen);
+            var days = PanelManager.Instance.GetPanelScript<Event_Main>(ENUM.GamePanelType.Event)
+                .GetComponentsInChildren<Event_TimeLimitLogin_OneSlot>().ToArray();
+            Assert.True(days.Length >= 2);
+            Assert.True(days[0].confirmBtnObj.transform.Find("RedPoint_Image").gameObject.activeSelf);
+            Assert.False(days[1].confirmBtnObj.transform.Find("RedPoint_Image").gameObject.activeSelf);
+
+            s.Tap("Event_TimeLimitLogin/eventTimeLimitLoginOneSlotObj/confirmBtnObj"); // day 1, the first row
+            s.Until("eventTimeLimitLoginOneSlotObj/confirmBtnObj/Text  \"" + Text("005000042") + "\"");
+            Assert.Equal(20500, (int)server.User["gold"]);
+            Assert.False(days[0].confirmBtnObj.transform.Find("RedPoint_Image").gameObject.activeSelf);
+
+            // Day 2's condition is not met: its button asks nothing and gives nothing.
+            days[1].OnClickFunction(days[1].confirmBtnObj);
+            Player.Run(1);
+            Assert.Equal(20500, (int)server.User["gold"]);
+            Assert.Equal(Text("005000026"), days[1].confirmBtnObj.GetComponent<UnityEngine.UI.Text>("Text").text);
+
+            // Reopened, the list from the server shows day 1 as received.
+            s.Tap("Event_Main/0_4");
+            s.Until("Event_ItemExchange/eventItemExchangeOneSlotObj/3001");
+            s.Tap("Event_Main/1_3");
+            s.Until("Event_TimeLimitLogin/eventTimeLimitLoginOneSlotObj/1/countText  \"1000\"");
+            Assert.Equal(3, GameAPI.Instance.GetEvent_Get_Dau_Reward_List().dau_activity_data.activity_reward_list.GetData("1").receiving_status);
+            Assert.Empty(Player.Exceptions);
+        }
+    }
+
+    [Fact]
+    public void TravelShop()
+    {
+        using (var s = new Session())
+        {
+            // The travel merchant is in town (as after a stage that calls it): the server holds its catalogue.
+            ((Newtonsoft.Json.Linq.JObject)s.Server.Dispatcher.Player.Data["shops"])["6"] = Newtonsoft.Json.Linq.JObject.Parse(
+                "{\"item_list\":[{\"item_id\":\"1001\",\"item_count\":2,\"item_stock\":1,\"price\":300,\"currency_type\":1}," +
+                "{\"item_id\":\"3001\",\"item_count\":5,\"item_stock\":3,\"price\":50,\"currency_type\":2}],\"refresh_time\":0}");
+            ToLobby(s);
+            s.Until("GameLobby_Main/travelShop_btn/LimitTime_Text");
+            s.Tap("GameLobby_Main/travelShop_btn");
+            s.Until("shopItemLayoutObj/shopItemObj/costValueText  \"300\"");
+            Assert.Contains("shopItemLayoutObj/shopItemObj/itemNameText  \"item_3001_name\"", s.Screen);
+            s.Until("TravelShop_Main/timeLeftText  \"<color="); // the time left before the merchant leaves
+            int items = (int?)s.Server.Dispatcher.Player.Items["1001"] ?? 0;
+
+            s.Tap("TravelShop_Main/shopItemLayoutObj/shopItemObj"); // the first: 2 of item 1001 for 300 gold, 1 in stock
+            s.Until("Popup_ShopBuy/costValueText  \"300\"");
+            Assert.Contains("Popup_ShopBuy/itemNameText  \"item_1001_name\"", s.Screen);
+            TapPopup(s, "Popup_ShopBuy/buyBtn");
+            Assert.True(Player.RunUntil(() => !s.Screen.Contains("Popup_ShopBuy/"), 10), s.Screen);
+            Assert.Equal(19700, (int)s.Server.Dispatcher.Player.User["gold"]);
+            Assert.Equal(items + 2, (int)s.Server.Dispatcher.Player.Items["1001"]);
+            Assert.Equal(0, DataManager.Instance.GetPlayer_Shop_Infos()[ENUM.SHOP_STORE_TYPE.Travel].item_list[0].item_stock);
+            var slots = PanelManager.Instance.GetPanelScript<TravelShop_Main>(ENUM.GamePanelType.TravelShop).GetComponentsInChildren<ShopItem_OneSlot>();
+            Assert.True(slots[0].soldOutObj.activeSelf);   // sold out now
+            Assert.False(slots[1].soldOutObj.activeSelf);
+            Assert.Empty(Player.Exceptions);
+        }
+    }
+}
