@@ -233,6 +233,7 @@ public class GuildTests
         using (var s = new Session(account: "m1"))
         {
             LogIn(s);
+            CommonObtainLayout();
             int quartz = Quartz();
             s.Tap("GameLobby_Top/mission_btn");
             s.Until("Mission_Main/m2/title_Text  \"Summon 1 times\"");
@@ -250,6 +251,13 @@ public class GuildTests
             Player.Run(0.5f);
             Assert.Equal(quartz + 20, Quartz());
         }
+    }
+
+    /// <summary>The obtained-items popup's art that a blank placeholder lacks: six flowers under "Flowers" (as EquipTests).</summary>
+    static void CommonObtainLayout()
+    {
+        Popup_CommonObtain obtain = PanelManager.Instance.GetPopPanelScript<Popup_CommonObtain>(ENUM.PopPanelType.CommonObtain);
+        for (int i = 0; i < 6; i++) obtain.main_Obj.transform.Find("Flowers/Flower" + i);
     }
 
     static Guild_Main PanelManagerGuild()
