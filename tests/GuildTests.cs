@@ -16,7 +16,25 @@ public class GuildTests
         s.Until("Touch to start");
         s.Tap("touchButton_Obj");
         s.Until("GameLobby_Top/name_Text");
+        signInToCome = LeaveSignIn(s);
+    }
+
+    static bool signInToCome;
+
+    /// <summary>The lobby's first-visit chain opens the big banner (and stops there, so the next lobby visit goes on to
+    /// the sign-in panel) or the day's sign-in panel, which the player leaves with Back. True if sign-in is still to come.</summary>
+    static bool LeaveSignIn(Session s, bool signInToCome = false)
+    {
+        Player.RunUntil(() => s.Screen.Contains("SignIn_Main/") || (!signInToCome && GamePanelManager.Instance.CurrentPopPanelType == ENUM.PopPanelType.BigBanner), signInToCome ? 20 : 5);
+        bool shown = s.Screen.Contains("SignIn_Main/");
+        if (shown)
+        {
+            Settle();
+            s.Tap("Member_Top/Back_Btn");
+            s.Until("GameLobby_Main/guard_btn");
+        }
         Settle();
+        return !shown;
     }
 
     static JObject Guild(Session s) { return s.Server.Dispatcher.Player.Data["corps"] as JObject; }
@@ -250,6 +268,65 @@ public class GuildTests
             s.Tap("Mission_Main/m2/confirm_Btn");   // received: nothing more to claim
             Player.Run(0.5f);
             Assert.Equal(quartz + 20, Quartz());
+        }
+    }
+
+    /// <summary>Touches the lobby guardian and waits for one of its lines.</summary>
+    static void TouchGuardian(Session s, params string[] lines)
+    {
+        s.Tap("GameLobby_Main/guard_btn");
+        Assert.True(Player.RunUntil(() => lines.Any(l => s.Screen.Contains("Talk_Text  \"" + l + "\"")), 5), s.Screen);
+    }
+
+    /// <summary>The guardian panel (GamePanelType.Guardian) has no script in the first commit, so its steps are taken as it
+    /// would take them: the release popup with the unlock request as its confirm action, then level up and use.</summary>
+    [Fact]
+    public void PlayerUnlocksLevelsAndUsesAGuardianThatTheLobbyShows()
+    {
+        using (var s = new Session(account: "gd1"))
+        {
+            LogIn(s);
+            TouchGuardian(s, "Hey!", "Careful.", "Let us go.");
+            JObject player = s.Server.Dispatcher.Player.Data;
+            bool? unlocked = null, leveled = null, used = null;
+            UnityEngine.Events.UnityAction unlock = () => GameAPI.Instance.Player_Guardian_Unlock(2, (ok, code, data) => unlocked = ok);
+
+            // cancel: nothing is sent
+            PanelManager.Instance.SetPopPanelInfo(ENUM.PopPanelType.GuardianReleaseConfirm, "2", unlock);
+            PanelManager.Instance.ShowPopPanel(ENUM.PopPanelType.GuardianReleaseConfirm);
+            s.Until("Popup_GuardianReleaseConfirm/cancel_Btn");
+            Player.Run(1);
+            s.Tap("Popup_GuardianReleaseConfirm/cancel_Btn");
+            Assert.True(Player.RunUntil(() => !s.Screen.Contains("Popup_GuardianReleaseConfirm/cancel_Btn"), 5), s.Screen);
+            Assert.Null(unlocked);
+            Assert.Null(player["guardian_data"]["2"]);
+
+            // confirm: unlocked for its lock item
+            int items = (int)player["item_data"]["1003"];
+            PanelManager.Instance.SetPopPanelInfo(ENUM.PopPanelType.GuardianReleaseConfirm, "2", unlock);
+            PanelManager.Instance.ShowPopPanel(ENUM.PopPanelType.GuardianReleaseConfirm);
+            s.Until("Popup_GuardianReleaseConfirm/confirm_Btn");
+            Player.Run(1);
+            s.Tap("Popup_GuardianReleaseConfirm/confirm_Btn");
+            Assert.True(Player.RunUntil(() => unlocked != null, 5));
+            Assert.True(unlocked);
+            Assert.Equal(items - 1, (int)player["item_data"]["1003"]);
+
+            int gold = (int)s.Server.Dispatcher.Player.User["gold"];
+            GameAPI.Instance.Player_Guardian_Lv_Up(2, (ok, code, data) => leveled = ok);
+            Assert.True(Player.RunUntil(() => leveled != null, 5));
+            Assert.True(leveled);
+            Assert.Equal(2, (int)player["guardian_data"]["2"]["lv"]);
+            Assert.Equal(gold - GameAPI.Instance.GetMaster_Data().guardian_lv_data.GetData("2").cost_gold, (int)s.Server.Dispatcher.Player.User["gold"]);
+
+            GameAPI.Instance.Player_Guardian_Using(2, (ok, code, data) => GameAPI.Instance.Player_Guardian((ok2, code2, data2) => used = ok && ok2));
+            Assert.True(Player.RunUntil(() => used != null, 5));
+            Assert.True(used);
+            PanelManager.Instance.ShowPanel(ENUM.GamePanelType.GameLobby);
+            s.Until("GameLobby_Main/guard_btn");
+            if (signInToCome) LeaveSignIn(s, true);
+            TouchGuardian(s, "The tide turns.", "Hold fast.", "Onward, by sea.");
+            Assert.Equal(1, GameAPI.Instance.GetPlayer_Guardian().guardian_data.GetData("2").guardian_using);
         }
     }
 
