@@ -388,7 +388,7 @@ public class Arena_Main : GamePanel, IReset
 			AssetBundleManager.Instance.LoadCharacterName(tempArenaData.leader_unit.unit_id, Utility.GetComponent<RawImage>(tempEnemyCharObj, "Name_RawImage"));
 
 			// 防守隊隊長角色稀有度
-			MasterDataUtility.QualityDispDataStruct temp = GameAPI.Instance.GetMaster_Data().quality_disp_data.GetData(tempArenaData.leader_unit.quality_lv.ToString());
+			APIClass.Master_Data.Quality_Disp_Data temp = GameAPI.Instance.GetMaster_Data().quality_disp_data.GetData(tempArenaData.leader_unit.quality_lv.ToString());
 			// The background gradient colours come from the quality display data's equip_frame,
 			// cast to a quality key; the dictionary holds two colours per quality, top first.
 			tempEnemyCharObj.transform.Find("Mask/CharBg_Image").gameObject.GetComponent<UnityEngine.UI.Extensions.Gradient>().vertex1 = CONST.characterQualityGradientDic[(ENUM.CharacterQuality)temp.equip_frame][0];
@@ -447,7 +447,7 @@ public class Arena_Main : GamePanel, IReset
 			AssetBundleManager.Instance.LoadCharacterName(tempArenaData.leader_unit.unit_id, Utility.GetComponent<RawImage>(tempEnemyCharObj, "Name_RawImage"));
 
 			// 防守隊隊長角色稀有度
-			MasterDataUtility.QualityDispDataStruct temp = GameAPI.Instance.GetMaster_Data().quality_disp_data.GetData(tempArenaData.leader_unit.quality_lv.ToString());
+			APIClass.Master_Data.Quality_Disp_Data temp = GameAPI.Instance.GetMaster_Data().quality_disp_data.GetData(tempArenaData.leader_unit.quality_lv.ToString());
 			tempEnemyCharObj.transform.Find("Mask/CharBg_Image").gameObject.GetComponent<UnityEngine.UI.Extensions.Gradient>().vertex1 = CONST.characterQualityGradientDic[(ENUM.CharacterQuality)temp.equip_frame][0];
 			tempEnemyCharObj.transform.Find("Mask/CharBg_Image").gameObject.GetComponent<UnityEngine.UI.Extensions.Gradient>().vertex2 = CONST.characterQualityGradientDic[(ENUM.CharacterQuality)temp.equip_frame][1];
 			// 敵隊初始化icon

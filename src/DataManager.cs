@@ -73,7 +73,7 @@ public class DataManager : MonoBehaviourSingleton<DataManager>
         public int char_quality_lv;
         public int char_star_lv;
         public int power;
-        public int rank;
+        public string rank;
 
         public class Nickname
         {
