@@ -137,7 +137,6 @@ public class CharacterStatManager : MonoBehaviourSingleton<CharacterStatManager>
         return data;
     }
 
-#if EDITOR_TEST_PARTY
     public Data ConvertToData(GameplayTestManager.PartyTest.Character character)
     {
         Data data = new Data();
@@ -161,7 +160,6 @@ public class CharacterStatManager : MonoBehaviourSingleton<CharacterStatManager>
         return data;
     }
 
-#endif
     public Data ConvertToData(BasicAI ai)
     {
         Data data = new Data();
