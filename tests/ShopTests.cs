@@ -257,4 +257,23 @@ public class ShopTests
             Assert.Empty(Player.Exceptions);
         }
     }
+
+    [Fact]
+    public void BuyStaminaWithQuartz()
+    {
+        using (var s = new Session())
+        {
+            ToLobby(s);
+            var user = s.Server.Dispatcher.Player.User;
+            int ap = (int)user["ap"], quartz = s.Server.Dispatcher.Player.TotalQuartz;
+            s.Tap("GameLobby_Top/stamina_btn");
+            s.Until("Popup_BuyAp/mainInfoObj/Exchange/Hint/Value_Text  \"3/3\"");   // VIP 0 buys stamina 3 times a day
+            string cost = System.Text.RegularExpressions.Regex.Match(s.Screen, "Exchange/Quartz/Text  \"(\\d+)\"").Groups[1].Value;
+            TapSettled(s, "Popup_BuyAp/chargeBtn");
+            Assert.True(Player.RunUntil(() => (int)user["ap"] == ap + 120, 10));
+            s.Until("GameLobby_Top/diamond_Text  \"" + (quartz - int.Parse(cost)) + "\"");
+            s.Until(">" + (ap + 120) + "</color> / " + (int)user["ap_max"] + "\"");   // over the cap, as bought stamina may be
+            Assert.Empty(Player.Exceptions);
+        }
+    }
 }
