@@ -345,8 +345,10 @@ namespace GameServer
                 JObject row = Master.Table("char_quality_data")[((int)u["quality_lv"] + 1).ToString()] as JObject;
                 Need(row != null, BadRequest);
                 foreach (JProperty m in ((JObject)row["material"]).Properties()) Need(Player.ItemCount(m.Name) >= (int)m.Value);
+                Need(Player.ItemCount("breath") >= ((int?)row["breath_cost"] ?? 0));
                 Pay("gold", (int)row["gold_cost"]);
                 foreach (JProperty m in ((JObject)row["material"]).Properties()) Player.UseItem(m.Name, (int)m.Value);
+                if (((int?)row["breath_cost"] ?? 0) > 0) Player.UseItem("breath", (int)row["breath_cost"]);
                 u["quality_lv"] = (int)u["quality_lv"] + 1;
             });
             a["player/unit_star_up"] = r => EachUnit(r, "star_up_list", (u, id, v) =>
@@ -471,11 +473,11 @@ namespace GameServer
                 int q = int.TryParse(S(r, "quantity"), out int n) ? n : 1;
                 Need(q > 0 && Player.UseItem(id, q));
                 JArray got = new JArray();
-                for (int i = 0; i < q; i++)
+                if (S(r, "exchange_item_idid") != "") { Player.AddItem(S(r, "exchange_item_idid"), q); got.Add(Rw(PlayerState.RewardItem, S(r, "exchange_item_idid"), q)); }
+                else for (int i = 0; i < q; i++)
                 {
                     if (id == "1002") { Player.AddAp(30); got.Add(Rw(PlayerState.RewardCurrency, "0", 30)); }
-                    else if (S(r, "exchange_item_idid") != "") { Player.AddItem(S(r, "exchange_item_idid"), 1); got.Add(Rw(PlayerState.RewardItem, S(r, "exchange_item_idid"), 1)); }
-                    else foreach (JObject g in GiftBox("gb1")) { Player.Grant((int)g["reward_type"], (string)g["reward_id"], (int)g["quantity"]); got.Add(g); }
+                    else foreach (JObject g in GiftBox("gb_item_use")) { Player.Grant((int)g["reward_type"], (string)g["reward_id"], (int)g["quantity"]); got.Add(g); }
                 }
                 return new JObject { ["receive_list"] = got };
             };
@@ -1043,7 +1045,8 @@ namespace GameServer
             {
                 Need(InGuild || S(r, "query_type") != "SELF", BadRequest);
                 if (InGuild) o["corps_query_data"]["1"]["corps_name"] = P["corps"]["corps_name"];
-                if (S(r, "corps_name") != "")
+                // A name filters the ALL list; the game sends "ALL" for the whole list, and a SELF query is the own guild whatever the name.
+                if (S(r, "query_type") != "SELF" && S(r, "corps_name") != "" && S(r, "corps_name") != "ALL")
                     foreach (JProperty p in ((JObject)o["corps_query_data"]).Properties().ToList())
                         if (((string)p.Value["corps_name"]).IndexOf(S(r, "corps_name"), StringComparison.OrdinalIgnoreCase) < 0) p.Remove();
             });
@@ -1097,7 +1100,7 @@ namespace GameServer
 
         // ---------------- helpers of the answers ----------------
         const int RenameCost = 100, NotPaid = 1003;
-        const string UniversalFragment = "9001", ExploreLevelItem = "explore_lv_up";
+        const string UniversalFragment = "universal", ExploreLevelItem = "explore_lv_up";
         readonly Random rng = new Random(7);
         readonly Dictionary<string, JObject> orders = new Dictionary<string, JObject>();
         static long Now { get { return DateTimeOffset.UtcNow.ToUnixTimeSeconds(); } }
