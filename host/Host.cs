@@ -18,14 +18,14 @@ public static class Host
         Player.RegisterScene("Title", () => { Camera(); Create("StartUp"); });
         Player.RegisterScene("Menu", Camera);
         Player.RegisterScene("Gameplay", Camera);
-        Player.RegisterScene("GameplayTest", () => { Camera(); Create("Popup_EditorTest"); });
+        Player.RegisterScene("GameplayTest", () => { Camera(); EditorTest(); });
         switch (start)
         {
             case "Gameplay_Test":
                 Player.LoadFirstScene(() => { Camera(); Create("Gameplay_Test"); });
                 break;
             case "GameplayTest":
-                Player.LoadFirstScene(() => { Camera(); Create("Popup_EditorTest"); });
+                Player.LoadFirstScene(() => { Camera(); EditorTest(); });
                 break;
             default:
                 Player.LoadFirstScene(() =>
@@ -78,6 +78,15 @@ public static class Host
         GameObject camera = new GameObject("Main Camera");
         camera.tag = "MainCamera";
         camera.AddComponent<Camera>();
+    }
+
+    // The editor-test scene holds the test popup as the pop panel its callers reach through PanelManager;
+    // a reload from the test popup (Loading_Main) opens it again with restart = true.
+    static void EditorTest()
+    {
+        if (PanelManager.Instance.CurrentPopPanelType == ENUM.PopPanelType.EditorTest) return;
+        PanelManager.Instance.SetPopPanelInfo(ENUM.PopPanelType.EditorTest, false);
+        PanelManager.Instance.ShowPopPanel(ENUM.PopPanelType.EditorTest);
     }
 
     static void Create(string typeName)

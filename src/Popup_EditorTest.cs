@@ -98,6 +98,7 @@ public class Popup_EditorTest : GamePanel
     /// </summary>
     public override void In()
     {
+        base.In();
         if (!m_IsRestart)
         {
             login_Obj.SetActive(true);
@@ -212,7 +213,7 @@ public class Popup_EditorTest : GamePanel
         MonoBehaviourSingleton<GameplayTestManager>.Instance.Load();
         GameplayTestManager.PartyTest partyTest = MonoBehaviourSingleton<GameplayTestManager>.Instance.Party;
 
-        for (int i = 0; i < character_Frames.Length; i++)
+        for (int i = 0; i < character_Frames.Length && i < partyTest.character.Count; i++)
         {
             GameplayTestManager.PartyTest.Character character = partyTest.character.GetData(i.ToString());
             character_Frames[i].SetInfo(character.id, character.level, character.star_lv, character.quality_lv);
