@@ -138,9 +138,8 @@ public class Popup_CommonObtain : GamePanel
 	{
 		targetList.Clear();
 		GameObject flower = main_Obj.GetGameObject(type);
-		// Picks 6 distinct children at random; the Flowers object must have at least 6 children or
-		// this loop never ends.
-		while (targetList.Count < 6)
+		// Picks 6 distinct children at random (as many as there are, when fewer).
+		while (targetList.Count < Mathf.Min(6, flower.transform.childCount))
 		{
 			int index = UnityEngine.Random.Range(0, flower.transform.childCount);
 			Transform transform = flower.transform.GetChild(index);

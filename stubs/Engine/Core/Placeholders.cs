@@ -16,7 +16,7 @@ namespace StandIn
         static readonly Dictionary<string, UnityEngine.Object> s_Cache = new Dictionary<string, UnityEngine.Object>();
         static readonly Dictionary<string, Type> s_GameTypes = new Dictionary<string, Type>();
         static int s_AssemblyCount;
-        internal const int ArrayEntries = 12;
+        const int ArrayEntries = 12;
         const int MaxDepth = 8;
         const int BlankBudget = 4000;      // blank objects one placeholder may get in all (guards against wide nesting)
         static int s_FillNesting, s_Budget;

@@ -53,18 +53,7 @@ namespace UnityEngine
                 return t;
             }
         }
-        // A placeholder that has no children (art the prefab would hold, such as a row of icons) gets blank ones the
-        // first time the code counts them, as many as a placeholder array gets.
-        public int childCount
-        {
-            get
-            {
-                if (m_Children.Count == 0 && gameObject.isPlaceholder && !m_HadChildren)
-                    while (m_Children.Count < Placeholders.ArrayEntries) Placeholders.NewChild(this, name + "_" + m_Children.Count);
-                return m_Children.Count;
-            }
-        }
-        bool m_HadChildren;
+        public int childCount { get { return m_Children.Count; } }
         // On a placeholder, missing children up to index are made (as Find does), named <name>_<i>.
         public Transform GetChild(int index)
         {
@@ -119,7 +108,7 @@ namespace UnityEngine
         internal void Attach(Transform p)
         {
             m_Parent = p;
-            if (p != null) { p.m_Children.Add(this); p.m_HadChildren = true; }
+            if (p != null) p.m_Children.Add(this);
             else if (!gameObject.m_IsAsset) Player.AddRoot(gameObject);
         }
 
