@@ -92,12 +92,27 @@ public class PartyTests
     }
 
     [Fact]
+    public void PicksTheLeaderInTheUnitSelectPopup()
+    {
+        using var s = new Session();
+        LogIn(s);
+        Tap(s, "GameLobby_Top/playerInfo_btn");
+        s.Until("Popup_PlayerInfo/changeLeader_btn");
+        Tap(s, "Popup_PlayerInfo/changeLeader_btn");
+        s.Until("Popup_SelectUnit/107/name_text  \"Brann\"");
+        Tap(s, "Popup_SelectUnit/107/select_btn");
+        Assert.True(Player.RunUntil(() => (int)s.Server.Dispatcher.Player.User["leader_unit"] == 107, 5));
+        s.Until("Popup_SelectUnit/107/select_btn/Btn_Text  \"" + Localization.GetString("026000051") + "\"");
+        Assert.Equal(107, GameAPI.Instance.GetPlayer_Me().user_data.leader_unit);
+    }
+
+    [Fact]
     public void OpensAUnitReadsItsStatsAndRaisesItsRelationshipWithAGift()
     {
         using var s = new Session();
         LogIn(s);
         Tap(s, "GameLobby_Bottom/party_btn");
-        s.Until("Party Number 1");
+        s.Until("Party_Main/charInfo_btn");
         Tap(s, "Party_Main/charInfo_btn");
         s.Until("PartyUnitInfo_Main/unitInfo/name_text  \"Aria\"");
         Player.RunUntil(() => !GamePanelManager.Instance.InTransition, 5);
@@ -129,4 +144,136 @@ public class PartyTests
         Assert.Equal(2, (int)s.Server.Dispatcher.Player.Items["1003"]);
         Assert.Empty(Player.Exceptions);
     }
+
+    // From the lobby's party screen to the forging screen of the unit in party slot <slot>.
+    static void OpenForging(Session s, int slot, string name)
+    {
+        Tap(s, "GameLobby_Bottom/party_btn");
+        s.Until("Party Number 1");
+        Tap(s, "Party_Bot/" + slot);
+        s.Until("Party_Main/name_Text  \"" + name);
+        Tap(s, "Party_Main/charForging_btn");
+        s.Until("charUpGrade/exp_water_01/countText");
+        Player.RunUntil(() => !GamePanelManager.Instance.InTransition, 5);
+    }
+
+    static string Stat(Session s, string obj)
+    {
+        string line = s.Screen.Split('\n').First(l => l.Contains("Forging_Main/charInfo/" + obj + "/Value_Text"));
+        return line.Substring(line.IndexOf('"'));
+    }
+
+    [Fact(Skip = "waits for the engine stand-in to wire a placeholder field to the parent component of its type (Forging_*.main), NOTES-party.md")]
+    public void LevelsAUnitUpWithMaterialsAndSeesItsLevelAndStatsChange()
+    {
+        using var s = new Session();
+        LogIn(s);
+        OpenForging(s, 2, "Dorn");
+        Assert.Contains("charInfo/lv_obj/Value_Text  \"3\"", s.Screen);
+        Assert.Contains("charInfo/exp_text  \"0/520\"", s.Screen);
+        Assert.Contains("charUpGrade/exp_water_02/countText  \"<color=white>5</color>\"", s.Screen);
+        string hp = Stat(s, "hp_obj");
+
+        // Three exp waters of 200: 600 exp, 520 of it for level 4, 80 toward the next 650.
+        for (int i = 0; i < 3; i++) { Tap(s, "charUpGrade/exp_water_02"); Player.Run(0.7f); }
+        s.Until("charInfo/exp_text  \"80/650\"");
+        Assert.Contains("charInfo/lv_obj/Value_Text  \"4\"", s.Screen);
+        Assert.Contains("charUpGrade/exp_water_02/countText  \"<color=white>2</color>\"", s.Screen);
+        Assert.NotEqual(hp, Stat(s, "hp_obj"));
+        var stats = CharacterStatManager.Instance.ConvertToData("115", DataManager.Instance.GetUnitData("115"));
+        Assert.Equal("\"" + Math.Round(CharacterStatManager.Instance.StatValue(stats, ENUM.StatType.hp), 2) + "\"", Stat(s, "hp_obj"));
+
+        // The server took the three waters and keeps the new level.
+        Assert.True(Player.RunUntil(() => (int)s.Server.Dispatcher.Player.Items["exp_water_02"] == 2, 5));
+        var unit = s.Server.Dispatcher.Player.Units["115"];
+        Assert.Equal(4, (int)unit["lv"]);
+        Assert.Equal(80, (int)unit["exp"]);
+    }
+
+    [Fact(Skip = "waits for the engine stand-in to wire a placeholder field to the parent component of its type (Forging_*.main), NOTES-party.md")]
+    public void RaisesASkillBreaksTheLimitAndAwakensWithTheirCostsTaken()
+    {
+        using var s = new Session();
+        LogIn(s);
+        OpenForging(s, 2, "Dorn");
+        var server = s.Server.Dispatcher.Player;
+        int gold = (int)server.User["gold"];
+
+        // Skill up: 200 gold and a skill point for level 2 of the first skill.
+        Tap(s, "charSkillUp/skills_btn0/up_btn");
+        s.Until("skills_btn0/skillLevel_Obj/SkillLevel_Text  \"2\"");
+        Assert.Contains("charSkillUp/skill_obj/Value_Text  \"9/10\"", s.Screen);
+        Assert.Equal(gold - 200, (int)server.User["gold"]);
+        Assert.Equal(2, (int)server.Units["115"]["skill_info"][0]);
+
+        // Limit break to quality 2: 2000 gold, two of each material and ten breath.
+        Tap(s, "charLimitBreak/limitBreak_btn");
+        s.Until("Popup_LimitBreakSuccess/newQuality_text  \"Dorn + 2\"");
+        Assert.Equal(2, (int)server.Units["115"]["quality_lv"]);
+        Assert.Equal(gold - 2200, (int)server.User["gold"]);
+        Assert.Equal(18, (int)server.Items["3001"]);
+        Assert.Equal(10, (int)server.Items["breath"]);
+        Player.Run(1);
+        Tap(s, "Popup_LimitBreakSuccess/tab_btn");
+        Player.Run(1);
+        if (GamePanelManager.Instance.CurrentPopPanelType == ENUM.PopPanelType.LimitBreakSuccess) Tap(s, "Popup_LimitBreakSuccess/tab_btn");
+
+        // Awake (one star more): 4000 gold and twenty of its fragments.
+        Tap(s, "charStarUp/charFragment_btn");
+        s.Until("Popup_StarUp/name_text");
+        Assert.Equal(2, (int)server.Units["115"]["star_lv"]);
+        Assert.Equal(gold - 6200, (int)server.User["gold"]);
+        Assert.Equal(5, (int)server.Items["frag_115"]);
+        Assert.Empty(Player.Exceptions);
+    }
+
+    [Fact(Skip = "waits for the engine stand-in to wire a placeholder field to the parent component of its type (Forging_*.main), NOTES-party.md")]
+    public void ForgingStepsWithoutEnoughMaterialOrGoldAreRefused()
+    {
+        using var s = new Session();
+        s.Server.Dispatcher.Player.User["gold"] = 100;
+        LogIn(s);
+        OpenForging(s, 2, "Dorn");
+        var server = s.Server.Dispatcher.Player;
+
+        // No exp water of this kind: the code shows where to get it and sends nothing.
+        Tap(s, "charUpGrade/exp_water_03");
+        Player.Run(0.5f);
+        Assert.Equal(ENUM.PopPanelType.ItemGetWay, GamePanelManager.Instance.CurrentPopPanelType);
+        PanelManager.Instance.ClosePopPanel(ENUM.PopPanelType.ItemGetWay);
+
+        // A skill level costs 200 gold; with 100 the code refuses before any request.
+        Tap(s, "charSkillUp/skills_btn0/up_btn");
+        s.Until(ElneRo.Localization.GetString("1009"));
+        Assert.Equal(1, (int)server.Units["115"]["skill_info"][0]);
+        Assert.Equal(100, (int)server.User["gold"]);
+
+        // Awake (star up) needs quality 2 first: refused, the fragments stay.
+        Tap(s, "charStarUp/charFragment_btn");
+        Player.Run(0.5f);
+        Assert.Equal(1, (int)server.Units["115"]["star_lv"]);
+        Assert.Equal(25, (int)server.Items["frag_115"]);
+
+        // Limit break needs level 20 first.
+        Tap(s, "charLimitBreak/limitBreak_btn");
+        Player.Run(0.5f);
+        Assert.Equal(1, (int)server.Units["115"]["quality_lv"]);
+        Assert.Equal(20, (int)server.Items["3001"]);
+    }
+
+    [Fact(Skip = "waits for the engine stand-in to wire a placeholder field to the parent component of its type (Forging_*.main), NOTES-party.md")]
+    public void AUnitAtThePlayersLevelTakesNoExpPastItsBar()
+    {
+        using var s = new Session();
+        s.Server.Dispatcher.Player.Units["105"]["exp"] = 600;
+        LogIn(s);
+        OpenForging(s, 0, "Aria");
+        // Aria is level 5 like the player; 600 + 100 passes the 660 of her bar, so the water is refused.
+        Tap(s, "charUpGrade/exp_water_01");
+        s.Until("A unit cannot pass the player's level.");
+        Assert.Contains("charUpGrade/exp_water_01/countText  \"<color=white>10</color>\"", s.Screen);
+        Assert.Equal(10, (int)s.Server.Dispatcher.Player.Items["exp_water_01"]);
+        Assert.Equal(600, (int)s.Server.Dispatcher.Player.Units["105"]["exp"]);
+    }
+
 }
