@@ -130,7 +130,7 @@ public class GuildTests
     }
 
     [Fact]
-    public void MemberSendsAMessageAndTheLeaderChangesTheIcon()
+    public void LeaderSendsAMessageAndChangesTheSettingAndTheIcon()
     {
         using (var s = new Session(account: "g4"))
         {
@@ -140,6 +140,11 @@ public class GuildTests
             Assert.True(ScreenText.Type("joinedView_obj/message_Input", "Hello all"));
             s.Tap("joinedView_obj/send_btn");
             s.Until("\"Hero: Hello all\"");
+
+            Assert.True(ScreenText.Type("joinedView_obj/level_Input", "10"));
+            s.Tap("joinedView_obj/setting_btn");
+            s.Until("joinedView_obj/setting_Text  \"Lv.10\"");
+            Assert.Equal(10, (int)Guild(s)["level_limit"]);
 
             s.Tap("joinedView_obj/icon_btn");
             s.Until("Popup_SetGuildIcon/");
@@ -268,6 +273,22 @@ public class GuildTests
             s.Tap("Mission_Main/m2/confirm_Btn");   // received: nothing more to claim
             Player.Run(0.5f);
             Assert.Equal(quartz + 20, Quartz());
+        }
+    }
+
+    [Fact]
+    public void MailOpensItsBlankPanelAndBackReturnsToTheLobby()
+    {
+        using (var s = new Session(account: "mail1"))
+        {
+            LogIn(s);
+            s.Tap("GameLobby_Bottom/email_btn");
+            Assert.True(Player.RunUntil(() => GamePanelManager.Instance.CurrentPanel.type == ENUM.GamePanelType.Mail, 5));
+            s.Until("Member_Top/Back_Btn");
+            Settle();
+            s.Tap("Member_Top/Back_Btn");
+            Assert.True(Player.RunUntil(() => GamePanelManager.Instance.CurrentPanel.type == ENUM.GamePanelType.GameLobby, 5));
+            s.Until("GameLobby_Main/guard_btn");
         }
     }
 
