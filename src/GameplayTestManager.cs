@@ -511,8 +511,8 @@ public class GameplayTestManager : MonoBehaviourSingleton<GameplayTestManager>
 						SetSoul(key, m_PartyTest.character.GetData(key).soul.GetData(soulKey).id, m_PartyTest.character.GetData(key).soul.GetData(soulKey).lv, m_PartyTest.character.GetData(key).soul.GetData(soulKey).space);
 					}
 					// Practice levels are matched to value types by position. The n-th key of
-					// value_type takes practice_lvs[n]. practice_lvs must have at least as many
-					// entries as there are keys; the default has 4.
+					// value_type takes practice_lvs[n]; a key past the saved levels (the default has
+					// 4) takes 0.
 					ApiGenerator.Dict<APIClass.Master_Data.Practice_Data> practice_data = MonoBehaviourSingleton<GameAPI>.Instance.GetMaster_Data().practice_data;
 					if (practice_data.ContainsKey(characterId))
 					{
@@ -520,7 +520,7 @@ public class GameplayTestManager : MonoBehaviourSingleton<GameplayTestManager>
 						int practiceIndex = 0;
 						foreach (string valueTypeKey in practice_data.GetData(characterId).value_type.data_Dict.Keys)
 						{
-							practiceDict.Add(valueTypeKey, m_PartyTest.character.GetData(key).practice_lvs[practiceIndex]);
+							practiceDict.Add(valueTypeKey, practiceIndex < m_PartyTest.character.GetData(key).practice_lvs.Length ? (int)m_PartyTest.character.GetData(key).practice_lvs[practiceIndex] : 0);
 							practiceIndex++;
 						}
 						MonoBehaviourSingleton<DataManager>.Instance.SetFakePracticeData(characterId, practiceDict);

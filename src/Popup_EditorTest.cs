@@ -121,7 +121,7 @@ public class Popup_EditorTest : GamePanel
     /// </summary>
     public void Hide()
     {
-        MonoBehaviourSingleton<PanelManager>.Instance.ClosePopPanel(ENUM.PopPanelType.EditorTest);
+        main_Obj.SetActive(false);
     }
     /// <summary>
     /// 顯示介面

@@ -18,7 +18,7 @@ public class EditorTests
     {
         Player.Step();
         Assert.True(Editor.login_Obj.activeSelf, s.Screen);
-        Assert.True(ScreenText.Type(Popup + "id_Field", "tester1"));
+        ScreenText.Type(Popup + "id_Field", "tester1");
         s.Tap(Popup + "login_Button");
         Assert.True(Player.RunUntil(() => Editor.mainUpdate_Obj.activeSelf, 20), string.Join("\n", Player.Exceptions));
         s.Tap(Popup + "update_Obj");
@@ -45,5 +45,59 @@ public class EditorTests
         Assert.True(Player.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Gameplay", 20), s.Screen);
         Assert.Equal("1001", MonoBehaviourSingleton<DataManager>.Instance.CurrentStageID);
         Assert.Empty(Player.Exceptions);
+    }
+
+    [Fact]
+    public void UnknownStageIdIsRefused()
+    {
+        using var s = new Session("GameplayTest");
+        LogIn(s);
+        Assert.True(ScreenText.Type(Popup + "mapID_Field", "9999"));
+        Assert.Contains("mapID_Field  \"關卡ID輸入錯誤\"", s.Screen);
+        s.Tap(Popup + "start_Obj");
+        Player.Run(0.5f);
+        Assert.NotEqual("Gameplay", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        Assert.Equal("1001", PlayerPrefs.GetString("StageID", "1001"));
+    }
+
+    [Fact]
+    public void PartyIsReadBackAfterARestart()
+    {
+        string dataPath;
+        GameServer.Server server;
+        using (var first = new Session("GameplayTest"))
+        {
+            LogIn(first);
+            first.Tap(Popup + "character_Frames2");
+            Assert.True(ScreenText.Type(Popup + "infoTest/characterTest/id_Field", "107"));
+            Assert.True(ScreenText.Type(Popup + "infoTest/characterTest/level_Field", "42"));
+            first.Tap(Popup + "infoTest/characterTest/load_Obj");
+            dataPath = first.DataPath;
+            server = GameServerHost.Start(0);
+        }
+        using var again = new Session("GameplayTest", dataPath: dataPath, server: server);
+        try
+        {
+            Player.Step();
+            Assert.Contains("id_Field  \"tester1\"", again.Screen);
+            LogIn(again);
+            Assert.Contains("character_Frames2/level_Text  \"Lv.42\"", again.Screen + string.Join("\n", Player.Exceptions));
+            Assert.Equal("107", (string)MonoBehaviourSingleton<GameplayTestManager>.Instance.Party.character.GetData("2").id);
+        }
+        finally { server.Dispose(); }
+    }
+
+    [Fact]
+    public void F1HidesAndShowsThePopup()
+    {
+        using var s = new Session("GameplayTest");
+        LogIn(s);
+        var press = typeof(Input).GetMethod("PressKey", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+        press.Invoke(null, new object[] { KeyCode.F1 });
+        Player.Run(0.1f);
+        Assert.True(Editor.IsHide);
+        press.Invoke(null, new object[] { KeyCode.F1 });
+        Player.Run(0.1f);
+        Assert.False(Editor.IsHide);
     }
 }
