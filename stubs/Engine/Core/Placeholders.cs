@@ -200,7 +200,9 @@ namespace StandIn
                     else if (Fillable(ft))
                     {
                         if (value is UnityEngine.Object o && o) continue;
-                        if (Cycles(owner, ft)) continue;
+                        // A field of a game component type that the object or a parent holds points at that one
+                        // (a part wired to the panel it sits under), as the prefab would.
+                        if (Cycles(owner, ft)) { f.SetValue(c, Held(owner, ft)); continue; }
                         f.SetValue(c, Blank(owner, f.Name, ft));
                     }
                     else if (value == null) f.SetValue(c, Default(ft, 0));
@@ -231,6 +233,13 @@ namespace StandIn
             for (Transform p = owner.transform; p != null; p = p.m_Parent)
                 if (p.gameObject.Find(t) != null) return true;
             return false;
+        }
+
+        static Component Held(GameObject owner, Type t)
+        {
+            for (Transform p = owner.transform; p != null; p = p.m_Parent)
+                if (p.gameObject.Find(t) != null) return p.gameObject.Find(t);
+            return null;
         }
 
         static object Blank(GameObject owner, string name, Type t)
