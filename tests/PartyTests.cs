@@ -163,7 +163,7 @@ public class PartyTests
         return line.Substring(line.IndexOf('"'));
     }
 
-    [Fact(Skip = "waits for the engine stand-in to wire a placeholder field to the parent component of its type (Forging_*.main), NOTES-party.md")]
+    [Fact]
     public void LevelsAUnitUpWithMaterialsAndSeesItsLevelAndStatsChange()
     {
         using var s = new Session();
@@ -190,7 +190,7 @@ public class PartyTests
         Assert.Equal(80, (int)unit["exp"]);
     }
 
-    [Fact(Skip = "waits for the engine stand-in to wire a placeholder field to the parent component of its type (Forging_*.main), NOTES-party.md")]
+    [Fact]
     public void RaisesASkillBreaksTheLimitAndAwakensWithTheirCostsTaken()
     {
         using var s = new Session();
@@ -227,7 +227,7 @@ public class PartyTests
         Assert.Empty(Player.Exceptions);
     }
 
-    [Fact(Skip = "waits for the engine stand-in to wire a placeholder field to the parent component of its type (Forging_*.main), NOTES-party.md")]
+    [Fact]
     public void ForgingStepsWithoutEnoughMaterialOrGoldAreRefused()
     {
         using var s = new Session();
@@ -261,7 +261,7 @@ public class PartyTests
         Assert.Equal(20, (int)server.Items["3001"]);
     }
 
-    [Fact(Skip = "waits for the engine stand-in to wire a placeholder field to the parent component of its type (Forging_*.main), NOTES-party.md")]
+    [Fact]
     public void AUnitAtThePlayersLevelTakesNoExpPastItsBar()
     {
         using var s = new Session();
