@@ -228,13 +228,6 @@ public class EquipTests
         bag.itemObj.transform.SetParent(bag.itemScrollRect.transform.Find("Item_List"));
     }
 
-    /// <summary>The obtained-items popup's art: its "Flowers" holds (at least) six flowers that RearrangeFlower picks from.</summary>
-    static void CommonObtainLayout()
-    {
-        Popup_CommonObtain obtain = PanelManager.Instance.GetPopPanelScript<Popup_CommonObtain>(ENUM.PopPanelType.CommonObtain);
-        for (int i = 0; i < 6; i++) obtain.main_Obj.transform.Find("Flowers/Flower" + i);
-    }
-
     [Fact]
     public void BagTabsAndItemUse()
     {
@@ -242,7 +235,6 @@ public class EquipTests
         {
             LogIn(s);
             BagLayout();
-            CommonObtainLayout();
             Tap(s, "GameLobby_Bottom/box_btn");
             s.Until("Item_List/1001/countText  \"5\"");
             Assert.Contains("Item_List/3001/countText  \"20\"", s.Screen);
@@ -280,7 +272,6 @@ public class EquipTests
         using (var s = new Session())
         {
             LogIn(s);
-            CommonObtainLayout();
             // Forging_Awake's multiFragment_btn opens it with these (the forging screen does not open yet on this branch).
             int fragments = DataManager.Instance.GetPlayerItem("frag_105");
             PanelManager.Instance.ShowPopPanel(ENUM.PopPanelType.ItemExchange);
