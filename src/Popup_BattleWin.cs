@@ -163,7 +163,7 @@ public class Popup_BattleWin : GamePanel
                 continue;
             // Characters are spawned under the light pool key and list, so Reset's light despawn
             // also clears them.
-            GameObject newObj = PoolManager.Instance.SpawnInList(LIGHT_OBJ_NAME, charObj, m_LightObjList);
+            GameObject newObj = PoolManager.Instance.SpawnInList(CHAR_OBJ_NAME, charObj, m_CharObjList);
             newObj.name = monsterId.ToString();
             newObj.SetActive(true);
             // Held at zero scale so the character stays hidden until its Spine asset has loaded
@@ -215,7 +215,7 @@ public class Popup_BattleWin : GamePanel
                 fillExpImage.fillAmount = (float)fillImageLength / (float)LvUpNeedExp;
             })).AppendCallback(() =>
             {
-                ExpAnimation(charObjInstanced, charId, startLv, 0, addExp - (LvUpNeedExp - startExp));
+                ExpAnimation(charObjInstanced, charId, startLv + 1, 0, addExp - (LvUpNeedExp - startExp));
             });
             CheckSequence(seq);
         }
@@ -398,13 +398,13 @@ public class Popup_BattleWin : GamePanel
     {
         targetList.Clear();
         GameObject flowersObj = Utility.GetGameObject(main_Obj, type);
-        do
+        while (targetList.Count < Mathf.Min(6, flowersObj.transform.childCount))
         {
             int rand = UnityEngine.Random.Range(0, flowersObj.transform.childCount);
             Transform child = flowersObj.transform.GetChild(rand);
             if (!targetList.Contains(child))
                 targetList.Add(child);
-        } while (targetList.Count < 6);
+        }
     }
 
     private void Reset()

@@ -6,58 +6,37 @@ using Xunit;
 
 public class ShopTests
 {
-    // Until the Menu scene's loading panel lands: the login and the lobby's first requests through GameAPI, as Title_Main
-    // and Loading_Main send them, then the lobby panel as Loading_Main shows it.
-    static void ToLobby(Session s)
+    // From the start as a new player: touch to start, the lobby, its first-entry banner closed; the sign-in panel that
+    // the lobby then opens by itself is left open when asked, else closed with Back.
+    static void ToLobby(Session s, bool stayInSignIn = false)
     {
-        s.Until("Server_Button/Texts/Server_Text");
-        int code = -1;
-        GameAPI.Instance.Login("S1", (ok, e, u) => code = ok ? 0 : e, true);
-        Assert.True(Player.RunUntil(() => code >= 0, 10));
-        if (code == 601)
-        {
-            code = -1;
-            GameAPI.Instance.Player_Create("S1", (ok, e, u) => code = ok ? 0 : e, true);
-            Assert.True(Player.RunUntil(() => code >= 0, 10));
-            Assert.True(code == 0, "create " + code + " " + GameAPI.Instance.PlatformID);
-            code = -1;
-            GameAPI.Instance.Login("S1", (ok, e, u) => code = ok ? 0 : e, true);
-            Assert.True(Player.RunUntil(() => code >= 0, 10));
-        }
-        Assert.Equal(0, code);
-        GameAPI.Instance.SetSession(GameAPI.Instance.GetLogin().session);
-        bool done = false;
-        GameAPI.Instance.SetStart();
-        GameManager.Instance.System_Get_Big_Banner(null);
-        GameAPI.Instance.Event_First_Transaction(null, true);
-        GameAPI.Instance.Event_Get_Sign_In_Form(null, true);
-        GameAPI.Instance.Player_Practice_Query(null, true);
-        GameAPI.Instance.Player_User_Info(GameAPI.Instance.GetLogin().uid, null, true);
-        GameAPI.Instance.Player_Ranking_Realtime_List(null, true);
-        DataManager.Instance.Player_Shop_Info(new int[] { 6 }, null);
-        GameAPI.Instance.Player_Guardian(null, true);
-        GameAPI.Instance.Player_Stage(null, true);
-        GameAPI.Instance.Player_Unit(null, true);
-        GameAPI.Instance.Player_Stage_Treasure_Info(null, true);
-        GameAPI.Instance.Player_Vip_Status(null, true);
-        GameManager.Instance.Player_Query_Quartz(null);
-        GameAPI.Instance.Player_Item(null, true);
-        GameAPI.Instance.Friend_List(null, true);
-        GameAPI.Instance.Friend_Recommend_List(null, true);
-        GameAPI.Instance.Friend_Agree_List(null, true);
-        GameManager.Instance.Player_Me(() => GameAPI.Instance.Player_Party((ok, e, u) => done = true, true));
-        GameAPI.Instance.Execute();
-        Assert.True(Player.RunUntil(() => done, 10));
-        PanelManager.Instance.ShowPanel(ENUM.GamePanelType.GameLobby);
-        s.Until("GameLobby_Top/diamond_btn");
+        ObtainArt();
+        s.Until("Touch to start");
+        s.Tap("touchButton_Obj");
+        s.Until("GameLobby_Top/name_Text");
+        s.Until("Popup_BigBanner/close_btn");
+        TapSettled(s, "Popup_BigBanner/close_btn");
+        Assert.True(Player.RunUntil(() => GamePanelManager.Instance.CurrentPanel.type == ENUM.GamePanelType.SignIn && !GamePanelManager.Instance.InTransition, 10), s.Screen);
+        if (stayInSignIn) return;
+        s.Until("SignIn_Main/confirmBtnObj");
+        TapSettled(s, "Member_Top/Back_Btn");
+        Assert.True(Player.RunUntil(() => GamePanelManager.Instance.CurrentPanel.type == ENUM.GamePanelType.GameLobby && !GamePanelManager.Instance.InTransition, 10), s.Screen);
         Player.Run(0.5f);
-        Player.Exceptions.Clear(); // the lobby's own faults are the lobby's jobs; the tests here check their own path
+    }
+
+    // The obtain popup's art holds at least six flowers, of which it picks six at random (the placeholder has none, and
+    // the pick would never end).
+    static void ObtainArt()
+    {
+        var prefab = (UnityEngine.GameObject)UnityEngine.Resources.Load("UI/PopPanel/Popup_CommonObtain");
+        var flowers = prefab.GetComponent<Popup_CommonObtain>().main_Obj.transform.Find("Flowers");
+        flowers.GetChild(5);
     }
 
     static string Text(string key) { return Localization.GetString(key); }
 
-    // A popup takes taps once its opening animation is over.
-    static void TapPopup(Session s, string path)
+    // A popup takes taps once its opening animation is over, a new row once it has started.
+    static void TapSettled(Session s, string path)
     {
         Player.Run(1);
         s.Tap(path);
@@ -75,7 +54,7 @@ public class ShopTests
             Assert.Contains("quartz.300/name_Text  \"300 Quartz\"", s.Screen);
             s.Tap("iapLayout_Obj/quartz.60");
             s.Until("Popup_CommonMessage/message_Text  \"" + Text("001000029") + "\"");
-            TapPopup(s, "Popup_CommonMessage/left_Button");
+            TapSettled(s, "Popup_CommonMessage/left_Button");
             s.Until("Popup_CommonMessage/message_Text  \"" + Text("001000074") + "\"");
             Assert.Contains(API.Purchases, p => p.StartsWith("quartz.60:"));
             Assert.Equal(quartz, s.Server.Dispatcher.Player.TotalQuartz);
@@ -94,13 +73,13 @@ public class ShopTests
             s.Tap("GameLobby_Top/gold_btn");
             s.Until("Popup_BuyGold/mainInfoObj/Exchange/Gold/Text  \"1200\"");
             Assert.Contains("Right/Hint/Value_Text  \"3/3\"", s.Screen);
-            TapPopup(s, "Popup_BuyGold/chargeOneBtn");
+            TapSettled(s, "Popup_BuyGold/chargeOneBtn");
             s.Until("GameLobby_Top/gold_Text  \"21000\"");
             Assert.Contains("GameLobby_Top/diamond_Text  \"1000\"", s.Screen);
             // The next costs 10 quartz for 1200 gold.
             s.Tap("GameLobby_Top/gold_btn");
             s.Until("Popup_BuyGold/bottomInfoObj/Right/Hint/Value_Text  \"3/3\"");
-            TapPopup(s, "Popup_BuyGold/chargeOneBtn");
+            TapSettled(s, "Popup_BuyGold/chargeOneBtn");
             s.Until("GameLobby_Top/gold_Text  \"22200\"");
             s.Until("GameLobby_Top/diamond_Text  \"990\"");
             Assert.Equal(990, s.Server.Dispatcher.Player.TotalQuartz);
@@ -120,9 +99,9 @@ public class ShopTests
             s.Tap("GameLobby_Top/gold_btn");
             s.Until("Popup_BuyGold/bottomInfoObj/Right/Hint/Value_Text  \"0/3\"");
             Assert.Contains("Left/Charge_Btn/Text  \"" + Text("015000001") + "\"", s.Screen);
-            TapPopup(s, "Popup_BuyGold/chargeOneBtn");
+            TapSettled(s, "Popup_BuyGold/chargeOneBtn");
             s.Until("Popup_VIPTips/UpText  \"" + Text("015000001") + "\"");
-            TapPopup(s, "Popup_VIPTips/confirmBtn");
+            TapSettled(s, "Popup_VIPTips/confirmBtn");
             s.Until("IAP_Main/typeButton_Obj/Button_Text  \"" + Text("001000016") + "\""); // the VIP page
             Assert.DoesNotContain("Popup_BuyGold", s.Screen);
             Assert.Equal(20000, (int)s.Server.Dispatcher.Player.User["gold"]);
@@ -137,10 +116,9 @@ public class ShopTests
         {
             var server = s.Server.Dispatcher.Player;
             int items = (int?)server.Items["1001"] ?? 0;
-            ToLobby(s);
-            s.Tap("GameLobby_Top/login_btn");
+            ToLobby(s, stayInSignIn: true); // the day's first entry opens the sign-in panel by itself
             s.Until("SignIn_Main/confirmBtnObj/Text  \"" + Text("041000004") + "\"");
-            TapPopup(s, "SignIn_Main/confirmBtnObj");
+            TapSettled(s, "SignIn_Main/confirmBtnObj");
             // The day's reward (gift box gb1: 2 of item 1001 and 300 gold) is given; the button turns to the make-up sign-in.
             s.Until("SignIn_Main/patchBtnObj/Quartz/Text  \"20\"");
             Assert.DoesNotContain("SignIn_Main/confirmBtnObj", s.Screen);
@@ -149,7 +127,13 @@ public class ShopTests
             Assert.Equal(1, (int)server.Data["sign_in"]["month_sign_in_count"]);
             Assert.True(GameAPI.Instance.GetEvent_Get_Sign_In_Form().daily_reward_data.today_sign_in);
 
-            // Once a day: the sign-in button, if reached again, asks nothing and gives nothing.
+            // Once a day: opened again from the lobby, the panel offers only the make-up sign-in, and the sign-in button,
+            // if reached, asks nothing and gives nothing.
+            TapSettled(s, "Member_Top/Back_Btn");
+            Assert.True(Player.RunUntil(() => GamePanelManager.Instance.CurrentPanel.type == ENUM.GamePanelType.GameLobby && !GamePanelManager.Instance.InTransition, 10), s.Screen);
+            TapSettled(s, "GameLobby_Top/login_btn");
+            s.Until("SignIn_Main/patchBtnObj/Quartz/Text  \"20\"");
+            Assert.DoesNotContain("SignIn_Main/confirmBtnObj", s.Screen);
             var signIn = PanelManager.Instance.GetPanelScript<SignIn_Main>(ENUM.GamePanelType.SignIn);
             signIn.OnClickFunction(signIn.confirmBtnObj);
             Player.Run(1);
@@ -232,14 +216,14 @@ public class ShopTests
             s.Until("GameLobby_Main/travelShop_btn/LimitTime_Text");
             s.Tap("GameLobby_Main/travelShop_btn");
             s.Until("shopItemLayoutObj/shopItemObj/costValueText  \"300\"");
-            Assert.Contains("shopItemLayoutObj/shopItemObj/itemNameText  \"item_3001_name\"", s.Screen);
+            s.Until("shopItemLayoutObj/shopItemObj/costValueText  \"50\"");
             s.Until("TravelShop_Main/timeLeftText  \"<color="); // the time left before the merchant leaves
             int items = (int?)s.Server.Dispatcher.Player.Items["1001"] ?? 0;
 
             s.Tap("TravelShop_Main/shopItemLayoutObj/shopItemObj"); // the first: 2 of item 1001 for 300 gold, 1 in stock
             s.Until("Popup_ShopBuy/costValueText  \"300\"");
-            Assert.Contains("Popup_ShopBuy/itemNameText  \"item_1001_name\"", s.Screen);
-            TapPopup(s, "Popup_ShopBuy/buyBtn");
+            Assert.Contains("Popup_ShopBuy/itemNameText  \"" + DataManager.Instance.GetItemName("1001") + "\"", s.Screen);
+            TapSettled(s, "Popup_ShopBuy/buyBtn");
             Assert.True(Player.RunUntil(() => !s.Screen.Contains("Popup_ShopBuy/"), 10), s.Screen);
             Assert.Equal(19700, (int)s.Server.Dispatcher.Player.User["gold"]);
             Assert.Equal(items + 2, (int)s.Server.Dispatcher.Player.Items["1001"]);
@@ -247,6 +231,29 @@ public class ShopTests
             var slots = PanelManager.Instance.GetPanelScript<TravelShop_Main>(ENUM.GamePanelType.TravelShop).GetComponentsInChildren<ShopItem_OneSlot>();
             Assert.True(slots[0].soldOutObj.activeSelf);   // sold out now
             Assert.False(slots[1].soldOutObj.activeSelf);
+            Assert.Empty(Player.Exceptions);
+        }
+    }
+
+    [Fact]
+    public void VipPackBoughtWithQuartz()
+    {
+        using (var s = new Session())
+        {
+            ToLobby(s);
+            s.Tap("GameLobby_Top/vipCollider");
+            s.Until("IAP_Main/0/nowPrice_Obj/Value_Text  \"50\"");
+            Assert.Contains("IAP_Main/typeButton_Obj/Button_Text  \"" + Text("001000016") + "\"", s.Screen);
+            Assert.Contains("IAP_Main/0/buy_Obj/Buy_Text  \"" + Text("001000017") + "\"", s.Screen);
+            TapSettled(s, "IAP_Main/0/buy_Obj"); // VIP 0's pack, open to a VIP 0 player
+            s.Until("Popup_CommonMessage/message_Text");
+            TapSettled(s, "Popup_CommonMessage/left_Button");
+            s.Until("Popup_CommonMessage/message_Text  \"" + Text("015000053") + "\"");
+            Assert.Contains("IAP_Main/0/buy_Obj/Buy_Text  \"" + Text("001000005") + "\"", s.Screen);
+            Assert.Equal(950, s.Server.Dispatcher.Player.TotalQuartz);
+            Assert.True((bool)s.Server.Dispatcher.Player.Data["query_vip_pack"]["0"]);
+            // VIP 1's pack stays closed to a VIP 0 player.
+            Assert.False(PanelManager.Instance.GetPanelScript<IAP_Main>(ENUM.GamePanelType.IAP).GetComponentsInChildren<VIP_OneSlot>()[1].buy_Obj.GetComponent<UnityEngine.UI.Button>().interactable);
             Assert.Empty(Player.Exceptions);
         }
     }
