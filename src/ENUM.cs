@@ -272,6 +272,8 @@ namespace ENUM
         ExploreBlessingLvUpConfirm,
         GuardianReleaseConfirm,
         SetGuildIcon,
+        SPStageFinish,
+        ArenaBattleResult,
     }
 
     public enum PreferedTargetType { }

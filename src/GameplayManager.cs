@@ -330,6 +330,15 @@ public class GameplayManager : MonoBehaviourSingleton<GameplayManager>
             int score = DataManager.Instance.CalculateStageScore(m_Stars, clearTime);
             GameManager.Instance.Player_Stage_Victory(m_Stars, score, () => ShowResult(clearTime));
         }
+        else if (stageType == ENUM.StageType.Coin || stageType == ENUM.StageType.Exp || stageType == ENUM.StageType.Challenge)
+        {
+            // A daily dungeon: the stars won go to the server, its reply (bonus loot) is shown by the SP result.
+            GameAPI.Instance.Dungeon_Fight_Victory(m_Stars[0] + m_Stars[1] + m_Stars[2], (ok, code, data) =>
+            {
+                PanelManager.Instance.SetPopPanelInfo(ENUM.PopPanelType.SPStageFinish, clearTime, m_Stars, stageType);
+                PanelManager.Instance.ShowPopPanel(ENUM.PopPanelType.SPStageFinish);
+            });
+        }
         else
         {
             ShowResult(clearTime);

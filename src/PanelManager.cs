@@ -66,6 +66,8 @@ public class PanelManager : MonoBehaviourSingleton<PanelManager>
     {
         { PopPanelType.ArenaChallengeReward,       POP_PANEL + "Popup_ArenaChallengeReward" },
         { PopPanelType.ArenaReport,                POP_PANEL + "Popup_ArenaReport" },
+        { PopPanelType.ArenaBattleResult,          POP_PANEL + "Popup_ArenaBattleResult" },
+        { PopPanelType.SPStageFinish,              POP_PANEL + "Popup_SPStageFinish" },
         { PopPanelType.BattleWin,                  POP_PANEL + "Popup_BattleWin" },
         { PopPanelType.BigBanner,                  POP_PANEL + "Popup_BigBanner" },
         { PopPanelType.BuyAp,                      POP_PANEL + "Popup_BuyAp" },

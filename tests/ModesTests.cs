@@ -1,0 +1,66 @@
+using System;
+using System.Linq;
+using ElneRo;
+using StandIn;
+using Xunit;
+using Xunit.Abstractions;
+
+public class ModesTests
+{
+    readonly ITestOutputHelper output;
+    public ModesTests(ITestOutputHelper output) { this.output = output; }
+
+    // From the start as a new player: touch to start, the lobby with its first-entry banner and the sign-in panel closed.
+    static void ToLobby(Session s)
+    {
+        var prefab = (UnityEngine.GameObject)UnityEngine.Resources.Load("UI/PopPanel/Popup_CommonObtain");
+        prefab.GetComponent<Popup_CommonObtain>().main_Obj.transform.Find("Flowers").GetChild(5);
+        s.Until("Touch to start");
+        s.Tap("touchButton_Obj");
+        s.Until("GameLobby_Top/name_Text");
+        s.Until("Popup_BigBanner/close_btn");
+        TapSettled(s, "Popup_BigBanner/close_btn");
+        Assert.True(Player.RunUntil(() => GamePanelManager.Instance.CurrentPanel.type == ENUM.GamePanelType.SignIn && !GamePanelManager.Instance.InTransition, 10), s.Screen);
+        s.Until("SignIn_Main/confirmBtnObj");
+        TapSettled(s, "Member_Top/Back_Btn");
+        Settled(s, ENUM.GamePanelType.GameLobby);
+    }
+
+    static void Settled(Session s, ENUM.GamePanelType type)
+    {
+        Assert.True(Player.RunUntil(() => GamePanelManager.Instance.CurrentPanel.type == type && !GamePanelManager.Instance.InTransition, 20), s.Screen + "\n" + string.Join("\n", Player.Exceptions));
+        Player.Run(0.5f);
+    }
+
+    static void TapSettled(Session s, string path)
+    {
+        Player.Run(1);
+        s.Tap(path);
+    }
+
+    static string Text(string key) { return Localization.GetString(key); }
+
+    [Fact]
+    public void DailyDungeonFoughtToItsResult()
+    {
+        using (var s = new Session())
+        {
+            ToLobby(s);
+            s.Tap("GameLobby_Main/improve_btn");
+            Settled(s, ENUM.GamePanelType.Improve);
+            s.Tap("ImproveMenu/button1");
+            Settled(s, ENUM.GamePanelType.SPStage);
+            s.Until("stageOneSlot_obj/stageName_text  \"Gold Vault 1\"");
+            Assert.Contains("SPStage_Main/limit_obj/Value_Text  \"3 / 5\"", s.Screen);
+            s.Tap("SPStage_Main/stageOneSlot_obj/start_btn");
+            s.Until("Gameplay_Main/wave_Text", 60);
+            s.Until("Popup_SPStageFinish/", 120);
+            // Dungeon_Fight_Victory's bonus loot is what the result shows.
+            s.Until("Popup_SPStageFinish/gold_text  \"+200\"");
+            Assert.Contains("Popup_SPStageFinish/3001/nameText  \"Forge Stone\"", s.Screen);
+            Assert.Equal(2, (int)s.Server.Dispatcher.Player.Data["dungeon"]["1"]["count"]);
+            Assert.Equal(Newtonsoft.Json.Linq.JTokenType.Null, s.Server.Dispatcher.Player.Data["current_dungeon"].Type);
+            Assert.Empty(Player.Exceptions);
+        }
+    }
+}
