@@ -339,6 +339,10 @@ public class GameplayManager : MonoBehaviourSingleton<GameplayManager>
                 PanelManager.Instance.ShowPopPanel(ENUM.PopPanelType.SPStageFinish);
             });
         }
+        else if (stageType == ENUM.StageType.Cave)
+        {
+            GameAPI.Instance.Cave_Fight_End(1, (ok, code, data) => ShowResult(clearTime));
+        }
         else
         {
             ShowResult(clearTime);

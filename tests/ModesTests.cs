@@ -63,4 +63,33 @@ public class ModesTests
             Assert.Empty(Player.Exceptions);
         }
     }
+
+    [Fact]
+    public void ArenaOpensAndACaveFloorIsFoughtToItsEnd()
+    {
+        using (var s = new Session())
+        {
+            ToLobby(s);
+            s.Tap("GameLobby_Main/improve_btn");
+            Settled(s, ENUM.GamePanelType.Improve);
+            s.Tap("ImproveMenu/button5");
+            Settled(s, ENUM.GamePanelType.Arena);
+            // Player_Ranking_Realtime: the opponents and the challenges left.
+            s.Until("Arena_Main/20001/PlayerName_Text  \"Kael\"");
+            Assert.Contains("Arena_Main/challengeTimesObj/Value_Text  \"<color=white>5 / 5</color>\"", s.Screen);
+            s.Tap("Member_Top/Back_Btn");
+            Settled(s, ENUM.GamePanelType.Improve);
+            s.Tap("ImproveMenu/button6");
+            Settled(s, ENUM.GamePanelType.Cave);
+            Player.Run(2);
+            // Cave_Current: the floor and the fights left today.
+            Assert.Contains("Cave_Main/nowStage_Text  \"Now Stage 1\"", s.Screen);
+            Assert.Contains("Cave_Main/partyPowerValue_Text  \"930\"", s.Screen);
+            s.Tap("Cave_Main/start_Btn");
+            s.Until("Gameplay_Main/wave_Text", 60);
+            s.Until("Popup_BattleWin/", 120);
+            // Cave_Fight_End took the win: the next floor is today's.
+            Assert.True(Player.RunUntil(() => (int)s.Server.Dispatcher.Player.Data["cave"]["today_floor"] == 2, 10));
+        }
+    }
 }
