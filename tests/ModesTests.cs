@@ -92,4 +92,21 @@ public class ModesTests
             Assert.True(Player.RunUntil(() => (int)s.Server.Dispatcher.Player.Data["cave"]["today_floor"] == 2, 10));
         }
     }
+
+    [Fact]
+    public void PracticeOpensFromTheLobby()
+    {
+        using (var s = new Session())
+        {
+            ToLobby(s);
+            s.Tap("GameLobby_Bottom/practice_btn");
+            Settled(s, ENUM.GamePanelType.PracticeMenu);
+            s.Tap("PracticeMenu_Main/button1");
+            Settled(s, ENUM.GamePanelType.Practice);
+            // Player_Practice_Query: the first unit's level in the first stat and its cost.
+            s.Until("Practice_Main/practiceLvText  \"Practice Lv 0 / 10\"");
+            Assert.Contains("Practice_Main/soulMineCostText  \" / 10\"", s.Screen);
+            Assert.Empty(Player.Exceptions);
+        }
+    }
 }
