@@ -11,14 +11,6 @@ public class EquipTests
     const string Unit = "105";
 
     /// <summary>Title -> touch to log in (the character is created on the first start) -> the lobby.</summary>
-    static void LogIn(Session s)
-    {
-        s.Until("Touch to start");
-        Tap(s, "touchButton_Obj");
-        s.Until("GameLobby_Top/name_Text");
-        Player.RunUntil(() => !GamePanelManager.Instance.InTransition, 5);
-    }
-
     /// <summary>Taps once the panels have finished moving in (a panel takes no taps while it moves).</summary>
     static void Tap(Session s, string path)
     {
@@ -29,7 +21,7 @@ public class EquipTests
     /// <summary>Lobby -> party -> the leader's equipment slot -> the equipment screen.</summary>
     static void OpenEquip(Session s, int slot)
     {
-        LogIn(s);
+        s.LogIn();
         Tap(s, "GameLobby_Bottom/party_btn");
         s.Until("Party_Main/" + slot + "/Level_Text");
         Tap(s, "Party_Main/" + slot);
@@ -141,7 +133,7 @@ public class EquipTests
     {
         using (var s = new Session())
         {
-            LogIn(s);
+            s.LogIn();
             OpenPractice(s, "button3");
             s.Until("SoulBoard_Obj0/emptyorLock_Obj");
             Assert.DoesNotContain("plusValue_Obj/Value_Text", s.Screen);
@@ -167,7 +159,7 @@ public class EquipTests
     {
         using (var s = new Session())
         {
-            LogIn(s);
+            s.LogIn();
             OpenPractice(s, "button3");
             s.Until("SoulBoard_Obj0/emptyorLock_Obj");
             Tap(s, "SoulBoard_Obj0/emptyorLock_Obj");
@@ -195,7 +187,7 @@ public class EquipTests
     {
         using (var s = new Session())
         {
-            LogIn(s);
+            s.LogIn();
             SoulWeapon_Main sw = PanelManager.Instance.GetPanelScript<SoulWeapon_Main>(ENUM.GamePanelType.SoulWeapon);
             // The prefab's button row layout (an abstract LayoutGroup field, which a blank placeholder cannot fill).
             sw.mLayout = sw.gameObject.AddComponent<UnityEngine.UI.HorizontalLayoutGroup>();
@@ -233,7 +225,7 @@ public class EquipTests
     {
         using (var s = new Session())
         {
-            LogIn(s);
+            s.LogIn();
             BagLayout();
             Tap(s, "GameLobby_Bottom/box_btn");
             s.Until("Item_List/1001/countText  \"5\"");
@@ -271,7 +263,7 @@ public class EquipTests
     {
         using (var s = new Session())
         {
-            LogIn(s);
+            s.LogIn();
             // Forging_Awake's multiFragment_btn opens it with these (the forging screen does not open yet on this branch).
             int fragments = DataManager.Instance.GetPlayerItem("frag_105");
             PanelManager.Instance.ShowPopPanel(ENUM.PopPanelType.ItemExchange);

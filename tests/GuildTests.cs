@@ -13,9 +13,7 @@ public class GuildTests
 
     static void LogIn(Session s)
     {
-        s.Until("Touch to start");
-        s.Tap("touchButton_Obj");
-        s.Until("GameLobby_Top/name_Text");
+        s.LogIn();
         signInToCome = LeaveSignIn(s);
     }
 

@@ -22,13 +22,6 @@ public class LoginTests
     }
 
     /// <summary>Waits for the Title panel's server info, then taps to log in and waits for the lobby's top bar.</summary>
-    static void LogIn(Session s)
-    {
-        s.Until("Touch to start");
-        s.Tap("touchButton_Obj");
-        s.Until("GameLobby_Top/name_Text");
-    }
-
     /// <summary>Taps a message button once the message has opened (its buttons take taps after its enter tween).</summary>
     static void Confirm(Session s, string button)
     {
@@ -82,13 +75,13 @@ public class LoginTests
         using (var first = new Session())
         {
             ElneRo.API.EventLogs.Clear();
-            LogIn(first);
+            first.LogIn();
             Assert.True(Created());
             ElneRo.API.EventLogs.Clear();
             using (var second = new Session(dataPath: first.DataPath, server: first.Server))
             {
                 second.Until(LocalRead);
-                LogIn(second);
+                second.LogIn();
                 Assert.False(Created(), "the second start created a character again");
                 Assert.NotNull(GameAPI.Instance.GetMaster_Data().character_data);
             }
@@ -118,7 +111,7 @@ public class LoginTests
     {
         using (var s = new Session())
         {
-            LogIn(s);
+            s.LogIn();
             Player.RunUntil(() => !GamePanelManager.Instance.InTransition, 5);
             Player.Run(1);
             s.Tap("playerInfo_btn");

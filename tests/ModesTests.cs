@@ -13,29 +13,8 @@ public class ModesTests
     // From the start as a new player: touch to start, the lobby with its first-entry banner and the sign-in panel closed.
     static void ToLobby(Session s)
     {
-        var prefab = (UnityEngine.GameObject)UnityEngine.Resources.Load("UI/PopPanel/Popup_CommonObtain");
-        prefab.GetComponent<Popup_CommonObtain>().main_Obj.transform.Find("Flowers").GetChild(5);
-        s.Until("Touch to start");
-        s.Tap("touchButton_Obj");
-        s.Until("GameLobby_Top/name_Text");
-        s.Until("Popup_BigBanner/close_btn");
-        TapSettled(s, "Popup_BigBanner/close_btn");
-        Assert.True(Player.RunUntil(() => GamePanelManager.Instance.CurrentPanel.type == ENUM.GamePanelType.SignIn && !GamePanelManager.Instance.InTransition, 10), s.Screen);
-        s.Until("SignIn_Main/confirmBtnObj");
-        TapSettled(s, "Member_Top/Back_Btn");
-        Settled(s, ENUM.GamePanelType.GameLobby);
-    }
-
-    static void Settled(Session s, ENUM.GamePanelType type)
-    {
-        Assert.True(Player.RunUntil(() => GamePanelManager.Instance.CurrentPanel.type == type && !GamePanelManager.Instance.InTransition, 20), s.Screen + "\n" + string.Join("\n", Player.Exceptions));
-        Player.Run(0.5f);
-    }
-
-    static void TapSettled(Session s, string path)
-    {
-        Player.Run(1);
-        s.Tap(path);
+        Session.ObtainArt();
+        s.ToLobby();
     }
 
     static string Text(string key) { return Localization.GetString(key); }
@@ -47,9 +26,9 @@ public class ModesTests
         {
             ToLobby(s);
             s.Tap("GameLobby_Main/improve_btn");
-            Settled(s, ENUM.GamePanelType.Improve);
+            s.Settled(ENUM.GamePanelType.Improve);
             s.Tap("ImproveMenu/button1");
-            Settled(s, ENUM.GamePanelType.SPStage);
+            s.Settled(ENUM.GamePanelType.SPStage);
             s.Until("stageOneSlot_obj/stageName_text  \"Gold Vault 1\"");
             Assert.Contains("SPStage_Main/limit_obj/Value_Text  \"3 / 5\"", s.Screen);
             s.Tap("SPStage_Main/stageOneSlot_obj/start_btn");
@@ -71,16 +50,16 @@ public class ModesTests
         {
             ToLobby(s);
             s.Tap("GameLobby_Main/improve_btn");
-            Settled(s, ENUM.GamePanelType.Improve);
+            s.Settled(ENUM.GamePanelType.Improve);
             s.Tap("ImproveMenu/button5");
-            Settled(s, ENUM.GamePanelType.Arena);
+            s.Settled(ENUM.GamePanelType.Arena);
             // Player_Ranking_Realtime: the opponents and the challenges left.
             s.Until("Arena_Main/20001/PlayerName_Text  \"Kael\"");
             Assert.Contains("Arena_Main/challengeTimesObj/Value_Text  \"<color=white>5 / 5</color>\"", s.Screen);
             s.Tap("Member_Top/Back_Btn");
-            Settled(s, ENUM.GamePanelType.Improve);
+            s.Settled(ENUM.GamePanelType.Improve);
             s.Tap("ImproveMenu/button6");
-            Settled(s, ENUM.GamePanelType.Cave);
+            s.Settled(ENUM.GamePanelType.Cave);
             Player.Run(2);
             // Cave_Current: the floor and the fights left today.
             Assert.Contains("Cave_Main/nowStage_Text  \"Now Stage 1\"", s.Screen);
@@ -100,9 +79,9 @@ public class ModesTests
         {
             ToLobby(s);
             s.Tap("GameLobby_Bottom/practice_btn");
-            Settled(s, ENUM.GamePanelType.PracticeMenu);
+            s.Settled(ENUM.GamePanelType.PracticeMenu);
             s.Tap("PracticeMenu_Main/button1");
-            Settled(s, ENUM.GamePanelType.Practice);
+            s.Settled(ENUM.GamePanelType.Practice);
             // Player_Practice_Query: the first unit's level in the first stat and its cost.
             s.Until("Practice_Main/practiceLvText  \"Practice Lv 0 / 10\"");
             Assert.Contains("Practice_Main/soulMineCostText  \" / 10\"", s.Screen);

@@ -9,14 +9,6 @@ public class PartyTests
 {
 
     // Signs in from the title (the character is created on the first start) and waits for the lobby.
-    static void LogIn(Session s)
-    {
-        s.Until("Touch to start");
-        s.Tap("touchButton_Obj");
-        s.Until("GameLobby_Top/name_Text");
-        Player.RunUntil(() => !GamePanelManager.Instance.InTransition, 5);
-    }
-
     // Taps once the panels have finished moving in (a panel takes no taps while it moves).
     static void Tap(Session s, string path)
     {
@@ -41,7 +33,7 @@ public class PartyTests
     public void FormsAPartySavesItAndSeesItAgainAfterReopening()
     {
         using var s = new Session();
-        LogIn(s);
+        s.LogIn();
         Tap(s, "GameLobby_Bottom/party_btn");
         s.Until("Party Number 1");
         Assert.Contains("Party_Bot/power_text  \"Power" + (Power("105") + Power("107") + Power("115") + Power("117")) + "\"", s.Screen);
@@ -78,7 +70,7 @@ public class PartyTests
     public void PartyNumbersWrapFromOneToFiveAndANewPartyHoldsTheLeader()
     {
         using var s = new Session();
-        LogIn(s);
+        s.LogIn();
         Tap(s, "GameLobby_Bottom/party_btn");
         s.Until("Party Number 1");
         Tap(s, "Party_Bot/ArrowL_Btn");
@@ -95,7 +87,7 @@ public class PartyTests
     public void PicksTheLeaderInTheUnitSelectPopup()
     {
         using var s = new Session();
-        LogIn(s);
+        s.LogIn();
         Tap(s, "GameLobby_Top/playerInfo_btn");
         s.Until("Popup_PlayerInfo/changeLeader_btn");
         Tap(s, "Popup_PlayerInfo/changeLeader_btn");
@@ -110,7 +102,7 @@ public class PartyTests
     public void OpensAUnitReadsItsStatsAndRaisesItsRelationshipWithAGift()
     {
         using var s = new Session();
-        LogIn(s);
+        s.LogIn();
         Tap(s, "GameLobby_Bottom/party_btn");
         s.Until("Party_Main/charInfo_btn");
         Tap(s, "Party_Main/charInfo_btn");
@@ -167,7 +159,7 @@ public class PartyTests
     public void LevelsAUnitUpWithMaterialsAndSeesItsLevelAndStatsChange()
     {
         using var s = new Session();
-        LogIn(s);
+        s.LogIn();
         OpenForging(s, 2, "Dorn");
         Assert.Contains("charInfo/lv_obj/Value_Text  \"3\"", s.Screen);
         Assert.Contains("charInfo/exp_text  \"0/520\"", s.Screen);
@@ -194,7 +186,7 @@ public class PartyTests
     public void RaisesASkillBreaksTheLimitAndAwakensWithTheirCostsTaken()
     {
         using var s = new Session();
-        LogIn(s);
+        s.LogIn();
         OpenForging(s, 2, "Dorn");
         var server = s.Server.Dispatcher.Player;
         int gold = (int)server.User["gold"];
@@ -232,7 +224,7 @@ public class PartyTests
     {
         using var s = new Session();
         s.Server.Dispatcher.Player.User["gold"] = 100;
-        LogIn(s);
+        s.LogIn();
         OpenForging(s, 2, "Dorn");
         var server = s.Server.Dispatcher.Player;
 
@@ -266,7 +258,7 @@ public class PartyTests
     {
         using var s = new Session();
         s.Server.Dispatcher.Player.Units["105"]["exp"] = 600;
-        LogIn(s);
+        s.LogIn();
         OpenForging(s, 0, "Aria");
         // Aria is level 5 like the player; 600 + 100 passes the 660 of her bar, so the water is refused.
         Tap(s, "charUpGrade/exp_water_01");

@@ -43,6 +43,50 @@ public sealed class Session : IDisposable
         Player.Step();
     }
 
+    /// <summary>Touches to start and waits for the lobby's top bar, its panel settled.</summary>
+    public void LogIn()
+    {
+        Until("Touch to start");
+        Tap("touchButton_Obj");
+        Until("GameLobby_Top/name_Text");
+        Player.RunUntil(() => !GamePanelManager.Instance.InTransition, 5);
+    }
+
+    /// <summary>Logs a new player in and closes the first visit's banner and sign-in panel, back at the settled lobby.</summary>
+    public void ToLobby(bool stayInSignIn = false)
+    {
+        LogIn();
+        Until("Popup_BigBanner/close_btn");
+        TapSettled("Popup_BigBanner/close_btn");
+        Settled(ENUM.GamePanelType.SignIn);
+        if (stayInSignIn) return;
+        Until("SignIn_Main/confirmBtnObj");
+        TapSettled("Member_Top/Back_Btn");
+        Settled(ENUM.GamePanelType.GameLobby);
+    }
+
+    /// <summary>Runs frames until <paramref name="type"/> is the current panel and no transition runs.</summary>
+    public void Settled(ENUM.GamePanelType type)
+    {
+        Assert.True(Player.RunUntil(() => GamePanelManager.Instance.CurrentPanel.type == type && !GamePanelManager.Instance.InTransition, 20), Screen + "\n" + string.Join("\n", Player.Exceptions));
+        Player.Run(0.5f);
+    }
+
+    /// <summary>Lets a second of tweens finish, then taps.</summary>
+    public void TapSettled(string path)
+    {
+        Player.Run(1);
+        Tap(path);
+    }
+
+    /// <summary>The obtain popup's art holds at least six flowers, of which it picks six at random (the placeholder has
+    /// none, and the pick would never end).</summary>
+    public static void ObtainArt()
+    {
+        var prefab = (UnityEngine.GameObject)UnityEngine.Resources.Load("UI/PopPanel/Popup_CommonObtain");
+        prefab.GetComponent<Popup_CommonObtain>().main_Obj.transform.Find("Flowers").GetChild(5);
+    }
+
     public void Dispose()
     {
         Player.ResetAll();

@@ -10,38 +10,13 @@ public class ShopTests
     // the lobby then opens by itself is left open when asked, else closed with Back.
     static void ToLobby(Session s, bool stayInSignIn = false)
     {
-        ObtainArt();
-        s.Until("Touch to start");
-        s.Tap("touchButton_Obj");
-        s.Until("GameLobby_Top/name_Text");
-        s.Until("Popup_BigBanner/close_btn");
-        TapSettled(s, "Popup_BigBanner/close_btn");
-        Assert.True(Player.RunUntil(() => GamePanelManager.Instance.CurrentPanel.type == ENUM.GamePanelType.SignIn && !GamePanelManager.Instance.InTransition, 10), s.Screen);
-        if (stayInSignIn) return;
-        s.Until("SignIn_Main/confirmBtnObj");
-        TapSettled(s, "Member_Top/Back_Btn");
-        Assert.True(Player.RunUntil(() => GamePanelManager.Instance.CurrentPanel.type == ENUM.GamePanelType.GameLobby && !GamePanelManager.Instance.InTransition, 10), s.Screen);
-        Player.Run(0.5f);
-    }
-
-    // The obtain popup's art holds at least six flowers, of which it picks six at random (the placeholder has none, and
-    // the pick would never end).
-    static void ObtainArt()
-    {
-        var prefab = (UnityEngine.GameObject)UnityEngine.Resources.Load("UI/PopPanel/Popup_CommonObtain");
-        var flowers = prefab.GetComponent<Popup_CommonObtain>().main_Obj.transform.Find("Flowers");
-        flowers.GetChild(5);
+        Session.ObtainArt();
+        s.ToLobby(stayInSignIn);
     }
 
     static string Text(string key) { return Localization.GetString(key); }
 
     // A popup takes taps once its opening animation is over, a new row once it has started.
-    static void TapSettled(Session s, string path)
-    {
-        Player.Run(1);
-        s.Tap(path);
-    }
-
     [Fact]
     public void ShopShowsProductsAndAPurchaseIsNotPaid()
     {
@@ -54,7 +29,7 @@ public class ShopTests
             Assert.Contains("quartz.300/name_Text  \"300 Quartz\"", s.Screen);
             s.Tap("iapLayout_Obj/quartz.60");
             s.Until("Popup_CommonMessage/message_Text  \"" + Text("001000029") + "\"");
-            TapSettled(s, "Popup_CommonMessage/left_Button");
+            s.TapSettled("Popup_CommonMessage/left_Button");
             s.Until("Popup_CommonMessage/message_Text  \"" + Text("001000074") + "\"");
             Assert.Contains(API.Purchases, p => p.StartsWith("quartz.60:"));
             Assert.Equal(quartz, s.Server.Dispatcher.Player.TotalQuartz);
@@ -73,13 +48,13 @@ public class ShopTests
             s.Tap("GameLobby_Top/gold_btn");
             s.Until("Popup_BuyGold/mainInfoObj/Exchange/Gold/Text  \"1200\"");
             Assert.Contains("Right/Hint/Value_Text  \"3/3\"", s.Screen);
-            TapSettled(s, "Popup_BuyGold/chargeOneBtn");
+            s.TapSettled("Popup_BuyGold/chargeOneBtn");
             s.Until("GameLobby_Top/gold_Text  \"21000\"");
             Assert.Contains("GameLobby_Top/diamond_Text  \"1000\"", s.Screen);
             // The next costs 10 quartz for 1200 gold.
             s.Tap("GameLobby_Top/gold_btn");
             s.Until("Popup_BuyGold/bottomInfoObj/Right/Hint/Value_Text  \"3/3\"");
-            TapSettled(s, "Popup_BuyGold/chargeOneBtn");
+            s.TapSettled("Popup_BuyGold/chargeOneBtn");
             s.Until("GameLobby_Top/gold_Text  \"22200\"");
             s.Until("GameLobby_Top/diamond_Text  \"990\"");
             Assert.Equal(990, s.Server.Dispatcher.Player.TotalQuartz);
@@ -99,9 +74,9 @@ public class ShopTests
             s.Tap("GameLobby_Top/gold_btn");
             s.Until("Popup_BuyGold/bottomInfoObj/Right/Hint/Value_Text  \"0/3\"");
             Assert.Contains("Left/Charge_Btn/Text  \"" + Text("015000001") + "\"", s.Screen);
-            TapSettled(s, "Popup_BuyGold/chargeOneBtn");
+            s.TapSettled("Popup_BuyGold/chargeOneBtn");
             s.Until("Popup_VIPTips/UpText  \"" + Text("015000001") + "\"");
-            TapSettled(s, "Popup_VIPTips/confirmBtn");
+            s.TapSettled("Popup_VIPTips/confirmBtn");
             s.Until("IAP_Main/typeButton_Obj/Button_Text  \"" + Text("001000016") + "\""); // the VIP page
             Assert.DoesNotContain("Popup_BuyGold", s.Screen);
             Assert.Equal(20000, (int)s.Server.Dispatcher.Player.User["gold"]);
@@ -118,7 +93,7 @@ public class ShopTests
             int items = (int?)server.Items["1001"] ?? 0;
             ToLobby(s, stayInSignIn: true); // the day's first entry opens the sign-in panel by itself
             s.Until("SignIn_Main/confirmBtnObj/Text  \"" + Text("041000004") + "\"");
-            TapSettled(s, "SignIn_Main/confirmBtnObj");
+            s.TapSettled("SignIn_Main/confirmBtnObj");
             // The day's reward (gift box gb1: 2 of item 1001 and 300 gold) is given; the button turns to the make-up sign-in.
             s.Until("SignIn_Main/patchBtnObj/Quartz/Text  \"20\"");
             Assert.DoesNotContain("SignIn_Main/confirmBtnObj", s.Screen);
@@ -129,9 +104,9 @@ public class ShopTests
 
             // Once a day: opened again from the lobby, the panel offers only the make-up sign-in, and the sign-in button,
             // if reached, asks nothing and gives nothing.
-            TapSettled(s, "Member_Top/Back_Btn");
+            s.TapSettled("Member_Top/Back_Btn");
             Assert.True(Player.RunUntil(() => GamePanelManager.Instance.CurrentPanel.type == ENUM.GamePanelType.GameLobby && !GamePanelManager.Instance.InTransition, 10), s.Screen);
-            TapSettled(s, "GameLobby_Top/login_btn");
+            s.TapSettled("GameLobby_Top/login_btn");
             s.Until("SignIn_Main/patchBtnObj/Quartz/Text  \"20\"");
             Assert.DoesNotContain("SignIn_Main/confirmBtnObj", s.Screen);
             var signIn = PanelManager.Instance.GetPanelScript<SignIn_Main>(ENUM.GamePanelType.SignIn);
@@ -223,7 +198,7 @@ public class ShopTests
             s.Tap("TravelShop_Main/shopItemLayoutObj/shopItemObj"); // the first: 2 of item 1001 for 300 gold, 1 in stock
             s.Until("Popup_ShopBuy/costValueText  \"300\"");
             Assert.Contains("Popup_ShopBuy/itemNameText  \"" + DataManager.Instance.GetItemName("1001") + "\"", s.Screen);
-            TapSettled(s, "Popup_ShopBuy/buyBtn");
+            s.TapSettled("Popup_ShopBuy/buyBtn");
             Assert.True(Player.RunUntil(() => !s.Screen.Contains("Popup_ShopBuy/"), 10), s.Screen);
             Assert.Equal(19700, (int)s.Server.Dispatcher.Player.User["gold"]);
             Assert.Equal(items + 2, (int)s.Server.Dispatcher.Player.Items["1001"]);
@@ -245,9 +220,9 @@ public class ShopTests
             s.Until("IAP_Main/0/nowPrice_Obj/Value_Text  \"50\"");
             Assert.Contains("IAP_Main/typeButton_Obj/Button_Text  \"" + Text("001000016") + "\"", s.Screen);
             Assert.Contains("IAP_Main/0/buy_Obj/Buy_Text  \"" + Text("001000017") + "\"", s.Screen);
-            TapSettled(s, "IAP_Main/0/buy_Obj"); // VIP 0's pack, open to a VIP 0 player
+            s.TapSettled("IAP_Main/0/buy_Obj"); // VIP 0's pack, open to a VIP 0 player
             s.Until("Popup_CommonMessage/message_Text");
-            TapSettled(s, "Popup_CommonMessage/left_Button");
+            s.TapSettled("Popup_CommonMessage/left_Button");
             s.Until("Popup_CommonMessage/message_Text  \"" + Text("015000053") + "\"");
             Assert.Contains("IAP_Main/0/buy_Obj/Buy_Text  \"" + Text("001000005") + "\"", s.Screen);
             Assert.Equal(950, s.Server.Dispatcher.Player.TotalQuartz);
@@ -269,7 +244,7 @@ public class ShopTests
             s.Tap("GameLobby_Top/stamina_btn");
             s.Until("Popup_BuyAp/mainInfoObj/Exchange/Hint/Value_Text  \"3/3\"");   // VIP 0 buys stamina 3 times a day
             string cost = System.Text.RegularExpressions.Regex.Match(s.Screen, "Exchange/Quartz/Text  \"(\\d+)\"").Groups[1].Value;
-            TapSettled(s, "Popup_BuyAp/chargeBtn");
+            s.TapSettled("Popup_BuyAp/chargeBtn");
             Assert.True(Player.RunUntil(() => (int)user["ap"] == ap + 120, 10));
             s.Until("GameLobby_Top/diamond_Text  \"" + (quartz - int.Parse(cost)) + "\"");
             s.Until(">" + (ap + 120) + "</color> / " + (int)user["ap_max"] + "\"");   // over the cap, as bought stamina may be
