@@ -66,8 +66,10 @@ public class PanelManager : MonoBehaviourSingleton<PanelManager>
     {
         { PopPanelType.ArenaChallengeReward,       POP_PANEL + "Popup_ArenaChallengeReward" },
         { PopPanelType.ArenaReport,                POP_PANEL + "Popup_ArenaReport" },
+        { PopPanelType.ArenaBattleResult,          POP_PANEL + "Popup_ArenaBattleResult" },
+        { PopPanelType.SPStageFinish,              POP_PANEL + "Popup_SPStageFinish" },
         { PopPanelType.BattleWin,                  POP_PANEL + "Popup_BattleWin" },
-        { PopPanelType.BigBanner,                  POP_PANEL + "BigBanner" },
+        { PopPanelType.BigBanner,                  POP_PANEL + "Popup_BigBanner" },
         { PopPanelType.BuyAp,                      POP_PANEL + "Popup_BuyAp" },
         { PopPanelType.BuyGold,                    POP_PANEL + "Popup_BuyGold" },
         { PopPanelType.BuySkillPoint,              POP_PANEL + "Popup_BuySkillPoint" },

@@ -22,13 +22,6 @@ public class LoginTests
     }
 
     /// <summary>Waits for the Title panel's server info, then taps to log in and waits for the lobby's top bar.</summary>
-    static void LogIn(Session s)
-    {
-        s.Until("Touch to start");
-        s.Tap("touchButton_Obj");
-        s.Until("GameLobby_Top/name_Text");
-    }
-
     /// <summary>Taps a message button once the message has opened (its buttons take taps after its enter tween).</summary>
     static void Confirm(Session s, string button)
     {
@@ -62,28 +55,36 @@ public class LoginTests
             Assert.Contains("name_Text  \"" + (string)user["nickname"]["str"] + "\"", screen);
             Assert.Contains("lv_Text  \"" + (int)user["level"] + "\"", screen);
             Assert.Contains("gold_Text  \"" + (int)user["gold"] + "\"", screen);
-            Assert.Contains("diamond_Text  \"" + DataManager.Instance.GetPlayerTotalQuartz() + "\"", screen);
+            int quartz = ((JObject)s.Server.Dispatcher.Player.Data["quartz_data"]).Properties().Sum(p => (int)p.Value);
+            Assert.Contains("diamond_Text  \"" + quartz + "\"", screen);
             Assert.Contains("stamina_Text  \"<color=#FFFFFFFF>" + (int)user["ap"] + "</color> / " + (int)user["ap_max"] + "\"", screen);
             Assert.True(Created(), "no character was created");
+            Assert.Empty(Player.Exceptions);
             Assert.Equal("S2", DataManager.Instance.NowLoginServerId);
             Assert.Equal("200", Status(s, "login", "{\"platform_id\":\"newcomer\",\"server_number\":\"S2\"}"));
+
+            // The first entry of the day shows the big banner, then the sign-in panel.
+            s.Tap("Popup_BigBanner/close_btn");
+            Assert.True(Player.RunUntil(() => GamePanelManager.Instance.CurrentPanel.type == GamePanelType.SignIn, 5));
         }
     }
 
     [Fact]
     public void SecondStartLogsInWithoutCreatingAndReadsSavedMasterData()
     {
-        Session first = new Session();
-        LogIn(first);
-        Assert.True(Created());
-        ElneRo.API.EventLogs.Clear();
-        using (first)
-        using (var second = new Session(dataPath: first.DataPath, server: first.Server))
+        using (var first = new Session())
         {
-            second.Until(LocalRead);
-            LogIn(second);
-            Assert.False(Created(), "the second start created a character again");
-            Assert.NotNull(GameAPI.Instance.GetMaster_Data().character_data);
+            ElneRo.API.EventLogs.Clear();
+            first.LogIn();
+            Assert.True(Created());
+            ElneRo.API.EventLogs.Clear();
+            using (var second = new Session(dataPath: first.DataPath, server: first.Server))
+            {
+                second.Until(LocalRead);
+                second.LogIn();
+                Assert.False(Created(), "the second start created a character again");
+                Assert.NotNull(GameAPI.Instance.GetMaster_Data().character_data);
+            }
         }
     }
 
@@ -110,7 +111,7 @@ public class LoginTests
     {
         using (var s = new Session())
         {
-            LogIn(s);
+            s.LogIn();
             Player.RunUntil(() => !GamePanelManager.Instance.InTransition, 5);
             Player.Run(1);
             s.Tap("playerInfo_btn");
