@@ -178,11 +178,11 @@ public class CharacterStatManager : MonoBehaviourSingleton<CharacterStatManager>
     #endregion
 
     #region Stats
-    /// <summary>Max HP: (hp + hp buff) × (1 + hp_rate).</summary>
+    /// <summary>Max HP: (hp + hp buff) × (1 + hp_rate %).</summary>
     public float MaxHP(Data data)
     {
         float hp = StatValue(data, ENUM.StatType.hp) + BuffValue(data, ENUM.StatType.hp);
-        return hp * (1f + SkillRate(data, BuffRate(data, ENUM.StatType.hp_rate), ENUM.StatType.hp_rate));
+        return hp * (1f + SkillRate(data, BuffRate(data, ENUM.StatType.hp_rate), ENUM.StatType.hp_rate) / 100f);
     }
 
     /// <summary>
@@ -252,25 +252,25 @@ public class CharacterStatManager : MonoBehaviourSingleton<CharacterStatManager>
         return StatValue(data, type) + buffValue;
     }
 
-    /// <summary>Physical attack: (p_atk + buff) × (1 + p_atk_rate + pm_atk_rate) + pm_atk.</summary>
+    /// <summary>Physical attack: (p_atk + buff) × (1 + p_atk_rate + pm_atk_rate %) + pm_atk.</summary>
     public float PhysicalAtk(Data data)
     {
         return Composite(data, ENUM.StatType.p_atk, ENUM.StatType.p_atk_rate, ENUM.StatType.pm_atk_rate, ENUM.StatType.pm_atk);
     }
 
-    /// <summary>Magical attack: (m_atk + buff) × (1 + m_atk_rate + pm_atk_rate) + pm_atk.</summary>
+    /// <summary>Magical attack: (m_atk + buff) × (1 + m_atk_rate + pm_atk_rate %) + pm_atk.</summary>
     public float MagicalAtk(Data data)
     {
         return Composite(data, ENUM.StatType.m_atk, ENUM.StatType.m_atk_rate, ENUM.StatType.pm_atk_rate, ENUM.StatType.pm_atk);
     }
 
-    /// <summary>Physical defence: (p_def + buff) × (1 + p_def_rate + pm_def_rate) + pm_def.</summary>
+    /// <summary>Physical defence: (p_def + buff) × (1 + p_def_rate + pm_def_rate %) + pm_def.</summary>
     public float PhysicalDef(Data data)
     {
         return Composite(data, ENUM.StatType.p_def, ENUM.StatType.p_def_rate, ENUM.StatType.pm_def_rate, ENUM.StatType.pm_def);
     }
 
-    /// <summary>Magical defence: (m_def + buff) × (1 + m_def_rate + pm_def_rate) + pm_def.</summary>
+    /// <summary>Magical defence: (m_def + buff) × (1 + m_def_rate + pm_def_rate %) + pm_def.</summary>
     public float MagicalDef(Data data)
     {
         return Composite(data, ENUM.StatType.m_def, ENUM.StatType.m_def_rate, ENUM.StatType.pm_def_rate, ENUM.StatType.pm_def);
@@ -316,7 +316,7 @@ public class CharacterStatManager : MonoBehaviourSingleton<CharacterStatManager>
     {
         float value = StatValue(data, stat) + BuffValue(data, stat);
         float rates = SkillRate(data, BuffRate(data, rate), rate) + SkillRate(data, BuffRate(data, pmRate), pmRate);
-        return value * (1f + rates) + SkillValue(data, BuffValue(data, pmValue), pmValue);
+        return value * (1f + rates / 100f) + SkillValue(data, BuffValue(data, pmValue), pmValue);
     }
 
     private float BuffValue(Data data, ENUM.StatType type)
