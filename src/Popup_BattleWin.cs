@@ -206,8 +206,7 @@ public class Popup_BattleWin : GamePanel
         fillExpImage.fillAmount = ((float)startExp / (float)LvUpNeedExp);
         // Crossing the next level's threshold fills the bar to full, then recurses from zero of
         // the next level with the leftover experience. Example: needing 100, holding 80 and
-        // gaining 50 fills to 100, then animates level startLv + 1 with 0 and 30; the recursion
-        // still passes startLv, so every later pass reads the same threshold.
+        // gaining 50 fills to 100, then animates level startLv + 1 with 0 and 30.
         if (addExp + startExp >= LvUpNeedExp)
         {
             seq.Append(DOTween.To(() => fillImageLength, (x) => fillImageLength = x, LvUpNeedExp, 0.25f).SetEase(Ease.OutBack).OnUpdate(() =>

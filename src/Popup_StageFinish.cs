@@ -257,8 +257,10 @@ public class Popup_StageFinish : GamePanel
     {
         StageInfo stageInfo = MonoBehaviourSingleton<DataManager>.Instance.GetLastEnteredStageInfo();
         addExpText.text = "+EXP " + stageInfo.playerExp;
-        playerLvText.text = "Lv." + MonoBehaviourSingleton<GameAPI>.Instance.GetPlayer_Me().user_data.level;
-        ExpAnimation(MonoBehaviourSingleton<GameAPI>.Instance.GetPlayer_Me().user_data.level, MonoBehaviourSingleton<GameAPI>.Instance.GetPlayer_Me().user_data.exp, stageInfo.playerExp);
+        // Player_Me already holds the victory's exp (its refresh_notification): the bar starts from before it.
+        int startLv = MonoBehaviourSingleton<GameAPI>.Instance.GetPlayer_Me().user_data.level, startExp = MonoBehaviourSingleton<GameAPI>.Instance.GetPlayer_Me().user_data.exp - stageInfo.playerExp;
+        for (; startExp < 0 && startLv > 1; startLv--) startExp += MonoBehaviourSingleton<GameAPI>.Instance.GetMaster_Data().user_level_data.GetData(startLv.ToString()).exp;
+        ExpAnimation(startLv, startExp, stageInfo.playerExp);
     }
 
     void ExpAnimation(int startLv, int startExp, int addExp)
@@ -272,6 +274,7 @@ public class Popup_StageFinish : GamePanel
         // previous value.
         expBarImage.fillAmount = (float)startExp / (float)LvUpNeedExp;
         playerExpText.text = startExp + "/" + LvUpNeedExp;
+        playerLvText.text = "Lv." + startLv;
 
         // Leveling up fills the bar to the level cap, then recurses from 0 exp with the remainder.
         // Example: 80/100 plus 50 fills to 100, then animates 0 to 30 of the next level's need.
@@ -284,8 +287,7 @@ public class Popup_StageFinish : GamePanel
                 expBarImage.fillAmount = (float)fillImageLength / (float)LvUpNeedExp;
             })).AppendCallback(() =>
             {
-                // This recursion passes startLv unchanged, so every pass reads the same next-level
-                // requirement, and the level text is not advanced here.
+                // The next pass reads the next level's requirement and shows that level.
                 ExpAnimation(startLv + 1, 0, addExp - (LvUpNeedExp - startExp));
             });
         }
