@@ -1,0 +1,234 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.RegularExpressions;
+using APIClass;
+using ElneRo;
+using Newtonsoft.Json.Linq;
+using StandIn;
+using UnityEngine;
+using Xunit;
+
+public class BattleTests
+{
+    const string Panel = "PanelManager/UIRoot/Panel/";
+
+    // A new player at the story map (Story from the lobby).
+    static void ToStageMap(Session s)
+    {
+        Session.ObtainArt();
+        s.ToLobby();
+        s.Tap("GameLobby_Main/story_btn");
+        s.Settled(ENUM.GamePanelType.Stage);
+    }
+
+    // Stage -> Enter -> the first support friend: the Gameplay scene with its battle panel.
+    static void Enter(Session s, string stageId)
+    {
+        s.Tap("Stage_Main/" + stageId);
+        s.Until("Popup_EnterStageConfirm/enterStageBtnObj");
+        s.TapSettled("Popup_EnterStageConfirm/enterStageBtnObj");
+        s.Until("Popup_SelectedFriendSupport/Friend_20001/nameText  \"Kael\"");
+        s.TapSettled("Popup_SelectedFriendSupport/Friend_20001");
+        s.Until("Gameplay_Main/wave_Text  \"Wave 1/", 60);
+    }
+
+    static JObject ServerStage(Session s, string group, string stageId)
+    {
+        return (JObject)s.Server.Dispatcher.Player.Data["stage_data"][group]?["stage"]?[stageId];
+    }
+
+    static Master_Data Master { get { return GameAPI.Instance.GetMaster_Data(); } }
+
+    // The HP an enemy's bar shows (its max tells it from a party unit of the same character).
+    static int HpShown(Session s, BasicAI enemy)
+    {
+        Match m = Regex.Match(s.Screen, "Battlefield/" + enemy.ID + "/HPBar/HP_Text  \"[^\"]* (\\d+)/" + enemy.MaxHP + "\"");
+        return m.Success ? int.Parse(m.Groups[1].Value) : -1;
+    }
+
+    [Fact]
+    public void MainStageFoughtFromTheStageMapToTheResult()
+    {
+        using (var s = new Session())
+        {
+            ToStageMap(s);
+            Assert.Contains("Stage_Bottom/conditionStarText  \"3/6\"", s.Screen);
+            int exp = (int)s.Server.Dispatcher.Player.User["exp"], ap = (int)s.Server.Dispatcher.Player.User["ap"];
+            var stage = Master.stage_data.GetData("1002");
+            Enter(s, "1002");
+            // The support friend picked is the one Player_Enter_Stage took.
+            Assert.Equal("1002", (string)s.Server.Dispatcher.Player.Data["current_stage"]["stage_id"]);
+            Assert.Equal(ap - (int)stage.ap_cost, (int)s.Server.Dispatcher.Player.User["ap"]);
+            Assert.NotNull(AIManager.Instance.Support_AI);
+
+            // The fight runs by itself: the first wave's HP falls on screen, then the second wave comes.
+            s.Until("Gameplay_Main/wave_Text  \"Wave 1/2\"");
+            Assert.True(Player.RunUntil(() => AIManager.Instance.EnemyAI_List.Count > 0, 20));
+            BasicAI enemy = AIManager.Instance.EnemyAI_List[0];
+            s.Until("Battlefield/" + enemy.ID + "/HPBar/HP_Text  \"" + Localization.GetString((string)Master.character_data.GetData(enemy.ID).name) + " " + enemy.MaxHP + "/" + enemy.MaxHP + "\"");
+            Assert.True(Player.RunUntil(() => { int hp = HpShown(s, enemy); return hp >= 0 && hp < enemy.MaxHP; }, 30), s.Screen);
+            s.Until("Gameplay_Main/wave_Text  \"Wave 2/2\"", 60);
+            s.Until("Popup_BattleWin/continueObj", 60);
+            Assert.Equal(new[] { 1, 1, 1 }, GameplayManager.Instance.Stars);
+
+            s.TapSettled("Popup_BattleWin/continueObj");
+            // The result: the stage's gold, its loot as Player_Enter_Stage gave it, the player's exp from before to after.
+            s.Until("Popup_StageFinish/goldText  \"+" + (int)stage.gold + "\"");
+            foreach (var loot in GameAPI.Instance.GetPlayer_Enter_Stage().stage_loot)
+                Assert.Contains("Popup_StageFinish/itemLayoutObj/" + loot.reward_id + "/nameText", s.Screen);
+            Assert.Contains("Popup_StageFinish/addExpText  \"+EXP " + (int)stage.exp + "\"", s.Screen);
+            int need = Master.user_level_data.GetData("6").exp;
+            s.Until("Popup_StageFinish/playerExpText  \"" + (exp + (int)stage.exp) + "/" + need + "\"");
+
+            s.TapSettled("Popup_StageFinish/continueObj");
+            s.Settled(ENUM.GamePanelType.Stage);
+            // Back on the map: 1002's three stars count, its hint is gone (cleared), and the server agrees.
+            s.Until("Stage_Bottom/conditionStarText  \"6/6\"");
+            Assert.False(GameObject.Find(Panel + "Stage_Main/1002").GetComponent<Stage_OneSlot>().hintImageObj.activeSelf);
+            JObject cleared = ServerStage(s, "1", "1002");
+            Assert.True((bool)cleared["is_finished"]);
+            Assert.Equal(new[] { 1, 1, 1 }, cleared["evaluate"].Select(t => (int)t));
+            Assert.NotNull(ServerStage(s, "1", "1003"));
+            Assert.Equal(exp + (int)stage.exp, (int)s.Server.Dispatcher.Player.User["exp"]);
+        }
+    }
+
+    // The elite stage 101001 fights a level-400 group: the party falls, EndGame(false) shows the defeat message
+    // whose button leads back to the stage map; no victory is sent. A second EndGame (here a win) changes nothing.
+    [Fact]
+    public void LostFightEndsOnceInTheDefeatMessage()
+    {
+        using (var s = new Session())
+        {
+            ToStageMap(s);
+            s.Tap("Stage_Bottom/heavenAreaBtnObj");
+            s.Until("Stage_Main/101001");
+            Player.Run(1);
+            Enter(s, "101001");
+            s.Until("Popup_CommonMessage/message_Text  \"Defeat\"", 60);
+            Assert.False(GameplayManager.Instance.IsWin);
+            Assert.Equal(GameplayManager.State.End, GameplayManager.Instance.GameState);
+
+            GameplayManager.Instance.EndGame(true);
+            Player.Run(2);
+            Assert.False(GameplayManager.Instance.IsWin);
+            Assert.DoesNotContain("Popup_BattleWin", s.Screen);
+            Assert.Equal("101001", (string)s.Server.Dispatcher.Player.Data["current_stage"]["stage_id"]);
+
+            s.Tap("Popup_CommonMessage/middle_Button");
+            s.Settled(ENUM.GamePanelType.Stage);
+            Assert.Contains("Stage_Main/101001", s.Screen);
+            Assert.False((bool)ServerStage(s, "2", "101001")["is_finished"]);
+        }
+    }
+
+    // Popup_EnterStageConfirm: a sweep spends AP and its result shows what Player_Stage_Sweep returned;
+    // with less AP than the stage costs, Enter is refused and offers to buy AP.
+    [Fact]
+    public void SweepShowsItsLootAndTooLittleApOffersToBuy()
+    {
+        using (var s = new Session())
+        {
+            int cost = 6;
+            s.Server.Dispatcher.Player.User["ap"] = cost + 1;
+            ToStageMap(s);
+            s.Tap("Stage_Main/1001");
+            s.Until("Popup_EnterStageConfirm/sweepOnceBtnObj");
+            s.TapSettled("Popup_EnterStageConfirm/sweepOnceBtnObj");
+            s.Until("Popup_StageSweepResult/count_Text  \"1\"");
+            Assert.Equal(1, (int)s.Server.Dispatcher.Player.User["ap"]);
+            var loot = GameAPI.Instance.GetPlayer_Stage_Sweep().stage_loot;
+            Assert.Single(loot);
+            Assert.Contains("Popup_StageSweepResult/stageName_Text  \"" + DataManager.Instance.GetStageName("1001") + "\"", s.Screen);
+            foreach (var item in loot[0])
+                Assert.Contains("Popup_StageSweepResult/Sweep_1/" + item.reward_id + "/countText  \"" + item.quantity + "\"", s.Screen);
+            s.TapSettled("Popup_StageSweepResult/close_Obj");
+            Assert.True(Player.RunUntil(() => !s.Screen.Contains("Popup_StageSweepResult/close_Obj"), 5), s.Screen);
+
+            s.TapSettled("Popup_EnterStageConfirm/enterStageBtnObj");
+            s.Until("Popup_BuyAp/");
+            Assert.DoesNotContain("Popup_SelectedFriendSupport/", s.Screen);
+            Assert.Equal(JTokenType.Null, s.Server.Dispatcher.Player.Data["current_stage"]?.Type ?? JTokenType.Null);
+            Assert.Equal(1, (int)s.Server.Dispatcher.Player.User["ap"]);
+        }
+    }
+
+    // The rules of a fight, on its units while it is paused: stats and damage from the master data, the targeting
+    // order, a damage-over-time status reaching HP; then, resumed with a unit lost and past the time limit, the
+    // three-star flags Player_Stage_Victory sends are [cleared, in time, nobody died] = [1, 0, 0].
+    [Fact]
+    public void FightRulesAndTheStarsSent()
+    {
+        using (var s = new Session())
+        {
+            ToStageMap(s);
+            Enter(s, "1002");
+            Assert.True(Player.RunUntil(() => AIManager.Instance.EnemyAI_List.Count == 2 && AIManager.Instance.EnemyAI_List.All(e => e.IsSpawnReady), 20));
+            GameplayManager.Instance.Pause(true);
+            var players = AIManager.Instance.PlayerAI_List;
+            BasicAI dorn = AIManager.Instance.EnemyAI_List.First(e => e.ID == "115"), elin = AIManager.Instance.EnemyAI_List.First(e => e.ID == "117");
+
+            // Stats: an enemy's stat is (base + grow × level) × adjustment_rate; damage of an attack (parameter_a 1)
+            // is atk × atk / (atk + p_def) × class_rate × (1 + attribute bonus %), × 1.5 on a critical hit, 0 on a miss.
+            var g2 = Master.enemy_group_data.GetData("g2").enemy_list;
+            var c115 = Master.character_data.GetData("115");
+            var c117 = Master.character_data.GetData("117");
+            int lv115 = g2.First(e => (string)e.id == "115").lv, lv117 = g2.First(e => (string)e.id == "117").lv;
+            Assert.Equal(Mathf.RoundToInt((c117.hp + c117.hp_grow * lv117) * c117.adjustment_rate), elin.MaxHP);
+            float atk = (c115.p_atk + c115.p_atk_grow * lv115) * c115.adjustment_rate;
+            float def = (c117.p_def + c117.p_def_grow * lv117) * c117.adjustment_rate;
+            var attr = Master.attributes_data.GetData(((int)c115.attribute_type).ToString());
+            float bonus = attr.target_attribute == (int)c117.attribute_type ? attr.bonus_value : 0f;
+            float hit = atk * atk / (atk + def) * c115.class_rate * (1 + bonus / 100f);
+            var attack = Master.effect_data.GetData("11501");
+            Assert.Equal(1f, (float)attack.parameter_a);
+            var seen = new List<int>();
+            HPManager.Instance.onChange += (ai, value, crit) => { if (ai == elin) seen.Add(-value); };
+            for (int i = 0; i < 30; i++)
+            {
+                HPManager.Instance.Attack(dorn, elin, attack, 1);
+                elin.SetHP(elin.MaxHP);
+            }
+            Assert.Contains(Mathf.RoundToInt(hit), seen);
+            Assert.All(seen, v => Assert.Contains(v, new[] { 0, Mathf.RoundToInt(hit), Mathf.RoundToInt(hit * 1.5f) }));
+
+            // Targeting: own side by HP ascending (or descending with value_sorting 1), the first target_count;
+            // the other side nearest first; faction 0 the caster itself.
+            for (int i = 0; i < players.Count; i++) players[i].SetHP(100 + 100 * ((i * 3) % players.Count));
+            var byHp = players.OrderBy(p => p.HP).ToArray();
+            var own = new Master_Data.Effect_Data { target_faction = 1, target_value_type = 2, value_sorting = 0, target_count = 2 };
+            Assert.Equal(byHp.Take(2), TargetManager.Instance.GetTarget(players[0], own));
+            own.value_sorting = 1;
+            Assert.Equal(byHp.Reverse().Take(2), TargetManager.Instance.GetTarget(players[0], own));
+            var other = new Master_Data.Effect_Data { target_faction = 2, target_value_type = 1, target_count = 2 };
+            var nearest = AIManager.Instance.EnemyAI_List.OrderBy(e => Mathf.Abs(e.Position.x - players[0].Position.x)).ToArray();
+            Assert.Equal(nearest, TargetManager.Instance.GetTarget(players[0], other));
+            Assert.Equal(new[] { players[0] }, TargetManager.Instance.GetTarget(players[0], new Master_Data.Effect_Data { target_faction = 0 }));
+            foreach (var p in players) p.SetHP(p.MaxHP);
+
+            // A damage-over-time status (Effect_Data skill_type 7: b × level a tick, every c seconds for d seconds)
+            // reaches HP through StatusManager, three ticks in 2.5 s, then it is gone.
+            seen.Clear();
+            dorn.SetHP(dorn.MaxHP);
+            elin.SetHP(elin.MaxHP - 100);
+            var dot = new Master_Data.Effect_Data { skill_type = 7, target_faction = 2, target_value_type = 2, target_count = 1, value_sorting = 0,
+                parameter_b = 3f, parameter_c = 1f, parameter_d = 2.5f, status = new CodeStage.AntiCheat.ObscuredTypes.ObscuredString[] { "1" } };
+            Assert.Equal(elin, TargetManager.Instance.GetTarget(players[0], dot)[0]);
+            SkillManager.Instance.ApplyEffect(players[0], dot, 1);
+            Assert.True(StatusManager.Instance.HasStatus("1", elin));
+            Assert.True(Player.RunUntil(() => !StatusManager.Instance.HasStatus("1", elin), 5));
+            Assert.Equal(new[] { 3, 3, 3 }, seen);
+            Assert.Equal(elin.MaxHP - 100 - 9, elin.HP);
+
+            // The stars: one of the party dies and the fight outlasts the stage's time limit (1 s here).
+            Master.stage_data.GetData("1002").time_limit = 1;
+            HPManager.Instance.Damage(players[1], players[1].HP, Color.white, false);
+            GameplayManager.Instance.Pause(false);
+            s.Until("Popup_BattleWin/continueObj", 90);
+            Assert.True(GameplayManager.Instance.GameTimer > 1f);
+            Assert.True(Player.RunUntil(() => (bool?)ServerStage(s, "1", "1002")["is_finished"] == true, 10));
+            Assert.Equal(new[] { 1, 0, 0 }, ServerStage(s, "1", "1002")["evaluate"].Select(t => (int)t));
+        }
+    }
+}
