@@ -106,6 +106,7 @@ public class BattleTests
             s.Until("Stage_Main/101001");
             Player.Run(1);
             Enter(s, "101001");
+            GameplayManager.Instance.SetSpeed(3);
             s.Until("Popup_CommonMessage/message_Text  \"Defeat\"", 60);
             Assert.False(GameplayManager.Instance.IsWin);
             Assert.Equal(GameplayManager.State.End, GameplayManager.Instance.GameState);
@@ -164,6 +165,7 @@ public class BattleTests
         {
             ToStageMap(s);
             Enter(s, "1002");
+            GameplayManager.Instance.SetSpeed(3);
             Assert.True(Player.RunUntil(() => AIManager.Instance.EnemyAI_List.Count == 2 && AIManager.Instance.EnemyAI_List.All(e => e.IsSpawnReady), 20));
             GameplayManager.Instance.Pause(true);
             var players = AIManager.Instance.PlayerAI_List;
