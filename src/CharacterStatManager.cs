@@ -387,16 +387,7 @@ public class CharacterStatManager : MonoBehaviourSingleton<CharacterStatManager>
         {
             return 0f;
         }
-        Master_Data.Char_Quality_Data d = master.char_quality_data.GetData(quality.ToString());
-        switch (type)
-        {
-            case ENUM.StatType.hp: return d.hp_grow;
-            case ENUM.StatType.p_atk: return d.p_atk_grow;
-            case ENUM.StatType.p_def: return d.p_def_grow;
-            case ENUM.StatType.m_atk: return d.m_atk_grow;
-            case ENUM.StatType.m_def: return d.m_def_grow;
-        }
-        return 0f;
+        return Grow(master.char_quality_data.GetData(quality.ToString()), type);
     }
 
     private float RarityGrow(int star, ENUM.StatType type)
@@ -406,16 +397,14 @@ public class CharacterStatManager : MonoBehaviourSingleton<CharacterStatManager>
         {
             return 0f;
         }
-        Master_Data.Char_Rarity_Data d = master.char_rarity_data.GetData(star.ToString());
-        switch (type)
-        {
-            case ENUM.StatType.hp: return d.hp_grow;
-            case ENUM.StatType.p_atk: return d.p_atk_grow;
-            case ENUM.StatType.p_def: return d.p_def_grow;
-            case ENUM.StatType.m_atk: return d.m_atk_grow;
-            case ENUM.StatType.m_def: return d.m_def_grow;
-        }
-        return 0f;
+        return Grow(master.char_rarity_data.GetData(star.ToString()), type);
+    }
+
+    /// <summary>The quality or rarity row's "&lt;stat&gt;_grow" field; 0 when the row has none for the stat.</summary>
+    private static float Grow(object row, ENUM.StatType type)
+    {
+        string field = type + "_grow";
+        return row.GetType().GetField(field) != null ? Utility.GetValue<float>(row, field) : 0f;
     }
 
     private static float BaseStat(Master_Data.Character_Data c, ENUM.StatType type)

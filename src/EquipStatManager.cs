@@ -32,11 +32,11 @@ public class EquipStatManager : MonoBehaviourSingleton<EquipStatManager>
         float value = ((int)equip.value_type == (int)stat ? (float)equip.default_value : 0f) + Grow(equip, stat) * lv;
         if (master.equip_quality_data != null && master.equip_quality_data.ContainsKey(quality.ToString()))
         {
-            value += QualityGrow(master.equip_quality_data.GetData(quality.ToString()), stat);
+            value += Grow(master.equip_quality_data.GetData(quality.ToString()), stat);
         }
         if (master.equip_rarity_data != null && master.equip_rarity_data.ContainsKey(star.ToString()))
         {
-            value *= 1f + RarityGrow(master.equip_rarity_data.GetData(star.ToString()), stat);
+            value *= 1f + Grow(master.equip_rarity_data.GetData(star.ToString()), stat);
         }
         return value;
     }
@@ -73,51 +73,10 @@ public class EquipStatManager : MonoBehaviourSingleton<EquipStatManager>
         return equip != null && ((int)equip.equip_type == EQUIP_TYPE_MEDAL || (int)equip.equip_type == EQUIP_TYPE_SEAL);
     }
 
-    private static float Grow(Master_Data.Equip_Data d, ENUM.StatType stat)
+    /// <summary>The row's "&lt;stat&gt;_grow" field (equip, quality or rarity row); 0 when the row has none for the stat.</summary>
+    private static float Grow(object row, ENUM.StatType stat)
     {
-        switch (stat)
-        {
-            case ENUM.StatType.p_atk: return d.p_atk_grow;
-            case ENUM.StatType.m_atk: return d.m_atk_grow;
-            case ENUM.StatType.hp: return d.hp_grow;
-            case ENUM.StatType.p_def: return d.p_def_grow;
-            case ENUM.StatType.m_def: return d.m_def_grow;
-            case ENUM.StatType.p_atk_rate: return d.p_atk_rate_grow;
-            case ENUM.StatType.m_atk_rate: return d.m_atk_rate_grow;
-            case ENUM.StatType.hp_rate: return d.hp_rate_grow;
-        }
-        return 0f;
-    }
-
-    private static float QualityGrow(Master_Data.Equip_Quality_Data d, ENUM.StatType stat)
-    {
-        switch (stat)
-        {
-            case ENUM.StatType.p_atk: return d.p_atk_grow;
-            case ENUM.StatType.m_atk: return d.m_atk_grow;
-            case ENUM.StatType.hp: return d.hp_grow;
-            case ENUM.StatType.p_def: return d.p_def_grow;
-            case ENUM.StatType.m_def: return d.m_def_grow;
-            case ENUM.StatType.p_atk_rate: return d.p_atk_rate_grow;
-            case ENUM.StatType.m_atk_rate: return d.m_atk_rate_grow;
-            case ENUM.StatType.hp_rate: return d.hp_rate_grow;
-        }
-        return 0f;
-    }
-
-    private static float RarityGrow(Master_Data.Equip_Rarity_Data d, ENUM.StatType stat)
-    {
-        switch (stat)
-        {
-            case ENUM.StatType.p_atk: return d.p_atk_grow;
-            case ENUM.StatType.m_atk: return d.m_atk_grow;
-            case ENUM.StatType.hp: return d.hp_grow;
-            case ENUM.StatType.p_def: return d.p_def_grow;
-            case ENUM.StatType.m_def: return d.m_def_grow;
-            case ENUM.StatType.p_atk_rate: return d.p_atk_rate_grow;
-            case ENUM.StatType.m_atk_rate: return d.m_atk_rate_grow;
-            case ENUM.StatType.hp_rate: return d.hp_rate_grow;
-        }
-        return 0f;
+        string field = stat + "_grow";
+        return row.GetType().GetField(field) != null ? Utility.GetValue<float>(row, field) : 0f;
     }
 }
