@@ -7,7 +7,7 @@ namespace ElneRo {
 	/// registers itself in Awake, so one placed in a scene is used as is.
 	/// It is not kept across scene loads unless the derived class calls DontDestroyOnLoad itself.
 	/// </summary>
-	public class MonoBehaviourSingleton<T> : MonoBehaviour where T : MonoBehaviourSingleton<T> {
+	public class MonoBehaviourSingleton<T> : MonoBehaviourExtend where T : MonoBehaviourSingleton<T> {
 		private static T _instance;
 		/// <summary>
 		/// True once the application quits, so nothing creates a new instance during shutdown.
@@ -61,44 +61,9 @@ namespace ElneRo {
 	}
 
 	/// <summary>
-	/// Singleton form of <see cref="MonoBehaviourExtend"/>, with the same rules as <see cref="MonoBehaviourSingleton{T}"/>.
+	/// Singleton form of <see cref="MonoBehaviourExtend"/>: <see cref="MonoBehaviourSingleton{T}"/> under the name its users call.
 	/// </summary>
-	public class MonoBehaviourExtendSingleton<T> : MonoBehaviourExtend where T : MonoBehaviourExtendSingleton<T> {
-		private static T _instance;
-		protected static bool applicationIsQuitting {
-			get {
-				if(_quitTime >= 0f && Time.realtimeSinceStartup < _quitTime) _quitTime = -1f;
-				return _quitTime >= 0f;
-			}
-		}
-		private static float _quitTime = -1f;
-
-		public static T Instance {
-			get {
-				if(applicationIsQuitting) return _instance;
-				if(_instance == null) {
-					T created = new GameObject(typeof(T).Name).AddComponent<T>();
-					if(_instance == null) _instance = created;
-				}
-				return _instance;
-			}
-		}
-
-		protected virtual void Awake() {
-			_instance = (T)this;
-			OnAwake();
-		}
-
-		protected virtual void OnAwake() {
-		}
-
-		protected virtual void OnDestroy() {
-			if(ReferenceEquals(_instance, this)) _instance = null;
-		}
-
-		private void OnApplicationQuit() {
-			_quitTime = Time.realtimeSinceStartup;
-		}
+	public class MonoBehaviourExtendSingleton<T> : MonoBehaviourSingleton<T> where T : MonoBehaviourExtendSingleton<T> {
 	}
 
 	/// <summary>
