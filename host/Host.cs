@@ -25,7 +25,8 @@ public static class Host
                 Player.LoadFirstScene(() => { Camera(); Create("Gameplay_Test"); });
                 break;
             case "GameplayTest":
-                Player.LoadFirstScene(() => { Camera(); EditorTest(); });
+                // Opened in the editor, the first scene is the "GameplayTest" scene itself (its name is what a launched battle reads).
+                Player.LoadFirstScene(() => UnityEngine.SceneManagement.SceneManager.LoadScene("GameplayTest"));
                 break;
             default:
                 Player.LoadFirstScene(() =>

@@ -266,6 +266,8 @@ public class GameManager : MonoBehaviourSingleton<GameManager>
 
     public void RegisterSceneListener()
     {
+        // Once only: the editor test popup registers again each time it is made (after every battle).
+        SceneManager.activeSceneChanged -= OnSceneChanged;
         SceneManager.activeSceneChanged += OnSceneChanged;
     }
 

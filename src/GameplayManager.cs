@@ -167,10 +167,18 @@ public class GameplayManager : MonoBehaviourSingleton<GameplayManager>
         }
     }
 
-    /// <summary>The party in use (Player_Party use_party), as stat data.</summary>
+    /// <summary>The party in use (Player_Party use_party), as stat data; launched from the editor test, its test party.</summary>
     private CharacterStatManager.Data[] PartyData()
     {
         var list = new List<CharacterStatManager.Data>();
+        if (GameManager.Instance.FromSceneName == "GameplayTest")
+        {
+            foreach (GameplayTestManager.PartyTest.Character character in GameplayTestManager.Instance.Party.character.data_Dict.Values)
+            {
+                if ((string)character.id != "0") list.Add(CharacterStatManager.Instance.ConvertToData(character));
+            }
+            return list.ToArray();
+        }
         var party = GameAPI.Instance.GetPlayer_Party();
         if (party != null && party.party_data != null)
         {
@@ -314,6 +322,12 @@ public class GameplayManager : MonoBehaviourSingleton<GameplayManager>
     private IEnumerator Finish(bool isWin)
     {
         yield return new WaitForSeconds(END_DELAY);
+        // Launched from the editor test (no stage entered on the server): back to its popup (Loading_Main reopens it).
+        if (GameManager.Instance.FromSceneName == "GameplayTest")
+        {
+            GameManager.Instance.LoadScenes("GameplayTest");
+            yield break;
+        }
         var stageType = (ENUM.StageType)(int)m_StageData.type;
         if (!isWin)
         {

@@ -245,10 +245,11 @@ public class Loading_Main : GamePanel
         GameplayManager.Instance.SetStage(DataManager.Instance.CurrentStageID);
 
         APIClass.Player_Party playerParty = GameAPI.Instance.GetPlayer_Party();
-        string currentParty = Utility.LoadString(playerParty.use_party, string.Empty);
+        string currentParty = playerParty == null ? string.Empty : Utility.LoadString(playerParty.use_party, string.Empty);
 
-        // Party members come from the party named by use_party; slot value 0 is skipped.
-        foreach (int unitId in playerParty.party_data[currentParty])
+        // Party members come from the party named by use_party; slot value 0 is skipped. The editor test
+        // (GameplayTest) has no server party: its test party's models load as GenerateParty makes the units.
+        foreach (int unitId in playerParty == null ? new int[0] : playerParty.party_data[currentParty])
         {
             if (unitId != 0)
             {

@@ -289,6 +289,8 @@ public class Popup_EditorTest : GamePanel
                     if (isSuccess)
                     {
                         MonoBehaviourSingleton<GameAPI>.Instance.SetAssetBundleVersion(MonoBehaviourSingleton<GameAPI>.Instance.GetAb_Version().ab_version);
+                        AssetbundleLoader.setCDNUrl(CONST.CDN_DOWNLOAD_PATH);
+                        AssetbundleLoader.setDownloadAssetbundleVersion(MonoBehaviourSingleton<GameAPI>.Instance.GetAb_Version().ab_version.ToString());
                         // Master_Version is queued with no callback; CheckMasterData later reads
                         // its result, so it must stay in the same batch ahead of Server_List.
                         MonoBehaviourSingleton<GameAPI>.Instance.Master_Version();

@@ -32,18 +32,27 @@ public class EditorTests
         LogIn(s);
         Assert.Equal("tester1", PlayerPrefs.GetString("TESTID"));
         s.Tap(Popup + "character_Frames0");
-        Assert.True(ScreenText.Type(Popup + "infoTest/characterTest/id_Field", "105"));
+        Assert.True(ScreenText.Type(Popup + "infoTest/characterTest/id_Field", "107"));
         Assert.True(ScreenText.Type(Popup + "infoTest/characterTest/level_Field", "30"));
         s.Tap(Popup + "infoTest/characterTest/load_Obj");
         var saved = MonoBehaviourSingleton<GameplayTestManager>.Instance.Party.character.GetData("0");
-        Assert.Equal("105", (string)saved.id);
+        Assert.Equal("107", (string)saved.id);
         Assert.Equal(30, (int)saved.level);
-        Assert.Contains("105", PlayerPrefs.GetString("party"));
+        Assert.Contains("107", PlayerPrefs.GetString("party"));
 
+        // The stage is fought by the test party as edited (the new tester's server party is not fetched).
         Assert.True(ScreenText.Type(Popup + "mapID_Field", "1001"));
         s.Tap(Popup + "start_Obj");
-        Assert.True(Player.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Gameplay", 20), s.Screen);
+        s.Until("Battlefield/107/HPBar/HP_Text");
+        Assert.Equal("Gameplay", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
         Assert.Equal("1001", MonoBehaviourSingleton<DataManager>.Instance.CurrentStageID);
+        var unit = Assert.Single(MonoBehaviourSingleton<AIManager>.Instance.PlayerAI_List);
+        Assert.Equal(("107", 30), (unit.ID, unit.Level));
+
+        // The fight ends by itself; the editor popup comes back with the test party, no login asked.
+        Assert.True(Player.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "GameplayTest", 60), s.Screen);
+        s.Until(Popup + "character_Frames0/level_Text  \"Lv.30\"");
+        Assert.True(Editor.player_Obj.activeSelf, s.Screen);
         Assert.Empty(Player.Exceptions);
     }
 
