@@ -376,6 +376,11 @@ public class GameplayManager : MonoBehaviourSingleton<GameplayManager>
         {
             return;
         }
+        // A caster killed during its ultimate (a blow already on its way) never finishes it: the others go on.
+        if (m_IsCasting && m_CastingAI != null && m_CastingAI.IsDead)
+        {
+            FinishCasting(m_CastingAI);
+        }
         if (!m_IsCasting)
         {
             m_GameTimer += Time.deltaTime * m_TimeScale;

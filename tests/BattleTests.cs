@@ -156,7 +156,7 @@ public class BattleTests
     }
 
     // The rules of a fight, on its units while it is paused: stats and damage from the master data, the targeting
-    // order, a damage-over-time status reaching HP; then, resumed with a unit lost and past the time limit, the
+    // order, a damage-over-time status reaching HP; then, resumed with a unit lost mid-ultimate and past the time limit, the
     // three-star flags Player_Stage_Victory sends are [cleared, in time, nobody died] = [1, 0, 0].
     [Fact]
     public void FightRulesAndTheStarsSent()
@@ -223,8 +223,12 @@ public class BattleTests
             Assert.Equal(new[] { 3, 3, 3 }, seen);
             Assert.Equal(elin.MaxHP - 100 - 9, elin.HP);
 
-            // The stars: one of the party dies and the fight outlasts the stage's time limit (1 s here).
+            // The stars: one of the party dies (struck down in the middle of its ultimate, which holds the others
+            // until it ends: they fight on) and the fight outlasts the stage's time limit (1 s here).
             Master.stage_data.GetData("1002").time_limit = 1;
+            players[1].AddEnergy(players[1].Cost);
+            SkillManager.Instance.CastSkill2(players[1]);
+            Assert.True(GameplayManager.Instance.IsCasting);
             HPManager.Instance.Damage(players[1], players[1].HP, Color.white, false);
             GameplayManager.Instance.Pause(false);
             s.Until("Popup_BattleWin/continueObj", 90);
