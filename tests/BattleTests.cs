@@ -75,6 +75,12 @@ public class BattleTests
             s.TapSettled("Popup_BattleWin/continueObj");
             // The result: the stage's gold, its loot as Player_Enter_Stage gave it, the player's exp from before to after.
             s.Until("Popup_StageFinish/goldText  \"+" + (int)stage.gold + "\"");
+            // The three star conditions, each with its star lit.
+            s.Until("Popup_StageFinish/conditionObj/Text  \"No unit falls\"");
+            var finish = PanelManager.Instance.GetPopPanelScript<Popup_StageFinish>(ENUM.PopPanelType.StageFinish);
+            var stars = finish.conditionObj.transform.parent.Cast<Transform>().Where(t => t.name == finish.conditionObj.name && t != finish.conditionObj.transform && t.gameObject.activeSelf).ToList();
+            Assert.Equal(3, stars.Count);
+            Assert.All(stars, t => Assert.Equal(CONST.LIGHT_STAR_SPRITE_NAME, Utility.GetComponent<UnityEngine.UI.Image>(t.gameObject, "Image").sprite.name));
             foreach (var loot in GameAPI.Instance.GetPlayer_Enter_Stage().stage_loot)
                 Assert.Contains("Popup_StageFinish/itemLayoutObj/" + loot.reward_id + "/nameText", s.Screen);
             Assert.Contains("Popup_StageFinish/addExpText  \"+EXP " + (int)stage.exp + "\"", s.Screen);
