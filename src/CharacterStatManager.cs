@@ -178,11 +178,11 @@ public class CharacterStatManager : MonoBehaviourSingleton<CharacterStatManager>
     #endregion
 
     #region Stats
-    /// <summary>Max HP: (hp + hp buff) × (1 + hp_rate).</summary>
+    /// <summary>Max HP: (hp + hp buff) × (1 + hp_rate %).</summary>
     public float MaxHP(Data data)
     {
         float hp = StatValue(data, ENUM.StatType.hp) + BuffValue(data, ENUM.StatType.hp);
-        return hp * (1f + SkillRate(data, BuffRate(data, ENUM.StatType.hp_rate), ENUM.StatType.hp_rate));
+        return hp * (1f + SkillRate(data, BuffRate(data, ENUM.StatType.hp_rate), ENUM.StatType.hp_rate) / 100f);
     }
 
     /// <summary>
@@ -252,25 +252,25 @@ public class CharacterStatManager : MonoBehaviourSingleton<CharacterStatManager>
         return StatValue(data, type) + buffValue;
     }
 
-    /// <summary>Physical attack: (p_atk + buff) × (1 + p_atk_rate + pm_atk_rate) + pm_atk.</summary>
+    /// <summary>Physical attack: (p_atk + buff) × (1 + p_atk_rate + pm_atk_rate %) + pm_atk.</summary>
     public float PhysicalAtk(Data data)
     {
         return Composite(data, ENUM.StatType.p_atk, ENUM.StatType.p_atk_rate, ENUM.StatType.pm_atk_rate, ENUM.StatType.pm_atk);
     }
 
-    /// <summary>Magical attack: (m_atk + buff) × (1 + m_atk_rate + pm_atk_rate) + pm_atk.</summary>
+    /// <summary>Magical attack: (m_atk + buff) × (1 + m_atk_rate + pm_atk_rate %) + pm_atk.</summary>
     public float MagicalAtk(Data data)
     {
         return Composite(data, ENUM.StatType.m_atk, ENUM.StatType.m_atk_rate, ENUM.StatType.pm_atk_rate, ENUM.StatType.pm_atk);
     }
 
-    /// <summary>Physical defence: (p_def + buff) × (1 + p_def_rate + pm_def_rate) + pm_def.</summary>
+    /// <summary>Physical defence: (p_def + buff) × (1 + p_def_rate + pm_def_rate %) + pm_def.</summary>
     public float PhysicalDef(Data data)
     {
         return Composite(data, ENUM.StatType.p_def, ENUM.StatType.p_def_rate, ENUM.StatType.pm_def_rate, ENUM.StatType.pm_def);
     }
 
-    /// <summary>Magical defence: (m_def + buff) × (1 + m_def_rate + pm_def_rate) + pm_def.</summary>
+    /// <summary>Magical defence: (m_def + buff) × (1 + m_def_rate + pm_def_rate %) + pm_def.</summary>
     public float MagicalDef(Data data)
     {
         return Composite(data, ENUM.StatType.m_def, ENUM.StatType.m_def_rate, ENUM.StatType.pm_def_rate, ENUM.StatType.pm_def);
@@ -316,7 +316,7 @@ public class CharacterStatManager : MonoBehaviourSingleton<CharacterStatManager>
     {
         float value = StatValue(data, stat) + BuffValue(data, stat);
         float rates = SkillRate(data, BuffRate(data, rate), rate) + SkillRate(data, BuffRate(data, pmRate), pmRate);
-        return value * (1f + rates) + SkillValue(data, BuffValue(data, pmValue), pmValue);
+        return value * (1f + rates / 100f) + SkillValue(data, BuffValue(data, pmValue), pmValue);
     }
 
     private float BuffValue(Data data, ENUM.StatType type)
@@ -387,16 +387,7 @@ public class CharacterStatManager : MonoBehaviourSingleton<CharacterStatManager>
         {
             return 0f;
         }
-        Master_Data.Char_Quality_Data d = master.char_quality_data.GetData(quality.ToString());
-        switch (type)
-        {
-            case ENUM.StatType.hp: return d.hp_grow;
-            case ENUM.StatType.p_atk: return d.p_atk_grow;
-            case ENUM.StatType.p_def: return d.p_def_grow;
-            case ENUM.StatType.m_atk: return d.m_atk_grow;
-            case ENUM.StatType.m_def: return d.m_def_grow;
-        }
-        return 0f;
+        return Grow(master.char_quality_data.GetData(quality.ToString()), type);
     }
 
     private float RarityGrow(int star, ENUM.StatType type)
@@ -406,16 +397,14 @@ public class CharacterStatManager : MonoBehaviourSingleton<CharacterStatManager>
         {
             return 0f;
         }
-        Master_Data.Char_Rarity_Data d = master.char_rarity_data.GetData(star.ToString());
-        switch (type)
-        {
-            case ENUM.StatType.hp: return d.hp_grow;
-            case ENUM.StatType.p_atk: return d.p_atk_grow;
-            case ENUM.StatType.p_def: return d.p_def_grow;
-            case ENUM.StatType.m_atk: return d.m_atk_grow;
-            case ENUM.StatType.m_def: return d.m_def_grow;
-        }
-        return 0f;
+        return Grow(master.char_rarity_data.GetData(star.ToString()), type);
+    }
+
+    /// <summary>The quality or rarity row's "&lt;stat&gt;_grow" field; 0 when the row has none for the stat.</summary>
+    private static float Grow(object row, ENUM.StatType type)
+    {
+        string field = type + "_grow";
+        return row.GetType().GetField(field) != null ? Utility.GetValue<float>(row, field) : 0f;
     }
 
     private static float BaseStat(Master_Data.Character_Data c, ENUM.StatType type)
