@@ -120,7 +120,9 @@ public class GameplayManager : MonoBehaviourSingleton<GameplayManager>
             && (m_StageTypeData == null || (bool)m_StageTypeData.helper)
             && support != null && support.support_unit_data != null && Utility.StringCheck((string)support.support_unit_data.unit_id);
 
-        int pending = 1 + m_MaxWave + (hasSupport ? 1 : 0);
+        // The arena: the opponent's team of Player_User_Teaminfo instead of waves.
+        var arena = stageType == ENUM.StageType.Arena ? ArenaData() : null;
+        int pending = 1 + m_MaxWave + (hasSupport ? 1 : 0) + (arena != null ? 1 : 0);
         UnityAction done = () =>
         {
             pending--;
@@ -151,6 +153,10 @@ public class GameplayManager : MonoBehaviourSingleton<GameplayManager>
             {
                 done();
             }
+        }
+        if (arena != null)
+        {
+            AIManager.Instance.GenerateArena(arena, m_Field, PARTY_START_X + WAVE_DISTANCE, done);
         }
         if (hasSupport)
         {
@@ -190,6 +196,18 @@ public class GameplayManager : MonoBehaviourSingleton<GameplayManager>
         return list.ToArray();
     }
 
+    /// <summary>The arena opponent's team (Player_User_Teaminfo), as stat data.</summary>
+    private CharacterStatManager.Data[] ArenaData()
+    {
+        var list = new List<CharacterStatManager.Data>();
+        foreach (var unit in GameAPI.Instance.GetPlayer_User_Teaminfo().teaminfo_data)
+        {
+            list.Add(new CharacterStatManager.Data { id = (string)unit.unit_id, level = (int)unit.lv, starLV = (int)unit.star_lv, qualityLV = (int)unit.quality_lv,
+                equipInfo = new ObscuredInt[0][], other = new Dictionary<ObscuredString, ObscuredFloat>() });
+        }
+        return list.ToArray();
+    }
+
     private void MakeField()
     {
         if (m_Field != null)
@@ -216,7 +234,15 @@ public class GameplayManager : MonoBehaviourSingleton<GameplayManager>
         }
         m_State = State.Start;
         AIManager.Instance.StartCD();
-        SpawnWave();
+        if ((ENUM.StageType)(int)m_StageData.type == ENUM.StageType.Arena)
+        {
+            // The arena team stands on the field already.
+            AIManager.Instance.SetReady();
+        }
+        else
+        {
+            SpawnWave();
+        }
     }
 
     private void SpawnWave()
@@ -315,11 +341,26 @@ public class GameplayManager : MonoBehaviourSingleton<GameplayManager>
     {
         yield return new WaitForSeconds(END_DELAY);
         var stageType = (ENUM.StageType)(int)m_StageData.type;
+        if (stageType == ENUM.StageType.Arena)
+        {
+            // Won or lost, the arena result shows the rank and rewards Challengeresult returned.
+            GameAPI.Instance.Player_Ranking_Realtime_Challengeresult(isWin, (ok, code, data) =>
+            {
+                PanelManager.Instance.SetPopPanelInfo(ENUM.PopPanelType.ArenaBattleResult, isWin);
+                PanelManager.Instance.ShowPopPanel(ENUM.PopPanelType.ArenaBattleResult);
+            });
+            yield break;
+        }
         if (!isWin)
         {
+            if (stageType == ENUM.StageType.Cave)
+            {
+                GameAPI.Instance.Cave_Fight_End(0, null);
+            }
             PanelManager.Instance.ShowCommonMessage(Localization.GetString("016000012"), Localization.GetString(DEFEAT_MESSAGE), () =>
             {
-                GameManager.Instance.SetSceneAction(null, ENUM.GamePanelType.Stage);
+                // A cave or daily dungeon goes back to the panel it set before the fight.
+                if (stageType == ENUM.StageType.Main || stageType == ENUM.StageType.Elite) GameManager.Instance.SetSceneAction(null, ENUM.GamePanelType.Stage);
                 GameManager.Instance.LoadScenes("Menu");
             });
             yield break;

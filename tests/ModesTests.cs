@@ -43,32 +43,230 @@ public class ModesTests
         }
     }
 
+    static void ToMode(Session s, string button, ENUM.GamePanelType panel)
+    {
+        s.Tap("GameLobby_Main/improve_btn");
+        s.Settled(ENUM.GamePanelType.Improve);
+        s.Tap("ImproveMenu/" + button);
+        s.Settled(panel);
+    }
+
+    static Newtonsoft.Json.Linq.JToken Arena(Session s) { return s.Server.Dispatcher.Player.Data["arena"]; }
+    static Newtonsoft.Json.Linq.JToken Cave(Session s) { return s.Server.Dispatcher.Player.Data["cave"]; }
+
+    /// <summary>The win popup's art holds the six flowers it picks from (the placeholder has none).</summary>
+    static void WinArt()
+    {
+        var prefab = (UnityEngine.GameObject)UnityEngine.Resources.Load("UI/PopPanel/Popup_BattleWin");
+        prefab.GetComponent<Popup_BattleWin>().main_Obj.transform.Find("Flowers").GetChild(5);
+    }
+
     [Fact]
-    public void ArenaOpensAndACaveFloorIsFoughtToItsEnd()
+    public void ArenaChallengeFoughtToItsResult()
     {
         using (var s = new Session())
         {
             ToLobby(s);
-            s.Tap("GameLobby_Main/improve_btn");
-            s.Settled(ENUM.GamePanelType.Improve);
-            s.Tap("ImproveMenu/button5");
-            s.Settled(ENUM.GamePanelType.Arena);
+            ToMode(s, "button5", ENUM.GamePanelType.Arena);
             // Player_Ranking_Realtime: the opponents and the challenges left.
             s.Until("Arena_Main/20001/PlayerName_Text  \"Kael\"");
             Assert.Contains("Arena_Main/challengeTimesObj/Value_Text  \"<color=white>5 / 5</color>\"", s.Screen);
+            Assert.Contains("Arena_Main/titleRankObj/Value_Text  \"50\"", s.Screen);
+            // Challengetarget and Teaminfo, then the fight against Kael's team.
+            s.Tap("Arena_Main/20001");
+            s.Until("Gameplay_Main/time_Text", 60);
+            s.Until("Popup_ArenaBattleResult/selfRankText", 120);
+            // Challengeresult(true): the new rank and the rewards the server returned.
+            Assert.Contains("Popup_ArenaBattleResult/selfRankText  \"" + string.Format(Text("033000023"), 45) + "\"", s.Screen);
+            Assert.Contains("Popup_ArenaBattleResult/enemyPlayerNameText  \"Kael\"", s.Screen);
+            Assert.Contains("Popup_ArenaBattleResult/rewardObj/Text  \"20\"", s.Screen);
+            Assert.Equal(45, (int)Arena(s)["arena_rank"]);
+            s.TapSettled("Popup_ArenaBattleResult");
+            s.Settled(ENUM.GamePanelType.Arena);
+            s.Until("Arena_Main/titleRankObj/Value_Text  \"45\"");
+            Assert.Contains("Arena_Main/challengeTimesObj/Value_Text  \"<color=white>4 / 5</color>\"", s.Screen);
+            Assert.Empty(Player.Exceptions);
+        }
+    }
+
+    [Fact]
+    public void ArenaWithNoChallengesLeftOffersToBuyOneUntilTheVipAllowanceIsUsed()
+    {
+        using (var s = new Session())
+        {
+            ToLobby(s);
+            // The price line sits in the bottom node (the placeholder put it right under the panel,
+            // which hid the whole panel with it).
+            var arena = ((UnityEngine.GameObject)UnityEngine.Resources.Load("UI/Panel/Arena_Main")).GetComponent<Arena_Main>();
+            arena.challengeTimesCostText.transform.SetParent(arena.bottomNodeObj.transform.Find("Cost"), false);
+            Arena(s)["arena_remaining_count"] = 0;
+            Arena(s)["buy_arena_count"] = 3;
+            ToMode(s, "button5", ENUM.GamePanelType.Arena);
+            s.Until("Arena_Main/20001/PlayerName_Text  \"Kael\"");
+            // Every purchase the VIP level allows is used: the VIP tips instead of a fight.
+            s.Tap("Arena_Main/20001");
+            s.Until("Popup_VIPTips/UpText");
+            Assert.Null(GameAPI.Instance.GetPlayer_User_Teaminfo());
+            s.TapSettled("Popup_VIPTips/closeBtn");
+            Arena(s)["buy_arena_count"] = 0;
             s.Tap("Member_Top/Back_Btn");
             s.Settled(ENUM.GamePanelType.Improve);
-            s.Tap("ImproveMenu/button6");
-            s.Settled(ENUM.GamePanelType.Cave);
-            Player.Run(2);
-            // Cave_Current: the floor and the fights left today.
-            Assert.Contains("Cave_Main/nowStage_Text  \"Now Stage 1\"", s.Screen);
+            s.Tap("ImproveMenu/button5");
+            s.Settled(ENUM.GamePanelType.Arena);
+            s.Until("Arena_Main/challengeTimesObj/Value_Text  \"<color=#FF3000FF>0 / 5</color>\"");
+            // None left but purchases open: the price (15 quartz for the first) and Challengebuy on confirm.
+            s.Tap("Arena_Main/20001");
+            s.Until("Popup_CommonMessage/message_Text  \"" + string.Format(Text("025000041"), 15, 3) + "\"");
+            int quartz = s.Server.Dispatcher.Player.TotalQuartz;
+            s.TapSettled("Popup_CommonMessage/left_Button");
+            s.Until("Arena_Main/challengeTimesObj/Value_Text  \"<color=white>1 / 5</color>\"");
+            Assert.Equal(quartz - 15, s.Server.Dispatcher.Player.TotalQuartz);
+            Assert.Equal(1, (int)Arena(s)["buy_arena_count"]);
+            Assert.Empty(Player.Exceptions);
+        }
+    }
+
+    [Fact]
+    public void CaveFloorFoughtToItsResultGivesItsLootAndBuff()
+    {
+        using (var s = new Session())
+        {
+            ToLobby(s);
+            WinArt();
+            ToMode(s, "button6", ENUM.GamePanelType.Cave);
+            // Cave_Current: the floor and the party.
+            s.Until("Cave_Main/nowStage_Text  \"Now Stage 1\"");
             Assert.Contains("Cave_Main/partyPowerValue_Text  \"930\"", s.Screen);
             s.Tap("Cave_Main/start_Btn");
             s.Until("Gameplay_Main/wave_Text", 60);
             s.Until("Popup_BattleWin/", 120);
-            // Cave_Fight_End took the win: the next floor is today's.
-            Assert.True(Player.RunUntil(() => (int)s.Server.Dispatcher.Player.Data["cave"]["today_floor"] == 2, 10));
+            // Cave_Fight_End(1) took the win: the next floor is today's.
+            Assert.Equal(2, (int)Cave(s)["today_floor"]);
+            s.Until("Popup_BattleWin/continueObj", 30);
+            s.TapSettled("Popup_BattleWin/continueObj");
+            // The cave result: the floor's loot Cave_Fight_Start returned.
+            s.Until("CaveFinish/1/countText  \"300\"");
+            Assert.Contains("CaveFinish/1001/nameText  \"Exp Potion\"", s.Screen);
+            s.TapSettled("CaveFinish/continue_Btn");
+            s.Settled(ENUM.GamePanelType.Cave);
+            s.Until("Cave_Main/nowStage_Text  \"Now Stage 2\"");
+            // The buff the floor gave (get_buff_list), taken on confirm; the buff list then holds it.
+            s.Until("CaveBuffSelect/1/Name_Text  \"Vigor\"");
+            s.TapSettled("CaveBuffSelect/confirm_Btn");
+            s.TapSettled("Cave_Main/buff_Btn");
+            s.Until("CaveBuffList/1/Count_Text  \"x1\"");
+            Assert.Empty(Player.Exceptions);
+        }
+    }
+
+    [Fact]
+    public void CaveRefusesAnIllegalPartySweepsResetsAndBuysAReset()
+    {
+        using (var s = new Session())
+        {
+            ToLobby(s);
+            // Floor 10 asks for a party power the new player does not have; sweeping needs max floor 10.
+            Cave(s)["today_floor"] = 10;
+            ToMode(s, "button6", ENUM.GamePanelType.Cave);
+            s.Until("Cave_Main/nowStage_Text  \"Now Stage 10\"");
+            s.Tap("Cave_Main/start_Btn");
+            s.Until(Text("031000042"));
+            Assert.Equal(3, (int)Cave(s)["today_last_fight_count"]);
+            s.TapSettled("Cave_Main/sweep_Btn");
+            s.Until(Text("015000012"));
+            // Reset: the free one (confirm, Cave_Reset, floor 1), then a bought one (20 quartz, Cave_Buy_Reset_Count).
+            s.TapSettled("Cave_Main/restart_Btn");
+            s.Until("Popup_CommonMessage/message_Text  \"" + Text("015000014") + "\"");
+            s.TapSettled("Popup_CommonMessage/left_Button");
+            s.Until("Cave_Main/nowStage_Text  \"Now Stage 1\"");
+            Assert.Equal(0, (int)Cave(s)["today_last_reset_count"]);
+            s.TapSettled("Cave_Main/restart_Btn");
+            s.Until("Popup_CommonMessage/message_Text  \"" + Localization.GetString("031000035", 20) + "\"");
+            int quartz = s.Server.Dispatcher.Player.TotalQuartz;
+            s.TapSettled("Popup_CommonMessage/left_Button");
+            s.Until("Cave_Main/resetTime_Text  \"" + Localization.GetString("031000009", 1) + "\"");
+            Assert.Equal(quartz - 20, s.Server.Dispatcher.Player.TotalQuartz);
+            // With floor 10 reached, Cave_Sweep clears floors 1 to 5 and shows what they gave.
+            Cave(s)["max_floor"] = 10;
+            s.Tap("Member_Top/Back_Btn");
+            s.Settled(ENUM.GamePanelType.Improve);
+            s.Tap("ImproveMenu/button6");
+            s.Settled(ENUM.GamePanelType.Cave);
+            s.TapSettled("Cave_Main/sweep_Btn");
+            s.Until("CaveSweepResult/Floor_5/Floor_Text");
+            Assert.Contains("CaveSweepResult/1/countText  \"300\"", s.Screen);
+            Assert.Equal(6, (int)Cave(s)["today_floor"]);
+            Assert.Empty(Player.Exceptions);
+        }
+    }
+
+    [Fact]
+    public void DailyDungeonRefusesWithNoFightsLeftAndSweepsAThreeStarDifficulty()
+    {
+        using (var s = new Session())
+        {
+            ToLobby(s);
+            var dungeon = new Newtonsoft.Json.Linq.JObject { ["count"] = 0, ["stars"] = new Newtonsoft.Json.Linq.JObject() };
+            s.Server.Dispatcher.Player.Data["dungeon"] = new Newtonsoft.Json.Linq.JObject { ["1"] = dungeon };
+            ToMode(s, "button1", ENUM.GamePanelType.SPStage);
+            s.Until("SPStage_Main/limit_obj/Value_Text  \"0 / 5\"");
+            // No fights left: the start button only plays its sound; no Dungeon_Fight_Start.
+            s.TapSettled("SPStage_Main/stageOneSlot_obj/start_btn");
+            Player.Run(1);
+            Assert.Equal(ENUM.GamePanelType.SPStage, GamePanelManager.Instance.CurrentPanel.type);
+            Assert.Null(s.Server.Dispatcher.Player.Data["current_dungeon"]);
+            // Three stars won on the first difficulty: its button sweeps (Dungeon_Sweep) and the result shows the loot.
+            dungeon["count"] = 1;
+            dungeon["stars"]["1"] = 3;
+            s.Tap("Member_Top/Back_Btn");
+            s.Settled(ENUM.GamePanelType.Improve);
+            s.Tap("ImproveMenu/button1");
+            s.Settled(ENUM.GamePanelType.SPStage);
+            s.Until("SPStage_Main/limit_obj/Value_Text  \"1 / 5\"");
+            int gold = s.Server.Dispatcher.Player.Get("gold");
+            s.TapSettled("SPStage_Main/stageOneSlot_obj/start_btn");
+            s.Until("Popup_SPStageSweepResult/rewardOneSlot_obj/gold_text  \"+ 200\"");
+            // Then the bonus row, shown once the run's items are.
+            s.Until("Popup_SPStageSweepResult/rewardOneSlot_obj/1003/nameText  \"Gift Box\"");
+            Assert.Equal(0, (int)dungeon["count"]);
+            Assert.Equal(gold + 200, s.Server.Dispatcher.Player.Get("gold"));
+            Assert.Contains("SPStage_Main/limit_obj/Value_Text  \"0 / 5\"", s.Screen);
+            Assert.Empty(Player.Exceptions);
+        }
+    }
+
+    [Fact]
+    public void LostCaveAndArenaFightsAreReported()
+    {
+        using (var s = new Session())
+        {
+            ToLobby(s);
+            // The first cave floor's enemy is far too strong.
+            GameAPI.Instance.GetMaster_Data().enemy_group_data.GetData("g1").enemy_list[0].lv = 400;
+            ToMode(s, "button6", ENUM.GamePanelType.Cave);
+            s.Until("Cave_Main/nowStage_Text  \"Now Stage 1\"");
+            s.Tap("Cave_Main/start_Btn");
+            s.Until("Popup_CommonMessage/message_Text  \"" + Text("battle_defeat") + "\"", 120);
+            // Cave_Fight_End(0): the floor stays, its pending loot is dropped; the message goes back to the cave.
+            Assert.True(Player.RunUntil(() => s.Server.Dispatcher.Player.Data["cave_loot"].Type == Newtonsoft.Json.Linq.JTokenType.Null, 5));
+            Assert.Equal(1, (int)Cave(s)["today_floor"]);
+            Assert.Equal(2, (int)Cave(s)["today_last_fight_count"]);
+            s.TapSettled("Popup_CommonMessage/middle_Button");
+            s.Settled(ENUM.GamePanelType.Cave);
+            s.Until("Cave_Main/nowStage_Text  \"Now Stage 1\"");
+            // An arena fight lost to an opponent team far too strong: Challengeresult(false), the rank kept.
+            s.Tap("Member_Top/Back_Btn");
+            s.Settled(ENUM.GamePanelType.GameLobby);
+            ToMode(s, "button5", ENUM.GamePanelType.Arena);
+            s.Until("Arena_Main/20001/PlayerName_Text  \"Kael\"");
+            s.Tap("Arena_Main/20001");
+            Assert.True(Player.RunUntil(() => GameAPI.Instance.GetPlayer_User_Teaminfo() != null, 10));
+            GameAPI.Instance.GetPlayer_User_Teaminfo().teaminfo_data[0].lv = 400;
+            s.Until("Popup_ArenaBattleResult/selfRankText", 120);
+            Assert.Contains("Popup_ArenaBattleResult/selfRankText  \"" + string.Format(Text("033000023"), 50) + "\"", s.Screen);
+            Assert.Contains("Popup_ArenaBattleResult/rewardObj/Text  \"5\"", s.Screen);
+            Assert.Equal(50, (int)Arena(s)["arena_rank"]);
+            Assert.Equal(Newtonsoft.Json.Linq.JTokenType.Null, s.Server.Dispatcher.Player.Data["arena_target"].Type);
         }
     }
 

@@ -694,6 +694,8 @@ namespace GameServer
                     cave["max_floor"] = Math.Max((int)cave["max_floor"], (int)cave["today_floor"]);
                     cave["today_floor"] = Math.Min((int)cave["today_floor"] + 1, Master.Table("cave_data").Count);
                     buffs["1"] = 1;
+                    cave["buff_list"] = cave["buff_list"] ?? new JObject();
+                    cave["buff_list"]["1"] = ((int?)cave["buff_list"]["1"] ?? 0) + 1;
                 }
                 P["cave_loot"] = null;
                 return new JObject { ["get_buff_list"] = buffs };
@@ -701,13 +703,15 @@ namespace GameServer
             a["cave/sweep"] = r =>
             {
                 JObject cave = (JObject)P["cave"], list = new JObject();
-                for (int f = 1; f <= (int)cave["max_floor"]; f++)
+                int last = (int)cave["max_floor"] - (int)cave["max_floor"] % 5 - 5;   // Cave_Main's sweepable floors
+                Need(last >= (int)cave["today_floor"], BadRequest);
+                for (int f = (int)cave["today_floor"]; f <= last; f++)
                 {
                     JArray got = GiftBox((string)Master.Table("cave_data")[f.ToString()]["reward_id"]);
                     Player.Grant(got);
                     list[f.ToString()] = new JObject { ["reward_list"] = got };
                 }
-                cave["today_floor"] = Math.Min((int)cave["max_floor"] + 1, Master.Table("cave_data").Count);
+                cave["today_floor"] = last + 1;
                 return new JObject { ["receive_list"] = list };
             };
             a["cave/reset"] = r =>
@@ -717,12 +721,14 @@ namespace GameServer
                 cave["today_last_reset_count"] = (int)cave["today_last_reset_count"] - 1;
                 cave["today_floor"] = 1;
                 cave["today_last_fight_count"] = 3;
+                cave["buff_list"] = new JObject();
                 return new JObject();
             };
             a["cave/buy_reset_count"] = r =>
             {
                 Pay("quartz", 20);
                 P["cave"]["today_last_reset_count"] = (int)P["cave"]["today_last_reset_count"] + 1;
+                P["cave"]["today_vip_buy_reset_count"] = ((int?)P["cave"]["today_vip_buy_reset_count"] ?? 0) + 1;
                 return new JObject();
             };
             a["explore/get_explore_list"] = r => new JObject
@@ -990,8 +996,8 @@ namespace GameServer
             };
             a["player/ranking_realtime_challengebuy"] = r =>
             {
-                Pay("quartz", 20);
                 JObject arena = (JObject)P["arena"];
+                Pay("quartz", 15 + 15 * (int)arena["buy_arena_count"]);   // Arena_Main's price
                 arena["arena_remaining_count"] = (int)arena["arena_remaining_count"] + 1;
                 arena["buy_arena_count"] = (int)arena["buy_arena_count"] + 1;
                 return new JObject { ["arena_remaining_count"] = arena["arena_remaining_count"], ["buy_arena_count"] = arena["buy_arena_count"] };
@@ -1392,7 +1398,7 @@ namespace GameServer
             return new JObject
             {
                 ["today_floor"] = cave["today_floor"], ["today_last_fight_count"] = cave["today_last_fight_count"], ["today_last_reset_count"] = cave["today_last_reset_count"],
-                ["is_can_buy_reset_count"] = true, ["today_vip_buy_reset_count"] = 0, ["max_floor"] = cave["max_floor"], ["buff_list"] = new JObject(),
+                ["is_can_buy_reset_count"] = true, ["today_vip_buy_reset_count"] = (int?)cave["today_vip_buy_reset_count"] ?? 0, ["max_floor"] = cave["max_floor"], ["buff_list"] = cave["buff_list"]?.DeepClone() ?? new JObject(),
                 ["enemy_list"] = new JObject { ["1"] = new JObject { ["last_fight_count"] = cave["today_last_fight_count"], ["expired_at"] = 0 } }
             };
         }
