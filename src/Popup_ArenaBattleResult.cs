@@ -178,11 +178,11 @@ public class Popup_ArenaBattleResult : GamePanel
             // Only reward ids 1 and 7 get a two-tone gradient; the others blend white at the top
             // into the currency colour at the bottom.
             if ( _reward.reward_id == 1.ToString() || _reward.reward_id == 7.ToString() )
-                color = CONST.currencyGradientColorMapDic[(ENUM.Currency)_reward.reward_type];
+                color = CONST.currencyGradientColorMapDic[(ENUM.Currency)_reward.reward_id.LoadInt(0)];
             else
                 color = Color.white;
 
-            Utility.GetComponent<TextGradient>( rewardItem , "Text" ).bottomColor = CONST.currencyGradientColorMapDic[ (ENUM.Currency)_reward.reward_type ];
+            Utility.GetComponent<TextGradient>( rewardItem , "Text" ).bottomColor = CONST.currencyGradientColorMapDic[ (ENUM.Currency)_reward.reward_id.LoadInt(0) ];
             Utility.GetComponent<TextGradient>( rewardItem , "Text" ).topColor = color;
             rewardItem.SetActive( true );
         }

@@ -271,18 +271,25 @@ public class ModesTests
     }
 
     [Fact]
-    public void PracticeOpensFromTheLobby()
+    public void PracticeLevelRaisedFromTheLobby()
     {
         using (var s = new Session())
         {
+            s.Server.Dispatcher.Player.Items["practice_item_1"] = 25;
             ToLobby(s);
             s.Tap("GameLobby_Bottom/practice_btn");
             s.Settled(ENUM.GamePanelType.PracticeMenu);
             s.Tap("PracticeMenu_Main/button1");
             s.Settled(ENUM.GamePanelType.Practice);
-            // Player_Practice_Query: the first unit's level in the first stat and its cost.
+            // Player_Practice_Query: the first unit's level in the first stat and its cost in soul mine.
             s.Until("Practice_Main/practiceLvText  \"Practice Lv 0 / 10\"");
-            Assert.Contains("Practice_Main/soulMineCostText  \" / 10\"", s.Screen);
+            Assert.Contains("Practice_Main/soulMineHaveText  \"25\"", s.Screen);
+            // Player_Practice_Lv_Up: one level for 10 soul mine.
+            s.TapSettled("Practice_Main/practiceBtnObj");
+            s.Until("Practice_Main/practiceLvText  \"Practice Lv 1 / 10\"");
+            Assert.Contains("Practice_Main/soulMineHaveText  \"15\"", s.Screen);
+            Assert.Equal(1, (int)s.Server.Dispatcher.Player.Data["practice_data"]["105"]["1"]);
+            Assert.Equal(15, s.Server.Dispatcher.Player.ItemCount("practice_item_1"));
             Assert.Empty(Player.Exceptions);
         }
     }

@@ -546,8 +546,9 @@ namespace GameServer
                 Need(Player.Units[unit] != null, BadRequest);
                 JObject row = Master.Table("practice_data")[unit]?["value_type"]?[type] as JObject;
                 Need(row != null, BadRequest);
-                Pay("gold", (int)row["lingling_consumption"]);
                 JObject pr = P["practice_data"][unit] as JObject ?? (JObject)(P["practice_data"][unit] = new JObject());
+                // Practice_Main's price: (level + 1) x lingling_consumption soul mine items.
+                Need(Player.UseItem("practice_item_1", (((int?)pr[type] ?? 0) + 1) * (int)row["lingling_consumption"]));
                 pr[type] = ((int?)pr[type] ?? 0) + 1;
                 return new JObject();
             };
