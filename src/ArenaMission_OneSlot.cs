@@ -102,13 +102,10 @@ public class ArenaMission_OneSlot : MonoBehaviour, IReset
                     {
                         API.EventLog( "Mission" , new string[ ] { "1" , "1" } );
 
-                        // On success the status is set to Received in the mission list data held
+                        // On success the status is set to Received in the arena mission list held
                         // by GameAPI, so the row shows as claimed without another fetch.
-                        MonoBehaviourSingleton<GameAPI>.Instance.GetMission_List().refresh_type.GetData( ((int) missionType).ToString() ).mission_data.GetData( missionKey ).status = ( int )MissionStatus.Received;
+                        MonoBehaviourSingleton<GameAPI>.Instance.GetPlayer_Arena_Mission_List().refresh_type.GetData( ((int) missionType).ToString() ).mission_data.GetData( missionKey ).status = ( int )MissionStatus.Received;
 
-                        // This re-read uses the arena mission list, not the list updated just
-                        // above, so the button shows the new state only if both point to the same
-                        // entry.
                         RefreshPlayerMissionVariable();
                         SetButton();
 

@@ -273,7 +273,7 @@ public class Popup_ArenaChallengeReward : GamePanel
             // popup again from doubling them.
             GameObject rewardItem = MonoBehaviourSingleton<PoolManager>.Instance.SpawnInList(KEEP_RANK_REWARD_OBJ_TAG, keepRankRewardItemObj , m_KeepRankRewardObjList);
 
-            rewardItem.GetComponent<Item_OneSlot2>().SetInfo(_data.item_id, _data.count, _data.type);
+            rewardItem.GetComponent<Item_OneSlot2>().SetInfo(_data.item_id, _data.count, (ENUM.ItemOneSlotType)(int)_data.type);
             rewardItem.SetActive(true);
         }
     }

@@ -90,6 +90,38 @@ public class ModesTests
     }
 
     [Fact]
+    public void ArenaMissionRewardClaimedAndReportsShown()
+    {
+        using (var s = new Session())
+        {
+            ToLobby(s);
+            s.Server.Dispatcher.Player.Data["missions"]["a1"]["status"] = 1;
+            ToMode(s, "button5", ENUM.GamePanelType.Arena);
+            s.Until("Arena_Main/20001/PlayerName_Text  \"Kael\"");
+            // Player_Arena_Mission_List: the daily arena mission, done, with its reward.
+            s.TapSettled("Arena_Main/rewarBtnObj");
+            s.Until("Popup_ArenaChallengeReward/a1/confirmBtn");
+            Assert.Contains("Popup_ArenaChallengeReward/a1/1/countText  \"500\"", s.Screen);
+            Assert.Contains("Popup_ArenaChallengeReward/keepRankRewardObj/MissionTitle/Text  \"" + string.Format(Text("025000015"), "11~1000") + "\"", s.Screen);
+            int gold = s.Server.Dispatcher.Player.Get("gold");
+            // Mission_Complete: the reward obtained, the row claimed.
+            s.TapSettled("Popup_ArenaChallengeReward/a1/confirmBtn");
+            s.Until("Popup_CommonObtain/");
+            Assert.DoesNotContain("Popup_ArenaChallengeReward/a1/confirmBtn", s.Screen);
+            Assert.Equal(gold + 500, s.Server.Dispatcher.Player.Get("gold"));
+            Assert.Equal(3, (int)s.Server.Dispatcher.Player.Data["missions"]["a1"]["status"]);
+            s.Until("Popup_CommonObtain/confirm_Obj  [tap]");
+            s.Tap("Popup_CommonObtain/confirm_Obj");
+            s.TapSettled("Popup_ArenaChallengeReward/closeBtnObj");
+            // Player_Ranking_Realtime_Dojo: the fights against the player.
+            s.TapSettled("Arena_Main/arenaReportObj");
+            s.Until("Popup_ArenaReport/20002/PlayerName/Text  \"Mira\"");
+            Assert.Contains("Popup_ArenaReport/20002/Power/Value_Text  \"470\"", s.Screen);
+            Assert.Empty(Player.Exceptions);
+        }
+    }
+
+    [Fact]
     public void ArenaWithNoChallengesLeftOffersToBuyOneUntilTheVipAllowanceIsUsed()
     {
         using (var s = new Session())

@@ -909,7 +909,8 @@ namespace GameServer
 
             // ---- missions ----
             a["mission/list"] = r => new JObject { ["refresh_type"] = Missions(null) };
-            a["player/arena_mission_list"] = r => new JObject { ["refresh_type"] = Missions(3) };
+            // Popup_ArenaChallengeReward's tabs: "1" the daily challenges (the arena missions), "2" the highest-rank rewards.
+            a["player/arena_mission_list"] = r => new JObject { ["refresh_type"] = new JObject { ["1"] = Missions(3)["3"] ?? new JObject { ["mission_data"] = new JObject() }, ["2"] = new JObject { ["mission_data"] = new JObject() } } };
             a["mission/complete"] = r =>
             {
                 string id = S(r, "mission_id");
