@@ -299,6 +299,7 @@ public class ModesTests
             Assert.Contains("Popup_ArenaBattleResult/rewardObj/Text  \"5\"", s.Screen);
             Assert.Equal(50, (int)Arena(s)["arena_rank"]);
             Assert.Equal(Newtonsoft.Json.Linq.JTokenType.Null, s.Server.Dispatcher.Player.Data["arena_target"].Type);
+            Assert.Empty(Player.Exceptions);
         }
     }
 
