@@ -19,30 +19,7 @@ public class ModesTests
 
     static string Text(string key) { return Localization.GetString(key); }
 
-    [Fact]
-    public void DailyDungeonFoughtToItsResult()
-    {
-        using (var s = new Session())
-        {
-            ToLobby(s);
-            s.Tap("GameLobby_Main/improve_btn");
-            s.Settled(ENUM.GamePanelType.Improve);
-            s.Tap("ImproveMenu/button1");
-            s.Settled(ENUM.GamePanelType.SPStage);
-            s.Until("stageOneSlot_obj/stageName_text  \"Gold Vault 1\"");
-            Assert.Contains("SPStage_Main/limit_obj/Value_Text  \"3 / 5\"", s.Screen);
-            s.Tap("SPStage_Main/stageOneSlot_obj/start_btn");
-            s.Until("Gameplay_Main/wave_Text", 60);
-            s.Until("Popup_SPStageFinish/", 120);
-            // Dungeon_Fight_Victory's bonus loot is what the result shows.
-            s.Until("Popup_SPStageFinish/gold_text  \"+200\"");
-            Assert.Contains("Popup_SPStageFinish/3001/nameText  \"Forge Stone\"", s.Screen);
-            Assert.Equal(2, (int)s.Server.Dispatcher.Player.Data["dungeon"]["1"]["count"]);
-            Assert.Equal(Newtonsoft.Json.Linq.JTokenType.Null, s.Server.Dispatcher.Player.Data["current_dungeon"].Type);
-            Assert.Empty(Player.Exceptions);
-        }
-    }
-
+    /// <summary>Lobby -> improve menu -> the mode's button, its panel settled.</summary>
     static void ToMode(Session s, string button, ENUM.GamePanelType panel)
     {
         s.Tap("GameLobby_Main/improve_btn");
@@ -59,6 +36,27 @@ public class ModesTests
     {
         var prefab = (UnityEngine.GameObject)UnityEngine.Resources.Load("UI/PopPanel/Popup_BattleWin");
         prefab.GetComponent<Popup_BattleWin>().main_Obj.transform.Find("Flowers").GetChild(5);
+    }
+
+    [Fact]
+    public void DailyDungeonFoughtToItsResult()
+    {
+        using (var s = new Session())
+        {
+            ToLobby(s);
+            ToMode(s, "button1", ENUM.GamePanelType.SPStage);
+            s.Until("stageOneSlot_obj/stageName_text  \"Gold Vault 1\"");
+            Assert.Contains("SPStage_Main/limit_obj/Value_Text  \"3 / 5\"", s.Screen);
+            s.Tap("SPStage_Main/stageOneSlot_obj/start_btn");
+            s.Until("Gameplay_Main/wave_Text", 60);
+            s.Until("Popup_SPStageFinish/", 120);
+            // Dungeon_Fight_Victory's bonus loot is what the result shows.
+            s.Until("Popup_SPStageFinish/gold_text  \"+200\"");
+            Assert.Contains("Popup_SPStageFinish/3001/nameText  \"Forge Stone\"", s.Screen);
+            Assert.Equal(2, (int)s.Server.Dispatcher.Player.Data["dungeon"]["1"]["count"]);
+            Assert.Equal(Newtonsoft.Json.Linq.JTokenType.Null, s.Server.Dispatcher.Player.Data["current_dungeon"].Type);
+            Assert.Empty(Player.Exceptions);
+        }
     }
 
     [Fact]
