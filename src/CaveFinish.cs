@@ -5,8 +5,8 @@ using UnityEngine.UI;
 
 /// <summary>
 /// A cave floor won (opened by Popup_BattleWin's continue): the clear time and the floor's loot
-/// (Cave_Fight_Start's cave_loot and cave_special_loot). Continue goes back to the cave, the scene
-/// action Cave_Main set before the fight.
+/// (Cave_Fight_Start's cave_loot and cave_special_loot, or Cave_Special_Fight_Start's after a
+/// strong enemy). Continue goes back to the cave, the scene action set before the fight.
 /// </summary>
 public class CaveFinish : GamePanel
 {
@@ -36,25 +36,29 @@ public class CaveFinish : GamePanel
         time_Text.text = Localization.GetString("009000025", m_ClearTime);
         continue_Text.text = Localization.GetString("009000028");
         PoolManager.Instance.DespawnList(ITEM_TAG, m_ItemList);
-        var fight = GameAPI.Instance.GetCave_Fight_Start();
-        if (fight != null)
+        // A strong enemy's fight (stage "cave_" + a cave id above 1000, as StageInfo tells them) shows
+        // Cave_Special_Fight_Start's loot.
+        if (Utility.LoadInt(DataManager.Instance.GetLastEnteredStageInfo().stageId.Replace("cave_", string.Empty), 0) > 1000)
         {
-            AddItems(fight.cave_loot);
-            AddItems(fight.cave_special_loot);
+            var special = GameAPI.Instance.GetCave_Special_Fight_Start();
+            foreach (var reward in special.cave_loot) AddItem(reward.reward_id, reward.quantity, reward.reward_type);
+            foreach (var reward in special.cave_special_loot) AddItem(reward.reward_id, reward.quantity, reward.reward_type);
+        }
+        else if (GameAPI.Instance.GetCave_Fight_Start() != null)
+        {
+            var fight = GameAPI.Instance.GetCave_Fight_Start();
+            foreach (var reward in fight.cave_loot) AddItem(reward.reward_id, reward.quantity, reward.reward_type);
+            foreach (var reward in fight.cave_special_loot) AddItem(reward.reward_id, reward.quantity, reward.reward_type);
         }
         base.In();
     }
 
-    private void AddItems(APIClass.Cave_Fight_Start.Reward_Data[] rewards)
+    private void AddItem(string id, int quantity, int type)
     {
-        if (rewards == null) return;
-        foreach (var reward in rewards)
-        {
-            GameObject obj = PoolManager.Instance.SpawnInList(ITEM_TAG, item_Obj, m_ItemList);
-            obj.name = reward.reward_id;
-            obj.GetComponent<Item_OneSlot2>().SetInfo(reward.reward_id, reward.quantity, (ENUM.ItemOneSlotType)reward.reward_type);
-            obj.SetActive(true);
-        }
+        GameObject obj = PoolManager.Instance.SpawnInList(ITEM_TAG, item_Obj, m_ItemList);
+        obj.name = id;
+        obj.GetComponent<Item_OneSlot2>().SetInfo(id, quantity, (ENUM.ItemOneSlotType)type);
+        obj.SetActive(true);
     }
 
     private void OnClickFunction(GameObject obj)

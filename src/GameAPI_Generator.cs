@@ -303,7 +303,7 @@ public sealed partial class GameAPI : MonoBehaviourSingleton<GameAPI>
         mCave_Current = (Cave_Current)MonoBehaviourSingleton<ApiGenerator>.Instance.JSONPopulate(pack.apiText, typeof(Cave_Current));
         foreach (string key in mCave_Current.enemy_list.data_Dict.Keys)
         {
-            Utility.ScheduleTimer(key, mCave_Current.enemy_list.GetData(key).last_fight_count);
+            Utility.ScheduleTimer(key, mCave_Current.enemy_list.GetData(key).expired_at - Utility.GetUtcTimestamp());
         }
     }
 

@@ -190,6 +190,47 @@ public class ModesTests
     }
 
     [Fact]
+    public void CaveStrongEnemyFoughtFromItsPopupAfterTheDropAndRewardLists()
+    {
+        using (var s = new Session())
+        {
+            ToLobby(s);
+            WinArt();
+            // A strong enemy out for 2 h 30 min, one fight.
+            Cave(s)["enemy_list"] = new Newtonsoft.Json.Linq.JObject { ["1001"] = new Newtonsoft.Json.Linq.JObject { ["last_fight_count"] = 1, ["expired_at"] = Utility.GetUtcTimestamp() + 9000 } };
+            ToMode(s, "button6", ENUM.GamePanelType.Cave);
+            s.Until("Cave_Main/nowStage_Text  \"Now Stage 1\"");
+            // The drop list: today's floor's reward; the reward list: every floor's.
+            s.TapSettled("Cave_Main/drop_Btn");
+            s.Until("CaveDrop/1/countText  \"300\"");
+            Assert.Contains("CaveDrop/1001/nameText  \"Exp Potion\"", s.Screen);
+            s.TapSettled("CaveDrop/close_Btn");
+            s.TapSettled("Cave_Main/reward_Btn");
+            s.Until("CaveRewardList/Floor_10/Floor_Text  \"Now Stage 10\"");
+            Assert.Contains("CaveRewardList/1/countText  \"300\"", s.Screen);
+            s.TapSettled("CaveRewardList/close_Btn");
+            // The strong enemy with its power and the time left on its timer.
+            s.TapSettled("Cave_Main/enemy_Btn");
+            s.Until("CaveStrongEnemy/1001/Power_Text");
+            Assert.Contains("CaveStrongEnemy/1001/Time_Text  \"" + GameManager.Instance.CheckTimeLeft(9000 - 30).displayString + "\"", s.Screen);
+            int gold = s.Server.Dispatcher.Player.Get("gold");
+            s.Tap("CaveStrongEnemy/1001/Fight_Btn");
+            s.Until("Gameplay_Main/wave_Text", 60);
+            s.Until("Popup_BattleWin/continueObj", 120);
+            // Cave_Fight_End(1) ended the strong enemy's fight: its loot taken, the enemy gone, the floor kept.
+            Assert.Equal(gold + 500, s.Server.Dispatcher.Player.Get("gold"));
+            Assert.Null(Cave(s)["enemy_list"]["1001"]);
+            Assert.Equal(1, (int)Cave(s)["today_floor"]);
+            s.TapSettled("Popup_BattleWin/continueObj");
+            s.Until("CaveFinish/1/countText  \"500\"");
+            s.TapSettled("CaveFinish/continue_Btn");
+            s.Settled(ENUM.GamePanelType.Cave);
+            s.Until("Cave_Main/nowStage_Text  \"Now Stage 1\"");
+            Assert.Empty(Player.Exceptions);
+        }
+    }
+
+    [Fact]
     public void CaveRefusesAnIllegalPartySweepsResetsAndBuysAReset()
     {
         using (var s = new Session())

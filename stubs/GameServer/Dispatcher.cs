@@ -684,12 +684,27 @@ namespace GameServer
             };
             a["cave/current"] = r => CaveCurrent();
             a["cave/fight_start"] = r => CaveStart();
-            a["cave/special_fight_start"] = r => CaveStart();
+            a["cave/special_fight_start"] = r =>
+            {
+                // A strong enemy (Cave_Current's enemy_list, key = its cave id): stage "cave_<id>", its stage loot.
+                JObject enemy = P["cave"]["enemy_list"]?[I(r, "cave_id").ToString()] as JObject;
+                Need(enemy != null && (int)enemy["last_fight_count"] > 0 && (long)enemy["expired_at"] > Now, BadRequest);
+                enemy["last_fight_count"] = (int)enemy["last_fight_count"] - 1;
+                JArray loot = StageLoot("cave_" + I(r, "cave_id"));
+                P["cave_loot"] = loot;
+                P["cave_special"] = I(r, "cave_id").ToString();
+                return new JObject { ["cave_loot"] = Rows(loot, true), ["cave_special_loot"] = new JArray() };
+            };
             a["cave/fight_end"] = r =>
             {
                 JObject cave = (JObject)P["cave"];
                 JObject buffs = new JObject();
-                if (I(r, "is_win") == 1)
+                if (P["cave_special"] is JValue special && special.Type == JTokenType.String)
+                {
+                    // A strong enemy's fight: a win takes its loot and the enemy leaves the list; the floor stays.
+                    if (I(r, "is_win") == 1 && P["cave_loot"] is JArray got) { Player.Grant(got); ((JObject)cave["enemy_list"]).Remove((string)special); }
+                }
+                else if (I(r, "is_win") == 1)
                 {
                     if (P["cave_loot"] is JArray loot) Player.Grant(loot);
                     cave["max_floor"] = Math.Max((int)cave["max_floor"], (int)cave["today_floor"]);
@@ -697,8 +712,12 @@ namespace GameServer
                     buffs["1"] = 1;
                     cave["buff_list"] = cave["buff_list"] ?? new JObject();
                     cave["buff_list"]["1"] = ((int?)cave["buff_list"]["1"] ?? 0) + 1;
+                    // A won floor calls out the strong enemy 1001 (stage cave_1001) for two hours, one fight.
+                    cave["enemy_list"] = cave["enemy_list"] ?? new JObject();
+                    if (cave["enemy_list"]["1001"] == null) cave["enemy_list"]["1001"] = new JObject { ["last_fight_count"] = 1, ["expired_at"] = Now + 7200 };
                 }
                 P["cave_loot"] = null;
+                P["cave_special"] = null;
                 return new JObject { ["get_buff_list"] = buffs };
             };
             a["cave/sweep"] = r =>
@@ -1401,7 +1420,7 @@ namespace GameServer
             {
                 ["today_floor"] = cave["today_floor"], ["today_last_fight_count"] = cave["today_last_fight_count"], ["today_last_reset_count"] = cave["today_last_reset_count"],
                 ["is_can_buy_reset_count"] = true, ["today_vip_buy_reset_count"] = (int?)cave["today_vip_buy_reset_count"] ?? 0, ["max_floor"] = cave["max_floor"], ["buff_list"] = cave["buff_list"]?.DeepClone() ?? new JObject(),
-                ["enemy_list"] = new JObject { ["1"] = new JObject { ["last_fight_count"] = cave["today_last_fight_count"], ["expired_at"] = 0 } }
+                ["enemy_list"] = cave["enemy_list"]?.DeepClone() ?? new JObject()
             };
         }
 
