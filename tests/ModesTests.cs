@@ -38,6 +38,14 @@ public class ModesTests
         prefab.GetComponent<Popup_BattleWin>().main_Obj.transform.Find("Flowers").GetChild(5);
     }
 
+    /// <summary>The arena's price line sits in the bottom node (the placeholder put it right under the panel, which
+    /// hid the whole panel with it whenever the list was shown again).</summary>
+    static void CostArt()
+    {
+        var arena = ((UnityEngine.GameObject)UnityEngine.Resources.Load("UI/Panel/Arena_Main")).GetComponent<Arena_Main>();
+        arena.challengeTimesCostText.transform.SetParent(arena.bottomNodeObj.transform.Find("Cost"), false);
+    }
+
     [Fact]
     public void DailyDungeonFoughtToItsResult()
     {
@@ -88,11 +96,12 @@ public class ModesTests
     }
 
     [Fact]
-    public void ArenaMissionRewardClaimedAndReportsShown()
+    public void ArenaMissionRewardClaimedReportsShownAndOpponentsChanged()
     {
         using (var s = new Session())
         {
             ToLobby(s);
+            CostArt();
             s.Server.Dispatcher.Player.Data["missions"]["a1"]["status"] = 1;
             ToMode(s, "button5", ENUM.GamePanelType.Arena);
             s.Until("Arena_Main/20001/PlayerName_Text  \"Kael\"");
@@ -115,6 +124,12 @@ public class ModesTests
             s.TapSettled("Arena_Main/arenaReportObj");
             s.Until("Popup_ArenaReport/20002/PlayerName/Text  \"Mira\"");
             Assert.Contains("Popup_ArenaReport/20002/Power/Value_Text  \"470\"", s.Screen);
+            // The change-batch button: Player_Ranking_Realtime_List, then the refreshed list shows the next opponents.
+            s.TapSettled("Popup_ArenaReport/closeBtnObj");
+            Assert.DoesNotContain("Arena_Main/20003/", s.Screen);
+            s.TapSettled("Arena_Main/changeBatchBtnObj");
+            s.Until("Arena_Main/20003/PlayerName_Text  \"Toma\"");
+            Assert.DoesNotContain("Arena_Main/20001/", s.Screen);
             Assert.Empty(Player.Exceptions);
         }
     }
@@ -125,10 +140,7 @@ public class ModesTests
         using (var s = new Session())
         {
             ToLobby(s);
-            // The price line sits in the bottom node (the placeholder put it right under the panel,
-            // which hid the whole panel with it).
-            var arena = ((UnityEngine.GameObject)UnityEngine.Resources.Load("UI/Panel/Arena_Main")).GetComponent<Arena_Main>();
-            arena.challengeTimesCostText.transform.SetParent(arena.bottomNodeObj.transform.Find("Cost"), false);
+            CostArt();
             Arena(s)["arena_remaining_count"] = 0;
             Arena(s)["buy_arena_count"] = 3;
             ToMode(s, "button5", ENUM.GamePanelType.Arena);
@@ -329,8 +341,9 @@ public class ModesTests
             s.Tap("Member_Top/Back_Btn");
             s.Settled(ENUM.GamePanelType.GameLobby);
             ToMode(s, "button5", ENUM.GamePanelType.Arena);
-            s.Until("Arena_Main/20001/PlayerName_Text  \"Kael\"");
-            s.Tap("Arena_Main/20001");
+            // The menu load after the cave fight drew the next opponents.
+            s.Until("Arena_Main/20002/PlayerName_Text  \"Mira\"");
+            s.Tap("Arena_Main/20002");
             Assert.True(Player.RunUntil(() => GameAPI.Instance.GetPlayer_User_Teaminfo() != null, 10));
             GameAPI.Instance.GetPlayer_User_Teaminfo().teaminfo_data[0].lv = 400;
             s.Until("Popup_ArenaBattleResult/selfRankText", 120);

@@ -989,7 +989,8 @@ namespace GameServer
             // ---- arena and rankings ----
             a["player/arena_ranking_list"] = r => Static("player/arena_ranking_list");
             a["player/ranking_list"] = r => Static("player/ranking_list");
-            a["player/ranking_realtime_list"] = r => Arena();
+            // Draws the next opponents (at each menu load and Arena_Main's change-batch button); the refresh reads them.
+            a["player/ranking_realtime_list"] = r => { P["arena_batch"] = ((int?)P["arena_batch"] ?? -1) + 1; return Arena(); };
             a["player/refresh_ranking_realtime_list"] = r => Arena();
             a["player/ranking_realtime_dojo"] = r => Static("player/ranking_realtime_dojo");
             a["player/ranking_realtime_challengetarget"] = r =>
@@ -1559,6 +1560,10 @@ namespace GameServer
         JObject Arena()
         {
             JObject o = Static("player/ranking_realtime_list");
+            // Two opponents a batch, the next two (in turn) after each change of batch.
+            List<JProperty> all = ((JObject)o["arena_list_data"]).Properties().ToList();
+            int batch = (int?)P["arena_batch"] ?? 0;
+            o["arena_list_data"] = new JObject(Enumerable.Range(0, 2).Select(k => all[(batch + k) % all.Count]));
             foreach (JProperty p in ((JObject)P["arena"]).Properties()) o[p.Name] = p.Value.DeepClone();
             return o;
         }
