@@ -357,5 +357,5 @@ namespace ENUM
 
     public enum TargetType { }
 
-    public enum TreasureBoxType { Area }
+    public enum TreasureBoxType { Area, Star }
 }

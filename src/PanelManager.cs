@@ -122,7 +122,7 @@ public class PanelManager : MonoBehaviourSingleton<PanelManager>
         { PopPanelType.StageSweepResult,           POP_PANEL + "Popup_StageSweepResult" },
         { PopPanelType.StarUp,                     POP_PANEL + "Popup_StarUp" },
         { PopPanelType.ToastMessage,               POP_PANEL + "Popup_ToastMessage" },
-        { PopPanelType.TreasureBoxConfirm,         POP_PANEL + "TreasureBoxConfirm" },
+        { PopPanelType.TreasureBoxConfirm,         POP_PANEL + "Popup_TreasureBoxConfirm" },
         { PopPanelType.UniversalExchange,          POP_PANEL + "Popup_UniversalExchange" },
         { PopPanelType.VIPTips,                    POP_PANEL + "Popup_VIPTips" },
         { PopPanelType.VipUp,                      POP_PANEL + "Popup_VipUp" },

@@ -243,4 +243,47 @@ public class BattleTests
             Assert.Equal(new[] { 1, 0, 0 }, ServerStage(s, "1", "1002")["evaluate"].Select(t => (int)t));
         }
     }
+
+    // Stage_Bottom's star box s1 (area 1, star_cost 6), the area's stars given on the server (1002 with three): its
+    // popup shows the box's drop table and the stars; claiming it (Player_Accept_Stage_Treasure) shows the obtain popup,
+    // the server and the slot hold it claimed. The elite area's box (0 of 6 stars) offers no claim.
+    [Fact]
+    public void StarBoxClaimedWithTheAreasStars()
+    {
+        using (var s = new Session())
+        {
+            JObject stage1002 = ServerStage(s, "1", "1002");
+            stage1002["is_finished"] = true;
+            stage1002["evaluate"] = new JArray(1, 1, 1);
+            ToStageMap(s);
+            s.Until("Stage_Bottom/conditionStarText  \"6/6\"");
+            StarBox_OneSlot box = GameObject.Find(Panel + "Stage_Bottom").GetComponentsInChildren<StarBox_OneSlot>().First(b => b.name == "s1");
+            Assert.True(box.redPointImage.gameObject.activeSelf);
+            var drops = Master.stage_drop_data.GetData(Master.star_box_data.GetData("s1").drop_id).drop_list;
+            int have = (int)s.Server.Dispatcher.Player.Items[(string)drops[0].item_id];
+
+            s.TapSettled("Stage_Bottom/s1");
+            s.Until("Popup_TreasureBoxConfirm/condition_Text  \"6/6\"");
+            foreach (var drop in drops)
+                Assert.Contains("Popup_TreasureBoxConfirm/" + (string)drop.item_id + "/countText  \"" + (int)drop.count + "\"", s.Screen);
+            s.TapSettled("Popup_TreasureBoxConfirm/confirm_Obj");
+            s.Until("Popup_CommonObtain/");
+            Assert.Contains("s1", s.Server.Dispatcher.Player.Data["treasure_data"].Select(t => (string)t));
+            Assert.Equal(have + (int)drops[0].count, (int)s.Server.Dispatcher.Player.Items[(string)drops[0].item_id]);
+            Assert.True(Player.RunUntil(() => !s.Screen.Contains("Popup_TreasureBoxConfirm/confirm_Obj"), 5), s.Screen);
+            Assert.False(box.redPointImage.gameObject.activeSelf);
+            Assert.EndsWith("over", box.boxImage.sprite.name);
+            s.Until("Popup_CommonObtain/confirm_Obj  [tap]");
+            s.Tap("Popup_CommonObtain/confirm_Obj");
+
+            // Not enough stars: the popup tells 0/6 and has no claim button.
+            s.Tap("Stage_Bottom/heavenAreaBtnObj");
+            s.Until("Stage_Main/101001");
+            s.TapSettled("Stage_Bottom/s101");
+            s.Until("Popup_TreasureBoxConfirm/condition_Text  \"0/6\"");
+            Assert.DoesNotContain("Popup_TreasureBoxConfirm/confirm_Obj", s.Screen);
+            Assert.DoesNotContain("s101", s.Server.Dispatcher.Player.Data["treasure_data"].Select(t => (string)t));
+            Assert.Empty(Player.Exceptions);
+        }
+    }
 }

@@ -641,7 +641,9 @@ namespace GameServer
                 if (starBox != null) Need(stages.Sum(e => e == null ? 0 : ((JArray)e["evaluate"]).Sum(t => (int)t)) >= (int)starBox["star_cost"], BadRequest);
                 else Need(stages.All(e => e != null && (bool)e["is_finished"]), BadRequest);
                 ((JArray)P["treasure_data"]).Add(box);
-                JArray got = GiftBox((string)(starBox ?? (JObject)Master.Table("area_box_data")[box])["drop_id"]);
+                // The client shows and adds the box's stage_drop_data row (GameManager.Player_Accept_Stage_Treasure).
+                JArray drops = (JArray)Master.Table("stage_drop_data")[(string)(starBox ?? (JObject)Master.Table("area_box_data")[box])["drop_id"]]["drop_list"];
+                JArray got = new JArray(drops.Select(d => Rw((int)d["type"], (string)d["item_id"], (int)d["count"])));
                 Player.Grant(got);
                 return new JObject { ["receive_list"] = got };
             };
