@@ -274,6 +274,8 @@ public class BattleTests
             Assert.False(box.redPointImage.gameObject.activeSelf);
             Assert.EndsWith("over", box.boxImage.sprite.name);
             s.Until("Popup_CommonObtain/confirm_Obj  [tap]");
+            foreach (var drop in drops)
+                Assert.Contains("Popup_CommonObtain/item_grid_layout_obj/" + (string)drop.item_id + "/countText  \"" + (int)drop.count + "\"", s.Screen);
             s.Tap("Popup_CommonObtain/confirm_Obj");
 
             // Not enough stars: the popup tells 0/6 and has no claim button.
