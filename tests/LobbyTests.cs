@@ -54,6 +54,7 @@ public class LobbyTests
             s.Until("EquipLevel_Text");
             s.TapSettled("EquipUpgradeBoard/3001");
             s.Until("ItemGetWay/name_Text  \"Forge Stone\"");
+            Assert.Contains("ItemGetWay/count_Text  \"20\"", s.Screen);
             Assert.Contains("ItemGetWay/1001/Way_Text  \"Green Plains 1\"", s.Screen);
 
             s.TapSettled("ItemGetWay/1001");
