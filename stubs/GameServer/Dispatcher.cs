@@ -489,8 +489,10 @@ namespace GameServer
             a["player/lng_expansion"] = r => Expand("lng_number", "soul_weapon_number_data", I(r, "number"));
             a["player/soul_frag_mixing"] = r =>
             {
-                Need(Player.UseItem(S(r, "item_id"), Math.Max(1, I(r, "number"))));
-                AddPiece("soul_data", new JObject { ["item_id"] = S(r, "item_id"), ["star"] = Math.Max(1, I(r, "star")), ["unit_id"] = 0, ["space"] = 0 });
+                // number souls of the star, frag_ex_rate fragments (items of the soul's id) each
+                int n = Math.Max(1, I(r, "number"));
+                Need(Player.UseItem(S(r, "item_id"), n * Math.Max(1, (int?)Master.Table("item_data")[S(r, "item_id")]?["frag_ex_rate"] ?? 1)));
+                for (int i = 0; i < n; i++) AddPiece("soul_data", new JObject { ["item_id"] = S(r, "item_id"), ["star"] = Math.Max(1, I(r, "star")), ["unit_id"] = 0, ["space"] = 0 });
                 return new JObject();
             };
             a["player/soul_star_up"] = r =>
