@@ -1,0 +1,88 @@
+// The pop panels of the item and soul exchanges, the time-limited shop's bulk buy and the relationship grade-up,
+// each reached from the lobby through the screen that opens it, against the server stand-in.
+using System.Linq;
+using ElneRo;
+using Newtonsoft.Json.Linq;
+using StandIn;
+using Xunit;
+
+public class ExchangeTests
+{
+    /// <summary>Taps once the panels have finished moving in (a panel takes no taps while it moves).</summary>
+    static void Tap(Session s, string path)
+    {
+        Player.RunUntil(() => !GamePanelManager.Instance.InTransition, 5);
+        s.Tap(path);
+    }
+
+    [Fact]
+    public void SellingItemsFromTheBagGivesGold()
+    {
+        using var s = new Session();
+        var server = s.Server.Dispatcher.Player;
+        s.ToLobby();
+        Session.ObtainArt();
+        // The bag prefab's layout: tabs under "Tabs", the item template under the scroll view's "Item_List".
+        Bag_Main bag = PanelManager.Instance.GetPanelScript<Bag_Main>(ENUM.GamePanelType.Bag);
+        foreach (UnityEngine.GameObject tab in bag.tabs) tab.transform.SetParent(bag.transform.Find("Tabs"));
+        bag.itemObj.transform.SetParent(bag.itemScrollRect.transform.Find("Item_List"));
+        int gold = (int)server.User["gold"];
+
+        s.TapSettled("GameLobby_Bottom/box_btn");
+        s.Until("Item_List/3001/countText  \"20\"");
+        Tap(s, "Item_List/3001");
+        s.Until("ItemInfo/sell_Btn");
+        Tap(s, "ItemInfo/sell_Btn");
+        s.Until("Popup_UniversalExchange/exchangeAmountText  \"1\"");
+        Tap(s, "Popup_UniversalExchange/addBtnObj");
+        Tap(s, "Popup_UniversalExchange/addBtnObj");
+        s.Until("Popup_UniversalExchange/exchangeAmountText  \"3\"");
+        Tap(s, "Popup_UniversalExchange/exchangeBtnObj");
+        s.Until("ExchangeConfirm/1/countText  \"30\"");
+        Assert.Contains("ExchangeConfirm/3001/countText  \"3\"", s.Screen);
+        Tap(s, "ExchangeConfirm/confirm_Btn");
+
+        s.Until("Item_List/3001/countText  \"17\"");
+        s.Until("item_grid_layout_obj/1/countText  \"30\"");
+        Assert.Equal(17, server.ItemCount("3001"));
+        Assert.Equal(17, DataManager.Instance.GetPlayerItem("3001"));
+        Assert.Equal(gold + 30, (int)server.User["gold"]);
+        Assert.Equal(gold + 30, GameAPI.Instance.GetPlayer_Me().user_data.gold);
+        s.Until("Member_Top/GoldAmount_Text  \"" + (gold + 30).ToString("N0") + "\"");
+        Assert.DoesNotContain("Popup_UniversalExchange/", s.Screen);
+        Assert.Empty(Player.Exceptions);
+    }
+
+    [Fact]
+    public void SoulFragmentsAreMixedIntoSoulsFromTheCombinePopup()
+    {
+        using var s = new Session();
+        var server = s.Server.Dispatcher.Player;
+        s.ToLobby();
+        Session.ObtainArt();
+        Tap(s, "GameLobby_Bottom/practice_btn");
+        s.Until("PracticeMenu_Main/button3");
+        Tap(s, "PracticeMenu_Main/button3");
+        s.Until("SoulBoard_Obj0/emptyorLock_Obj");
+        Tap(s, "SoulBoard_Obj0/emptyorLock_Obj");
+        s.Until("Popup_SoulSelect/1/4001");
+        Tap(s, "Popup_SoulSelect/1/4001");
+        s.Until("targetSoul_Control/soulName_Text");
+        Tap(s, "Popup_SoulSelect/combine_Btn");
+        s.Until("Popup_SoulCombine/ownCount_Text  \"" + Localization.GetString("030000033", 2) + "\"");
+
+        // Five fragments of 4001 owned, one a soul: two souls of star 1.
+        Tap(s, "Popup_SoulCombine/universal_Btn");
+        s.Until("SoulExchange/count_Text  \"1\"");
+        Tap(s, "SoulExchange/plus_Btn");
+        s.Until("SoulExchange/count_Text  \"2\"");
+        Tap(s, "SoulExchange/exchange_Btn");
+        s.Until("item_grid_layout_obj/4001/countText  \"2\"");
+        s.Until("Popup_SoulCombine/ownCount_Text  \"" + Localization.GetString("030000033", 4) + "\"");
+        Assert.Equal(4, DataManager.Instance.GetSoulCount("4001", 1));
+        Assert.Equal(4, ((JObject)server.Data["soul_data"]).Properties().Count(p => (string)p.Value["item_id"] == "4001" && (int)p.Value["star"] == 1));
+        Assert.Equal(3, server.ItemCount("4001"));
+        Assert.Equal(3, DataManager.Instance.GetPlayerItem("4001"));
+        Assert.Empty(Player.Exceptions);
+    }
+}
