@@ -85,4 +85,37 @@ public class ExchangeTests
         Assert.Equal(3, DataManager.Instance.GetPlayerItem("4001"));
         Assert.Empty(Player.Exceptions);
     }
+
+    [Fact]
+    public void TheTimeLimitedShopBuysABundleSeveralTimesAtOnce()
+    {
+        using var s = new Session();
+        var server = s.Server.Dispatcher.Player;
+        s.ToLobby();
+        Session.ObtainArt();
+        // The prefab's time-limited shop board (EVENT_TYPE 3) carries its script.
+        var main = ((UnityEngine.GameObject)UnityEngine.Resources.Load("UI/Panel/Event_Main")).GetComponent<Event_Main>();
+        main.eventObjArray[3].name = "Event_TimeLimitShop";
+        if (main.eventObjArray[3].GetComponent<Event_TimeLimitShop>() == null) main.eventObjArray[3].AddComponent<Event_TimeLimitShop>();
+        int quartz = DataManager.Instance.GetPlayerTotalQuartz();
+        int potions = server.ItemCount("1001");
+
+        Tap(s, "GameLobby_Main/event_btn");
+        s.Until("Event_Main/3_7");
+        Tap(s, "Event_Main/3_7");
+        s.Until("Event_TimeLimitShop/eventTimeLimitShopOneSlotObj/titleText  \"Potion Bundle(3/3)\"");
+        Tap(s, "Event_TimeLimitShop/eventTimeLimitShopOneSlotObj/confirmBtnObj");
+        s.Until("LargeQuantityBuy/price_Text  \"50\"");
+        Assert.Contains("LargeQuantityBuy/name_Text  \"Potion Bundle\"", s.Screen);
+        Tap(s, "LargeQuantityBuy/plus_Btn");
+        s.Until("LargeQuantityBuy/price_Text  \"100\"");
+        Tap(s, "LargeQuantityBuy/buy_Btn");
+
+        s.Until("item_grid_layout_obj/1001/countText  \"10\"");
+        s.Until("Event_TimeLimitShop/eventTimeLimitShopOneSlotObj/titleText  \"Potion Bundle(1/3)\"");
+        Assert.Equal(quartz - 100, server.TotalQuartz);
+        Assert.Equal(quartz - 100, DataManager.Instance.GetPlayerTotalQuartz());
+        Assert.Equal(potions + 10, server.ItemCount("1001"));
+        Assert.Empty(Player.Exceptions);
+    }
 }
