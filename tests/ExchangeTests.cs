@@ -126,14 +126,14 @@ public class ExchangeTests
         // Aria (105) one gift short of relationship level 3, the first level of grade 2.
         var unit = s.Server.Dispatcher.Player.Units["105"];
         unit["favorite_lv"] = 2;
-        unit["favorite_exp"] = 150;
+        unit["favorite_exp"] = 550;
         s.ToLobby();
         Tap(s, "GameLobby_Bottom/party_btn");
         s.Until("Party_Main/charInfo_btn");
         Tap(s, "Party_Main/charInfo_btn");
         s.Until("PartyUnitInfo_Main/unitInfo/name_text  \"Aria\"");
         Tap(s, "PartyUnitInfo_Main/intimate_btn");
-        s.Until("Popup_Relationship/1003/countText  \"3\"");
+        s.Until("Popup_Relationship/level_Obj/Exp_Text  \"550/600\"");
         Tap(s, "Popup_Relationship/1003/Icon");
 
         string grade = Localization.GetString("intimacy_3");
@@ -142,6 +142,7 @@ public class ExchangeTests
         Assert.Contains("RelationshipGradeUp/level_Text  \"3\"", s.Screen);
         Assert.Equal("member_button_feeling2", PanelManager.Instance.GetPopPanelScript<PopPanels.RelationshipGradeUp>(ENUM.PopPanelType.RelationshipGradeUp).grade_Image.sprite.name);
         Assert.Equal(3, (int)unit["favorite_lv"]);
+        Assert.Contains("Popup_Relationship/level_Obj/Exp_Text  \"0/800\"", s.Screen);
         Tap(s, "RelationshipGradeUp/close_Btn");
         Assert.True(Player.RunUntil(() => !s.Screen.Contains("RelationshipGradeUp/"), 5));
         Assert.Empty(Player.Exceptions);

@@ -1212,9 +1212,11 @@ namespace GameServer
             JObject u = Unit(unitId);
             Need(Player.UseItem("1003", times));
             u["favorite_exp"] = (int)u["favorite_exp"] + 50 * times;
-            while (Master.Table("intimacy_lv_data")[((int)u["favorite_lv"]).ToString()] is JObject row && (int)u["favorite_exp"] >= (int)row["exp"] && Master.Table("intimacy_lv_data")[((int)u["favorite_lv"] + 1).ToString()] != null)
+            // the next level's exp times the unit's talent (11..14 -> 1..4), as Popup_Relationship shows it
+            int mag = Math.Max(1, ((int?)Master.Table("character_data")[unitId.ToString()]?["talent"] ?? 11) - 10);
+            while (Master.Table("intimacy_lv_data")[((int)u["favorite_lv"] + 1).ToString()] is JObject row && (int)u["favorite_exp"] >= (int)row["exp"] * mag)
             {
-                u["favorite_exp"] = (int)u["favorite_exp"] - (int)row["exp"];
+                u["favorite_exp"] = (int)u["favorite_exp"] - (int)row["exp"] * mag;
                 u["favorite_lv"] = (int)u["favorite_lv"] + 1;
             }
             return new JObject { ["favorite_lv"] = u["favorite_lv"], ["favorite_exp"] = u["favorite_exp"] };
