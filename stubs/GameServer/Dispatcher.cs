@@ -489,8 +489,10 @@ namespace GameServer
             a["player/lng_expansion"] = r => Expand("lng_number", "soul_weapon_number_data", I(r, "number"));
             a["player/soul_frag_mixing"] = r =>
             {
-                Need(Player.UseItem(S(r, "item_id"), Math.Max(1, I(r, "number"))));
-                AddPiece("soul_data", new JObject { ["item_id"] = S(r, "item_id"), ["star"] = Math.Max(1, I(r, "star")), ["unit_id"] = 0, ["space"] = 0 });
+                // number souls of the star, frag_ex_rate fragments (items of the soul's id) each
+                int n = Math.Max(1, I(r, "number"));
+                Need(Player.UseItem(S(r, "item_id"), n * Math.Max(1, (int?)Master.Table("item_data")[S(r, "item_id")]?["frag_ex_rate"] ?? 1)));
+                for (int i = 0; i < n; i++) AddPiece("soul_data", new JObject { ["item_id"] = S(r, "item_id"), ["star"] = Math.Max(1, I(r, "star")), ["unit_id"] = 0, ["space"] = 0 });
                 return new JObject();
             };
             a["player/soul_star_up"] = r =>
@@ -1212,9 +1214,11 @@ namespace GameServer
             JObject u = Unit(unitId);
             Need(Player.UseItem("1003", times));
             u["favorite_exp"] = (int)u["favorite_exp"] + 50 * times;
-            while (Master.Table("intimacy_lv_data")[((int)u["favorite_lv"]).ToString()] is JObject row && (int)u["favorite_exp"] >= (int)row["exp"] && Master.Table("intimacy_lv_data")[((int)u["favorite_lv"] + 1).ToString()] != null)
+            // the next level's exp times the unit's talent (11..14 -> 1..4), as Popup_Relationship shows it
+            int mag = Math.Max(1, ((int?)Master.Table("character_data")[unitId.ToString()]?["talent"] ?? 11) - 10);
+            while (Master.Table("intimacy_lv_data")[((int)u["favorite_lv"] + 1).ToString()] is JObject row && (int)u["favorite_exp"] >= (int)row["exp"] * mag)
             {
-                u["favorite_exp"] = (int)u["favorite_exp"] - (int)row["exp"];
+                u["favorite_exp"] = (int)u["favorite_exp"] - (int)row["exp"] * mag;
                 u["favorite_lv"] = (int)u["favorite_lv"] + 1;
             }
             return new JObject { ["favorite_lv"] = u["favorite_lv"], ["favorite_exp"] = u["favorite_exp"] };
