@@ -1,0 +1,150 @@
+// The pop panels of the item and soul exchanges, the time-limited shop's bulk buy and the relationship grade-up,
+// each reached from the lobby through the screen that opens it, against the server stand-in.
+using System.Linq;
+using ElneRo;
+using Newtonsoft.Json.Linq;
+using StandIn;
+using Xunit;
+
+public class ExchangeTests
+{
+    /// <summary>Taps once the panels have finished moving in (a panel takes no taps while it moves).</summary>
+    static void Tap(Session s, string path)
+    {
+        Player.RunUntil(() => !GamePanelManager.Instance.InTransition, 5);
+        s.Tap(path);
+    }
+
+    [Fact]
+    public void SellingItemsFromTheBagGivesGold()
+    {
+        using var s = new Session();
+        var server = s.Server.Dispatcher.Player;
+        s.ToLobby();
+        Session.ObtainArt();
+        // The bag prefab's layout: tabs under "Tabs", the item template under the scroll view's "Item_List".
+        Bag_Main bag = PanelManager.Instance.GetPanelScript<Bag_Main>(ENUM.GamePanelType.Bag);
+        foreach (UnityEngine.GameObject tab in bag.tabs) tab.transform.SetParent(bag.transform.Find("Tabs"));
+        bag.itemObj.transform.SetParent(bag.itemScrollRect.transform.Find("Item_List"));
+        int gold = (int)server.User["gold"];
+
+        s.TapSettled("GameLobby_Bottom/box_btn");
+        s.Until("Item_List/3001/countText  \"20\"");
+        Tap(s, "Item_List/3001");
+        s.Until("ItemInfo/sell_Btn");
+        Tap(s, "ItemInfo/sell_Btn");
+        s.Until("Popup_UniversalExchange/exchangeAmountText  \"1\"");
+        Tap(s, "Popup_UniversalExchange/addBtnObj");
+        Tap(s, "Popup_UniversalExchange/addBtnObj");
+        s.Until("Popup_UniversalExchange/exchangeAmountText  \"3\"");
+        Tap(s, "Popup_UniversalExchange/exchangeBtnObj");
+        s.Until("ExchangeConfirm/1/countText  \"30\"");
+        Assert.Contains("ExchangeConfirm/3001/countText  \"3\"", s.Screen);
+        Tap(s, "ExchangeConfirm/confirm_Btn");
+
+        s.Until("Item_List/3001/countText  \"17\"");
+        s.Until("item_grid_layout_obj/1/countText  \"30\"");
+        Assert.Equal(17, server.ItemCount("3001"));
+        Assert.Equal(17, DataManager.Instance.GetPlayerItem("3001"));
+        Assert.Equal(gold + 30, (int)server.User["gold"]);
+        Assert.Equal(gold + 30, GameAPI.Instance.GetPlayer_Me().user_data.gold);
+        s.Until("Member_Top/GoldAmount_Text  \"" + (gold + 30).ToString("N0") + "\"");
+        Assert.DoesNotContain("Popup_UniversalExchange/", s.Screen);
+        Assert.Empty(Player.Exceptions);
+    }
+
+    [Fact]
+    public void SoulFragmentsAreMixedIntoSoulsFromTheCombinePopup()
+    {
+        using var s = new Session();
+        var server = s.Server.Dispatcher.Player;
+        s.ToLobby();
+        Session.ObtainArt();
+        Tap(s, "GameLobby_Bottom/practice_btn");
+        s.Until("PracticeMenu_Main/button3");
+        Tap(s, "PracticeMenu_Main/button3");
+        s.Until("SoulBoard_Obj0/emptyorLock_Obj");
+        Tap(s, "SoulBoard_Obj0/emptyorLock_Obj");
+        s.Until("Popup_SoulSelect/1/4001");
+        Tap(s, "Popup_SoulSelect/1/4001");
+        s.Until("targetSoul_Control/soulName_Text");
+        Tap(s, "Popup_SoulSelect/combine_Btn");
+        s.Until("Popup_SoulCombine/ownCount_Text  \"" + Localization.GetString("030000033", 2) + "\"");
+
+        // Five fragments of 4001 owned, one a soul: two souls of star 1.
+        Tap(s, "Popup_SoulCombine/universal_Btn");
+        s.Until("SoulExchange/count_Text  \"1\"");
+        Tap(s, "SoulExchange/plus_Btn");
+        s.Until("SoulExchange/count_Text  \"2\"");
+        Tap(s, "SoulExchange/exchange_Btn");
+        s.Until("item_grid_layout_obj/4001/countText  \"2\"");
+        s.Until("Popup_SoulCombine/ownCount_Text  \"" + Localization.GetString("030000033", 4) + "\"");
+        Assert.Equal(4, DataManager.Instance.GetSoulCount("4001", 1));
+        Assert.Equal(4, ((JObject)server.Data["soul_data"]).Properties().Count(p => (string)p.Value["item_id"] == "4001" && (int)p.Value["star"] == 1));
+        Assert.Equal(3, server.ItemCount("4001"));
+        Assert.Equal(3, DataManager.Instance.GetPlayerItem("4001"));
+        Assert.Empty(Player.Exceptions);
+    }
+
+    [Fact]
+    public void TheTimeLimitedShopBuysABundleSeveralTimesAtOnce()
+    {
+        using var s = new Session();
+        var server = s.Server.Dispatcher.Player;
+        s.ToLobby();
+        Session.ObtainArt();
+        // The prefab's time-limited shop board (EVENT_TYPE 3) carries its script.
+        var main = ((UnityEngine.GameObject)UnityEngine.Resources.Load("UI/Panel/Event_Main")).GetComponent<Event_Main>();
+        main.eventObjArray[3].name = "Event_TimeLimitShop";
+        if (main.eventObjArray[3].GetComponent<Event_TimeLimitShop>() == null) main.eventObjArray[3].AddComponent<Event_TimeLimitShop>();
+        int quartz = DataManager.Instance.GetPlayerTotalQuartz();
+        int potions = server.ItemCount("1001");
+
+        Tap(s, "GameLobby_Main/event_btn");
+        s.Until("Event_Main/3_7");
+        Tap(s, "Event_Main/3_7");
+        s.Until("Event_TimeLimitShop/eventTimeLimitShopOneSlotObj/titleText  \"Potion Bundle(3/3)\"");
+        Tap(s, "Event_TimeLimitShop/eventTimeLimitShopOneSlotObj/confirmBtnObj");
+        s.Until("LargeQuantityBuy/price_Text  \"50\"");
+        Assert.Contains("LargeQuantityBuy/name_Text  \"Potion Bundle\"", s.Screen);
+        Tap(s, "LargeQuantityBuy/plus_Btn");
+        s.Until("LargeQuantityBuy/price_Text  \"100\"");
+        Tap(s, "LargeQuantityBuy/buy_Btn");
+
+        s.Until("item_grid_layout_obj/1001/countText  \"10\"");
+        s.Until("Event_TimeLimitShop/eventTimeLimitShopOneSlotObj/titleText  \"Potion Bundle(1/3)\"");
+        Assert.Equal(quartz - 100, server.TotalQuartz);
+        Assert.Equal(quartz - 100, DataManager.Instance.GetPlayerTotalQuartz());
+        Assert.Equal(potions + 10, server.ItemCount("1001"));
+        Assert.Empty(Player.Exceptions);
+    }
+
+    [Fact]
+    public void AGiftThatRaisesTheRelationshipIntoANewGradeShowsTheGradeUp()
+    {
+        using var s = new Session();
+        // Aria (105) one gift short of relationship level 3, the first level of grade 2.
+        var unit = s.Server.Dispatcher.Player.Units["105"];
+        unit["favorite_lv"] = 2;
+        unit["favorite_exp"] = 550;
+        s.ToLobby();
+        Tap(s, "GameLobby_Bottom/party_btn");
+        s.Until("Party_Main/charInfo_btn");
+        Tap(s, "Party_Main/charInfo_btn");
+        s.Until("PartyUnitInfo_Main/unitInfo/name_text  \"Aria\"");
+        Tap(s, "PartyUnitInfo_Main/intimate_btn");
+        s.Until("Popup_Relationship/level_Obj/Exp_Text  \"550/600\"");
+        Tap(s, "Popup_Relationship/1003/Icon");
+
+        string grade = Localization.GetString("intimacy_3");
+        s.Until("RelationshipGradeUp/grade_Text  \"" + grade + "\"");
+        Assert.Contains("RelationshipGradeUp/name_Text  \"Aria\"", s.Screen);
+        Assert.Contains("RelationshipGradeUp/level_Text  \"3\"", s.Screen);
+        Assert.Equal("member_button_feeling2", PanelManager.Instance.GetPopPanelScript<PopPanels.RelationshipGradeUp>(ENUM.PopPanelType.RelationshipGradeUp).grade_Image.sprite.name);
+        Assert.Equal(3, (int)unit["favorite_lv"]);
+        Assert.Contains("Popup_Relationship/level_Obj/Exp_Text  \"0/800\"", s.Screen);
+        Tap(s, "RelationshipGradeUp/close_Btn");
+        Assert.True(Player.RunUntil(() => !s.Screen.Contains("RelationshipGradeUp/"), 5));
+        Assert.Empty(Player.Exceptions);
+    }
+}
