@@ -38,6 +38,14 @@ public class ModesTests
         prefab.GetComponent<Popup_BattleWin>().main_Obj.transform.Find("Flowers").GetChild(5);
     }
 
+    /// <summary>The arena's price line sits in the bottom node (the placeholder put it right under the panel, which
+    /// hid the whole panel with it whenever the list was shown again).</summary>
+    static void CostArt()
+    {
+        var arena = ((UnityEngine.GameObject)UnityEngine.Resources.Load("UI/Panel/Arena_Main")).GetComponent<Arena_Main>();
+        arena.challengeTimesCostText.transform.SetParent(arena.bottomNodeObj.transform.Find("Cost"), false);
+    }
+
     [Fact]
     public void DailyDungeonFoughtToItsResult()
     {
@@ -88,11 +96,12 @@ public class ModesTests
     }
 
     [Fact]
-    public void ArenaMissionRewardClaimedAndReportsShown()
+    public void ArenaMissionRewardClaimedReportsShownAndOpponentsChanged()
     {
         using (var s = new Session())
         {
             ToLobby(s);
+            CostArt();
             s.Server.Dispatcher.Player.Data["missions"]["a1"]["status"] = 1;
             ToMode(s, "button5", ENUM.GamePanelType.Arena);
             s.Until("Arena_Main/20001/PlayerName_Text  \"Kael\"");
@@ -115,6 +124,12 @@ public class ModesTests
             s.TapSettled("Arena_Main/arenaReportObj");
             s.Until("Popup_ArenaReport/20002/PlayerName/Text  \"Mira\"");
             Assert.Contains("Popup_ArenaReport/20002/Power/Value_Text  \"470\"", s.Screen);
+            // The change-batch button: Player_Ranking_Realtime_List, then the refreshed list shows the next opponents.
+            s.TapSettled("Popup_ArenaReport/closeBtnObj");
+            Assert.DoesNotContain("Arena_Main/20003/", s.Screen);
+            s.TapSettled("Arena_Main/changeBatchBtnObj");
+            s.Until("Arena_Main/20003/PlayerName_Text  \"Toma\"");
+            Assert.DoesNotContain("Arena_Main/20001/", s.Screen);
             Assert.Empty(Player.Exceptions);
         }
     }
@@ -125,10 +140,7 @@ public class ModesTests
         using (var s = new Session())
         {
             ToLobby(s);
-            // The price line sits in the bottom node (the placeholder put it right under the panel,
-            // which hid the whole panel with it).
-            var arena = ((UnityEngine.GameObject)UnityEngine.Resources.Load("UI/Panel/Arena_Main")).GetComponent<Arena_Main>();
-            arena.challengeTimesCostText.transform.SetParent(arena.bottomNodeObj.transform.Find("Cost"), false);
+            CostArt();
             Arena(s)["arena_remaining_count"] = 0;
             Arena(s)["buy_arena_count"] = 3;
             ToMode(s, "button5", ENUM.GamePanelType.Arena);
@@ -185,6 +197,47 @@ public class ModesTests
             s.TapSettled("CaveBuffSelect/confirm_Btn");
             s.TapSettled("Cave_Main/buff_Btn");
             s.Until("CaveBuffList/1/Count_Text  \"x1\"");
+            Assert.Empty(Player.Exceptions);
+        }
+    }
+
+    [Fact]
+    public void CaveStrongEnemyFoughtFromItsPopupAfterTheDropAndRewardLists()
+    {
+        using (var s = new Session())
+        {
+            ToLobby(s);
+            WinArt();
+            // A strong enemy out for 2 h 30 min, one fight.
+            Cave(s)["enemy_list"] = new Newtonsoft.Json.Linq.JObject { ["1001"] = new Newtonsoft.Json.Linq.JObject { ["last_fight_count"] = 1, ["expired_at"] = Utility.GetUtcTimestamp() + 9000 } };
+            ToMode(s, "button6", ENUM.GamePanelType.Cave);
+            s.Until("Cave_Main/nowStage_Text  \"Now Stage 1\"");
+            // The drop list: today's floor's reward; the reward list: every floor's.
+            s.TapSettled("Cave_Main/drop_Btn");
+            s.Until("CaveDrop/1/countText  \"300\"");
+            Assert.Contains("CaveDrop/1001/nameText  \"Exp Potion\"", s.Screen);
+            s.TapSettled("CaveDrop/close_Btn");
+            s.TapSettled("Cave_Main/reward_Btn");
+            s.Until("CaveRewardList/Floor_10/Floor_Text  \"Now Stage 10\"");
+            Assert.Contains("CaveRewardList/1/countText  \"300\"", s.Screen);
+            s.TapSettled("CaveRewardList/close_Btn");
+            // The strong enemy with its power and the time left on its timer.
+            s.TapSettled("Cave_Main/enemy_Btn");
+            s.Until("CaveStrongEnemy/1001/Power_Text");
+            Assert.Contains("CaveStrongEnemy/1001/Time_Text  \"" + GameManager.Instance.CheckTimeLeft(9000 - 30).displayString + "\"", s.Screen);
+            int gold = s.Server.Dispatcher.Player.Get("gold");
+            s.Tap("CaveStrongEnemy/1001/Fight_Btn");
+            s.Until("Gameplay_Main/wave_Text", 60);
+            s.Until("Popup_BattleWin/continueObj", 120);
+            // Cave_Fight_End(1) ended the strong enemy's fight: its loot taken, the enemy gone, the floor kept.
+            Assert.Equal(gold + 500, s.Server.Dispatcher.Player.Get("gold"));
+            Assert.Null(Cave(s)["enemy_list"]["1001"]);
+            Assert.Equal(1, (int)Cave(s)["today_floor"]);
+            s.TapSettled("Popup_BattleWin/continueObj");
+            s.Until("CaveFinish/1/countText  \"500\"");
+            s.TapSettled("CaveFinish/continue_Btn");
+            s.Settled(ENUM.GamePanelType.Cave);
+            s.Until("Cave_Main/nowStage_Text  \"Now Stage 1\"");
             Assert.Empty(Player.Exceptions);
         }
     }
@@ -288,8 +341,9 @@ public class ModesTests
             s.Tap("Member_Top/Back_Btn");
             s.Settled(ENUM.GamePanelType.GameLobby);
             ToMode(s, "button5", ENUM.GamePanelType.Arena);
-            s.Until("Arena_Main/20001/PlayerName_Text  \"Kael\"");
-            s.Tap("Arena_Main/20001");
+            // The menu load after the cave fight drew the next opponents.
+            s.Until("Arena_Main/20002/PlayerName_Text  \"Mira\"");
+            s.Tap("Arena_Main/20002");
             Assert.True(Player.RunUntil(() => GameAPI.Instance.GetPlayer_User_Teaminfo() != null, 10));
             GameAPI.Instance.GetPlayer_User_Teaminfo().teaminfo_data[0].lv = 400;
             s.Until("Popup_ArenaBattleResult/selfRankText", 120);
