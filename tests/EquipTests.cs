@@ -10,21 +10,13 @@ public class EquipTests
 {
     const string Unit = "105";
 
-    /// <summary>Title -> touch to log in (the character is created on the first start) -> the lobby.</summary>
-    /// <summary>Taps once the panels have finished moving in (a panel takes no taps while it moves).</summary>
-    static void Tap(Session s, string path)
-    {
-        Player.RunUntil(() => !GamePanelManager.Instance.InTransition, 5);
-        s.Tap(path);
-    }
-
     /// <summary>Lobby -> party -> the leader's equipment slot -> the equipment screen.</summary>
     static void OpenEquip(Session s, int slot)
     {
         s.LogIn();
-        Tap(s, "GameLobby_Bottom/party_btn");
+        s.TapWhenStill("GameLobby_Bottom/party_btn");
         s.Until("Party_Main/" + slot + "/Level_Text");
-        Tap(s, "Party_Main/" + slot);
+        s.TapWhenStill("Party_Main/" + slot);
         s.Until("starUpBeforeEquipControl/Level_Text  \"LV.1\"");
         Assert.Equal(Unit, PanelManager.Instance.GetPanelScript<Equip_Main>(ENUM.GamePanelType.Equip).nowCharId);
     }
@@ -32,9 +24,9 @@ public class EquipTests
     /// <summary>Lobby -> practice menu -> one of its screens (button2 soul weapons, button3 souls) for party 1's leader.</summary>
     static void OpenPractice(Session s, string button)
     {
-        Tap(s, "GameLobby_Bottom/practice_btn");
+        s.TapWhenStill("GameLobby_Bottom/practice_btn");
         s.Until("PracticeMenu_Main/" + button);
-        Tap(s, "PracticeMenu_Main/" + button);
+        s.TapWhenStill("PracticeMenu_Main/" + button);
     }
 
     static JArray ServerEquip(Session s, int slot) { return (JArray)s.Server.Dispatcher.Player.Units[Unit]["equip_info"][slot]; }
@@ -54,13 +46,13 @@ public class EquipTests
         using (var s = new Session())
         {
             OpenEquip(s, 0);
-            Tap(s, "enchantTab_Obj");
+            s.TapWhenStill("enchantTab_Obj");
             s.Until("EquipLevel_Text  \"1 / 10\"");
             Assert.Contains("EquipEffectBefore_Text  \"12\"", s.Screen);
             Assert.Contains("enhanceCost_Obj  \"[gold] 200\"", s.Screen);
             float attack = Attack();
 
-            Tap(s, "enhance_Btn");
+            s.TapWhenStill("enhance_Btn");
             s.Until("EquipLevel_Text  \"2 / 10\"");
             Assert.Contains("EquipEffectBefore_Text  \"13\"", s.Screen);
             Assert.Contains("Equip_Main/0/Level_Text  \"LV.2\"", s.Screen);
@@ -78,10 +70,10 @@ public class EquipTests
         using (var s = new Session())
         {
             OpenEquip(s, 0);
-            Tap(s, "enchantTab_Obj");
+            s.TapWhenStill("enchantTab_Obj");
             s.Until("EquipLevel_Text  \"1 / 10\"");
             GameAPI.Instance.GetPlayer_Me().user_data.gold = 150;
-            Tap(s, "enhance_Btn");
+            s.TapWhenStill("enhance_Btn");
             s.Until(Toast("1009"));
             Player.Run(1);
             Assert.Contains("EquipLevel_Text  \"1 / 10\"", s.Screen);
@@ -95,9 +87,9 @@ public class EquipTests
         using (var s = new Session())
         {
             OpenEquip(s, 0);
-            Tap(s, "enchantTab_Obj");
+            s.TapWhenStill("enchantTab_Obj");
             s.Until("EquipLevel_Text  \"1 / 10\"");
-            Tap(s, "levelBreak_Btn");
+            s.TapWhenStill("levelBreak_Btn");
             s.Until(Toast("015000032", 20));
             Assert.Equal(1, (int)ServerEquip(s, 0)[1]);
         }
@@ -110,7 +102,7 @@ public class EquipTests
         {
             OpenEquip(s, 0);
             Assert.Contains("starUpEffectAfter_Obj/EquipEffect_Text  \"13\"", s.Screen);
-            Tap(s, "starUp_Btn");
+            s.TapWhenStill("starUp_Btn");
             Assert.True(Player.RunUntil(() => (int)ServerEquip(s, 0)[2] == 1, 10));
             s.Until("Popup_EquipStarUp");
             Assert.Equal(5 - 1, GameAPI.Instance.GetPlayer_Item().item_data["rarity_stone"]);
@@ -120,9 +112,9 @@ public class EquipTests
             PanelManager.Instance.ClosePopPanel(ENUM.PopPanelType.EquipStarUp);
             PanelManager.Instance.GetPanelScript<Equip_Main>(ENUM.GamePanelType.Equip).equipUpgrade.DoneForStarUpShow();
             s.Until("starUpBeforeEquipControl/Level_Text");
-            Tap(s, "starDown_Btn");
+            s.TapWhenStill("starDown_Btn");
             s.Until("Popup_EquipDowngradeConfirm");
-            Tap(s, "Popup_EquipDowngradeConfirm/confirmBtn");
+            s.TapWhenStill("Popup_EquipDowngradeConfirm/confirmBtn");
             Assert.True(Player.RunUntil(() => (int)ServerEquip(s, 0)[2] == 0, 10));
             Assert.Empty(Player.Exceptions);
         }
@@ -138,16 +130,16 @@ public class EquipTests
             s.Until("SoulBoard_Obj0/emptyorLock_Obj");
             Assert.DoesNotContain("plusValue_Obj/Value_Text", s.Screen);
             float attack = Attack();
-            Tap(s, "rightTab1_Obj");
+            s.TapWhenStill("rightTab1_Obj");
             s.Until("exclusive_Obj0/action_Btn/Title_Text  \"" + Localization.GetString("030000006"));
-            Tap(s, "exclusive_Obj0/action_Btn");
+            s.TapWhenStill("exclusive_Obj0/action_Btn");
             s.Until("SoulBoard_Obj0/4001");
             // The unit's soul bonus: the exclusive 0.05 plus the star-1 value 0.01.
             Assert.Contains("plusValue_Obj/Value_Text  \"+" + DataManager.Instance.GetValueString(1, 0.06f), s.Screen);
             Assert.Equal(int.Parse(Unit), (int)s.Server.Dispatcher.Player.Data["soul_data"]["1"]["unit_id"]);
             Assert.True(Attack() > attack, Attack() + " after, " + attack + " before");
 
-            Tap(s, "exclusive_Obj0/action_Btn");
+            s.TapWhenStill("exclusive_Obj0/action_Btn");
             s.Until("SoulBoard_Obj0/emptyorLock_Obj");
             Assert.Equal(0, (int)s.Server.Dispatcher.Player.Data["soul_data"]["1"]["unit_id"]);
             Assert.Empty(Player.Exceptions);
@@ -162,20 +154,20 @@ public class EquipTests
             s.LogIn();
             OpenPractice(s, "button3");
             s.Until("SoulBoard_Obj0/emptyorLock_Obj");
-            Tap(s, "SoulBoard_Obj0/emptyorLock_Obj");
+            s.TapWhenStill("SoulBoard_Obj0/emptyorLock_Obj");
             s.Until("Popup_SoulSelect/1/4001");
-            Tap(s, "Popup_SoulSelect/1/4001");
+            s.TapWhenStill("Popup_SoulSelect/1/4001");
             s.Until("targetSoul_Control/soulName_Text");
-            Tap(s, "Popup_SoulSelect/combine_Btn");
+            s.TapWhenStill("Popup_SoulSelect/combine_Btn");
             s.Until("Popup_SoulCombine/ownCount_Text");
             Assert.Contains("changeNum_Text  \"1\"", s.Screen);
-            Tap(s, "Popup_SoulCombine/combine_Btn");
+            s.TapWhenStill("Popup_SoulCombine/combine_Btn");
             Assert.True(Player.RunUntil(() => DataManager.Instance.GetSoulCount("4001", 2) == 1, 10));
             Assert.Equal(0, DataManager.Instance.GetSoulCount("4001", 1));
             s.Until("Popup_SoulCombine/ownCount_Text  \"" + Localization.GetString("030000033", 0));
 
             // Nothing left at star 1: the server refuses and the list stays as it is.
-            Tap(s, "Popup_SoulCombine/combine_Btn");
+            s.TapWhenStill("Popup_SoulCombine/combine_Btn");
             Player.Run(1);
             Assert.Equal(1, DataManager.Instance.GetSoulCount("4001", 2));
             Assert.Single(((JObject)s.Server.Dispatcher.Player.Data["soul_data"]).Properties());
@@ -195,15 +187,15 @@ public class EquipTests
             s.Until("soulWeaponList_Obj/4002");
             Assert.DoesNotContain("totalPlusValue_Obj/beforeValue_Text", s.Screen);
             float attack = Attack();
-            Tap(s, "soulWeaponList_Obj/4002");
+            s.TapWhenStill("soulWeaponList_Obj/4002");
             s.Until("equip_Btn/Title_Text");
-            Tap(s, "equip_Btn");
+            s.TapWhenStill("equip_Btn");
             s.Until("soulWeaponBoard_Obj0/4002");
             Assert.Contains("totalPlusValue_Obj/beforeValue_Text  \"+" + DataManager.Instance.GetValueString(1, 0.01f), s.Screen);
             Assert.Equal(int.Parse(Unit), (int)s.Server.Dispatcher.Player.Data["lng_data"]["1"]["unit_id"]);
             Assert.True(Attack() > attack, Attack() + " after, " + attack + " before");
 
-            Tap(s, "remove_Btn");
+            s.TapWhenStill("remove_Btn");
             s.Until("soulWeaponBoard_Obj0/emptyorLock_Obj");
             Assert.Equal(0, (int)s.Server.Dispatcher.Player.Data["lng_data"]["1"]["unit_id"]);
             Assert.Empty(Player.Exceptions);
@@ -227,24 +219,24 @@ public class EquipTests
         {
             s.LogIn();
             BagLayout();
-            Tap(s, "GameLobby_Bottom/box_btn");
+            s.TapWhenStill("GameLobby_Bottom/box_btn");
             s.Until("Item_List/1001/countText  \"5\"");
             Assert.Contains("Item_List/3001/countText  \"20\"", s.Screen);
 
-            Tap(s, "Tabs/tabs1");
+            s.TapWhenStill("Tabs/tabs1");
             Player.Run(1);
             Assert.Contains("Item_List/1001/countText", s.Screen);
             Assert.DoesNotContain("Item_List/3001/countText", s.Screen);
-            Tap(s, "Tabs/tabs2");
+            s.TapWhenStill("Tabs/tabs2");
             Player.Run(1);
             Assert.Contains("Item_List/3001/countText", s.Screen);
             Assert.DoesNotContain("Item_List/1001/countText", s.Screen);
-            Tap(s, "Tabs/tabs1");
+            s.TapWhenStill("Tabs/tabs1");
             Player.Run(1);
 
-            Tap(s, "Item_List/1001");
+            s.TapWhenStill("Item_List/1001");
             s.Until("ItemInfo/use_Btn");
-            Tap(s, "ItemInfo/use_Btn");
+            s.TapWhenStill("ItemInfo/use_Btn");
             s.Until("Item_List/1001/countText  \"4\"");
             // What the box gave, in the obtained-items popup.
             s.Until("item_grid_layout_obj/3001/countText  \"2\"");
@@ -253,7 +245,7 @@ public class EquipTests
             Assert.Equal(4, DataManager.Instance.GetPlayerItem("1001"));
             Assert.Equal(22, s.Server.Dispatcher.Player.ItemCount("3001"));
             Assert.Equal(22, DataManager.Instance.GetPlayerItem("3001"));
-            Tap(s, "Popup_CommonObtain/confirm_Obj");
+            s.TapWhenStill("Popup_CommonObtain/confirm_Obj");
             Assert.Empty(Player.Exceptions);
         }
     }
@@ -270,10 +262,10 @@ public class EquipTests
             PanelManager.Instance.SetPopPanelInfo(ENUM.PopPanelType.ItemExchange, new object[] { DataManager.Instance.GetItemData("frag_105"),
                 DataManager.Instance.GetPlayerItem("universal"), "universal", "frag_105" });
             s.Until("ItemExchange/exchange_Btn");
-            Tap(s, "ItemExchange/plus_Btn");
-            Tap(s, "ItemExchange/plus_Btn");
+            s.TapWhenStill("ItemExchange/plus_Btn");
+            s.TapWhenStill("ItemExchange/plus_Btn");
             s.Until("ItemExchange/count_Text  \"3\"");
-            Tap(s, "ItemExchange/exchange_Btn");
+            s.TapWhenStill("ItemExchange/exchange_Btn");
             s.Until("item_grid_layout_obj/frag_105/countText  \"3\"");
             Assert.Equal(5 - 3, s.Server.Dispatcher.Player.ItemCount("universal"));
             Assert.Equal(fragments + 3, s.Server.Dispatcher.Player.ItemCount("frag_105"));

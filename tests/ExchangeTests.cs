@@ -8,13 +8,6 @@ using Xunit;
 
 public class ExchangeTests
 {
-    /// <summary>Taps once the panels have finished moving in (a panel takes no taps while it moves).</summary>
-    static void Tap(Session s, string path)
-    {
-        Player.RunUntil(() => !GamePanelManager.Instance.InTransition, 5);
-        s.Tap(path);
-    }
-
     [Fact]
     public void SellingItemsFromTheBagGivesGold()
     {
@@ -30,17 +23,17 @@ public class ExchangeTests
 
         s.TapSettled("GameLobby_Bottom/box_btn");
         s.Until("Item_List/3001/countText  \"20\"");
-        Tap(s, "Item_List/3001");
+        s.TapWhenStill("Item_List/3001");
         s.Until("ItemInfo/sell_Btn");
-        Tap(s, "ItemInfo/sell_Btn");
+        s.TapWhenStill("ItemInfo/sell_Btn");
         s.Until("Popup_UniversalExchange/exchangeAmountText  \"1\"");
-        Tap(s, "Popup_UniversalExchange/addBtnObj");
-        Tap(s, "Popup_UniversalExchange/addBtnObj");
+        s.TapWhenStill("Popup_UniversalExchange/addBtnObj");
+        s.TapWhenStill("Popup_UniversalExchange/addBtnObj");
         s.Until("Popup_UniversalExchange/exchangeAmountText  \"3\"");
-        Tap(s, "Popup_UniversalExchange/exchangeBtnObj");
+        s.TapWhenStill("Popup_UniversalExchange/exchangeBtnObj");
         s.Until("ExchangeConfirm/1/countText  \"30\"");
         Assert.Contains("ExchangeConfirm/3001/countText  \"3\"", s.Screen);
-        Tap(s, "ExchangeConfirm/confirm_Btn");
+        s.TapWhenStill("ExchangeConfirm/confirm_Btn");
 
         s.Until("Item_List/3001/countText  \"17\"");
         s.Until("item_grid_layout_obj/1/countText  \"30\"");
@@ -60,23 +53,23 @@ public class ExchangeTests
         var server = s.Server.Dispatcher.Player;
         s.ToLobby();
         Session.ObtainArt();
-        Tap(s, "GameLobby_Bottom/practice_btn");
+        s.TapWhenStill("GameLobby_Bottom/practice_btn");
         s.Until("PracticeMenu_Main/button3");
-        Tap(s, "PracticeMenu_Main/button3");
+        s.TapWhenStill("PracticeMenu_Main/button3");
         s.Until("SoulBoard_Obj0/emptyorLock_Obj");
-        Tap(s, "SoulBoard_Obj0/emptyorLock_Obj");
+        s.TapWhenStill("SoulBoard_Obj0/emptyorLock_Obj");
         s.Until("Popup_SoulSelect/1/4001");
-        Tap(s, "Popup_SoulSelect/1/4001");
+        s.TapWhenStill("Popup_SoulSelect/1/4001");
         s.Until("targetSoul_Control/soulName_Text");
-        Tap(s, "Popup_SoulSelect/combine_Btn");
+        s.TapWhenStill("Popup_SoulSelect/combine_Btn");
         s.Until("Popup_SoulCombine/ownCount_Text  \"" + Localization.GetString("030000033", 2) + "\"");
 
         // Five fragments of 4001 owned, one a soul: two souls of star 1.
-        Tap(s, "Popup_SoulCombine/universal_Btn");
+        s.TapWhenStill("Popup_SoulCombine/universal_Btn");
         s.Until("SoulExchange/count_Text  \"1\"");
-        Tap(s, "SoulExchange/plus_Btn");
+        s.TapWhenStill("SoulExchange/plus_Btn");
         s.Until("SoulExchange/count_Text  \"2\"");
-        Tap(s, "SoulExchange/exchange_Btn");
+        s.TapWhenStill("SoulExchange/exchange_Btn");
         s.Until("item_grid_layout_obj/4001/countText  \"2\"");
         s.Until("Popup_SoulCombine/ownCount_Text  \"" + Localization.GetString("030000033", 4) + "\"");
         Assert.Equal(4, DataManager.Instance.GetSoulCount("4001", 1));
@@ -100,16 +93,16 @@ public class ExchangeTests
         int quartz = DataManager.Instance.GetPlayerTotalQuartz();
         int potions = server.ItemCount("1001");
 
-        Tap(s, "GameLobby_Main/event_btn");
+        s.TapWhenStill("GameLobby_Main/event_btn");
         s.Until("Event_Main/3_7");
-        Tap(s, "Event_Main/3_7");
+        s.TapWhenStill("Event_Main/3_7");
         s.Until("Event_TimeLimitShop/eventTimeLimitShopOneSlotObj/titleText  \"Potion Bundle(3/3)\"");
-        Tap(s, "Event_TimeLimitShop/eventTimeLimitShopOneSlotObj/confirmBtnObj");
+        s.TapWhenStill("Event_TimeLimitShop/eventTimeLimitShopOneSlotObj/confirmBtnObj");
         s.Until("LargeQuantityBuy/price_Text  \"50\"");
         Assert.Contains("LargeQuantityBuy/name_Text  \"Potion Bundle\"", s.Screen);
-        Tap(s, "LargeQuantityBuy/plus_Btn");
+        s.TapWhenStill("LargeQuantityBuy/plus_Btn");
         s.Until("LargeQuantityBuy/price_Text  \"100\"");
-        Tap(s, "LargeQuantityBuy/buy_Btn");
+        s.TapWhenStill("LargeQuantityBuy/buy_Btn");
 
         s.Until("item_grid_layout_obj/1001/countText  \"10\"");
         s.Until("Event_TimeLimitShop/eventTimeLimitShopOneSlotObj/titleText  \"Potion Bundle(1/3)\"");
@@ -128,13 +121,13 @@ public class ExchangeTests
         unit["favorite_lv"] = 2;
         unit["favorite_exp"] = 550;
         s.ToLobby();
-        Tap(s, "GameLobby_Bottom/party_btn");
+        s.TapWhenStill("GameLobby_Bottom/party_btn");
         s.Until("Party_Main/charInfo_btn");
-        Tap(s, "Party_Main/charInfo_btn");
+        s.TapWhenStill("Party_Main/charInfo_btn");
         s.Until("PartyUnitInfo_Main/unitInfo/name_text  \"Aria\"");
-        Tap(s, "PartyUnitInfo_Main/intimate_btn");
+        s.TapWhenStill("PartyUnitInfo_Main/intimate_btn");
         s.Until("Popup_Relationship/level_Obj/Exp_Text  \"550/600\"");
-        Tap(s, "Popup_Relationship/1003/Icon");
+        s.TapWhenStill("Popup_Relationship/1003/Icon");
 
         string grade = Localization.GetString("intimacy_3");
         s.Until("RelationshipGradeUp/grade_Text  \"" + grade + "\"");
@@ -143,7 +136,7 @@ public class ExchangeTests
         Assert.Equal("member_button_feeling2", PanelManager.Instance.GetPopPanelScript<PopPanels.RelationshipGradeUp>(ENUM.PopPanelType.RelationshipGradeUp).grade_Image.sprite.name);
         Assert.Equal(3, (int)unit["favorite_lv"]);
         Assert.Contains("Popup_Relationship/level_Obj/Exp_Text  \"0/800\"", s.Screen);
-        Tap(s, "RelationshipGradeUp/close_Btn");
+        s.TapWhenStill("RelationshipGradeUp/close_Btn");
         Assert.True(Player.RunUntil(() => !s.Screen.Contains("RelationshipGradeUp/"), 5));
         Assert.Empty(Player.Exceptions);
     }

@@ -7,22 +7,13 @@ using Xunit;
 
 public class PartyTests
 {
-
-    // Signs in from the title (the character is created on the first start) and waits for the lobby.
-    // Taps once the panels have finished moving in (a panel takes no taps while it moves).
-    static void Tap(Session s, string path)
-    {
-        Player.RunUntil(() => !GamePanelManager.Instance.InTransition, 5);
-        s.Tap(path);
-    }
-
     // Back to the lobby; the lobby shows the day's sign-in screen the first time it comes back, and back again leaves it.
     static void BackToLobby(Session s)
     {
-        Tap(s, "Member_Top/Back_Btn");
+        s.TapWhenStill("Member_Top/Back_Btn");
         Player.RunUntil(() => !GamePanelManager.Instance.InTransition && GamePanelManager.Instance.CurrentPanel.type != ENUM.GamePanelType.Party, 10);
         Player.Run(0.5f);
-        if (GamePanelManager.Instance.CurrentPanel.type == ENUM.GamePanelType.SignIn) Tap(s, "Member_Top/Back_Btn");
+        if (GamePanelManager.Instance.CurrentPanel.type == ENUM.GamePanelType.SignIn) s.TapWhenStill("Member_Top/Back_Btn");
         s.Until("GameLobby_Bottom/party_btn");
     }
 
@@ -34,20 +25,20 @@ public class PartyTests
     {
         using var s = new Session();
         s.LogIn();
-        Tap(s, "GameLobby_Bottom/party_btn");
+        s.TapWhenStill("GameLobby_Bottom/party_btn");
         s.Until("Party Number 1");
         Assert.Contains("Party_Bot/power_text  \"Power" + (Power("105") + Power("107") + Power("115") + Power("117")) + "\"", s.Screen);
 
         // A second party starts with the leader alone.
-        Tap(s, "Party_Bot/ArrowR_Btn");
+        s.TapWhenStill("Party_Bot/ArrowR_Btn");
         s.Until("Party Number 2");
         Assert.Contains("Party_Bot/power_text  \"Power" + Power("105") + "\"", s.Screen);
 
         // An empty slot opens the unit list; the second card (Brann, 107) goes into the party.
-        Tap(s, "Party_Bot/1");
+        s.TapWhenStill("Party_Bot/1");
         s.Until("PartyUnitSelect_Main/1/name_Text");
         Assert.Contains("PartyUnitSelect_Main/1/level_Text  \"Lv.4\"", s.Screen);
-        Tap(s, "PartyUnitSelect_Main/1/use_Obj");
+        s.TapWhenStill("PartyUnitSelect_Main/1/use_Obj");
         s.Until("Party_Main/name_Text  \"Brann + 1\"");
         Assert.Contains("Party_Bot/power_text  \"Power" + (Power("105") + Power("107")) + "\"", s.Screen);
 
@@ -57,7 +48,7 @@ public class PartyTests
         Assert.Equal(2, (int)saved["use_party"]);
         Assert.Equal(new[] { 105, 0, 0, 0, 107 }, saved["party_data"]["2"].ToObject<int[]>());
 
-        Tap(s, "GameLobby_Bottom/party_btn");
+        s.TapWhenStill("GameLobby_Bottom/party_btn");
         s.Until("Party Number 2");
         Player.RunUntil(() => !GamePanelManager.Instance.InTransition, 5);
         Assert.Contains("Party_Bot/power_text  \"Power" + (Power("105") + Power("107")) + "\"", s.Screen);
@@ -71,14 +62,14 @@ public class PartyTests
     {
         using var s = new Session();
         s.LogIn();
-        Tap(s, "GameLobby_Bottom/party_btn");
+        s.TapWhenStill("GameLobby_Bottom/party_btn");
         s.Until("Party Number 1");
-        Tap(s, "Party_Bot/ArrowL_Btn");
+        s.TapWhenStill("Party_Bot/ArrowL_Btn");
         s.Until("Party Number 5");
         int leader = GameAPI.Instance.GetPlayer_Me().user_data.leader_unit;
         Assert.Equal(new[] { leader, 0, 0, 0, 0 }, GameAPI.Instance.GetPlayer_Party().party_data["5"]);
         Assert.Contains("Party_Bot/power_text  \"Power" + Power(leader.ToString()) + "\"", s.Screen);
-        Tap(s, "Party_Bot/ArrowR_Btn");
+        s.TapWhenStill("Party_Bot/ArrowR_Btn");
         s.Until("Party Number 1");
         Assert.Equal(1, GameAPI.Instance.GetPlayer_Party().use_party);
     }
@@ -88,11 +79,11 @@ public class PartyTests
     {
         using var s = new Session();
         s.LogIn();
-        Tap(s, "GameLobby_Top/playerInfo_btn");
+        s.TapWhenStill("GameLobby_Top/playerInfo_btn");
         s.Until("Popup_PlayerInfo/changeLeader_btn");
-        Tap(s, "Popup_PlayerInfo/changeLeader_btn");
+        s.TapWhenStill("Popup_PlayerInfo/changeLeader_btn");
         s.Until("Popup_SelectUnit/107/name_text  \"Brann\"");
-        Tap(s, "Popup_SelectUnit/107/select_btn");
+        s.TapWhenStill("Popup_SelectUnit/107/select_btn");
         Assert.True(Player.RunUntil(() => (int)s.Server.Dispatcher.Player.User["leader_unit"] == 107, 5));
         s.Until("Popup_SelectUnit/107/select_btn/Btn_Text  \"" + Localization.GetString("026000051") + "\"");
         Assert.Equal(107, GameAPI.Instance.GetPlayer_Me().user_data.leader_unit);
@@ -103,9 +94,9 @@ public class PartyTests
     {
         using var s = new Session();
         s.LogIn();
-        Tap(s, "GameLobby_Bottom/party_btn");
+        s.TapWhenStill("GameLobby_Bottom/party_btn");
         s.Until("Party_Main/charInfo_btn");
-        Tap(s, "Party_Main/charInfo_btn");
+        s.TapWhenStill("Party_Main/charInfo_btn");
         s.Until("PartyUnitInfo_Main/unitInfo/name_text  \"Aria\"");
         Player.RunUntil(() => !GamePanelManager.Instance.InTransition, 5);
 
@@ -120,15 +111,15 @@ public class PartyTests
         Assert.Contains("unitInfo/fates_obj0/name_text  \"Old Friends\"", screen);
 
         // The story tab: the unit's profile from its info data.
-        Tap(s, "PartyUnitInfo_Main/tabs_obj1");
+        s.TapWhenStill("PartyUnitInfo_Main/tabs_obj1");
         s.Until("unitWiki/info_obj/Info_Text");
         Assert.Contains("Aria likes tea.", s.Screen);
 
         // The relationship popup: one gift box gives its exp, the server keeps it and the box is used up.
-        Tap(s, "PartyUnitInfo_Main/intimate_btn");
+        s.TapWhenStill("PartyUnitInfo_Main/intimate_btn");
         s.Until("Popup_Relationship/level_Obj/Exp_Text  \"0/400\"");
         Assert.Contains("Popup_Relationship/1003/countText  \"3\"", s.Screen);
-        Tap(s, "Popup_Relationship/1003/Icon");
+        s.TapWhenStill("Popup_Relationship/1003/Icon");
         s.Until("Popup_Relationship/level_Obj/Exp_Text  \"50/400\"");
         Assert.Contains("Popup_Relationship/1003/countText  \"2\"", s.Screen);
         var unit = s.Server.Dispatcher.Player.Units["105"];
@@ -140,11 +131,11 @@ public class PartyTests
     // From the lobby's party screen to the forging screen of the unit in party slot <slot>.
     static void OpenForging(Session s, int slot, string name)
     {
-        Tap(s, "GameLobby_Bottom/party_btn");
+        s.TapWhenStill("GameLobby_Bottom/party_btn");
         s.Until("Party Number 1");
-        Tap(s, "Party_Bot/" + slot);
+        s.TapWhenStill("Party_Bot/" + slot);
         s.Until("Party_Main/name_Text  \"" + name);
-        Tap(s, "Party_Main/charForging_btn");
+        s.TapWhenStill("Party_Main/charForging_btn");
         s.Until("charUpGrade/exp_water_01/countText");
         Player.RunUntil(() => !GamePanelManager.Instance.InTransition, 5);
     }
@@ -167,7 +158,7 @@ public class PartyTests
         string hp = Stat(s, "hp_obj");
 
         // Three exp waters of 200: 600 exp, 520 of it for level 4, 80 toward the next 650.
-        for (int i = 0; i < 3; i++) { Tap(s, "charUpGrade/exp_water_02"); Player.Run(0.7f); }
+        for (int i = 0; i < 3; i++) { s.TapWhenStill("charUpGrade/exp_water_02"); Player.Run(0.7f); }
         s.Until("charInfo/exp_text  \"80/650\"");
         Assert.Contains("charInfo/lv_obj/Value_Text  \"4\"", s.Screen);
         Assert.Contains("charUpGrade/exp_water_02/countText  \"<color=white>2</color>\"", s.Screen);
@@ -192,26 +183,26 @@ public class PartyTests
         int gold = (int)server.User["gold"];
 
         // Skill up: 200 gold and a skill point for level 2 of the first skill.
-        Tap(s, "charSkillUp/skills_btn0/up_btn");
+        s.TapWhenStill("charSkillUp/skills_btn0/up_btn");
         s.Until("skills_btn0/skillLevel_Obj/SkillLevel_Text  \"2\"");
         Assert.Contains("charSkillUp/skill_obj/Value_Text  \"9/10\"", s.Screen);
         Assert.Equal(gold - 200, (int)server.User["gold"]);
         Assert.Equal(2, (int)server.Units["115"]["skill_info"][0]);
 
         // Limit break to quality 2: 2000 gold, two of each material and ten breath.
-        Tap(s, "charLimitBreak/limitBreak_btn");
+        s.TapWhenStill("charLimitBreak/limitBreak_btn");
         s.Until("Popup_LimitBreakSuccess/newQuality_text  \"Dorn + 2\"");
         Assert.Equal(2, (int)server.Units["115"]["quality_lv"]);
         Assert.Equal(gold - 2200, (int)server.User["gold"]);
         Assert.Equal(18, (int)server.Items["3001"]);
         Assert.Equal(10, (int)server.Items["breath"]);
         Player.Run(1);
-        Tap(s, "Popup_LimitBreakSuccess/tab_btn");
+        s.TapWhenStill("Popup_LimitBreakSuccess/tab_btn");
         Player.Run(1);
-        if (GamePanelManager.Instance.CurrentPopPanelType == ENUM.PopPanelType.LimitBreakSuccess) Tap(s, "Popup_LimitBreakSuccess/tab_btn");
+        if (GamePanelManager.Instance.CurrentPopPanelType == ENUM.PopPanelType.LimitBreakSuccess) s.TapWhenStill("Popup_LimitBreakSuccess/tab_btn");
 
         // Awake (one star more): 4000 gold and twenty of its fragments.
-        Tap(s, "charStarUp/charFragment_btn");
+        s.TapWhenStill("charStarUp/charFragment_btn");
         s.Until("Popup_StarUp/name_text");
         Assert.Equal(2, (int)server.Units["115"]["star_lv"]);
         Assert.Equal(gold - 6200, (int)server.User["gold"]);
@@ -229,25 +220,25 @@ public class PartyTests
         var server = s.Server.Dispatcher.Player;
 
         // No exp water of this kind: the code shows where to get it and sends nothing.
-        Tap(s, "charUpGrade/exp_water_03");
+        s.TapWhenStill("charUpGrade/exp_water_03");
         Player.Run(0.5f);
         Assert.Equal(ENUM.PopPanelType.ItemGetWay, GamePanelManager.Instance.CurrentPopPanelType);
         PanelManager.Instance.ClosePopPanel(ENUM.PopPanelType.ItemGetWay);
 
         // A skill level costs 200 gold; with 100 the code refuses before any request.
-        Tap(s, "charSkillUp/skills_btn0/up_btn");
+        s.TapWhenStill("charSkillUp/skills_btn0/up_btn");
         s.Until(ElneRo.Localization.GetString("1009"));
         Assert.Equal(1, (int)server.Units["115"]["skill_info"][0]);
         Assert.Equal(100, (int)server.User["gold"]);
 
         // Awake (star up) needs quality 2 first: refused, the fragments stay.
-        Tap(s, "charStarUp/charFragment_btn");
+        s.TapWhenStill("charStarUp/charFragment_btn");
         Player.Run(0.5f);
         Assert.Equal(1, (int)server.Units["115"]["star_lv"]);
         Assert.Equal(25, (int)server.Items["frag_115"]);
 
         // Limit break needs level 20 first.
-        Tap(s, "charLimitBreak/limitBreak_btn");
+        s.TapWhenStill("charLimitBreak/limitBreak_btn");
         Player.Run(0.5f);
         Assert.Equal(1, (int)server.Units["115"]["quality_lv"]);
         Assert.Equal(20, (int)server.Items["3001"]);
@@ -261,7 +252,7 @@ public class PartyTests
         s.LogIn();
         OpenForging(s, 0, "Aria");
         // Aria is level 5 like the player; 600 + 100 passes the 660 of her bar, so the water is refused.
-        Tap(s, "charUpGrade/exp_water_01");
+        s.TapWhenStill("charUpGrade/exp_water_01");
         s.Until("A unit cannot pass the player's level.");
         Assert.Contains("charUpGrade/exp_water_01/countText  \"<color=white>10</color>\"", s.Screen);
         Assert.Equal(10, (int)s.Server.Dispatcher.Player.Items["exp_water_01"]);

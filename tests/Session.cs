@@ -72,6 +72,13 @@ public sealed class Session : IDisposable
         Player.Run(0.5f);
     }
 
+    /// <summary>Taps once the panels have finished moving in (a panel takes no taps while it moves).</summary>
+    public void TapWhenStill(string path)
+    {
+        Player.RunUntil(() => !GamePanelManager.Instance.InTransition, 5);
+        Tap(path);
+    }
+
     /// <summary>Lets a second of tweens finish, then taps.</summary>
     public void TapSettled(string path)
     {
