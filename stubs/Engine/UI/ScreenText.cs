@@ -187,14 +187,30 @@ namespace StandIn
             return list;
         }
 
+        // Types into an input field, or picks the option of a dropdown that shows that text (the list's tap).
         public static bool Type(string path, string text)
         {
-            GameObject hit = Find(path, go => FieldOf(go) != null);
+            GameObject hit = Find(path, go => FieldOf(go) != null || DropdownOf(go) != null);
+            Dropdown dropdown = hit == null ? null : DropdownOf(hit);
+            if (dropdown != null)
+            {
+                int index = dropdown.options.FindIndex(o => o.text == text);
+                if (index < 0 || !dropdown.interactable) return false;
+                dropdown.value = index;
+                return true;
+            }
             InputField field = hit == null ? null : FieldOf(hit);
             if (field == null || field.readOnly || !field.interactable) return false;
             field.text = text;
             field.onEndEdit.Invoke(field.text);
             return true;
+        }
+
+        static Dropdown DropdownOf(GameObject go)
+        {
+            foreach (var c in Components(go))
+                if (c is Dropdown && IsOn(c)) return (Dropdown)c;
+            return null;
         }
 
         static InputField FieldOf(GameObject go)
