@@ -13,13 +13,19 @@ public class BattleTests
 {
     const string Panel = "PanelManager/UIRoot/Panel/";
 
-    // A new player at the story map (Story from the lobby).
+    // A new player at the story map (Story from the lobby), past the first area's story (a tap a line).
     static void ToStageMap(Session s)
     {
         Session.ObtainArt();
         s.ToLobby();
         s.Tap("GameLobby_Main/story_btn");
         s.Settled(ENUM.GamePanelType.Stage);
+        foreach (string line in new[] { "These are", "Monsters", "Pick a stage" })
+        {
+            s.Until("EventManager/Story_Main/message_Text  \"" + line);
+            s.Tap("EventManager/Story_Main");
+        }
+        Assert.True(Player.RunUntil(() => !MonoBehaviourSingleton<EventManager>.Instance.IsPlaying, 5));
     }
 
     // Stage -> Enter -> the first support friend: the Gameplay scene with its battle panel.

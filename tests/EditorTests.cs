@@ -1,5 +1,6 @@
 // The editor test tools from the "GameplayTest" start: a test login by typed id, a test party edited and saved,
-// a stage id launching the battle with that party; an unknown stage id refused; the party read back after a restart.
+// a stage id launching the battle with that party; an unknown stage id refused; a story played by type and id; the
+// party read back after a restart.
 using ElneRo;
 using StandIn;
 using UnityEngine;
@@ -67,6 +68,33 @@ public class EditorTests
         Player.Run(0.5f);
         Assert.NotEqual("Gameplay", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
         Assert.Equal("1001", PlayerPrefs.GetString("StageID", "1001"));
+    }
+
+    // The story panel plays a story by type (dropdown) and id; an unknown id is refused. A replay marks nothing seen.
+    [Fact]
+    public void StoryPanelPlaysAStoryByTypeAndIdAndRefusesAnUnknownId()
+    {
+        using var s = new Session("GameplayTest");
+        LogIn(s);
+        s.Tap(Popup + "story_Obj");
+        Assert.True(ScreenText.Type(Popup + "storyTest/dropDown", "3 : Area"));
+        Assert.True(ScreenText.Type(Popup + "storyTest/storyField", "9"));
+        Assert.Contains("storyField  \"劇情ID輸入錯誤\"", s.Screen);
+        s.Tap(Popup + "storyTest/play_Obj");
+        Player.Run(0.5f);
+        Assert.False(MonoBehaviourSingleton<EventManager>.Instance.IsPlaying);
+
+        Assert.True(ScreenText.Type(Popup + "storyTest/storyField", "3"));
+        s.Tap(Popup + "storyTest/play_Obj");
+        s.Until("EventManager/Story_Main/message_Text  \"These are the Green Plains, where our journey begins.\"");
+        s.Tap("EventManager/Story_Main");
+        s.Until("EventManager/Story_Main/speaker_Text  \"Brann\"");
+        s.Tap("EventManager/Story_Main");
+        s.Until("EventManager/Story_Main/message_Text  \"Pick a stage on the map when you are ready.\"");
+        s.Tap("EventManager/Story_Main");
+        Assert.True(Player.RunUntil(() => !MonoBehaviourSingleton<EventManager>.Instance.IsPlaying, 5));
+        Assert.DoesNotContain("EventManager/Story_Main", s.Screen);
+        Assert.Empty(s.Server.Dispatcher.Player.Data["stories"]);
     }
 
     [Fact]

@@ -1107,7 +1107,10 @@ namespace APIClass
 		//編輯請在上方特別註解中編輯
 		//---[START]---Add your code here
 
-		// No caller reads a field of this reply; the game uses only the request callback.
+		/// <summary>
+		/// The ids of the stories the player has seen (EventManager.LoadCheckPoint).
+		/// </summary>
+		public string[] story_list;
 
 		//---[END]---Add your code end
 	}

@@ -808,9 +808,9 @@ namespace GameServer
                 map["map_unlock"] = 1;
                 return new JObject();
             };
-            a["story/list"] = r => new JObject { ["story_list"] = new JObject(Master.Table("story_data").Properties().Select(p => new JProperty(p.Name, new JObject { ["story_id"] = p.Name, ["is_read"] = ((JArray)P["stories"]).Any(t => (string)t == p.Name) }))) };
+            a["story/list"] = r => new JObject { ["story_list"] = P["stories"].DeepClone() };
             a["story/check_point"] = r => { foreach (JToken t in (JArray)r["story_id"] ?? new JArray()) if (!((JArray)P["stories"]).Any(x => (string)x == (string)t)) ((JArray)P["stories"]).Add((string)t); return new JObject(); };
-            a["story/reset"] = r => { P["stories"] = new JArray(); return new JObject(); };
+            a["story/reset"] = r => { P["stories"] = new JArray(P["stories"].Where(t => Master.Table("story_data")[S(r, "story_type")]?["story"]?[(string)t] == null)); return new JObject(); };
 
             // ---- gacha: costs the listed price in the pool's currency, gives rows of the pool's list ----
             a["gacha/list"] = r => Static("gacha/list", o =>
