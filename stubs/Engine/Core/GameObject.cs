@@ -13,6 +13,8 @@ namespace UnityEngine
         internal bool m_DontDestroy;
         internal bool isPlaceholder;
         internal int m_FillDepth;
+        internal bool m_IsHolder;         // a placeholder's holder of a field's blank: left out of paths
+        internal bool m_Uncounted;        // a placeholder child made by Find whose children the code has not counted
 
         public int layer;
         public string tag = "Untagged";

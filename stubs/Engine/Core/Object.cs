@@ -82,6 +82,8 @@ namespace UnityEngine
             g.tag = src.tag;
             g.isPlaceholder = src.isPlaceholder;
             g.m_FillDepth = src.m_FillDepth;
+            g.m_IsHolder = src.m_IsHolder;
+            g.m_Uncounted = src.m_Uncounted;
             map[src] = g;
             Transform st = src.transform, dt = g.transform;
             map[st] = dt;

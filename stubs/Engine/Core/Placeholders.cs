@@ -1,5 +1,6 @@
 // Stand-in for the game's missing art (Unity engine's scenes, prefabs and bundles): blank placeholders by path, and the
-// placeholder rules (Find makes children, GetComponent adds, null serialized object fields get blank children).
+// placeholder rules (Find makes children, GetComponent adds, null serialized object fields get blank children, each
+// field's in a holder of its own or where the prefabs' view puts it).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -16,7 +17,9 @@ namespace StandIn
         static readonly Dictionary<string, UnityEngine.Object> s_Cache = new Dictionary<string, UnityEngine.Object>();
         static readonly Dictionary<string, Type> s_GameTypes = new Dictionary<string, Type>();
         static int s_AssemblyCount;
-        const int ArrayEntries = 12;
+        static readonly Dictionary<string, string[]> s_View = new Dictionary<string, string[]>();
+        static readonly HashSet<Assembly> s_ViewRead = new HashSet<Assembly>();
+        internal const int ArrayEntries = 12;
         const int MaxDepth = 8;
         const int BlankBudget = 4000;      // blank objects one placeholder may get in all (guards against wide nesting)
         static int s_FillNesting, s_Budget;
@@ -166,48 +169,84 @@ namespace StandIn
             finally { s_FillNesting--; }
         }
 
+        // Fields that the prefab's view places go last: their paths pass through the other fields' objects.
         static void FillFields(Component c, GameObject owner)
         {
-            for (Type t = c.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
+            for (int pass = 0; pass < 2; pass++)
+                for (Type t = c.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
+                    foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    {
+                        if (!IsSerialized(f) || f.IsDefined(typeof(HideInInspector), false)) continue;
+                        string[] placed = Placed(t, f.Name);
+                        if ((placed != null) == (pass == 1)) FillField(c, owner, f, placed);
+                    }
+        }
+
+        static void FillField(Component c, GameObject owner, FieldInfo f, string[] placed)
+        {
+            Type ft = f.FieldType;
+            object value = f.GetValue(c);
+            Transform holder = null;
+            if (ft.IsArray && Fillable(Concrete(ft.GetElementType())))
             {
-                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                Type et = Concrete(ft.GetElementType());
+                Array arr = value as Array;
+                if (arr == null || arr.Length == 0) arr = Array.CreateInstance(ft.GetElementType(), placed != null ? placed.Length : ArrayEntries);
+                for (int i = 0; i < arr.Length; i++)
                 {
-                    if (!IsSerialized(f) || f.IsDefined(typeof(HideInInspector), false)) continue;
-                    Type ft = f.FieldType;
-                    object value = f.GetValue(c);
-                    if (ft.IsArray && Fillable(ft.GetElementType()))
-                    {
-                        Array arr = value as Array;
-                        if (arr == null || arr.Length == 0) arr = Array.CreateInstance(ft.GetElementType(), ArrayEntries);
-                        for (int i = 0; i < arr.Length; i++)
-                        {
-                            if (arr.GetValue(i) is UnityEngine.Object e && e) continue;
-                            if (Cycles(owner, ft.GetElementType())) break;
-                            arr.SetValue(Blank(owner, f.Name + i, ft.GetElementType()), i);
-                        }
-                        f.SetValue(c, arr);
-                    }
-                    else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
-                    {
-                        // A list of a component type gets blank entries like an array; a GameObject list stays as the
-                        // code made it (the game's pools fill those).
-                        IList list = (IList)value ?? (IList)Activator.CreateInstance(ft);
-                        Type et = ft.GetGenericArguments()[0];
-                        if (list.Count == 0 && et != typeof(GameObject) && Fillable(et))
-                            for (int i = 0; i < ArrayEntries && !Cycles(owner, et); i++) list.Add(Blank(owner, f.Name + i, et));
-                        f.SetValue(c, list);
-                    }
-                    else if (Fillable(ft))
-                    {
-                        if (value is UnityEngine.Object o && o) continue;
-                        // A field of a game component type that the object or a parent holds points at that one
-                        // (a part wired to the panel it sits under), as the prefab would.
-                        if (Cycles(owner, ft)) { f.SetValue(c, Held(owner, ft)); continue; }
-                        f.SetValue(c, Blank(owner, f.Name, ft));
-                    }
-                    else if (value == null) f.SetValue(c, Default(ft, 0));
+                    if (arr.GetValue(i) is UnityEngine.Object e && e) continue;
+                    if (Cycles(owner, et)) break;
+                    arr.SetValue(Blank(owner, f.Name, i.ToString(), placed != null && i < placed.Length ? placed[i] : null, et, ref holder), i);
                 }
+                f.SetValue(c, arr);
             }
+            else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
+            {
+                // A list of a component type gets blank entries like an array; a GameObject list stays as the
+                // code made it (the game's pools fill those).
+                IList list = (IList)value ?? (IList)Activator.CreateInstance(ft);
+                Type et = Concrete(ft.GetGenericArguments()[0]);
+                if (list.Count == 0 && et != typeof(GameObject) && Fillable(et))
+                    for (int i = 0; i < ArrayEntries && !Cycles(owner, et); i++) list.Add(Blank(owner, f.Name, i.ToString(), null, et, ref holder));
+                f.SetValue(c, list);
+            }
+            else if (Fillable(Concrete(ft)))
+            {
+                if (value is UnityEngine.Object o && o) return;
+                // A field of a game component type that the object or a parent holds points at that one
+                // (a part wired to the panel it sits under), as the prefab would.
+                if (Cycles(owner, ft)) { f.SetValue(c, Held(owner, ft)); return; }
+                f.SetValue(c, Blank(owner, f.Name, "", placed != null ? placed[0] : null, Concrete(ft), ref holder));
+            }
+            else if (value == null) f.SetValue(c, Default(ft, 0));
+        }
+
+        // An abstract engine component type (a LayoutGroup field) gets the first concrete stand-in type that derives
+        // from it, as the prefab holds some concrete one.
+        static Type Concrete(Type t)
+        {
+            if (!t.IsAbstract || t.Assembly != typeof(Placeholders).Assembly || !typeof(Component).IsAssignableFrom(t)) return t;
+            foreach (Type s in t.Assembly.GetTypes())
+                if (!s.IsAbstract && !s.ContainsGenericParameters && t.IsAssignableFrom(s)) return s;
+            return t;
+        }
+
+        // The prefabs' plainest view, for what only a prefab can tell (Prefabs.txt, shipped in the script's assembly):
+        // "<script> <field> <path>..." gives the path of the field's object from the script's object, one per array
+        // entry; an object placed so carries the game's script of its name.
+        static string[] Placed(Type script, string field)
+        {
+            if (s_ViewRead.Add(script.Assembly))
+                using (Stream st = script.Assembly.GetManifestResourceStream("Prefabs.txt"))
+                    if (st != null)
+                        foreach (string line in new StreamReader(st).ReadToEnd().Split('\n'))
+                        {
+                            string[] w = line.Split(' ', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
+                            if (w.Length > 2 && !w[0].StartsWith("#")) s_View[w[0] + " " + w[1]] = w[2..];
+                        }
+            string[] paths;
+            s_View.TryGetValue(script.Name + " " + field, out paths);
+            return paths;
         }
 
         // What Unity's serializer leaves in a serialized field of a loaded prefab: "" for strings, empty arrays and
@@ -242,12 +281,32 @@ namespace StandIn
             return null;
         }
 
-        static object Blank(GameObject owner, string name, Type t)
+        // A field's blank sits in a holder of its own (an array's entries in one), so code that hides or reads a
+        // field's parent reaches that holder only. The holder is named after the field's first word, as a prefab groups
+        // a row of tabs under "Tabs", and is left out of paths. The view places a blank at its path instead.
+        static object Blank(GameObject owner, string field, string index, string path, Type t, ref Transform holder)
         {
             if (--s_Budget < 0) return null;
+            string name = field + index;
+            Transform parent = holder;
+            if (path != null)
+            {
+                int slash = path.LastIndexOf('/');
+                parent = slash < 0 ? owner.transform : owner.transform.Find(path.Substring(0, slash));
+                name = path.Substring(slash + 1);
+            }
+            else if (holder == null)
+            {
+                int end = 1;
+                while (end < field.Length && char.IsLower(field[end])) end++;
+                parent = holder = NewChild(owner.transform, char.ToUpperInvariant(field[0]) + field.Substring(1, end - 1)).transform;
+                holder.gameObject.m_IsHolder = true;
+            }
             GameObject child = new GameObject(name, true, false) { isPlaceholder = true, m_FillDepth = owner.m_FillDepth + 1 };
             child.m_ActiveSelf = false;
-            child.transform.Attach(owner.transform);
+            child.transform.Attach(parent);
+            Type game = path != null ? FindGameType(name) : null;
+            if (game != null) child.AddComponent(game);
             object result = child;
             if (t != typeof(GameObject)) result = child.GetComponent(t);
             child.SetActive(true);

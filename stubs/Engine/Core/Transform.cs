@@ -53,7 +53,17 @@ namespace UnityEngine
                 return t;
             }
         }
-        public int childCount { get { return m_Children.Count; } }
+        // A placeholder child that the code named by path (art the prefab holds, such as a row of flowers) gets blank
+        // children the first time the code counts them, as many as a placeholder array gets.
+        public int childCount
+        {
+            get
+            {
+                if (gameObject.m_Uncounted && m_Children.Count == 0) GetChild(Placeholders.ArrayEntries - 1);
+                gameObject.m_Uncounted = false;
+                return m_Children.Count;
+            }
+        }
         // On a placeholder, missing children up to index are made (as Find does), named <name>_<i>.
         public Transform GetChild(int index)
         {
@@ -137,6 +147,7 @@ namespace UnityEngine
                 {
                     if (!cur.gameObject.isPlaceholder) return null;
                     next = Placeholders.NewChild(cur, part).transform;
+                    next.gameObject.m_Uncounted = true;
                 }
                 cur = next;
             }
@@ -155,10 +166,16 @@ namespace UnityEngine
             return cur;
         }
 
+        // A child by name; a placeholder field's holder is looked through (the field's object counts as the child).
         Transform Child(string childName)
         {
             foreach (Transform c in m_Children)
                 if (!c.m_Destroyed && c.name == childName) return c;
+            foreach (Transform c in m_Children)
+            {
+                Transform held = !c.m_Destroyed && c.gameObject.m_IsHolder ? c.Child(childName) : null;
+                if (held != null) return held;
+            }
             return null;
         }
 

@@ -27,14 +27,14 @@ namespace StandIn
             return list;
         }
 
+        // A placeholder field's holder is left out of paths (as the field's object is reached through it).
         static void Walk(Transform t, string path, List<Node> list)
         {
-            list.Add(new Node { go = t.gameObject, path = path });
-            for (int i = 0; i < t.childCount; i++)
+            if (!t.gameObject.m_IsHolder) list.Add(new Node { go = t.gameObject, path = path });
+            foreach (Transform c in t.m_Children.ToArray())
             {
-                Transform c = t.GetChild(i);
                 if (c == null || !c.gameObject.activeSelf) continue;
-                Walk(c, path + "/" + c.gameObject.name, list);
+                Walk(c, c.gameObject.m_IsHolder ? path : path + "/" + c.gameObject.name, list);
             }
         }
 
