@@ -397,13 +397,13 @@ public class Popup_BattleWin : GamePanel
     {
         targetList.Clear();
         GameObject flowersObj = Utility.GetGameObject(main_Obj, type);
-        while (targetList.Count < Mathf.Min(6, flowersObj.transform.childCount))
+        do
         {
             int rand = UnityEngine.Random.Range(0, flowersObj.transform.childCount);
             Transform child = flowersObj.transform.GetChild(rand);
             if (!targetList.Contains(child))
                 targetList.Add(child);
-        }
+        } while (targetList.Count < 6);
     }
 
     private void Reset()

@@ -138,11 +138,11 @@ public class Popup_CommonObtain : GamePanel
 	{
 		targetList.Clear();
 		GameObject flower = main_Obj.GetGameObject(type);
-		// Picks 6 distinct children at random among the first max(6, childCount); the Flowers object
-		// must have at least 6 children.
+		// Picks 6 distinct children at random; the Flowers object must have at least 6 children or
+		// this loop never ends.
 		while (targetList.Count < 6)
 		{
-			int index = UnityEngine.Random.Range(0, Mathf.Max(6, flower.transform.childCount));
+			int index = UnityEngine.Random.Range(0, flower.transform.childCount);
 			Transform transform = flower.transform.GetChild(index);
 			if (!targetList.Contains(transform))
 			{
