@@ -16,7 +16,6 @@ public class BattleTests
     // A new player at the story map (Story from the lobby).
     static void ToStageMap(Session s)
     {
-        Session.ObtainArt();
         s.ToLobby();
         s.Tap("GameLobby_Main/story_btn");
         s.Settled(ENUM.GamePanelType.Stage);

@@ -180,9 +180,6 @@ public class EquipTests
         using (var s = new Session())
         {
             s.LogIn();
-            SoulWeapon_Main sw = PanelManager.Instance.GetPanelScript<SoulWeapon_Main>(ENUM.GamePanelType.SoulWeapon);
-            // The prefab's button row layout (an abstract LayoutGroup field, which a blank placeholder cannot fill).
-            sw.mLayout = sw.gameObject.AddComponent<UnityEngine.UI.HorizontalLayoutGroup>();
             OpenPractice(s, "button2");
             s.Until("soulWeaponList_Obj/4002");
             Assert.DoesNotContain("totalPlusValue_Obj/beforeValue_Text", s.Screen);
@@ -202,36 +199,25 @@ public class EquipTests
         }
     }
 
-    /// <summary>The bag prefab's layout that a blank placeholder lacks: the tabs sit under "Tabs" (Bag_Main checks the
-    /// parent's name) and the item template under the scroll view's "Item_List" (UpdateItemCount looks slots up there).</summary>
-    static void BagLayout()
-    {
-        Bag_Main bag = PanelManager.Instance.GetPanelScript<Bag_Main>(ENUM.GamePanelType.Bag);
-        UnityEngine.Transform tabs = bag.transform.Find("Tabs");
-        foreach (UnityEngine.GameObject tab in bag.tabs) tab.transform.SetParent(tabs);
-        bag.itemObj.transform.SetParent(bag.itemScrollRect.transform.Find("Item_List"));
-    }
-
     [Fact]
     public void BagTabsAndItemUse()
     {
         using (var s = new Session())
         {
             s.LogIn();
-            BagLayout();
             s.TapWhenStill("GameLobby_Bottom/box_btn");
             s.Until("Item_List/1001/countText  \"5\"");
             Assert.Contains("Item_List/3001/countText  \"20\"", s.Screen);
 
-            s.TapWhenStill("Tabs/tabs1");
+            s.TapWhenStill("Bag_Main/tabs1");
             Player.Run(1);
             Assert.Contains("Item_List/1001/countText", s.Screen);
             Assert.DoesNotContain("Item_List/3001/countText", s.Screen);
-            s.TapWhenStill("Tabs/tabs2");
+            s.TapWhenStill("Bag_Main/tabs2");
             Player.Run(1);
             Assert.Contains("Item_List/3001/countText", s.Screen);
             Assert.DoesNotContain("Item_List/1001/countText", s.Screen);
-            s.TapWhenStill("Tabs/tabs1");
+            s.TapWhenStill("Bag_Main/tabs1");
             Player.Run(1);
 
             s.TapWhenStill("Item_List/1001");

@@ -14,11 +14,6 @@ public class ExchangeTests
         using var s = new Session();
         var server = s.Server.Dispatcher.Player;
         s.ToLobby();
-        Session.ObtainArt();
-        // The bag prefab's layout: tabs under "Tabs", the item template under the scroll view's "Item_List".
-        Bag_Main bag = PanelManager.Instance.GetPanelScript<Bag_Main>(ENUM.GamePanelType.Bag);
-        foreach (UnityEngine.GameObject tab in bag.tabs) tab.transform.SetParent(bag.transform.Find("Tabs"));
-        bag.itemObj.transform.SetParent(bag.itemScrollRect.transform.Find("Item_List"));
         int gold = (int)server.User["gold"];
 
         s.TapSettled("GameLobby_Bottom/box_btn");
@@ -52,7 +47,6 @@ public class ExchangeTests
         using var s = new Session();
         var server = s.Server.Dispatcher.Player;
         s.ToLobby();
-        Session.ObtainArt();
         s.TapWhenStill("GameLobby_Bottom/practice_btn");
         s.Until("PracticeMenu_Main/button3");
         s.TapWhenStill("PracticeMenu_Main/button3");
@@ -85,11 +79,6 @@ public class ExchangeTests
         using var s = new Session();
         var server = s.Server.Dispatcher.Player;
         s.ToLobby();
-        Session.ObtainArt();
-        // The prefab's time-limited shop board (EVENT_TYPE 3) carries its script.
-        var main = ((UnityEngine.GameObject)UnityEngine.Resources.Load("UI/Panel/Event_Main")).GetComponent<Event_Main>();
-        main.eventObjArray[3].name = "Event_TimeLimitShop";
-        if (main.eventObjArray[3].GetComponent<Event_TimeLimitShop>() == null) main.eventObjArray[3].AddComponent<Event_TimeLimitShop>();
         int quartz = DataManager.Instance.GetPlayerTotalQuartz();
         int potions = server.ItemCount("1001");
 

@@ -254,7 +254,6 @@ public class GuildTests
         using (var s = new Session(account: "m1"))
         {
             LogIn(s);
-            CommonObtainLayout();
             int quartz = Quartz();
             s.Tap("GameLobby_Top/mission_btn");
             s.Until("Mission_Main/m2/title_Text  \"Summon 1 times\"");
@@ -347,13 +346,6 @@ public class GuildTests
             TouchGuardian(s, "The tide turns.", "Hold fast.", "Onward, by sea.");
             Assert.Equal(1, GameAPI.Instance.GetPlayer_Guardian().guardian_data.GetData("2").guardian_using);
         }
-    }
-
-    /// <summary>The obtained-items popup's art that a blank placeholder lacks: six flowers under "Flowers" (as EquipTests).</summary>
-    static void CommonObtainLayout()
-    {
-        Popup_CommonObtain obtain = PanelManager.Instance.GetPopPanelScript<Popup_CommonObtain>(ENUM.PopPanelType.CommonObtain);
-        for (int i = 0; i < 6; i++) obtain.main_Obj.transform.Find("Flowers/Flower" + i);
     }
 
     static Guild_Main PanelManagerGuild()

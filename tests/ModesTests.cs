@@ -13,7 +13,6 @@ public class ModesTests
     // From the start as a new player: touch to start, the lobby with its first-entry banner and the sign-in panel closed.
     static void ToLobby(Session s)
     {
-        Session.ObtainArt();
         s.ToLobby();
     }
 
@@ -30,21 +29,6 @@ public class ModesTests
 
     static Newtonsoft.Json.Linq.JToken Arena(Session s) { return s.Server.Dispatcher.Player.Data["arena"]; }
     static Newtonsoft.Json.Linq.JToken Cave(Session s) { return s.Server.Dispatcher.Player.Data["cave"]; }
-
-    /// <summary>The win popup's art holds the six flowers it picks from (the placeholder has none).</summary>
-    static void WinArt()
-    {
-        var prefab = (UnityEngine.GameObject)UnityEngine.Resources.Load("UI/PopPanel/Popup_BattleWin");
-        prefab.GetComponent<Popup_BattleWin>().main_Obj.transform.Find("Flowers").GetChild(5);
-    }
-
-    /// <summary>The arena's price line sits in the bottom node (the placeholder put it right under the panel, which
-    /// hid the whole panel with it whenever the list was shown again).</summary>
-    static void CostArt()
-    {
-        var arena = ((UnityEngine.GameObject)UnityEngine.Resources.Load("UI/Panel/Arena_Main")).GetComponent<Arena_Main>();
-        arena.challengeTimesCostText.transform.SetParent(arena.bottomNodeObj.transform.Find("Cost"), false);
-    }
 
     [Fact]
     public void DailyDungeonFoughtToItsResult()
@@ -101,7 +85,6 @@ public class ModesTests
         using (var s = new Session())
         {
             ToLobby(s);
-            CostArt();
             s.Server.Dispatcher.Player.Data["missions"]["a1"]["status"] = 1;
             ToMode(s, "button5", ENUM.GamePanelType.Arena);
             s.Until("Arena_Main/20001/PlayerName_Text  \"Kael\"");
@@ -140,7 +123,6 @@ public class ModesTests
         using (var s = new Session())
         {
             ToLobby(s);
-            CostArt();
             Arena(s)["arena_remaining_count"] = 0;
             Arena(s)["buy_arena_count"] = 3;
             ToMode(s, "button5", ENUM.GamePanelType.Arena);
@@ -174,7 +156,6 @@ public class ModesTests
         using (var s = new Session())
         {
             ToLobby(s);
-            WinArt();
             ToMode(s, "button6", ENUM.GamePanelType.Cave);
             // Cave_Current: the floor and the party.
             s.Until("Cave_Main/nowStage_Text  \"Now Stage 1\"");
@@ -207,7 +188,6 @@ public class ModesTests
         using (var s = new Session())
         {
             ToLobby(s);
-            WinArt();
             // A strong enemy out for 2 h 30 min, one fight.
             Cave(s)["enemy_list"] = new Newtonsoft.Json.Linq.JObject { ["1001"] = new Newtonsoft.Json.Linq.JObject { ["last_fight_count"] = 1, ["expired_at"] = Utility.GetUtcTimestamp() + 9000 } };
             ToMode(s, "button6", ENUM.GamePanelType.Cave);
@@ -369,6 +349,11 @@ public class ModesTests
             // Player_Practice_Query: the first unit's level in the first stat and its cost in soul mine.
             s.Until("Practice_Main/practiceLvText  \"Practice Lv 0 / 10\"");
             Assert.Contains("Practice_Main/soulMineHaveText  \"25\"", s.Screen);
+            // The stat buttons switch the stat; the first is raised.
+            s.Tap("Practice_Main/2");
+            s.Until("Practice_Main/stateTitleText  \"Magic Attack\"");
+            s.Tap("Practice_Main/1");
+            s.Until("Practice_Main/stateTitleText  \"Physical Attack\"");
             // Player_Practice_Lv_Up: one level for 10 soul mine.
             s.TapSettled("Practice_Main/practiceBtnObj");
             s.Until("Practice_Main/practiceLvText  \"Practice Lv 1 / 10\"");

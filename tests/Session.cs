@@ -86,14 +86,6 @@ public sealed class Session : IDisposable
         Tap(path);
     }
 
-    /// <summary>The obtain popup's art holds at least six flowers, of which it picks six at random (the placeholder has
-    /// none, and the pick would never end).</summary>
-    public static void ObtainArt()
-    {
-        var prefab = (UnityEngine.GameObject)UnityEngine.Resources.Load("UI/PopPanel/Popup_CommonObtain");
-        prefab.GetComponent<Popup_CommonObtain>().main_Obj.transform.Find("Flowers").GetChild(5);
-    }
-
     public void Dispose()
     {
         Player.ResetAll();

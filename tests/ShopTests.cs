@@ -10,7 +10,6 @@ public class ShopTests
     // the lobby then opens by itself is left open when asked, else closed with Back.
     static void ToLobby(Session s, bool stayInSignIn = false)
     {
-        Session.ObtainArt();
         s.ToLobby(stayInSignIn);
     }
 
@@ -118,21 +117,6 @@ public class ShopTests
         }
     }
 
-    // The event panel's prefab holds one board per EVENT_TYPE, in that order, each with its script; the placeholder
-    // prefab has blank boards, so the test puts the scripts on them as the prefab has them.
-    static void EventBoards()
-    {
-        var prefab = (UnityEngine.GameObject)UnityEngine.Resources.Load("UI/Panel/Event_Main");
-        var main = prefab.GetComponent<Event_Main>();
-        Type[] boards = { typeof(Event_ItemExchange), typeof(Event_TimeLimitLogin), typeof(Event_FirstPurchase), typeof(Event_TimeLimitShop),
-            typeof(Event_AccumulationConsumption), typeof(Event_OneTimesPurchase), typeof(Event_AccumulationPurchase) };
-        for (int i = 0; i < boards.Length; i++)
-        {
-            main.eventObjArray[i].name = boards[i].Name;
-            if (main.eventObjArray[i].GetComponent(boards[i]) == null) main.eventObjArray[i].AddComponent(boards[i]);
-        }
-    }
-
     [Fact]
     public void EventsSwitchAndAMetRewardIsReceivedWhileAnUnmetOneStaysLocked()
     {
@@ -140,7 +124,6 @@ public class ShopTests
         {
             var server = s.Server.Dispatcher.Player;
             ToLobby(s);
-            EventBoards();
             s.Tap("GameLobby_Main/event_btn");
             // The activity list as tabs; the first (item exchange) opens with its exchange row.
             s.Until("Event_ItemExchange/eventItemExchangeOneSlotObj/3001/countText  \"5\"");
@@ -248,6 +231,12 @@ public class ShopTests
             Assert.True(Player.RunUntil(() => (int)user["ap"] == ap + 120, 10));
             s.Until("GameLobby_Top/diamond_Text  \"" + (quartz - int.Parse(cost)) + "\"");
             s.Until(">" + (ap + 120) + "</color> / " + (int)user["ap_max"] + "\"");   // over the cap, as bought stamina may be
+            // Full: the next screen's top bar hides only its recharge timer, and Back leads home.
+            s.TapSettled("GameLobby_Bottom/box_btn");
+            s.Settled(ENUM.GamePanelType.Bag);
+            Assert.DoesNotContain("Member_Top/reChargeTime_Text", s.Screen);
+            s.Tap("Member_Top/Back_Btn");
+            s.Settled(ENUM.GamePanelType.GameLobby);
             Assert.Empty(Player.Exceptions);
         }
     }
