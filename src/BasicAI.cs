@@ -363,7 +363,7 @@ public class BasicAI : MonoBehaviour
             m_IsSearching = false;
             return;
         }
-        pos.x += (target.x >= pos.x ? 1f : -1f) * Mathf.Min(Step(), dist - AttackRange);
+        pos.x += (target.x >= pos.x ? 1f : -1f) * Step();
         pos.y = Lane(pos.y);
         Self_Rect.anchoredPosition = pos;
         if (m_AnimName != "run") PlayAnimation("run", true);

@@ -162,8 +162,8 @@ public class BattleTests
     }
 
     // The rules of a fight, on its units while it is paused: stats and damage from the master data, the targeting
-    // order, a damage-over-time status reaching HP; then, resumed with a unit lost mid-ultimate and past the time limit, the
-    // three-star flags Player_Stage_Victory sends are [cleared, in time, nobody died] = [1, 0, 0].
+    // order, the chase into reach, a damage-over-time status reaching HP; then, resumed with a unit lost mid-ultimate and
+    // past the time limit, the three-star flags Player_Stage_Victory sends are [cleared, in time, nobody died] = [1, 0, 0].
     [Fact]
     public void FightRulesAndTheStarsSent()
     {
@@ -214,6 +214,15 @@ public class BattleTests
             Assert.Equal(nearest, TargetManager.Instance.GetTarget(players[0], other));
             Assert.Equal(new[] { players[0] }, TargetManager.Instance.GetTarget(players[0], new Master_Data.Effect_Data { target_faction = 0 }));
             foreach (var p in players) p.SetHP(p.MaxHP);
+            // The chase: the unit walks at its target until it is within reach, then attacks, also where a last step to the
+            // edge of reach would round a float's width outside it (400 + 3/32768 + 150 rounds to 550 + 4/32768).
+            players[0].Self_Rect.anchoredPosition = new Vector2(400f + 3f / 32768, players[0].Position.y);
+            dorn.Self_Rect.anchoredPosition = new Vector2(560f, dorn.Position.y);
+            dorn.SetTargetAI(new[] { players[0] });
+            dorn.ChangeState(BasicAI.State.Move);
+            dorn.SetSpeed(1);
+            Assert.True(Player.RunUntil(() => dorn.CurrentState == BasicAI.State.Attack, 2), dorn.Position.x.ToString("R"));
+            Assert.True(Mathf.Abs(dorn.Position.x - players[0].Position.x) <= dorn.AttackRange);
 
             // A damage-over-time status (Effect_Data skill_type 7: b × level a tick, every c seconds for d seconds)
             // reaches HP through StatusManager, three ticks in 2.5 s, then it is gone.
