@@ -5,7 +5,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// Guild_Main's view while the player is in a guild: name, icon, member count, setting, the
-/// member list and the applicants (a row opens Guild_Option), and the guild's messages.
+/// member list and the applicants (a row opens Guild_Option), the guild's messages, and leaving the guild.
 /// </summary>
 public class Guild_JoinedView : MonoBehaviour
 {
@@ -22,6 +22,7 @@ public class Guild_JoinedView : MonoBehaviour
     public InputField level_Input;
     public GameObject send_btn;
     public InputField message_Input;
+    public GameObject exit_btn;
 
     private const string MEMBER_TAG = "GUILD_MEMBER_OBJ", WAITING_TAG = "GUILD_WAITING_OBJ", MESSAGE_TAG = "GUILD_MESSAGE_OBJ";
     private List<GameObject> member_list = new List<GameObject>(), waiting_list = new List<GameObject>(), message_list = new List<GameObject>();
@@ -38,6 +39,7 @@ public class Guild_JoinedView : MonoBehaviour
         EventListener.Get(icon_btn).onClick = OnClickFunction;
         EventListener.Get(setting_btn).onClick = OnClickFunction;
         EventListener.Get(send_btn).onClick = OnClickFunction;
+        EventListener.Get(exit_btn).onClick = OnClickFunction;
     }
 
     private Guild_Main Main
@@ -183,6 +185,16 @@ public class Guild_JoinedView : MonoBehaviour
             {
                 if (isSuccess)
                     PanelManager.Instance.SetPanelInfo(ENUM.GamePanelType.Guild, ENUM.PanelType.Main, ENUM.GuildSetting.SetSetting, ENUM.GuildSetting.Free, level);
+                else
+                    PanelManager.Instance.ShowCommonMessage(Localization.GetString("016000012"), Localization.GetString(errorCode.ToString()), MessageType.Confirm);
+            }, true);
+        }
+        else if (btn == exit_btn)
+        {
+            GameAPI.Instance.System_Corps_Exit((isSuccess, errorCode, userData) =>
+            {
+                if (isSuccess)
+                    Main.ExitGuildSuccess();
                 else
                     PanelManager.Instance.ShowCommonMessage(Localization.GetString("016000012"), Localization.GetString(errorCode.ToString()), MessageType.Confirm);
             }, true);

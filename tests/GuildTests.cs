@@ -14,25 +14,21 @@ public class GuildTests
     static void LogIn(Session s)
     {
         s.LogIn();
-        signInToCome = LeaveSignIn(s);
+        LeaveSignIn(s);
     }
 
-    static bool signInToCome;
-
     /// <summary>The lobby's first-visit chain opens the big banner (and stops there, so the next lobby visit goes on to
-    /// the sign-in panel) or the day's sign-in panel, which the player leaves with Back. True if sign-in is still to come.</summary>
-    static bool LeaveSignIn(Session s, bool signInToCome = false)
+    /// the sign-in panel) or the day's sign-in panel, which the player leaves with Back.</summary>
+    static void LeaveSignIn(Session s)
     {
-        Player.RunUntil(() => s.Screen.Contains("SignIn_Main/") || (!signInToCome && GamePanelManager.Instance.CurrentPopPanelType == ENUM.PopPanelType.BigBanner), signInToCome ? 20 : 5);
-        bool shown = s.Screen.Contains("SignIn_Main/");
-        if (shown)
+        Player.RunUntil(() => s.Screen.Contains("SignIn_Main/") || GamePanelManager.Instance.CurrentPopPanelType == ENUM.PopPanelType.BigBanner, 5);
+        if (s.Screen.Contains("SignIn_Main/"))
         {
             Settle();
             s.Tap("Member_Top/Back_Btn");
             s.Until("GameLobby_Main/guard_btn");
         }
         Settle();
-        return !shown;
     }
 
     static JObject Guild(Session s) { return s.Server.Dispatcher.Player.Data["corps"] as JObject; }
@@ -57,7 +53,7 @@ public class GuildTests
     }
 
     [Fact]
-    public void NewPlayerQuickJoinsAGuildAndSeesItsMembers()
+    public void NewPlayerQuickJoinsAGuildSeesItsMembersAndLeavesIt()
     {
         using (var s = new Session(account: "g1"))
         {
@@ -72,6 +68,12 @@ public class GuildTests
             Assert.Contains("joinedView_obj/persons_Text  \"Members 2\"", s.Screen);
             Assert.DoesNotContain("noJoinView_obj/quickJoin_btn", s.Screen);
             Assert.NotNull(Guild(s));
+
+            s.Tap("joinedView_obj/exit_btn");
+            s.Until("noJoinView_obj/1/Name_Text  \"Stand-in Guild\"");
+            Assert.Contains("noJoinView_obj/quickJoin_btn", s.Screen);
+            Assert.DoesNotContain("joinedView_obj/", s.Screen);
+            Assert.Null(Guild(s));
         }
     }
 
@@ -297,55 +299,55 @@ public class GuildTests
         Assert.True(Player.RunUntil(() => lines.Any(l => s.Screen.Contains("Talk_Text  \"" + l + "\"")), 5), s.Screen);
     }
 
-    /// <summary>The guardian panel (GamePanelType.Guardian) has no script in the first commit, so its steps are taken as it
-    /// would take them: the release popup with the unlock request as its confirm action, then level up and use.</summary>
+    /// <summary>From the lobby's Guardian button: the locked guardian is released through the confirm popup (cancel sends
+    /// nothing), levelled up and put in use; the lobby then shows its lines and the next story fight carries it.</summary>
     [Fact]
-    public void PlayerUnlocksLevelsAndUsesAGuardianThatTheLobbyShows()
+    public void PlayerUnlocksLevelsAndUsesAGuardianThatTheLobbyAndTheFightShow()
     {
         using (var s = new Session(account: "gd1"))
         {
-            LogIn(s);
+            s.ToLobby();
             TouchGuardian(s, "Hey!", "Careful.", "Let us go.");
             JObject player = s.Server.Dispatcher.Player.Data;
-            bool? unlocked = null, leveled = null, used = null;
-            UnityEngine.Events.UnityAction unlock = () => GameAPI.Instance.Player_Guardian_Unlock(2, (ok, code, data) => unlocked = ok);
+            s.Tap("GameLobby_Bottom/patronsaint_btn");
+            s.Settled(ENUM.GamePanelType.Guardian);
+            Assert.Contains("Guardian/1/Using_Text  \"In use\"", s.Screen);
+            Assert.Contains("Guardian/2/Lv_Text  \"Locked\"", s.Screen);
 
-            // cancel: nothing is sent
-            PanelManager.Instance.SetPopPanelInfo(ENUM.PopPanelType.GuardianReleaseConfirm, "2", unlock);
-            PanelManager.Instance.ShowPopPanel(ENUM.PopPanelType.GuardianReleaseConfirm);
-            s.Until("Popup_GuardianReleaseConfirm/cancel_Btn");
-            Player.Run(1);
-            s.Tap("Popup_GuardianReleaseConfirm/cancel_Btn");
+            s.Tap("Guardian/2/Unlock_Btn");
+            s.TapSettled("Popup_GuardianReleaseConfirm/cancel_Btn");
             Assert.True(Player.RunUntil(() => !s.Screen.Contains("Popup_GuardianReleaseConfirm/cancel_Btn"), 5), s.Screen);
-            Assert.Null(unlocked);
             Assert.Null(player["guardian_data"]["2"]);
 
-            // confirm: unlocked for its lock item
             int items = (int)player["item_data"]["1003"];
-            PanelManager.Instance.SetPopPanelInfo(ENUM.PopPanelType.GuardianReleaseConfirm, "2", unlock);
-            PanelManager.Instance.ShowPopPanel(ENUM.PopPanelType.GuardianReleaseConfirm);
-            s.Until("Popup_GuardianReleaseConfirm/confirm_Btn");
-            Player.Run(1);
-            s.Tap("Popup_GuardianReleaseConfirm/confirm_Btn");
-            Assert.True(Player.RunUntil(() => unlocked != null, 5));
-            Assert.True(unlocked);
+            s.Tap("Guardian/2/Unlock_Btn");
+            s.TapSettled("Popup_GuardianReleaseConfirm/confirm_Btn");
+            s.Until("Guardian/2/Lv_Text  \"Lv.1\"");
             Assert.Equal(items - 1, (int)player["item_data"]["1003"]);
 
             int gold = (int)s.Server.Dispatcher.Player.User["gold"];
-            GameAPI.Instance.Player_Guardian_Lv_Up(2, (ok, code, data) => leveled = ok);
-            Assert.True(Player.RunUntil(() => leveled != null, 5));
-            Assert.True(leveled);
-            Assert.Equal(2, (int)player["guardian_data"]["2"]["lv"]);
+            s.Tap("Guardian/2/LvUp_Btn");
+            s.Until("Guardian/2/Lv_Text  \"Lv.2\"");
             Assert.Equal(gold - GameAPI.Instance.GetMaster_Data().guardian_lv_data.GetData("2").cost_gold, (int)s.Server.Dispatcher.Player.User["gold"]);
+            s.Until("Member_Top/GoldAmount_Text  \"" + ((int)s.Server.Dispatcher.Player.User["gold"]).ToString("N0") + "\"");
 
-            GameAPI.Instance.Player_Guardian_Using(2, (ok, code, data) => GameAPI.Instance.Player_Guardian((ok2, code2, data2) => used = ok && ok2));
-            Assert.True(Player.RunUntil(() => used != null, 5));
-            Assert.True(used);
-            PanelManager.Instance.ShowPanel(ENUM.GamePanelType.GameLobby);
-            s.Until("GameLobby_Main/guard_btn");
-            if (signInToCome) LeaveSignIn(s, true);
+            s.Tap("Guardian/2/Use_Btn");
+            s.Until("Guardian/2/Using_Text  \"In use\"");
+            Assert.Contains("Guardian/1/Use_Btn", s.Screen);
+            Assert.Equal(1, (int)player["guardian_data"]["2"]["guardian_using"]);
+
+            s.Tap("Member_Top/Back_Btn");
+            s.Settled(ENUM.GamePanelType.GameLobby);
             TouchGuardian(s, "The tide turns.", "Hold fast.", "Onward, by sea.");
-            Assert.Equal(1, GameAPI.Instance.GetPlayer_Guardian().guardian_data.GetData("2").guardian_using);
+            s.Tap("GameLobby_Main/story_btn");
+            s.Settled(ENUM.GamePanelType.Stage);
+            s.Tap("Stage_Main/1002");
+            s.Until("Popup_EnterStageConfirm/enterStageBtnObj");
+            s.TapSettled("Popup_EnterStageConfirm/enterStageBtnObj");
+            s.Until("Popup_SelectedFriendSupport/Friend_20001");
+            s.TapSettled("Popup_SelectedFriendSupport/Friend_20001");
+            s.Until("Gameplay_Main/wave_Text  \"Wave 1/", 60);
+            Assert.Equal(2, AIManager.Instance.Guardian_AI.Level);
         }
     }
 
