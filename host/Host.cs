@@ -66,10 +66,15 @@ public static class Host
                     string[] pt = rest.Split(' ', 2);
                     Console.WriteLine(ScreenText.Type(pt[0], pt.Length > 1 ? pt[1] : "") ? "typed" : "no input field: " + pt[0]);
                     break;
+                case "key":
+                    bool known = Enum.TryParse(rest, out KeyCode key);
+                    if (known) ScreenText.Key(key);
+                    Console.WriteLine(known ? "pressed " + key : "no key: " + rest);
+                    break;
                 case "wait": Player.Run(float.TryParse(rest, out float s) ? s : 1f); Console.WriteLine("waited " + rest); break;
                 case "quit": return 0;
                 case "": break;
-                default: Console.WriteLine("commands: screen, tap <path or text>, type <path> <text>, wait <seconds>, quit"); break;
+                default: Console.WriteLine("commands: screen, tap <path or text>, type <path> <text>, key <KeyCode>, wait <seconds>, quit"); break;
             }
         }
     }

@@ -145,6 +145,7 @@ namespace UnityEngine
 
         public static bool GetMouseButtonDown(int button) { return button == 0 && s_FrameMouse; }
         public static bool GetKeyDown(KeyCode key) { return s_FrameKeys.Contains(key); }
+        public static bool GetKey(KeyCode key) { return s_FrameKeys.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return s_FrameKeys.Contains(key); }
     }
 

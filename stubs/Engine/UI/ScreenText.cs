@@ -163,6 +163,12 @@ namespace StandIn
             return true;
         }
 
+        /// <summary>Presses a key of the device: it is down during the next frame (GetKeyDown, GetKey, GetKeyUp).</summary>
+        public static void Key(KeyCode key)
+        {
+            Input.PressKey(key);
+        }
+
         // As Unity's event dispatch: a handler that throws is logged and the others still run.
         static void Send(System.Action call)
         {
