@@ -98,6 +98,7 @@ public class GameLobby_Main : GamePanel
         EventListener.Get(rank_btn).onClick = OnClickFunction;
         EventListener.Get(improve_btn).onClick = OnClickFunction;
         EventListener.Get(guard_btn.gameObject).onClick = OnClickFunction;
+        EventListener.Get(bannerList).onClick = BannerActionFunction;
 
         // 多語系
         Utility.GetComponent<Text>(travelShop_btn, "Btn_Text").text = Localization.GetString("001000042");
@@ -774,9 +775,9 @@ public class GameLobby_Main : GamePanel
     /// <param name="btn"></param>
     public void BannerActionFunction(GameObject btn)
     {
-        // Uses viewIndex, the banner last passed to UpdateBanner, not the clicked object, so the
-        // action follows the banner on screen.
-        APIClass.System_Get_Banner.Banner_Data data = MonoBehaviourSingleton<GameAPI>.Instance.GetSystem_Get_Banner().banner_data.GetDataByIndex(viewIndex);
+        // Uses the scroll's centre index, not the clicked object nor viewIndex (the banner last
+        // passed to UpdateBanner, a neighbour), so the action follows the banner on screen.
+        APIClass.System_Get_Banner.Banner_Data data = MonoBehaviourSingleton<GameAPI>.Instance.GetSystem_Get_Banner().banner_data.GetDataByIndex(_bannerScroll.viewIndex);
 
         // Move codes other than 1 to 7 do nothing.
         switch (data.move)

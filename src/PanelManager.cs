@@ -227,7 +227,7 @@ public class PanelManager : MonoBehaviourSingleton<PanelManager>
         CLASS.GamePanelInfo previous = m_CurrentPanel;
         m_CurrentPanel = next;
         List<GamePanel> kept = new List<GamePanel>();
-        if (previous != null && previous != next)
+        if (previous != null)
         {
             foreach (GamePanel panel in new List<GamePanel>(previous.panels.Values))
             {

@@ -41,6 +41,7 @@ public class Popup_ChangeName : GamePanel
         // Both buttons share one handler, which tells them apart by the GameObject passed in.
         EventListener.Get(ok_btn).onClick += OnCickFunction;
         EventListener.Get(cancel_btn).onClick += OnCickFunction;
+        name_text.onEndEdit.AddListener(s => SendNewNickName(name_text.textComponent));
     }
 
     public override void In()

@@ -64,6 +64,7 @@ public class Popup_GachaInfo : GamePanel
         foreach (GameObject Obj in tab_Objs)
         {
             EventListener.Get(Obj).onClick = OnClickFunction;
+            EventListener.Get(Obj).onClick += tab => SetNowTab(System.Array.IndexOf(tab_Objs, tab));
         }
 
         // Assigned with "=", replacing other click handlers. Tab toggles use the same handler but

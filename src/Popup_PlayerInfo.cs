@@ -51,6 +51,7 @@ public class Popup_PlayerInfo : GamePanel
         EventListener.Get(back_btn).onClick += OnClickFunction;
         EventListener.Get(changeName_btn).onClick += OnClickFunction;
         EventListener.Get(changeLeader_btn).onClick += OnClickFunction;
+        signature_text.onEndEdit.AddListener(s => SendSignature(signature_text.textComponent));
     }
 
     public override void In()

@@ -35,6 +35,8 @@ public class Popup_SPStageSweepResult : GamePanel
 
         EventListener.Get(close_btn).onClick += OnClickFunction;
         EventListener.Get(again_btn).onClick += OnClickFunction;
+        bar.onValueChanged.AddListener(v => UpdateScroll());
+        scrolRect.onValueChanged.AddListener(v => UpdateSilder());
     }
 
     /// <summary>

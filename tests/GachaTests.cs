@@ -87,18 +87,15 @@ public class GachaTests
         return announced;
     }
 
-    /// <summary>Draws from the middle pool with its one-draw (0) or ten-draw (1) button and plays the show.</summary>
+    /// <summary>Draws with a one-draw or ten-draw button (the middle pool's, or the show's own to draw again) and plays
+    /// the show.</summary>
     static List<string> Draw(Session s, string button, string confirm, List<int> opened)
     {
-        TapWhenReady(s, "gachaScrol/0/" + button + "/gacha_btn");
+        TapWhenReady(s, button + "/gacha_btn");
         s.Until(confirm);
         TapWhenReady(s, "Popup_CommonMessage/left_Button");
         s.Until("GachaShow_Main/_drag");
-        List<string> announced = PlayShow(s, opened);
-        TapWhenReady(s, "GachaShow_Main/close_btn");
-        s.Until("Hero Summon");
-        Settle(s);
-        return announced;
+        return PlayShow(s, opened);
     }
 
     [Fact]
@@ -119,28 +116,39 @@ public class GachaTests
             Assert.Contains("gachaScrol/0/amount_obj/Value_Text  \"<color=#FFFFFFFF>1</color> / 1\"", screen); // one free draw today
             Assert.Contains("GemAmount_Text  \"1,000\"", screen);
 
-            // The pool's rewards: seven, the item among them by name.
+            // The pool's rewards: seven, the item among them by name; its tabs show one kind (the item is of the third).
             TapWhenReady(s, "gachaScrol/0/rewardList_btn");
             s.Until("Popup_GachaInfo/item_Obj/1001/nameText  \"Exp Potion\"");
             var info = Panel<Popup_GachaInfo>("PopPanel/Popup_GachaInfo");
             Assert.Equal(7, info.GetComponentsInChildren<Gacha_OneSlot>().Count(o => o.gameObject != info.item_Obj));
+            s.Tap("Popup_GachaInfo/tab_Objs1");
+            Assert.DoesNotContain("Popup_GachaInfo/item_Obj/1001", s.Screen);
+            Assert.Equal(6, info.GetComponentsInChildren<Gacha_OneSlot>().Count(o => o.gameObject != info.item_Obj));
+            s.Tap("Popup_GachaInfo/tab_Objs3");
+            Assert.Contains("Popup_GachaInfo/item_Obj/1001/nameText", s.Screen);
+            Assert.Single(info.GetComponentsInChildren<Gacha_OneSlot>().Where(o => o.gameObject != info.item_Obj));
             TapWhenReady(s, "Popup_GachaInfo/confirm_Obj");
 
             // One draw, today's free one: nothing spent, a unit gained.
             var opened = new List<int>();
-            Draw(s, "oneGacha_btn", "Use today's free summon?", opened);
+            Draw(s, "gachaScrol/0/oneGacha_btn", "Use today's free summon?", opened);
             Assert.Equal(new[] { 0, 1 }, opened);
             Assert.NotNull(player.Units["108"]);
-            Assert.Contains("GemAmount_Text  \"1,000\"", s.Screen);
-            Assert.Contains("gachaScrol/0/amount_obj/Value_Text  \"<color=#FF3000FF>0</color> / 1\"", s.Screen);
+            Assert.Equal(1000, player.TotalQuartz);
 
-            // Ten (10 + 1) for 450 quartz: the eggs open one by one, the new unit is announced.
+            // Ten (10 + 1) for 450 quartz, drawn again from the show's own button: a new show, the eggs open one by
+            // one, the new unit is announced.
             opened.Clear();
-            List<string> announced = Draw(s, "tenGacha_btn", "Summon for [quartz] 450?", opened);
+            List<string> announced = Draw(s, "GachaShow_Main/tenGacha_btn", "Summon for [quartz] 450?", opened);
             Assert.Equal(Enumerable.Range(0, 12), opened);
             Assert.Equal(new[] { "121" }, announced);
             Assert.Equal(550, player.TotalQuartz);
+            Assert.Empty(Player.Exceptions);
+            TapWhenReady(s, "GachaShow_Main/close_btn");
+            s.Until("Hero Summon");
+            Settle(s);
             Assert.Contains("GemAmount_Text  \"550\"", s.Screen);
+            Assert.Contains("gachaScrol/0/amount_obj/Value_Text  \"<color=#FF3000FF>0</color> / 1\"", s.Screen);
 
             // The drawn units are in the party's unit list.
             BackToLobby(s);

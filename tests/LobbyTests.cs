@@ -5,8 +5,9 @@ using Xunit;
 
 public class LobbyTests
 {
+    /// <summary>The news, closed by its button and by the device's back key; then a banner leads to its panel.</summary>
     [Fact]
-    public void NewsShowsTheServersNotices()
+    public void NewsShowsTheServersNoticesAndABannerLeadsToItsPanel()
     {
         using (var s = new Session())
         {
@@ -15,6 +16,16 @@ public class LobbyTests
             s.Until("Popup_News/News_1/News_Text  \"Welcome to the stand-in server!\"");
             s.TapSettled("Popup_News/close_Obj");
             Assert.True(Player.RunUntil(() => !s.Screen.Contains("Popup_News/News_1"), 5), s.Screen);
+            s.TapSettled("GameLobby_Main/news_btn");
+            s.Until("Popup_News/News_1/News_Text");
+            Player.Run(1);   // the key waits, as taps do, until the popup has opened
+            ScreenText.Key(UnityEngine.KeyCode.Escape);
+            Assert.True(Player.RunUntil(() => !s.Screen.Contains("Popup_News/News_1"), 5), s.Screen);
+            Assert.Equal(ENUM.GamePanelType.GameLobby, GamePanelManager.Instance.CurrentPanel.type);
+
+            // The banner on screen is the first: its move (1) opens the shop.
+            s.TapSettled("GameLobby_Main/bannerList");
+            s.Settled(ENUM.GamePanelType.Shop);
             Assert.Empty(Player.Exceptions);
         }
     }

@@ -116,8 +116,20 @@ public class LoginTests
             Player.Run(1);
             s.Tap("playerInfo_btn");
             s.Until("Popup_PlayerInfo/changeName_btn");
-            s.Tap("changeName_btn");
+            // The signature typed is saved at the end of editing, and shown again on the next opening.
+            Assert.True(ScreenText.Type("Popup_PlayerInfo/signature_text", "Sea and sword"));
+            Assert.True(Player.RunUntil(() => (string)s.Server.Dispatcher.Player.Data["signature"] == "Sea and sword", 5));
+            s.TapSettled("Popup_PlayerInfo/back_btn");
+            Assert.True(Player.RunUntil(() => !s.Screen.Contains("Popup_PlayerInfo/"), 5), s.Screen);
+            s.TapSettled("playerInfo_btn");
+            s.Until("Popup_PlayerInfo/signature_text  \"Sea and sword\"");
+            s.TapSettled("changeName_btn");
             s.Until("Popup_ChangeName/ok_btn");
+
+            // A name over the byte budget is refused as it is typed.
+            Assert.True(ScreenText.Type("Popup_ChangeName/name_text", "ThisNameIsFarTooLongToKeep"));
+            s.Until("message_Text  \"The name is too long.\"");
+            Confirm(s, "Popup_CommonMessage/middle_Button");
 
             Assert.True(ScreenText.Type("Popup_ChangeName/name_text", ""));
             s.Tap("Popup_ChangeName/ok_btn");

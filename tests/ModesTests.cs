@@ -311,6 +311,14 @@ public class ModesTests
             s.Until("Popup_SPStageSweepResult/rewardOneSlot_obj/gold_text  \"+ 200\"");
             // Then the bonus row, shown once the run's items are.
             s.Until("Popup_SPStageSweepResult/rewardOneSlot_obj/1003/nameText  \"Gift Box\"");
+            // Its slider and its scroll view follow each other (the slider's 0 is the top).
+            var sweep = PanelManager.Instance.GetPopPanelScript<Popup_SPStageSweepResult>(ENUM.PopPanelType.SPStageSweepResult);
+            sweep.bar.value = 0.25f;
+            Assert.Equal(0.75f, sweep.scrolRect.verticalNormalizedPosition);
+            Player.Step();
+            sweep.scrolRect.verticalNormalizedPosition = 1f;
+            Player.Step();
+            Assert.Equal(0f, sweep.bar.value);
             Assert.Equal(0, (int)dungeon["count"]);
             Assert.Equal(gold + 200, s.Server.Dispatcher.Player.Get("gold"));
             Assert.Contains("SPStage_Main/limit_obj/Value_Text  \"0 / 5\"", s.Screen);
