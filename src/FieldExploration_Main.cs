@@ -123,6 +123,14 @@ public class FieldExploration_Main : GamePanel
         bgRawImage.texture = null;
     }
 
+    /// <summary>
+    /// Shown again while in (an exploration was started), it reloads as on entry.
+    /// </summary>
+    public override void OnUpdated()
+    {
+        In();
+    }
+
     public override void In()
     {
         // Clears clones left from the previous visit before the list request finishes.

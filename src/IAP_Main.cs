@@ -62,6 +62,13 @@ public class IAP_Main : GamePanel {
         pageType = (Type)data[0];
     }
 
+    /// <summary>
+    /// Shown again while in (the top bar's quartz button), it reloads on the page SetInfo chose.
+    /// </summary>
+    public override void OnUpdated() {
+        In();
+    }
+
     public override void In() {
 		// The pools are cleared on entry too, so a re-entry without OnOut does not add duplicate
 		// slots.
