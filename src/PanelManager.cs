@@ -247,7 +247,11 @@ public class PanelManager : MonoBehaviourSingleton<PanelManager>
             if (kept.Contains(panel))
                 panel.OnUpdated();
             else
+            {
+                // A panel fills itself (and starts its coroutines) in In before base.In shows it.
+                panel.gameObject.SetActive(true);
                 panel.In();
+            }
         }
     }
 
@@ -415,6 +419,8 @@ public class PanelManager : MonoBehaviourSingleton<PanelManager>
             return;
         m_OpenPopPanels.Remove(type);
         m_OpenPopPanels.Add(type);
+        // A popup fills itself (and starts its coroutines) in In before base.In shows it.
+        panel.gameObject.SetActive(true);
         panel.In();
     }
 
