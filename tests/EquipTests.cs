@@ -31,11 +31,13 @@ public class EquipTests
 
     static JArray ServerEquip(Session s, int slot) { return (JArray)s.Server.Dispatcher.Player.Units[Unit]["equip_info"][slot]; }
 
-    /// <summary>The leader's physical attack as the party screen shows it (CharacterStatManager over the cached unit, souls, soul weapons).</summary>
+    /// <summary>The leader's attack as the party screen shows it: physical for the physical career, else magical (Party_CharInfo;
+    /// CharacterStatManager over the cached unit, souls, soul weapons).</summary>
     static float Attack()
     {
         CharacterStatManager stats = CharacterStatManager.Instance;
-        return stats.PhysicalAtk(stats.ConvertToData(Unit, DataManager.Instance.GetUnitData(Unit)));
+        CharacterStatManager.Data data = stats.ConvertToData(Unit, DataManager.Instance.GetUnitData(Unit));
+        return DataManager.Instance.GetCharCareerType(Unit) == ENUM.CareerType.physical ? stats.PhysicalAtk(data) : stats.MagicalAtk(data);
     }
 
     static string Toast(string key, params object[] args) { return Localization.GetString(key, args); }
