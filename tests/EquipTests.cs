@@ -248,6 +248,13 @@ public class EquipTests
             Assert.Equal(22, s.Server.Dispatcher.Player.ItemCount("3001"));
             Assert.Equal(22, DataManager.Instance.GetPlayerItem("3001"));
             s.TapWhenStill("Popup_CommonObtain/confirm_Obj");
+            // The stamina potion gives 30 stamina (refresh_notification.ap_info) and no item.
+            s.TapWhenStill("Item_List/1002");
+            s.Until("ItemInfo/use_Btn");
+            s.TapWhenStill("ItemInfo/use_Btn");
+            s.Until("Item_List/1002/countText  \"1\"");
+            Assert.True(Player.RunUntil(() => GameAPI.Instance.GetPlayer_Me().user_data.ap == 60 + 30, 5));
+            Assert.Equal(60 + 30, (int)s.Server.Dispatcher.Player.User["ap"]);
             Assert.Empty(Player.Exceptions);
         }
     }

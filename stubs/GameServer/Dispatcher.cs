@@ -476,7 +476,8 @@ namespace GameServer
                 if (S(r, "exchange_item_idid") != "") { Player.AddItem(S(r, "exchange_item_idid"), q); got.Add(Rw(PlayerState.RewardItem, S(r, "exchange_item_idid"), q)); }
                 else for (int i = 0; i < q; i++)
                 {
-                    if (id == "1002") { Player.AddAp(30); got.Add(Rw(PlayerState.RewardCurrency, "0", 30)); }
+                    // The stamina potion: the client reads stamina from refresh_notification.ap_info only (no currency id is stamina).
+                    if (id == "1002") Player.AddAp(30);
                     else foreach (JObject g in GiftBox("gb_item_use")) { Player.Grant((int)g["reward_type"], (string)g["reward_id"], (int)g["quantity"]); got.Add(g); }
                 }
                 return new JObject { ["receive_list"] = got };
