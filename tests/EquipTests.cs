@@ -84,16 +84,28 @@ public class EquipTests
     }
 
     [Fact]
-    public void EquipmentLimitBreakNeedsTheUnitLevel()
+    public void EquipmentQualityUpAndTheUnitLevelItNeeds()
     {
         using (var s = new Session())
         {
             OpenEquip(s, 0);
             s.TapWhenStill("enchantTab_Obj");
             s.Until("EquipLevel_Text  \"1 / 10\"");
+            // Quality 2 needs unit level 5, the leader's: two forge stones and 1000 gold; the level cap rises to 15.
             s.TapWhenStill("levelBreak_Btn");
-            s.Until(Toast("015000032", 20));
-            Assert.Equal(1, (int)ServerEquip(s, 0)[1]);
+            s.Until("Popup_EquipQualityUp/state_text");
+            Assert.Equal(2, (int)ServerEquip(s, 0)[1]);
+            Assert.Equal(1, (int)ServerEquip(s, 1)[1]);
+            Assert.Equal(20000 - 1000, s.Server.Dispatcher.Player.Get("gold"));
+            Assert.Equal(20 - 2, s.Server.Dispatcher.Player.ItemCount("3001"));
+            s.Until("Popup_EquipQualityUp/tabTip_obj");
+            s.TapSettled("Popup_EquipQualityUp/mask_image");
+            s.Until("EquipLevel_Text  \"1 / 15\"");
+            // Quality 3 needs unit level 10.
+            s.TapWhenStill("levelBreak_Btn");
+            s.Until(Toast("015000032", 10));
+            Assert.Equal(2, (int)ServerEquip(s, 0)[1]);
+            Assert.Empty(Player.Exceptions);
         }
     }
 

@@ -423,16 +423,19 @@ namespace GameServer
             };
             a["player/equip_quality_up"] = r =>
             {
+                // quality_up_list: the steps per equip type (Equip_Upgrade sends a 1 at the type's index).
                 JObject u = Unit(I(r, "unit_id"));
-                foreach (JToken t in (JArray)r["quality_up_list"] ?? new JArray())
-                {
-                    JArray e = Equip(u, (int)t);
-                    JObject row = Master.Table("equip_quality_data")[((int)e[1] + 1).ToString()] as JObject;
-                    Need(row != null, BadRequest);
-                    foreach (JProperty m in ((JObject)row["materials"]).Properties()) Need(Player.UseItem(m.Name, (int)m.Value));
-                    Pay("gold", (int)row["gold_consumpt"]);
-                    e[1] = (int)e[1] + 1;
-                }
+                JArray list = (JArray)r["quality_up_list"] ?? new JArray();
+                for (int t = 0; t < list.Count; t++)
+                    for (int n = 0; n < (int)list[t]; n++)
+                    {
+                        JArray e = Equip(u, t);
+                        JObject row = Master.Table("equip_quality_data")[((int)e[1] + 1).ToString()] as JObject;
+                        Need(row != null, BadRequest);
+                        foreach (JProperty m in ((JObject)row["materials"]).Properties()) Need(Player.UseItem(m.Name, (int)m.Value));
+                        Pay("gold", (int)row["gold_consumpt"]);
+                        e[1] = (int)e[1] + 1;
+                    }
                 return new JObject();
             };
             a["player/equip_star_up"] = r => EquipStep(r, 2, +1, "equip_rarity_data");
