@@ -86,6 +86,19 @@ public sealed class Session : IDisposable
         Tap(path);
     }
 
+    /// <summary>Lobby -> story map -> a cleared stage's enter popup: one sweep, its result closed; back at the story map.</summary>
+    public void SweepStage(string stageId)
+    {
+        Tap("GameLobby_Main/story_btn");
+        Settled(ENUM.GamePanelType.Stage);
+        Tap("Stage_Main/" + stageId);
+        Until("Popup_EnterStageConfirm/sweepOnceBtnObj");
+        TapSettled("Popup_EnterStageConfirm/sweepOnceBtnObj");
+        Until("Popup_StageSweepResult/close_Obj");
+        TapSettled("Popup_StageSweepResult/close_Obj");
+        TapSettled("Popup_EnterStageConfirm/closeBtnObj");
+    }
+
     /// <summary>The obtain popup's art holds at least six flowers, of which it picks six at random (the placeholder has
     /// none, and the pick would never end).</summary>
     public static void ObtainArt()

@@ -183,11 +183,10 @@ public class ShopTests
     {
         using (var s = new Session())
         {
-            // The travel merchant is in town (as after a stage that calls it): the server holds its catalogue.
-            ((Newtonsoft.Json.Linq.JObject)s.Server.Dispatcher.Player.Data["shops"])["6"] = Newtonsoft.Json.Linq.JObject.Parse(
-                "{\"item_list\":[{\"item_id\":\"1001\",\"item_count\":2,\"item_stock\":1,\"price\":300,\"currency_type\":1}," +
-                "{\"item_id\":\"3001\",\"item_count\":5,\"item_stock\":3,\"price\":50,\"currency_type\":2}],\"refresh_time\":0}");
+            // A stage swept calls the travel merchant (shop_mystic_is_active); back in the lobby his shop is open, with its time left.
             ToLobby(s);
+            s.SweepStage("1001");
+            s.TapSettled("Member_Top/Back_Btn");
             s.Until("GameLobby_Main/travelShop_btn/LimitTime_Text");
             s.Tap("GameLobby_Main/travelShop_btn");
             s.Until("shopItemLayoutObj/shopItemObj/costValueText  \"300\"");
@@ -200,7 +199,7 @@ public class ShopTests
             Assert.Contains("Popup_ShopBuy/itemNameText  \"" + DataManager.Instance.GetItemName("1001") + "\"", s.Screen);
             s.TapSettled("Popup_ShopBuy/buyBtn");
             Assert.True(Player.RunUntil(() => !s.Screen.Contains("Popup_ShopBuy/"), 10), s.Screen);
-            Assert.Equal(19700, (int)s.Server.Dispatcher.Player.User["gold"]);
+            Assert.Equal(20000 + 100 - 300, (int)s.Server.Dispatcher.Player.User["gold"]);   // the sweep's gold, the price
             Assert.Equal(items + 2, (int)s.Server.Dispatcher.Player.Items["1001"]);
             Assert.Equal(0, DataManager.Instance.GetPlayer_Shop_Infos()[ENUM.SHOP_STORE_TYPE.Travel].item_list[0].item_stock);
             var slots = PanelManager.Instance.GetPanelScript<TravelShop_Main>(ENUM.GamePanelType.TravelShop).GetComponentsInChildren<ShopItem_OneSlot>();

@@ -596,7 +596,7 @@ namespace GameServer
                 entry["is_finished"] = true;
                 foreach (JToken next in (JArray)stage["next_stage"] ?? new JArray()) OpenStage((string)next);
                 CountMission("m1", 1);
-                return new JObject { ["shop_mystic_is_active"] = false, ["stage_loot"] = cur["loot"] };
+                return new JObject { ["shop_mystic_is_active"] = CallMerchant(), ["stage_loot"] = cur["loot"] };
             };
             a["player/stage_sweep"] = r =>
             {
@@ -616,7 +616,7 @@ namespace GameServer
                 }
                 Player.AddExp((int)stage["exp"] * count);
                 entry["sweep_count"] = (int)entry["sweep_count"] + count;
-                return new JObject { ["stage_loot"] = all, ["shop_mystic_is_active"] = false };
+                return new JObject { ["stage_loot"] = all, ["shop_mystic_is_active"] = CallMerchant() };
             };
             a["player/stage_charge_sweep_count"] = r =>
             {
@@ -1136,7 +1136,7 @@ namespace GameServer
 
         // ---------------- helpers of the answers ----------------
         const int RenameCost = 100, NotPaid = 1003;
-        const string UniversalFragment = "universal", ExploreLevelItem = "explore_lv_up";
+        const string UniversalFragment = "universal", ExploreLevelItem = "explore_lv_up", TravelShop = "6";
         readonly Random rng = new Random(7);
         readonly Dictionary<string, JObject> orders = new Dictionary<string, JObject>();
         static long Now { get { return DateTimeOffset.UtcNow.ToUnixTimeSeconds(); } }
@@ -1319,12 +1319,26 @@ namespace GameServer
         JObject Shop(string type)
         {
             JObject shops = (JObject)P["shops"];
-            // A shop type without a catalogue (the travel shop, 6) is closed: no items, refresh_time 0; it is open while the
-            // player's state holds one for it.
-            if (replies["shops"][type] == null && shops[type] == null) return new JObject { ["item_list"] = new JArray(), ["refresh_time"] = 0 };
+            // The travel shop is closed (no items, refresh_time 0) until a stage calls the merchant, and again once he left
+            // at its refresh_time; a shop type without a catalogue is always closed.
+            bool away = type == TravelShop && ((long?)shops[type]?["refresh_time"] ?? 0) <= Now;
+            if (away || replies["shops"][type] == null) return new JObject { ["item_list"] = new JArray(), ["refresh_time"] = 0 };
             if (shops[type] == null) shops[type] = replies["shops"][type].DeepClone();
-            shops[type]["refresh_time"] = Now + 3600;
+            if (type != TravelShop) shops[type]["refresh_time"] = Now + 3600;
             return (JObject)shops[type];
+        }
+
+        /// <summary>
+        /// A stage won or swept while the travel merchant is away calls him (shop_mystic_is_active): his catalogue, with
+        /// fresh stock, stays for an hour (refresh_time, the close time the lobby and TravelShop_Main count down to).
+        /// </summary>
+        bool CallMerchant()
+        {
+            JObject shops = (JObject)P["shops"];
+            if (((long?)shops[TravelShop]?["refresh_time"] ?? 0) > Now) return false;
+            shops[TravelShop] = replies["shops"][TravelShop].DeepClone();
+            shops[TravelShop]["refresh_time"] = Now + 3600;
+            return true;
         }
 
         /// <summary>The player's entry of a stage in stage_data[group].stage (null if it is not open).</summary>
