@@ -360,21 +360,33 @@ public class ModesTests
     {
         using (var s = new Session())
         {
-            s.Server.Dispatcher.Player.Items["practice_item_1"] = 25;
             ToLobby(s);
+            // Soul mine by play: stage 1001 drops 10.
+            s.SweepStage("1001");
+            Assert.Equal(10, s.Server.Dispatcher.Player.ItemCount("practice_item_1"));
+            s.TapSettled("Member_Top/Back_Btn");
+            s.Settled(ENUM.GamePanelType.GameLobby);
             s.Tap("GameLobby_Bottom/practice_btn");
             s.Settled(ENUM.GamePanelType.PracticeMenu);
             s.Tap("PracticeMenu_Main/button1");
             s.Settled(ENUM.GamePanelType.Practice);
-            // Player_Practice_Query: the first unit's level in the first stat and its cost in soul mine.
-            s.Until("Practice_Main/practiceLvText  \"Practice Lv 0 / 10\"");
-            Assert.Contains("Practice_Main/soulMineHaveText  \"25\"", s.Screen);
-            // Player_Practice_Lv_Up: one level for 10 soul mine.
+            // Player_Practice_Query: every unit, each at level 0 in its first stat, with its cost in soul mine.
+            foreach (string unit in new[] { "115", "117", "105", "107" })
+            {
+                s.Tap("Member_Bot/" + unit);
+                s.Until("Practice_Main/characterFrameScript/level_Text  \"Lv." + s.Server.Dispatcher.Player.Units[unit]["lv"] + "\"");
+                Assert.Contains("Practice_Main/practiceLvText  \"Practice Lv 0 / 10\"", s.Screen);
+            }
+            Assert.Contains("Practice_Main/soulMineHaveText  \"10\"", s.Screen);
+            // Player_Practice_Lv_Up: one level of unit 107 for 10 soul mine.
             s.TapSettled("Practice_Main/practiceBtnObj");
             s.Until("Practice_Main/practiceLvText  \"Practice Lv 1 / 10\"");
-            Assert.Contains("Practice_Main/soulMineHaveText  \"15\"", s.Screen);
-            Assert.Equal(1, (int)s.Server.Dispatcher.Player.Data["practice_data"]["105"]["1"]);
-            Assert.Equal(15, s.Server.Dispatcher.Player.ItemCount("practice_item_1"));
+            Assert.Contains("Practice_Main/soulMineHaveText  \"0\"", s.Screen);
+            Assert.Equal(1, (int)s.Server.Dispatcher.Player.Data["practice_data"]["107"]["1"]);
+            Assert.Equal(0, s.Server.Dispatcher.Player.ItemCount("practice_item_1"));
+            // Too little soul mine for the next: where to get it.
+            s.TapSettled("Practice_Main/practiceBtnObj");
+            s.Until("ItemGetWay/1001/Way_Text  \"" + DataManager.Instance.GetStageName("1001") + "\"");
             Assert.Empty(Player.Exceptions);
         }
     }

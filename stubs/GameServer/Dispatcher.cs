@@ -203,7 +203,14 @@ namespace GameServer
             a["player/guardian"] = r => Of("guardian_data");
             a["player/get_soul_list"] = r => Of("soul_data", "soul_number");
             a["player/get_lng_list"] = r => Of("lng_data", "lng_number");
-            a["player/practice_query"] = r => Of("practice_data");
+            a["player/practice_query"] = r =>
+            {
+                // Every unit the player has, at level 0 in each of its master practice types until raised (Practice_Main reads them all).
+                foreach (JProperty u in Player.Units.Properties())
+                    if (P["practice_data"][u.Name] == null && Master.Table("practice_data")[u.Name]?["value_type"] is JObject types)
+                        P["practice_data"][u.Name] = new JObject(types.Properties().Select(t => new JProperty(t.Name, 0)));
+                return Of("practice_data");
+            };
             a["player/vip_status"] = r => Of("vip_status");
             a["player/query_vip_pack"] = r => Of("query_vip_pack");
             a["player/stage_treasure_info"] = r => Of("treasure_data");
