@@ -24,7 +24,14 @@ public class ShopTests
         {
             ToLobby(s);
             int quartz = s.Server.Dispatcher.Player.TotalQuartz;
-            s.Tap("GameLobby_Top/diamond_btn");
+            // First Top-up before a purchase: its showcase characters (the right one's details) and its button to the quartz shop.
+            s.Tap("GameLobby_Top/firstpay_btn");
+            s.Until("FirstPurchase_Main/rightHintText  \"" + string.Format(Text("041000020"), 60) + "\"");
+            s.TapWhenStill("FirstPurchase_Main/rightCharDetailInfoBtnObj");
+            s.Until("PartyUnitInfo_Main/unitInfo/name_text  \"" + DataManager.Instance.GetCharacterName("114") + "\"");
+            s.TapSettled("Member_Top/Back_Btn");
+            s.Until("FirstPurchase_Main/confirmBtnObj");
+            s.TapWhenStill("FirstPurchase_Main/confirmBtnObj");
             s.Until("quartz.60/price_Text  \"TWD: 30\"");
             Assert.Contains("quartz.300/name_Text  \"300 Quartz\"", s.Screen);
             s.Tap("iapLayout_Obj/quartz.60");
