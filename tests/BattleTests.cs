@@ -17,14 +17,7 @@ public class BattleTests
     static void ToStageMap(Session s)
     {
         s.ToLobby();
-        s.Tap("GameLobby_Main/story_btn");
-        s.Settled(ENUM.GamePanelType.Stage);
-        foreach (string line in new[] { "These are", "Monsters", "Pick a stage" })
-        {
-            s.Until("EventManager/Story_Main/message_Text  \"" + line);
-            s.Tap("EventManager/Story_Main");
-        }
-        Assert.True(Player.RunUntil(() => !MonoBehaviourSingleton<EventManager>.Instance.IsPlaying, 5));
+        s.ToStageMap();
     }
 
     // Stage -> Enter -> the first support friend: the Gameplay scene with its battle panel.

@@ -31,11 +31,13 @@ public class EquipTests
 
     static JArray ServerEquip(Session s, int slot) { return (JArray)s.Server.Dispatcher.Player.Units[Unit]["equip_info"][slot]; }
 
-    /// <summary>The leader's physical attack as the party screen shows it (CharacterStatManager over the cached unit, souls, soul weapons).</summary>
+    /// <summary>The leader's attack as the party screen shows it: physical for the physical career, else magical (Party_CharInfo;
+    /// CharacterStatManager over the cached unit, souls, soul weapons).</summary>
     static float Attack()
     {
         CharacterStatManager stats = CharacterStatManager.Instance;
-        return stats.PhysicalAtk(stats.ConvertToData(Unit, DataManager.Instance.GetUnitData(Unit)));
+        CharacterStatManager.Data data = stats.ConvertToData(Unit, DataManager.Instance.GetUnitData(Unit));
+        return DataManager.Instance.GetCharCareerType(Unit) == ENUM.CareerType.physical ? stats.PhysicalAtk(data) : stats.MagicalAtk(data);
     }
 
     static string Toast(string key, params object[] args) { return Localization.GetString(key, args); }
@@ -82,16 +84,28 @@ public class EquipTests
     }
 
     [Fact]
-    public void EquipmentLimitBreakNeedsTheUnitLevel()
+    public void EquipmentQualityUpAndTheUnitLevelItNeeds()
     {
         using (var s = new Session())
         {
             OpenEquip(s, 0);
             s.TapWhenStill("enchantTab_Obj");
             s.Until("EquipLevel_Text  \"1 / 10\"");
+            // Quality 2 needs unit level 5, the leader's: two forge stones and 1000 gold; the level cap rises to 15.
             s.TapWhenStill("levelBreak_Btn");
-            s.Until(Toast("015000032", 20));
-            Assert.Equal(1, (int)ServerEquip(s, 0)[1]);
+            s.Until("Popup_EquipQualityUp/state_text");
+            Assert.Equal(2, (int)ServerEquip(s, 0)[1]);
+            Assert.Equal(1, (int)ServerEquip(s, 1)[1]);
+            Assert.Equal(20000 - 1000, s.Server.Dispatcher.Player.Get("gold"));
+            Assert.Equal(20 - 2, s.Server.Dispatcher.Player.ItemCount("3001"));
+            s.Until("Popup_EquipQualityUp/tabTip_obj");
+            s.TapSettled("Popup_EquipQualityUp/mask_image");
+            s.Until("EquipLevel_Text  \"1 / 15\"");
+            // Quality 3 needs unit level 10.
+            s.TapWhenStill("levelBreak_Btn");
+            s.Until(Toast("015000032", 10));
+            Assert.Equal(2, (int)ServerEquip(s, 0)[1]);
+            Assert.Empty(Player.Exceptions);
         }
     }
 
@@ -232,6 +246,13 @@ public class EquipTests
             Assert.Equal(22, s.Server.Dispatcher.Player.ItemCount("3001"));
             Assert.Equal(22, DataManager.Instance.GetPlayerItem("3001"));
             s.TapWhenStill("Popup_CommonObtain/confirm_Obj");
+            // The stamina potion gives 30 stamina (refresh_notification.ap_info) and no item.
+            s.TapWhenStill("Item_List/1002");
+            s.Until("ItemInfo/use_Btn");
+            s.TapWhenStill("ItemInfo/use_Btn");
+            s.Until("Item_List/1002/countText  \"1\"");
+            s.Until("Member_Top/SushiAmount_Text  \"90\"", 5);
+            Assert.Equal(60 + 30, (int)s.Server.Dispatcher.Player.User["ap"]);
             Assert.Empty(Player.Exceptions);
         }
     }

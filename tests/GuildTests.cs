@@ -338,8 +338,7 @@ public class GuildTests
             s.Tap("Member_Top/Back_Btn");
             s.Settled(ENUM.GamePanelType.GameLobby);
             TouchGuardian(s, "The tide turns.", "Hold fast.", "Onward, by sea.");
-            s.Tap("GameLobby_Main/story_btn");
-            s.Settled(ENUM.GamePanelType.Stage);
+            s.ToStageMap();
             s.Tap("Stage_Main/1002");
             s.Until("Popup_EnterStageConfirm/enterStageBtnObj");
             s.TapSettled("Popup_EnterStageConfirm/enterStageBtnObj");

@@ -86,6 +86,32 @@ public sealed class Session : IDisposable
         Tap(path);
     }
 
+    /// <summary>Lobby -> story map, on the first visit: the first area's story plays, tapped through line by line.</summary>
+    public void ToStageMap()
+    {
+        Tap("GameLobby_Main/story_btn");
+        Settled(ENUM.GamePanelType.Stage);
+        foreach (string line in new[] { "These are", "Monsters", "Pick a stage" })
+        {
+            Until("EventManager/Story_Main/message_Text  \"" + line);
+            Tap("EventManager/Story_Main");
+        }
+        Assert.True(Player.RunUntil(() => !ElneRo.MonoBehaviourSingleton<EventManager>.Instance.IsPlaying, 5));
+    }
+
+    /// <summary>Lobby -> story map (the first visit) -> a cleared stage's enter popup: one sweep, its result closed; back at
+    /// the story map.</summary>
+    public void SweepStage(string stageId)
+    {
+        ToStageMap();
+        Tap("Stage_Main/" + stageId);
+        Until("Popup_EnterStageConfirm/sweepOnceBtnObj");
+        TapSettled("Popup_EnterStageConfirm/sweepOnceBtnObj");
+        Until("Popup_StageSweepResult/close_Obj");
+        TapSettled("Popup_StageSweepResult/close_Obj");
+        TapSettled("Popup_EnterStageConfirm/closeBtnObj");
+    }
+
     public void Dispose()
     {
         Player.ResetAll();

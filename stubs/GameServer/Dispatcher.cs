@@ -203,7 +203,14 @@ namespace GameServer
             a["player/guardian"] = r => Of("guardian_data");
             a["player/get_soul_list"] = r => Of("soul_data", "soul_number");
             a["player/get_lng_list"] = r => Of("lng_data", "lng_number");
-            a["player/practice_query"] = r => Of("practice_data");
+            a["player/practice_query"] = r =>
+            {
+                // Every unit the player has, at level 0 in each of its master practice types until raised (Practice_Main reads them all).
+                foreach (JProperty u in Player.Units.Properties())
+                    if (P["practice_data"][u.Name] == null && Master.Table("practice_data")[u.Name]?["value_type"] is JObject types)
+                        P["practice_data"][u.Name] = new JObject(types.Properties().Select(t => new JProperty(t.Name, 0)));
+                return Of("practice_data");
+            };
             a["player/vip_status"] = r => Of("vip_status");
             a["player/query_vip_pack"] = r => Of("query_vip_pack");
             a["player/stage_treasure_info"] = r => Of("treasure_data");
@@ -423,16 +430,19 @@ namespace GameServer
             };
             a["player/equip_quality_up"] = r =>
             {
+                // quality_up_list: the steps per equip type (Equip_Upgrade sends a 1 at the type's index).
                 JObject u = Unit(I(r, "unit_id"));
-                foreach (JToken t in (JArray)r["quality_up_list"] ?? new JArray())
-                {
-                    JArray e = Equip(u, (int)t);
-                    JObject row = Master.Table("equip_quality_data")[((int)e[1] + 1).ToString()] as JObject;
-                    Need(row != null, BadRequest);
-                    foreach (JProperty m in ((JObject)row["materials"]).Properties()) Need(Player.UseItem(m.Name, (int)m.Value));
-                    Pay("gold", (int)row["gold_consumpt"]);
-                    e[1] = (int)e[1] + 1;
-                }
+                JArray list = (JArray)r["quality_up_list"] ?? new JArray();
+                for (int t = 0; t < list.Count; t++)
+                    for (int n = 0; n < (int)list[t]; n++)
+                    {
+                        JArray e = Equip(u, t);
+                        JObject row = Master.Table("equip_quality_data")[((int)e[1] + 1).ToString()] as JObject;
+                        Need(row != null, BadRequest);
+                        foreach (JProperty m in ((JObject)row["materials"]).Properties()) Need(Player.UseItem(m.Name, (int)m.Value));
+                        Pay("gold", (int)row["gold_consumpt"]);
+                        e[1] = (int)e[1] + 1;
+                    }
                 return new JObject();
             };
             a["player/equip_star_up"] = r => EquipStep(r, 2, +1, "equip_rarity_data");
@@ -476,7 +486,8 @@ namespace GameServer
                 if (S(r, "exchange_item_idid") != "") { Player.AddItem(S(r, "exchange_item_idid"), q); got.Add(Rw(PlayerState.RewardItem, S(r, "exchange_item_idid"), q)); }
                 else for (int i = 0; i < q; i++)
                 {
-                    if (id == "1002") { Player.AddAp(30); got.Add(Rw(PlayerState.RewardCurrency, "0", 30)); }
+                    // The stamina potion: the client reads stamina from refresh_notification.ap_info only (no currency id is stamina).
+                    if (id == "1002") Player.AddAp(30);
                     else foreach (JObject g in GiftBox("gb_item_use")) { Player.Grant((int)g["reward_type"], (string)g["reward_id"], (int)g["quantity"]); got.Add(g); }
                 }
                 return new JObject { ["receive_list"] = got };
@@ -592,7 +603,7 @@ namespace GameServer
                 entry["is_finished"] = true;
                 foreach (JToken next in (JArray)stage["next_stage"] ?? new JArray()) OpenStage((string)next);
                 CountMission("m1", 1);
-                return new JObject { ["shop_mystic_is_active"] = false, ["stage_loot"] = cur["loot"] };
+                return new JObject { ["shop_mystic_is_active"] = CallMerchant(), ["stage_loot"] = cur["loot"] };
             };
             a["player/stage_sweep"] = r =>
             {
@@ -612,7 +623,7 @@ namespace GameServer
                 }
                 Player.AddExp((int)stage["exp"] * count);
                 entry["sweep_count"] = (int)entry["sweep_count"] + count;
-                return new JObject { ["stage_loot"] = all, ["shop_mystic_is_active"] = false };
+                return new JObject { ["stage_loot"] = all, ["shop_mystic_is_active"] = CallMerchant() };
             };
             a["player/stage_charge_sweep_count"] = r =>
             {
@@ -1132,7 +1143,7 @@ namespace GameServer
 
         // ---------------- helpers of the answers ----------------
         const int RenameCost = 100, NotPaid = 1003;
-        const string UniversalFragment = "universal", ExploreLevelItem = "explore_lv_up";
+        const string UniversalFragment = "universal", ExploreLevelItem = "explore_lv_up", TravelShop = "6";
         readonly Random rng = new Random(7);
         readonly Dictionary<string, JObject> orders = new Dictionary<string, JObject>();
         static long Now { get { return DateTimeOffset.UtcNow.ToUnixTimeSeconds(); } }
@@ -1315,12 +1326,26 @@ namespace GameServer
         JObject Shop(string type)
         {
             JObject shops = (JObject)P["shops"];
-            // A shop type without a catalogue (the travel shop, 6) is closed: no items, refresh_time 0; it is open while the
-            // player's state holds one for it.
-            if (replies["shops"][type] == null && shops[type] == null) return new JObject { ["item_list"] = new JArray(), ["refresh_time"] = 0 };
+            // The travel shop is closed (no items, refresh_time 0) until a stage calls the merchant, and again once he left
+            // at its refresh_time; a shop type without a catalogue is always closed.
+            bool away = type == TravelShop && ((long?)shops[type]?["refresh_time"] ?? 0) <= Now;
+            if (away || replies["shops"][type] == null) return new JObject { ["item_list"] = new JArray(), ["refresh_time"] = 0 };
             if (shops[type] == null) shops[type] = replies["shops"][type].DeepClone();
-            shops[type]["refresh_time"] = Now + 3600;
+            if (type != TravelShop) shops[type]["refresh_time"] = Now + 3600;
             return (JObject)shops[type];
+        }
+
+        /// <summary>
+        /// A stage won or swept while the travel merchant is away calls him (shop_mystic_is_active): his catalogue, with
+        /// fresh stock, stays for an hour (refresh_time, the close time the lobby and TravelShop_Main count down to).
+        /// </summary>
+        bool CallMerchant()
+        {
+            JObject shops = (JObject)P["shops"];
+            if (((long?)shops[TravelShop]?["refresh_time"] ?? 0) > Now) return false;
+            shops[TravelShop] = replies["shops"][TravelShop].DeepClone();
+            shops[TravelShop]["refresh_time"] = Now + 3600;
+            return true;
         }
 
         /// <summary>The player's entry of a stage in stage_data[group].stage (null if it is not open).</summary>
