@@ -66,7 +66,7 @@ public class GachaTests
     static List<string> PlayShow(Session s, List<int> opened)
     {
         var show = Panel<GachaShow_Main>("Panel/GachaShow_Main");
-        Assert.True(Player.RunUntil(() => show.shakeTip_obj.activeSelf, 20), s.Screen);
+        Assert.True(Player.RunUntil(() => show.IsIn && show.shakeTip_obj.activeSelf, 20), s.Screen);
         s.Tap("GachaShow_Main/_drag");
         TapWhenReady(s, "GachaShow_Main/open_btn");
         var announced = new List<string>();
@@ -126,7 +126,7 @@ public class GachaTests
             Assert.Equal(6, info.GetComponentsInChildren<Gacha_OneSlot>().Count(o => o.gameObject != info.item_Obj));
             s.Tap("Popup_GachaInfo/tab_Objs3");
             Assert.Contains("Popup_GachaInfo/item_Obj/1001/nameText", s.Screen);
-            Assert.Single(info.GetComponentsInChildren<Gacha_OneSlot>().Where(o => o.gameObject != info.item_Obj));
+            Assert.Single(info.GetComponentsInChildren<Gacha_OneSlot>(), o => o.gameObject != info.item_Obj);
             TapWhenReady(s, "Popup_GachaInfo/confirm_Obj");
 
             // One draw, today's free one: nothing spent, a unit gained.
