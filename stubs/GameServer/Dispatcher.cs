@@ -1328,12 +1328,14 @@ namespace GameServer
             JObject shops = (JObject)P["shops"];
             // The travel shop is closed (no items, refresh_time 0) until a stage calls the merchant, and again once he left
             // at its refresh_time; a shop type without a catalogue is always closed.
-            bool away = type == TravelShop && ((long?)shops[type]?["refresh_time"] ?? 0) <= Now;
-            if (away || replies["shops"][type] == null) return new JObject { ["item_list"] = new JArray(), ["refresh_time"] = 0 };
+            if (type == TravelShop && MerchantAway || replies["shops"][type] == null) return new JObject { ["item_list"] = new JArray(), ["refresh_time"] = 0 };
             if (shops[type] == null) shops[type] = replies["shops"][type].DeepClone();
             if (type != TravelShop) shops[type]["refresh_time"] = Now + 3600;
             return (JObject)shops[type];
         }
+
+        /// <summary>The travel merchant is away: he was never called, or left at his shop's refresh_time.</summary>
+        bool MerchantAway { get { return ((long?)P["shops"][TravelShop]?["refresh_time"] ?? 0) <= Now; } }
 
         /// <summary>
         /// A stage won or swept while the travel merchant is away calls him (shop_mystic_is_active): his catalogue, with
@@ -1341,8 +1343,8 @@ namespace GameServer
         /// </summary>
         bool CallMerchant()
         {
+            if (!MerchantAway) return false;
             JObject shops = (JObject)P["shops"];
-            if (((long?)shops[TravelShop]?["refresh_time"] ?? 0) > Now) return false;
             shops[TravelShop] = replies["shops"][TravelShop].DeepClone();
             shops[TravelShop]["refresh_time"] = Now + 3600;
             return true;
