@@ -52,6 +52,7 @@ public class BattleTests
         {
             ToStageMap(s);
             Assert.Contains("Stage_Bottom/conditionStarText  \"3/6\"", s.Screen);
+            Assert.Empty(s.Errors); // the boss stage's head is on the CDN
             int exp = (int)s.Server.Dispatcher.Player.User["exp"], ap = (int)s.Server.Dispatcher.Player.User["ap"];
             var stage = Master.stage_data.GetData("1002");
             Enter(s, "1002");

@@ -52,6 +52,9 @@ public class EquipTests
             s.Until("EquipLevel_Text  \"1 / 10\"");
             Assert.Contains("EquipEffectBefore_Text  \"12\"", s.Screen);
             Assert.Contains("enhanceCost_Obj  \"[gold] 200\"", s.Screen);
+            // Quality 1's "null" tag is no tag: neither the name nor a slot's plus shows it.
+            Assert.Contains("enhanceEquipName_Text  \"Weapon\"", s.Screen);
+            Assert.DoesNotContain("null\"", s.Screen);
             float attack = Attack();
 
             s.TapWhenStill("enhance_Btn");
@@ -143,6 +146,7 @@ public class EquipTests
             OpenPractice(s, "button3");
             s.Until("SoulBoard_Obj0/emptyorLock_Obj");
             Assert.DoesNotContain("plusValue_Obj/Value_Text", s.Screen);
+            Assert.Contains("Soul_Main/characterName_Text  \"Aria\"", s.Screen);
             float attack = Attack();
             s.TapWhenStill("rightTab1_Obj");
             s.Until("exclusive_Obj0/action_Btn/Title_Text  \"" + Localization.GetString("030000006"));
@@ -197,6 +201,7 @@ public class EquipTests
             OpenPractice(s, "button2");
             s.Until("soulWeaponList_Obj/4002");
             Assert.DoesNotContain("totalPlusValue_Obj/beforeValue_Text", s.Screen);
+            Assert.Contains("SoulWeapon_Main/characterName_Text  \"Aria\"", s.Screen);
             float attack = Attack();
             s.TapWhenStill("soulWeaponList_Obj/4002");
             s.Until("equip_Btn/Title_Text");

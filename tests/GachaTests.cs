@@ -108,6 +108,9 @@ public class GachaTests
             Assert.Null(player.Units["121"]);
             ToLobby(s);
             OpenPools(s);
+            // The pools' banners come from the CDN and their spinners stop.
+            GachaView pool = Panel<GachaView>("Panel/GachaInfo_Main/gachaScrol/0");
+            Assert.True(Player.RunUntil(() => pool.banner_Image.sprite != null && !pool.loading_Image.gameObject.activeSelf, 5), string.Join("\n", s.Errors));
             string screen = s.Screen;
             Assert.Contains("gachaScrol/0/title_text  \"Hero Summon\"", screen);
             Assert.Contains("gachaScrol/0/oneGacha_btn/amount_obj/Amount_Text  \"50\"", screen);

@@ -39,6 +39,7 @@ public class ModesTests
             ToMode(s, "button1", ENUM.GamePanelType.SPStage);
             s.Until("stageOneSlot_obj/stageName_text  \"Gold Vault 1\"");
             Assert.Contains("SPStage_Main/limit_obj/Value_Text  \"3 / 5\"", s.Screen);
+            Assert.Empty(s.Errors); // each difficulty's boss image is on the CDN
             s.Tap("SPStage_Main/stageOneSlot_obj/start_btn");
             s.Until("Gameplay_Main/wave_Text", 60);
             s.Until("Popup_SPStageFinish/", 120);

@@ -38,6 +38,9 @@ public class PartyTests
         s.TapWhenStill("Party_Bot/1");
         s.Until("PartyUnitSelect_Main/1/name_Text");
         Assert.Contains("PartyUnitSelect_Main/1/level_Text  \"Lv.4\"", s.Screen);
+        // The master data's "null" quality tag (quality 1) is no tag.
+        Assert.Contains("PartyUnitSelect_Main/0/name_Text  \"Aria\"", s.Screen);
+        Assert.DoesNotContain("null\"", s.Screen);
         s.TapWhenStill("PartyUnitSelect_Main/1/use_Obj");
         s.Until("Party_Main/name_Text  \"Brann + 1\"");
         Assert.Contains("Party_Bot/power_text  \"Power" + (Power("105") + Power("107")) + "\"", s.Screen);

@@ -1,6 +1,7 @@
 // Test helper: starts the server stand-in on a free loopback port and the game from its start object through the
 // engine stand-in, exactly as host/ does, and reads and taps the screen as a player would.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using StandIn;
 using Xunit;
@@ -12,6 +13,8 @@ public sealed class Session : IDisposable
     public readonly GameServer.Server Server;
     public readonly string DataPath;
     readonly bool ownServer;
+    /// <summary>The errors the game logged: art the CDN lacks ("is not exist"), a failed download.</summary>
+    public readonly List<string> Errors = new List<string>();
 
     /// <summary>Starts a server and the game at <paramref name="start"/>. A <paramref name="dataPath"/> of an earlier
     /// session (and its server) continues that player's saved prefs; else both are new.</summary>
@@ -25,6 +28,7 @@ public sealed class Session : IDisposable
         Environment.SetEnvironmentVariable("GAME_ACCOUNT", account);
         Player.ResetAll();
         Player.Exceptions.Clear();
+        UnityEngine.Application.logMessageReceived += (text, stack, type) => { if (type == UnityEngine.LogType.Error) Errors.Add(text); };
         Host.Boot(start);
     }
 

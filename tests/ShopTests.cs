@@ -33,6 +33,7 @@ public class ShopTests
             s.TapWhenStill("FirstPurchase_Main/confirmBtnObj");
             s.Until("quartz.60/price_Text  \"TWD: 30\"");
             Assert.Contains("quartz.300/name_Text  \"300 Quartz\"", s.Screen);
+            Assert.Empty(s.Errors); // First Top-up's banner and the quartz page's character are on the CDN
             s.Tap("iapLayout_Obj/quartz.60");
             s.Until("Popup_CommonMessage/message_Text  \"" + Text("001000029") + "\"");
             s.TapSettled("Popup_CommonMessage/left_Button");

@@ -94,11 +94,12 @@ namespace ElneRo {
 		}
 
 		/// <summary>
-		/// True when the value holds text: not null and not empty.
+		/// True when the value holds text: not null, not empty, and not the master data's "null" (no value).
 		/// </summary>
 		public static bool StringCheck(this object value) {
 			if(value == null) return false;
-			return !string.IsNullOrEmpty(LoadString(value, null));
+			string s = LoadString(value, null);
+			return !string.IsNullOrEmpty(s) && s != "null";
 		}
 
 		private static bool TryGetDouble(object value, out double result) {

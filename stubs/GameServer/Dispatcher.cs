@@ -1408,7 +1408,7 @@ namespace GameServer
                 string d = p.Value["sequence"].ToString();
                 list[d] = new JObject
                 {
-                    ["stage_id"] = p.Name, ["enemy_group"] = p.Value["ene_group"][0], ["boss_tag_img"] = "", ["got_star"] = (int?)stars[d] ?? 0,
+                    ["stage_id"] = p.Name, ["enemy_group"] = p.Value["ene_group"][0], ["boss_tag_img"] = p.Value["boss_tag_img"], ["got_star"] = (int?)stars[d] ?? 0,
                     ["state"] = ((int?)stars[d] ?? 0) >= 3 ? 1 : d == "1" || ((int?)stars[(int.Parse(d) - 1).ToString()] ?? 0) > 0 ? 2 : 0
                 };
             }
