@@ -51,7 +51,7 @@ public class PanelManager : MonoBehaviourSingleton<PanelManager>
         { GamePanelType.Practice,                new string[] { PANEL + "Practice_Main", PANEL + "Member_Top", PANEL + "Member_Bot" } },
         { GamePanelType.PracticeMenu,            new string[] { PANEL + "PracticeMenu_Main", PANEL + "Member_Top" } },
         { GamePanelType.SPStage,                 new string[] { PANEL + "SPStage_Main", PANEL + "Member_Top", PANEL + "SPStage_Bottom" } },
-        { GamePanelType.Shop,                    new string[] { PANEL + "Shop", PANEL + "Member_Top" } },
+        { GamePanelType.Shop,                    new string[] { PANEL + "Shop_Main", PANEL + "Member_Top" } },
         { GamePanelType.SignIn,                  new string[] { PANEL + "SignIn_Main", PANEL + "Member_Top" } },
         { GamePanelType.Soul,                    new string[] { PANEL + "Soul_Main", PANEL + "Member_Top", PANEL + "Member_Bot" } },
         { GamePanelType.SoulWeapon,              new string[] { PANEL + "SoulWeapon_Main", PANEL + "Member_Top", PANEL + "Member_Bot" } },

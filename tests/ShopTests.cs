@@ -200,6 +200,59 @@ public class ShopTests
     }
 
     [Fact]
+    public void ShopBuysWithGoldAndTheArenasHonorStoreWithHonorGold()
+    {
+        using (var s = new Session())
+        {
+            var server = s.Server.Dispatcher.Player;
+            ToLobby(s);
+            int items = (int?)server.Items["1001"] ?? 0;
+            var shops = DataManager.Instance.GetPlayer_Shop_Infos();
+            // The lobby's Shop opens the normal store: its prices and the time left before it refreshes.
+            s.Tap("GameLobby_Main/shop_btn");
+            s.Settled(ENUM.GamePanelType.Shop);
+            s.Until("Shop_Main/timeLeftText  \"<color=");
+            Assert.Contains("Shop_Main/shopItemObj/costValueText  \"50\"", s.Screen);
+            s.Tap("Shop_Main/shopItemObj"); // the first: 1 of item 1001 for 100 gold, 5 in stock
+            s.Until("Popup_ShopBuy/costValueText  \"100\"");
+            s.TapSettled("Popup_ShopBuy/buyBtn");
+            s.Until("Member_Top/GoldAmount_Text  \"" + 19900.ToString("N0") + "\"");
+            Assert.Equal(items + 1, (int)server.Items["1001"]);
+            Assert.Equal(4, shops[ENUM.SHOP_STORE_TYPE.Normal].item_list[0].item_stock);
+
+            // The arena's shop button opens the honor store: its first item, 1001 for 100 honor gold (all the player has).
+            s.TapSettled("Member_Top/Back_Btn");
+            s.Settled(ENUM.GamePanelType.GameLobby);
+            s.Tap("GameLobby_Main/improve_btn");
+            s.Settled(ENUM.GamePanelType.Improve);
+            s.Tap("ImproveMenu/button5");
+            s.Settled(ENUM.GamePanelType.Arena);
+            s.Tap("Arena_Main/shopBtnObj");
+            s.Settled(ENUM.GamePanelType.Shop);
+            s.Until("Shop_Main/timeLeftText  \"<color=");
+            s.Tap("Shop_Main/shopItemObj");
+            s.Until("Popup_ShopBuy/costValueText  \"100\"");
+            s.TapSettled("Popup_ShopBuy/buyBtn");
+            Assert.True(Player.RunUntil(() => !s.Screen.Contains("Popup_ShopBuy/"), 10), s.Screen);
+            Assert.Equal(0, (int)server.User["honor_gold"]);
+            Assert.Equal(19900, (int)server.User["gold"]);
+            Assert.Equal(items + 2, (int)server.Items["1001"]);
+            Assert.Equal(4, shops[ENUM.SHOP_STORE_TYPE.HonorGold].item_list[0].item_stock);
+
+            // Once more, with no honor gold left: the popup's toast, nothing asked of the server, nothing spent.
+            s.TapSettled("Shop_Main/shopItemObj");
+            s.Until("Popup_ShopBuy/costValueText  \"100\"");
+            s.TapSettled("Popup_ShopBuy/buyBtn");
+            s.Until("Popup_ToastMessage/message_Text  \"" + string.Format(Text("023000030"), Text("currency_honor_gold")) + "\"");
+            Assert.True(Player.RunUntil(() => !s.Screen.Contains("Popup_ShopBuy/"), 10), s.Screen);
+            Assert.Equal(items + 2, (int)server.Items["1001"]);
+            Assert.Equal(4, shops[ENUM.SHOP_STORE_TYPE.HonorGold].item_list[0].item_stock);
+            Assert.Equal(4, (int)server.Data["shops"]["2"]["item_list"][0]["item_stock"]);
+            Assert.Empty(Player.Exceptions);
+        }
+    }
+
+    [Fact]
     public void VipPackBoughtWithQuartz()
     {
         using (var s = new Session())
