@@ -26,6 +26,7 @@ public class LobbyTests
             // The banner on screen is the first: its move (1) opens the shop.
             s.TapSettled("GameLobby_Main/bannerList");
             s.Settled(ENUM.GamePanelType.Shop);
+            s.Until("Shop_Main/shopItemObj/costValueText  \"100\""); // the normal store
             Assert.Empty(Player.Exceptions);
         }
     }
