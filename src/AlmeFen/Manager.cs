@@ -283,7 +283,7 @@ namespace AlmeFen
 			}
 			List<Data> data_list = new List<Data>();
 			for( int i = 0; i < paths.Length; ++i ) {
-				data_list.AddRange( GetDirectoryData( paths[i] ) );
+				data_list.AddRange( GetDirectoryData( paths[i] ) ?? new List<Data>() );
 			}
 			return data_list;
 		}
@@ -309,7 +309,7 @@ namespace AlmeFen
 			}
 			List<Data> data_list = new List<Data>();
 			for( int i = 0; i < categories.Length; ++i ) {
-				data_list.AddRange( GetCategoryData( categories[i] ) );
+				data_list.AddRange( GetCategoryData( categories[i] ) ?? new List<Data>() );
 			}
 			return data_list;
 		}
@@ -335,7 +335,7 @@ namespace AlmeFen
 			}
 			List<Data> data_list = new List<Data>();
 			for( int i = 0; i < tags.Length; ++i ) {
-				data_list.AddRange( GetTagData( tags[i] ) );
+				data_list.AddRange( GetTagData( tags[i] ) ?? new List<Data>() );
 			}
 			return data_list;
 		}
@@ -346,6 +346,9 @@ namespace AlmeFen
 		public static List<Data> GetCategoryTagData( string category, string tag )
 		{
 			var data_list = Manager.GetTagData( tag );
+			if( data_list == null ) {
+				return null;
+			}
 			data_list = data_list.FindAll( t => {
 				return t.category.Equals( category );
 			} );
@@ -469,7 +472,8 @@ namespace AlmeFen
 		/// </summary>
 		public static bool Exists( string file )
 		{
-			return Exists( GetData( file ) );
+			Data data = GetData( file );
+			return data != null && Exists( data );
 		}
 
 		/// <summary>
