@@ -24,7 +24,7 @@ namespace AlmeFen
 		public static string GetMD5Hash( string filePath )
 		{
 			try {
-				using ( FileStream fs = new FileStream( filePath, FileMode.Open ) ) {
+				using ( FileStream fs = new FileStream( filePath, FileMode.Open, FileAccess.Read, FileShare.Read ) ) {
 					return GetMD5Hash( fs );
 				}
 			} catch( System.Exception exception ) {
