@@ -267,9 +267,9 @@ public class Arena_Main : GamePanel, IReset
 					GameAPI.Instance.Player_User_Teaminfo(clickedObj.name, (int)GameAPI.Instance.GetMaster_Data().game_settings_table_data.pk_team_number, delegate(bool isSuccess2, int errorCode2, object userData2){
 						if(isSuccess2)
 						{
-							// mEnemyInfo only ever gains keys, so a key seen earlier keeps its
-							// first EnemyInfo even if that opponent's rank or power has since
-							// changed.
+							// mEnemyInfo only ever gains keys; each rebuild of the opponent list
+							// replaces a key's EnemyInfo with the latest rank, power and leader
+							// data.
 							DataManager.Instance.SetLastArenaEnemy(mEnemyInfo[clickedObj.name]);
 							DataManager.Instance.SetStageID("pk_001");  // 戰鬥關卡
 							StartCoroutine(LoadScene());
@@ -419,6 +419,10 @@ public class Arena_Main : GamePanel, IReset
 			if(!mEnemyInfo.ContainsKey(key))
 			{
 				mEnemyInfo.Add(key, enemy);
+			}
+			else
+			{
+				mEnemyInfo[key] = enemy;
 			}
 		}
 	}
