@@ -468,6 +468,7 @@ public class AssetBundleManager : MonoBehaviourSingleton<AssetBundleManager>
             m_IsLoading = true;
             AssetbundleLoader.getInstance.Load(path, delegate (Object obj)
             {
+                m_IsLoading = false;
                 AtlasCallback(obj, target, targetAction);
                 CheckProgress();
             });
