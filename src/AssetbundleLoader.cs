@@ -146,7 +146,7 @@ public class AssetbundleLoader : MonoBehaviour
 
 
 		ll.Loader.Add(data, OnLoaded, false);
-		ll.Loader.Run(null, OnError, null, true);
+		ll.Loader.Run(null, delegate(string url, Exception e) { OnError(file, url, e); }, null, true);
 	}
 
 	private void OnLoaded(Data data)
@@ -161,9 +161,27 @@ public class AssetbundleLoader : MonoBehaviour
 		mLoadedList.Add(ll);
 		mLoadingList.Remove(data.fullPath);
 	}
-	private void OnError(string path, Exception e)
+	private void OnError(string file, string path, Exception e)
 	{
 		Debug.LogError("AssetbundleLoader.OnError " + path + " " + e);
+
+		LoadingList loading;
+		if(mLoadingList.TryGetValue(file, out loading))
+		{
+			mLoadingList.Remove(file);
+			Destroy(loading.Loader);
+			foreach(CallBack cb in loading.Callbacks)
+			{
+				try
+				{
+					cb(null);
+				}
+				catch(Exception ex)
+				{
+					Debug.LogError("AssetbundleLoader.OnError callback ERROR! " + path + " " + ex.Message);
+				}
+			}
+		}
 
 		// Only the first error per path is recorded.
 		foreach(ErrorList el in mErrorList)

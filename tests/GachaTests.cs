@@ -201,7 +201,12 @@ public class GachaTests
             player.Quartz["n"] = 0;
             player.Quartz["o"] = 100;
             ToLobby(s);
+            // The pools' background fails its download (the list's MD5 does not match): the pools still open.
+            var background = AlmeFen.Manager.GetData("Assets/AssetBundles/Background/gacha_bg.png");
+            background.md5 = "0";
+            background.state = AlmeFen.Data.State.Unknown;
             OpenPools(s);
+            Assert.False(AssetbundleLoader.getInstance.isDownloading());
             Assert.Contains("GemAmount_Text  \"100\"", s.Screen);
             TapWhenReady(s, "gachaScrol/0/tenGacha_btn/gacha_btn");
             s.Until("Summon for [quartz] 450?");
