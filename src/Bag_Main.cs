@@ -36,17 +36,17 @@ public class Bag_Main : GamePanel
 
         if (isSuccess)
         {
-            // With no items, the grid is filled with 20 empty slots and the method returns before
-            // any tab is applied.
+            // With no items, the grid is filled with 20 empty slots and no tab is applied.
             if (playerItems == null || playerItems.Count == 0)
             {
                 CreateEmptySlot(0);
                 itemScrollRect.verticalNormalizedPosition = 1f;
-                return;
             }
-
-            CreateItemsAndSetInfo();
-            ChangeTab(ENUM.BAG_TAB_TYPE.All);
+            else
+            {
+                CreateItemsAndSetInfo();
+                ChangeTab(ENUM.BAG_TAB_TYPE.All);
+            }
         }
 
         MonoBehaviourSingleton<AssetBundleManager>.Instance.LoadBackground("lobby_bg", background_rawImage, true, null);

@@ -260,6 +260,16 @@ public class EquipTests
             Assert.Equal(60 + 30, (int)s.Server.Dispatcher.Player.User["ap"]);
             Assert.Empty(Player.Exceptions);
         }
+        // A player with no items still gets the bag, on empty slots.
+        using (var s = new Session())
+        {
+            s.Server.Dispatcher.Player.Items.RemoveAll();
+            s.LogIn();
+            s.TapWhenStill("GameLobby_Bottom/box_btn");
+            var bag = PanelManager.Instance.GetPanelScript<Bag_Main>(ENUM.GamePanelType.Bag);
+            Assert.True(Player.RunUntil(() => bag.IsIn, 10), s.Screen);
+            Assert.DoesNotContain("countText", s.Screen);
+        }
     }
 
     [Fact]
