@@ -272,13 +272,13 @@ namespace CLASS
             exp = DataManager.Instance.GetEquipExp(_charID, _type);
             isLock = false;
 
-            // Medal and Seal stay locked up to and including the unlock level of their UI entries,
-            // so a player exactly at that level still sees them locked.
+            // Medal and Seal stay locked below the unlock level of their UI entries,
+            // so a player exactly at that level sees them unlocked.
             if (_type == ENUM.EquipType.Medal)
-                isLock = GameAPI.Instance.GetPlayer_Me().user_data.level <= GameAPI.Instance.GetMaster_Data().ui_activate_data.GetData("10").act_lv ? true : false;
+                isLock = GameAPI.Instance.GetPlayer_Me().user_data.level < GameAPI.Instance.GetMaster_Data().ui_activate_data.GetData("10").act_lv ? true : false;
 
             else if (_type == ENUM.EquipType.Seal)
-                isLock = GameAPI.Instance.GetPlayer_Me().user_data.level <= GameAPI.Instance.GetMaster_Data().ui_activate_data.GetData("11").act_lv ? true : false;
+                isLock = GameAPI.Instance.GetPlayer_Me().user_data.level < GameAPI.Instance.GetMaster_Data().ui_activate_data.GetData("11").act_lv ? true : false;
         }
 
         public string charID;
