@@ -177,11 +177,11 @@ public class Cave_Main : GamePanel
 				}
 				return false;
 			case 6:
-				// Type 6 requires every slot to reach power role_value1; empty slots are not
-				// skipped, so a zero entry is also looked up and checked.
+				// Type 6 requires every filled slot to reach power role_value1; a zero entry
+				// marks an empty slot and is skipped before any lookup.
 				for (int i = 0; i < party.Length; i++)
 				{
-					if (CharacterStatManager.Instance.Power(CharacterStatManager.Instance.ConvertToData(party[i].ToString(), DataManager.Instance.GetUnitData(party[i].ToString()))) < data.role_value1)
+					if (party[i] != 0 && CharacterStatManager.Instance.Power(CharacterStatManager.Instance.ConvertToData(party[i].ToString(), DataManager.Instance.GetUnitData(party[i].ToString()))) < data.role_value1)
 					{
 						return false;
 					}
