@@ -85,10 +85,10 @@ public class CharacterHead_Control : MonoBehaviour
             // Everything is switched back on before the type switch hides parts, so a reused
             // portrait does not keep parts hidden by an earlier type.
             Ghost_Image.gameObject.SetActive(false);
-            Rarity_Image.gameObject.SetActive(true);
-            Level_obj.SetActive(true);
-            star_Control.gameObject.SetActive(true);
-            Quality_obj.SetActive(true);
+            if (Rarity_Image != null) Rarity_Image.gameObject.SetActive(true);
+            if (Level_obj != null) Level_obj.SetActive(true);
+            if (star_Control != null) star_Control.gameObject.SetActive(true);
+            if (Quality_obj != null) Quality_obj.SetActive(true);
 
             switch (type)
             {
@@ -97,18 +97,18 @@ public class CharacterHead_Control : MonoBehaviour
                     EmptyPlayerInfo.SetActive(false);
                     break;
                 case 1:
-                    Rarity_Image.gameObject.SetActive(false);
-                    Level_obj.SetActive(false);
+                    if (Rarity_Image != null) Rarity_Image.gameObject.SetActive(false);
+                    if (Level_obj != null) Level_obj.SetActive(false);
                     break;
                 case 2:
-                    Level_obj.SetActive(false);
+                    if (Level_obj != null) Level_obj.SetActive(false);
                     Ghost_Image.gameObject.SetActive(true);
                     break;
                 case 3:
-                    star_Control.gameObject.SetActive(false);
-                    Level_obj.SetActive(false);
-                    Rarity_Image.gameObject.SetActive(false);
-                    Quality_obj.SetActive(false);
+                    if (star_Control != null) star_Control.gameObject.SetActive(false);
+                    if (Level_obj != null) Level_obj.SetActive(false);
+                    if (Rarity_Image != null) Rarity_Image.gameObject.SetActive(false);
+                    if (Quality_obj != null) Quality_obj.SetActive(false);
                     break;
                 case 4:
                     EmptyParty.SetActive(false);
