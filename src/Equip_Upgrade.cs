@@ -645,7 +645,7 @@ public class Equip_Upgrade : MonoBehaviourExtend
 			return;
 		}
 
-		if (item_data != null && item_data.Count > 0 && item_data.ContainsKey(itemName) && item_data[itemName] > count)
+		if (item_data != null && item_data.Count > 0 && item_data.ContainsKey(itemName) && item_data[itemName] >= count)
 		{
 			item_data[itemName] -= count;
 		}
