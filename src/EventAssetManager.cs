@@ -604,10 +604,11 @@ public class EventAssetManager : ElneRo.MonoBehaviourSingleton<EventAssetManager
 
 		var action = new UnityAction(() =>
 		{
-			// Only atlas loads set m_IsLoading; nothing in this class sets it back to false.
+			// Only atlas loads set m_IsLoading; it is cleared when the atlas arrives.
 			m_IsLoading = true;
 			AssetbundleLoader.getInstance.Load(path, (obj) =>
 			{
+				m_IsLoading = false;
 				AtlasCallback(obj, target, targetAction);
 				CheckProgress();
 			});
