@@ -58,9 +58,12 @@ public class Event_AccumulationConsumption_OneSlot : MonoBehaviour, ElneRo.IRese
             // tier's button only plays the sound.
             switch ((BUTTON_RECEVIE_STATUS)accumulationConsumptionRewardData.receiving_status) {
                 case BUTTON_RECEVIE_STATUS.WAIT_FOR_RECEIVE:
-                    // The callback never reads isSuccess. Its body assumes the receive response in
-                    // the GameAPI cache belongs to this claim.
+                    // The callback does nothing when isSuccess is false. Otherwise its body assumes
+                    // the receive response in the GameAPI cache belongs to this claim.
                     ElneRo.MonoBehaviourSingleton<GameAPI>.Instance.Event_Grand_Total_Comsume_Receive(eventId, activityKey, (bool isSuccess, int errorCode, object userData) => {
+                        if (!isSuccess) {
+                            return;
+                        }
                         // The array is sized from the receive response before it is filled. An
                         // empty receive_list gives an empty array passed to ShowCommonObtain.
                         CLASS.ItemInfo[] itemInfos = new CLASS.ItemInfo[ElneRo.MonoBehaviourSingleton<GameAPI>.Instance.GetEvent_Grand_Total_Comsume_Receive().receive_list.Length];
