@@ -56,9 +56,12 @@ public class Event_AccumulationPurchase_OneSlot : MonoBehaviour, ElneRo.IReset {
             // RECEIVED and unknown statuses do nothing beyond the click sound.
             switch ((BUTTON_RECEVIE_STATUS)accumulationPurchaseRewardData.receiving_status) {
                 case BUTTON_RECEVIE_STATUS.WAIT_FOR_RECEIVE:
-                    // The callback ignores isSuccess and errorCode, and reads the latest
+                    // The callback returns on failure, and otherwise reads the latest
                     // cost-receive response from the GameAPI cache.
                     ElneRo.MonoBehaviourSingleton<GameAPI>.Instance.Event_Grand_Total_Cost_Receive(eventId, activityKey, (bool isSuccess, int errorCode, object userData) => {
+                        if (!isSuccess) {
+                            return;
+                        }
                         CLASS.ItemInfo[] itemInfos = new CLASS.ItemInfo[ElneRo.MonoBehaviourSingleton<GameAPI>.Instance.GetEvent_Grand_Total_Cost_Receive().receive_list.Length];
 
                         // The status is written to the shared cached tier object. Both the refresh
