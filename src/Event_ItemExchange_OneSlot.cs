@@ -116,9 +116,9 @@ public class Event_ItemExchange_OneSlot : MonoBehaviour, ElneRo.IReset
                     }
                 }
 
-                // Adds 1 to the cached buy_count whatever count was sent, so a ten-time exchange
-                // lowers remainingTimes by one here.
-                GameAPI.Instance.GetEvent_Get_Exchange_List().exchange_activity_data.activity_reward_list.GetData(storeKey).buy_count += 1;
+                // Adds count to the cached buy_count, so a ten-time exchange lowers remainingTimes
+                // by ten here.
+                GameAPI.Instance.GetEvent_Get_Exchange_List().exchange_activity_data.activity_reward_list.GetData(storeKey).buy_count += count;
 
                 // Rebuilt after buy_count changes because ExchangeInfo keeps its own copy of the
                 // counts and affordability flags.
