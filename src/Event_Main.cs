@@ -20,6 +20,7 @@ public class Event_Main : GamePanel
     /// Blocks tab clicks until the pending data request returns, on success or failure.
     /// </summary>
     private bool waitingServerResponse = false; // 用來等待http連線回來的旗標
+    private int resetVersion = 0;
     private GameObject firstTab;
     private const string SELECTED_TAB_SPRITE_NAME = "common_tab_horizontal02";
     private const string UNSELECT_TAB_SPRITE_NAME = "common_tab_horizontal01";
@@ -66,6 +67,7 @@ public class Event_Main : GamePanel
         firstTab = null;
         nowTabObj = null;
         waitingServerResponse = false;
+        ++resetVersion;
 
         tabsScrollRect.verticalNormalizedPosition = 0f;
 
@@ -299,6 +301,7 @@ public class Event_Main : GamePanel
         GameObject shouldEnableMainBoard = eventTypeMainBoardObjMapDic[GetTabEventType(clickedTabObj)];
         int nowTabEventType = -1;
         GameObject shouldDisableMainBoard = null;
+        int capturedResetVersion = resetVersion;
 
         if(nowTabObj != null)
         {
@@ -310,6 +313,12 @@ public class Event_Main : GamePanel
 
         UnityEngine.Events.UnityAction action = () => 
         {
+            // The panel was reset while the request was pending; its tabs and boards are gone.
+            if(capturedResetVersion != resetVersion)
+            {
+                return;
+            }
+
             // -1 means no tab was selected yet, as on the first opening, so there is no board to
             // close.
             if(nowTabEventType != -1)
