@@ -75,10 +75,11 @@ public class Event_OneTimesPurchase_OneSlot : MonoBehaviour, IReset {
             switch ((BUTTON_RECEVIE_STATUS)oneTimesPurchaseRewardData.receiving_status)
             {
                 case BUTTON_RECEVIE_STATUS.WAIT_FOR_RECEIVE:
-                    // The callback ignores isSuccess and errorCode and always marks the tier
+                    // On success the callback marks the tier
                     // received and shows the obtained items.
                     MonoBehaviourSingleton<GameAPI>.Instance.Event_Single_Cost_Receive(eventId, activityKey, (isSuccess, errorCode, userData) =>
                     {
+                        if (!isSuccess) return;
                         // The item array is sized from the receive response, one entry per
                         // received reward.
                         CLASS.ItemInfo[] _itemInfo = new CLASS.ItemInfo[MonoBehaviourSingleton<GameAPI>.Instance.GetEvent_Single_Cost_Receive().receive_list.Length];
