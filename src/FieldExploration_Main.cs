@@ -194,8 +194,8 @@ public class FieldExploration_Main : GamePanel
             GameObject fieldAreaObjClone = MonoBehaviourSingleton<PoolManager>.Instance.SpawnInList(FIELD_AREA_OBJ_TAG, fieldAreaObj, m_FieldAreaObjList);
             fieldAreaObjClone.transform.SetParent(layoutGameObject.transform);
 
-            // Each slot is given its 1-based position as a string, so the first area gets "1".
-            fieldAreaObjClone.GetComponent<FieldArea_OneSlot>().SetInfo((index + 1).ToString());
+            // Each slot is given the area key it was iterated with.
+            fieldAreaObjClone.GetComponent<FieldArea_OneSlot>().SetInfo(key);
 
             fieldAreaObjClone.SetActive(true);
 
