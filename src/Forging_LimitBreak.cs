@@ -60,6 +60,7 @@ public class Forging_LimitBreak : MonoBehaviour
         }
         else
         {
+            mat_grid.SetActive(true);
             for (int i = 0; i < materials_btn.Length; i++)
             {
                 SetMaterialInfo(i);
