@@ -63,6 +63,7 @@ public class Forging_Main : GamePanel
     public bool isRawImage = true;
     private Vector2 defaultPosi = new Vector2(-226f, -127f);
     Vector3 jumpOri = new Vector3();
+    private Sequence spineCharSequence;
 
     public enum pageType
     {
@@ -136,7 +137,8 @@ public class Forging_Main : GamePanel
             // This loop repeats forever (SetLoops(-1)) and plays the one-shot "eye" animation on
             // track 1 every 3 to 6 seconds. Track 1 layers over "idle" on track 0. The delay is
             // drawn once, so every repeat uses the same interval.
-            Sequence spineCharSequence = DOTween.Sequence();
+            spineCharSequence?.Kill();
+            spineCharSequence = DOTween.Sequence();
             spineCharSequence.AppendInterval(UnityEngine.Random.Range(3f, 6f)).AppendCallback(() =>
             {
                 spine_Skeleton.AnimationState.SetAnimation(1, "eye", false);
@@ -181,6 +183,12 @@ public class Forging_Main : GamePanel
     protected override void OnIn()
     {
         jumpOri = char_rawImage.transform.position;
+    }
+
+    private void OnDestroy()
+    {
+        spineCharSequence?.Kill();
+        spineCharSequence = null;
     }
 
     public void UpdatePlayerData()
@@ -297,6 +305,8 @@ public class Forging_Main : GamePanel
                 AssetBundleManager.Instance.LoadCharacter(char_id, char_rawImage);
                 char_rawImage.transform.localPosition = defaultPosi;
                 GameManager.Instance.SetCharTexture(ENUM.CharDisplayType.wide, char_id, char_rawImage);
+                spineCharSequence?.Kill();
+                spineCharSequence = null;
                 spine_Skeleton.gameObject.SetActive(false);
             }
             else
@@ -308,9 +318,10 @@ public class Forging_Main : GamePanel
                 {
                     StartCoroutine(WaitUnitSpine());
                 });
-                // Each switch to the animated figure starts another endless loop here, and it is
-                // never killed, so earlier loops keep firing the blink on track 1 as well.
-                Sequence spineCharSequence = DOTween.Sequence();
+                // Each switch to the animated figure replaces the previous endless loop, so only
+                // one loop fires the blink on track 1.
+                spineCharSequence?.Kill();
+                spineCharSequence = DOTween.Sequence();
                 spineCharSequence.AppendInterval(UnityEngine.Random.Range(3f, 6f)).AppendCallback(() =>
                 {
                     spine_Skeleton.AnimationState.SetAnimation(1, "eye", false);
