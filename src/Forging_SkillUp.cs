@@ -101,8 +101,8 @@ public class Forging_SkillUp:MonoBehaviour {
     void TimeCount() {
         if(Utility.GetTimerInterval(CONST.SPTIMEKEY)>0) {
             double CountdownTime = Utility.GetTimerInterval(CONST.SPTIMEKEY) % preSPRecoverTime;
-            // A remainder of exactly 0, or a balance above the VIP max, hides the countdown.
-            if(CountdownTime > 0&&MonoBehaviourSingleton<GameAPI>.Instance.GetPlayer_Me().user_data.skill_point<=maxSkillPoint) {
+            // A remainder of exactly 0, or a balance at or above the VIP max, hides the countdown.
+            if(CountdownTime > 0&&MonoBehaviourSingleton<GameAPI>.Instance.GetPlayer_Me().user_data.skill_point<maxSkillPoint) {
                 MonoBehaviourSingleton<GameAPI>.Instance.GetPlayer_Me().user_data.skill_point_countdown = Utility.LoadInt(Utility.GetTimerInterval(CONST.SPTIMEKEY));
                 skillCoolTime_text.gameObject.SetActive(true);
                 skillCoolTime_text.text = Localization.GetString("036000057", Utility.GetCountdownTimeSpan(CountdownTime).Minutes.ToString("00"), Utility.GetCountdownTimeSpan(CountdownTime).Seconds.ToString("00"));
