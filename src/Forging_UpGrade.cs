@@ -22,9 +22,13 @@ public class Forging_UpGrade:MonoBehaviour {
     public GameObject matGrid;
     /// <summary>
     /// Counts of items used since the last successful sync, keyed by item id. This is the payload
-    /// sent to the server and is cleared only on success.
+    /// sent to the server, and counts are removed from it only once a request carrying them succeeds.
     /// </summary>
     public Dictionary<string, int> item_list = new Dictionary<string, int>();
+    /// <summary>
+    /// Counts in item_list already carried by a request that has not yet replied.
+    /// </summary>
+    Dictionary<string, int> sending_list = new Dictionary<string, int>();
     string[] materials_name = new string[6];
     int amount = 1;
     /// <summary>
@@ -126,7 +130,7 @@ public class Forging_UpGrade:MonoBehaviour {
                     Unit_Strengthen(i);
 
                     UpgradeShow();
-                    MonoBehaviourSingleton<GameAPI>.Instance.Player_Unit_Strengthen(Utility.LoadInt(main.char_id), item_list, OnPlayer_Unit_Strengthen);
+                    SendItemList();
                 }
                 pressIndex = i;
             }
@@ -145,7 +149,7 @@ public class Forging_UpGrade:MonoBehaviour {
             // Syncs only if the hold passed the delay and something was used. Shorter presses have
             // already synced through the click path.
             if(press_time > press_startTime && item_list.Count != 0) {
-                MonoBehaviourSingleton<GameAPI>.Instance.Player_Unit_Strengthen(Utility.LoadInt(main.char_id), item_list, OnPlayer_Unit_Strengthen);
+                SendItemList();
             }
             for(int i = 0; i < item_Btn.Length; i++) {
                 if((UnityEngine.Object)item_Btn[i] == (UnityEngine.Object)btn) {
@@ -165,12 +169,50 @@ public class Forging_UpGrade:MonoBehaviour {
     /// On failure item_list is kept, so its counts are sent again with the next sync.
     /// </summary>
     private void OnPlayer_Unit_Strengthen(bool isSuccess, int errorCode, object userData) {
+        var sent = userData as Dictionary<string, int>;
         if(!isSuccess) {
+            RemoveCounts(sending_list, sent);
             MonoBehaviourSingleton<PanelManager>.Instance.ShowToastMessage(Localization.GetString(errorCode.ToString()), 1f);
             return;
         } else {
             MonoBehaviourSingleton<PanelManager>.Instance.GetPanelScript<Member_Bot>(ENUM.GamePanelType.Forging, ENUM.PanelType.Bottom).ResetUnitData(main.char_id);
-            item_list.Clear();
+            RemoveCounts(sending_list, sent);
+            RemoveCounts(item_list, sent);
+        }
+    }
+
+    /// <summary>
+    /// Sends the counts in item_list that no pending request is carrying yet.
+    /// </summary>
+    private void SendItemList() {
+        var sent = new Dictionary<string, int>();
+        foreach(var kv in item_list) {
+            int pending;
+            sending_list.TryGetValue(kv.Key, out pending);
+            if(kv.Value > pending) {
+                sent[kv.Key] = kv.Value - pending;
+                sending_list[kv.Key] = kv.Value;
+            }
+        }
+        if(sent.Count == 0) {
+            return;
+        }
+        MonoBehaviourSingleton<GameAPI>.Instance.Player_Unit_Strengthen(Utility.LoadInt(main.char_id), sent, (ok, code, data) => OnPlayer_Unit_Strengthen(ok, code, sent));
+    }
+
+    private void RemoveCounts(Dictionary<string, int> target, Dictionary<string, int> counts) {
+        if(counts == null) {
+            return;
+        }
+        foreach(var kv in counts) {
+            int value;
+            if(target.TryGetValue(kv.Key, out value)) {
+                if(value - kv.Value > 0) {
+                    target[kv.Key] = value - kv.Value;
+                } else {
+                    target.Remove(kv.Key);
+                }
+            }
         }
     }
 

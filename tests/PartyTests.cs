@@ -160,8 +160,11 @@ public class PartyTests
         Assert.Contains("charUpGrade/exp_water_02/countText  \"<color=white>5</color>\"", s.Screen);
         string hp = Stat(s, "hp_obj");
 
-        // Three exp waters of 200: 600 exp, 520 of it for level 4, 80 toward the next 650.
-        for (int i = 0; i < 3; i++) { s.TapWhenStill("charUpGrade/exp_water_02"); Player.Run(0.7f); }
+        // Three exp waters of 200: 600 exp, 520 of it for level 4, 80 toward the next 650. The last
+        // two are used in one frame, so the second is sent before the server answers the first.
+        s.TapWhenStill("charUpGrade/exp_water_02"); Player.Run(0.7f);
+        ScreenText.Tap("charUpGrade/exp_water_02");
+        s.Tap("charUpGrade/exp_water_02");
         s.Until("charInfo/exp_text  \"80/650\"");
         Assert.Contains("charInfo/lv_obj/Value_Text  \"4\"", s.Screen);
         Assert.Contains("charUpGrade/exp_water_02/countText  \"<color=white>2</color>\"", s.Screen);
