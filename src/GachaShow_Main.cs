@@ -569,6 +569,7 @@ public class GachaShow_Main : GamePanel
 			// Drops the running jump loop so the key is free. Units1JumpAnimation can then
 			// register a fresh loop later in PortentThree.
 			RemoveSequence("Jump1Sequence");
+			mark_obj.gameObject.SetActive(true);
 		}).Append(DOTween.To(() => alpha, delegate(float x)
 		{
 			alpha = x;
