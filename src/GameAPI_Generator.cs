@@ -131,6 +131,7 @@ public sealed partial class GameAPI : MonoBehaviourSingleton<GameAPI>
         {
 
             m_RequestCount++;
+            timestamp += "_" + m_RequestCount;
             SetQueue(action + "_" + timestamp);
             SetActionQueue(() => StartCoroutine(OnHttpRequestReceive(nUrl, msg, type, pack, action, timestamp, true)));
         }
