@@ -58,6 +58,7 @@ public class GameLobby_Main : GamePanel
 
     /// <summary> 守護靈台詞動畫序列 </summary>
     Sequence m_DialogSequence;
+    Sequence m_Sequence;
 
     /// <summary> 守護靈key </summary>
     string guardkey = string.Empty;
@@ -245,6 +246,7 @@ public class GameLobby_Main : GamePanel
         CheckGetTravelShopData();
 
         // 讀取轉圈圖
+        DOTween.Kill(loading_Image.transform);
         loading_Image.transform.DOLocalRotate(new Vector3(0, 0, -360), 1.0f, RotateMode.FastBeyond360).SetLoops(-1);
 
         // 檢查是否有Queue要執行
@@ -274,7 +276,8 @@ public class GameLobby_Main : GamePanel
         // Track 2 is set twice, so fx_B replaces fx_A, and only fx_B plays.
         guardian_obj.AnimationState.SetAnimation(2, "fx_B", true);
 
-        Sequence m_Sequence = DOTween.Sequence();
+        m_Sequence.Kill();
+        m_Sequence = DOTween.Sequence();
         // The random interval is chosen once when the sequence is built, so every blink repeats at
         // that same gap.
         m_Sequence.AppendInterval(UnityEngine.Random.Range(3f, 6f)).AppendCallback(delegate
@@ -559,8 +562,8 @@ public class GameLobby_Main : GamePanel
     void ShowCharLog(string type, bool isLoop)
     {
         // Any running line is cut off before a new one starts, so touches restart the bubble
-        // instead of stacking. With complete=true the old loop callback also runs and schedules an
-        // idle line.
+        // instead of stacking. Completing snaps the old bubble shut; its own callbacks, the loop
+        // one included, do not run.
         m_DialogSequence.Kill(true);
 
         m_DialogSequence = DOTween.Sequence();
