@@ -312,7 +312,7 @@ public class GameLobby_Top : GamePanel
         // user_data.next_exp.
         int next_exp = MonoBehaviourSingleton<GameAPI>.Instance.GetMaster_Data().user_level_data.GetData((player.user_data.level + 1) + "").exp;
         exp_Text.text = player.user_data.exp + " / " + next_exp;
-        float exp_Percent = (player.user_data.next_exp != 0 && player.user_data.exp == 0) ? (player.user_data.exp / next_exp) : 0;
+        float exp_Percent = (next_exp != 0) ? ((float)player.user_data.exp / next_exp) : 0;
         expBar_Image.rectTransform.localScale = new Vector3(exp_Percent, 1, 1);
     }
 
