@@ -509,7 +509,8 @@ public class GameManager : MonoBehaviourSingleton<GameManager>
         Refresh_Notification refreshNotification = (Refresh_Notification)MonoBehaviourSingleton<ApiGenerator>.Instance.JSONPopulate(jsonStr, typeof(Refresh_Notification));
 
         //是否須作Player_Me 更新
-        if (jsonRefreshNotificationHT.ContainsKey(CONST.Refresh_Notification_Key_Currency) || jsonRefreshNotificationHT.ContainsKey(CONST.Refresh_Notification_Key_Ap))
+        if (jsonRefreshNotificationHT.ContainsKey(CONST.Refresh_Notification_Key_Currency) || jsonRefreshNotificationHT.ContainsKey(CONST.Refresh_Notification_Key_Ap)
+            || jsonRefreshNotificationHT.ContainsKey(CONST.Refresh_Notification_Key_Player_Level) || jsonRefreshNotificationHT.ContainsKey(CONST.Refresh_Notification_Key_Player_Exp))
         {
             // If there is no cached player data yet, a full Player_Me query is sent instead.
             // needQueryPlayerMe then stops every later step from writing into player data that
@@ -976,11 +977,11 @@ public class GameManager : MonoBehaviourSingleton<GameManager>
         {
             leftTimeSpanStr = colorYellowCloseTag + string.Format(Localization.GetString("001000045"), ts.Hours) + " " + string.Format(Localization.GetString("001000046"), ts.Minutes) + colorClosedTag;
         }
-        else if(ts.Seconds > 0)
+        else if(ts.TotalSeconds > 0)
         {
             leftTimeSpanStr = colorRedCloseTag + string.Format(Localization.GetString("001000046"), ts.Minutes) + " " + string.Format(Localization.GetString("001000047"), ts.Seconds) + colorClosedTag;
         }
-        else if (ts.Seconds < 0)
+        else
         {
             leftTimeSpanStr = colorRedCloseTag + string.Format(Localization.GetString("001000046"), 0) + " " + string.Format(Localization.GetString("001000047"), 0) + colorClosedTag;
             isTimeOut = true;
