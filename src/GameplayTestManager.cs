@@ -244,7 +244,7 @@ public class GameplayTestManager : MonoBehaviourSingleton<GameplayTestManager>
 	}
 
 	/// <summary>
-	/// On failure, nothing follows, so the button lock set by the caller stays on.
+	/// On failure, the button lock set by the caller is released and action does not run.
 	/// </summary>
 	private void OnConvert(bool isSuccess, int errorCode, object userData)
 	{
@@ -252,6 +252,10 @@ public class GameplayTestManager : MonoBehaviourSingleton<GameplayTestManager>
 		{
 			UnityAction action = (UnityAction)userData;
 			MonoBehaviourSingleton<GameAPI>.Instance.Editor_Data(OnMaster_Data, true, action);
+		}
+		else
+		{
+			ReplaceMasterData();
 		}
 	}
 
@@ -453,6 +457,10 @@ public class GameplayTestManager : MonoBehaviourSingleton<GameplayTestManager>
 		{
 			UnityAction action = (UnityAction)userData;
 			GetCustomMasterData(action);
+		}
+		else
+		{
+			ReplaceMasterData();
 		}
 	}
 
