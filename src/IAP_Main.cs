@@ -166,7 +166,7 @@ public class IAP_Main : GamePanel {
 				// When the bar fills, this sequence is killed and a new SetExp starts against the
 				// next level's max. This run's completion callback and action are then dropped.
 				if (expFill_Image.fillAmount >= 1f) {
-				 	int lvResult = MonoBehaviourSingleton<GameAPI>.Instance.GetPlayer_Me().user_data.vip_level = 1;
+				 	int lvResult = MonoBehaviourSingleton<GameAPI>.Instance.GetPlayer_Me().user_data.vip_level += 1;
                     CharTalk(State.VipLevelUp);
 					m_Sequence.Kill();
 					SetExp(delta, MonoBehaviourSingleton<DataManager>.Instance.GetVip_Data(lvResult).next_exp);
