@@ -211,6 +211,10 @@ public class InfiniteScroll : MonoBehaviour
         viewIndex = (int)_data[0];
 
         // 取得點選更新action
+        if (updateAction != null)
+        {
+            myEvent.RemoveListener(updateAction);
+        }
         updateAction = _updateAction;
         
         // 添加Event
@@ -232,7 +236,10 @@ public class InfiniteScroll : MonoBehaviour
         CancelInvoke("AutoScrolBanner");
         // CancelInvoke first, so repeated SetInfo calls do not stack timers. AutoScrolBanner skips
         // its turn while a move is still running.
-        InvokeRepeating("AutoScrolBanner", autoScrolTime, autoScrolTime);
+        if (AutoScrol && autoScrolTime > 0)
+        {
+            InvokeRepeating("AutoScrolBanner", autoScrolTime, autoScrolTime);
+        }
     }
 
     private void Update()
