@@ -489,6 +489,9 @@ public class Item_OneSlot2 : MonoBehaviour, IReset
 
 		case 6:
 	
+			if (plusValue_Text == null) {
+				break;
+			}
 			// This overrides the activation just above: a type 6 item at +0 shows no plus text.
 			plusValue_Text.gameObject.SetActive (star != 0);
 
