@@ -130,6 +130,7 @@ public class Marquee : MonoBehaviour
         {
             MonoBehaviourSingleton<PoolManager>.Instance.Despawn(MARQUEE_ONE_SLOT_TAG, marqueeTextObj);
         }
+        marqueeTextObjList.Clear();
 
         couldShowNextMarquee = false;
     }
