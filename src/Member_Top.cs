@@ -185,7 +185,7 @@ public class Member_Top : GamePanel
             // Without player data the maximum reads " / 100".
             SushiMax_Text.text = " / " + (GameAPI.Instance.GetPlayer_Me() != null ? GameAPI.Instance.GetPlayer_Me().user_data.ap_max.ToString("N0") : "100");
         }
-        if (reChargeTime_Text != null)
+        if (reChargeTime_Text != null && GameAPI.Instance.GetPlayer_Me() != null)
         {
             // The recharge timer row is shown only while stamina is below its maximum. At full
             // stamina the whole row is hidden.
