@@ -50,6 +50,7 @@ public class PartyFate_Slot : MonoBehaviour
                 // When fate data is not cached, the index travels as user data, and the row is
                 // filled by OnPlayer_Query_Fate.
                 MonoBehaviourSingleton<GameAPI>.Instance.Player_Query_Fate(int.Parse(unitID), OnPlayer_Query_Fate, true, index);
+                return;
             }
             else
             {
@@ -122,7 +123,7 @@ public class PartyFate_Slot : MonoBehaviour
         bool isHaveFate = true;
         string rgb = string.Empty;
         string format = "<color=#{0}>{1}</color>";
-        string[] para_List = new string[data.fate_list.Count];
+        string[] para_List = new string[Mathf.Max(data.fate_list.Count, 3)];
         int count = 0;
 
         if (data.type == "1")
@@ -144,8 +145,8 @@ public class PartyFate_Slot : MonoBehaviour
                 count++;
             }
         
-            // The description takes exactly three names, so a type "1" bonus with fewer than three
-            // non-"0" members indexes past para_List.
+            // The description takes exactly three names, so para_List always holds at least three
+            // entries.
             SetFate(data.type, isHaveFate, Localization.GetString(fateData.name), Localization.GetString(fateData.description, para_List[0], para_List[1], para_List[2]));
         }
         else if (data.type == "2" || data.type == "3" )
@@ -189,6 +190,7 @@ public class PartyFate_Slot : MonoBehaviour
         if (isSuccess)
         {
             SetFateData(Utility.LoadInt(userData));
+            CheckFate();
         }
     }
     #endregion
