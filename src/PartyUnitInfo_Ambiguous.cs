@@ -199,7 +199,7 @@ public class PartyUnitInfo_Ambiguous : MonoBehaviour
         // This uses the same threshold rule as SetInfo, so the level-up check and the bar always
         // agree on the target.
         int needExp = unit.favorite_lv >= exp_list.Length ? exp_list[unit.favorite_lv - 1] : exp_list[unit.favorite_lv]; 
-        if (unit.favorite_exp >= needExp)
+        if (unit.favorite_exp >= needExp && unit.favorite_lv < exp_list.Length)
         {
             // Leftover experience above the threshold is discarded rather than carried over, and
             // at most one level is gained per call.
