@@ -47,6 +47,10 @@ public class PartyUnitInfo_Info : MonoBehaviour
             power = DataManager.Instance.GetUnitPower(id);
             SetStar();
         }
+        else
+        {
+            PoolManager.Instance.DespawnList(STAR_ITEM_TAG, starList);
+        }
         name_text.text = DataManager.Instance.GetCharacterName(unitID);
         lv_text.text = Localization.GetString("033000004") + lv;
         power_text.text = Localization.GetString("036000033") + power;
