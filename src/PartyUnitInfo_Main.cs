@@ -336,10 +336,10 @@ public class PartyUnitInfo_Main : GamePanel
         name_rawImage.texture = null;
         noGet_obj.SetActive(false);
 
-        // Complete then Kill ends the talk animation at its final state. A pending loop callback
-        // may still fire once.
-        talkSequence.Complete(true);
-        talkSequence.Kill(true);
+        // Complete then Kill ends the talk animation at its final state. Its callbacks do not
+        // fire.
+        talkSequence.Complete(false);
+        talkSequence.Kill(false);
     }
 
     void OnClickFunction(GameObject btn)
