@@ -128,7 +128,7 @@ public class Party_Bot : GamePanel
         else
         {
             //設定角色對象
-            MonoBehaviourSingleton<PanelManager>.Instance.SetPanelInfo(ENUM.GamePanelType.PartyUnitSelect, ENUM.PanelType.Main, getIndex(id));
+            MonoBehaviourSingleton<PanelManager>.Instance.SetPanelInfo(ENUM.GamePanelType.PartyUnitSelect, ENUM.PanelType.Main, Utility.LoadInt(obj.name));
             MonoBehaviourSingleton<PanelManager>.Instance.ShowPanel(ENUM.GamePanelType.PartyUnitSelect);
         }
         

@@ -49,13 +49,13 @@ public class PartyTests
         BackToLobby(s);
         var saved = s.Server.Dispatcher.Player.Data;
         Assert.Equal(2, (int)saved["use_party"]);
-        Assert.Equal(new[] { 105, 0, 0, 0, 107 }, saved["party_data"]["2"].ToObject<int[]>());
+        Assert.Equal(new[] { 105, 107, 0, 0, 0 }, saved["party_data"]["2"].ToObject<int[]>());
 
         s.TapWhenStill("GameLobby_Bottom/party_btn");
         s.Until("Party Number 2");
         Player.RunUntil(() => !GamePanelManager.Instance.InTransition, 5);
         Assert.Contains("Party_Bot/power_text  \"Power" + (Power("105") + Power("107")) + "\"", s.Screen);
-        Assert.Contains("Party_Bot/4/level_Text  \"Lv.4\"", s.Screen);
+        Assert.Contains("Party_Bot/1/level_Text  \"Lv.4\"", s.Screen);
         Assert.Empty(Player.Exceptions);
     }
 
