@@ -172,8 +172,8 @@ public class Popup_ArenaChallengeReward : GamePanel
     {
         SetTabSibling(rewardTabType);
         ChangeTabIamge(rewardTabType);
-        // Tab changes do not despawn the rows already there, so switching tabs adds rows to the
-        // ones left from the other tab.
+        // Rows from the previous tab are returned to the pool before the new tab's rows are made.
+        MonoBehaviourSingleton<PoolManager>.Instance.DespawnList( MISSION_OBJ_TAG, m_MissionObjList );
         CreateMissionObjAndSetInfo(rewardTabType);
         missionScrollRect.verticalNormalizedPosition = 1f;
     }

@@ -103,6 +103,8 @@ public class ModesTests
             Assert.Equal(3, (int)s.Server.Dispatcher.Player.Data["missions"]["a1"]["status"]);
             s.Until("Popup_CommonObtain/confirm_Obj  [tap]");
             s.Tap("Popup_CommonObtain/confirm_Obj");
+            s.TapSettled("Popup_ArenaChallengeReward/highestRewardTabObj");
+            Assert.DoesNotContain("Popup_ArenaChallengeReward/a1/", s.Screen);
             s.TapSettled("Popup_ArenaChallengeReward/closeBtnObj");
             // Player_Ranking_Realtime_Dojo: the fights against the player.
             s.TapSettled("Arena_Main/arenaReportObj");
