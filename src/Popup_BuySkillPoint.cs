@@ -53,9 +53,8 @@ public class Popup_BuySkillPoint:GamePanel {
     void OnClickFunction(GameObject btn) {
         if(btn == buy_btn) {
             MonoBehaviourSingleton<AudioManager>.Instance.PlayEffect("sys_ui_con02");
-            // Refused only when used already exceeds the allowance. used equal to allowance still
-            // goes to the server.
-            if(main.vip_data.sp_buy_count < MonoBehaviourSingleton<GameAPI>.Instance.GetPlayer_Vip_Status().vip_status.buy_sp_count) {
+            // Refused once used reaches the allowance.
+            if(main.vip_data.sp_buy_count <= MonoBehaviourSingleton<GameAPI>.Instance.GetPlayer_Vip_Status().vip_status.buy_sp_count) {
                 MonoBehaviourSingleton<PanelManager>.Instance.ShowToastMessage(Localization.GetString("015000057"), 1f);
                 return;
             }
