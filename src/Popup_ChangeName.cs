@@ -252,6 +252,18 @@ public class Popup_ChangeName : GamePanel
         if (btn == ok_btn)
         {
             AudioManager.Instance.PlayEffect("sys_ui_con02");
+            if (GameManager.Instance.CheckTextBytes(name_text.text, _byte*max_textCount) == false)
+            {
+                PanelManager.Instance.ShowCommonMessage(Localization.GetString(keyList["SystemTitle"]),
+                                                                Localization.GetString(keyList["LengthError"]), MessageType.Confirm);
+                return;
+            }
+            if (GameManager.Instance.CheckTextLegal(name_text.text) == false)
+            {
+                PanelManager.Instance.ShowCommonMessage(Localization.GetString(keyList["SystemTitle"]),
+                                                                Localization.GetString(keyList["NameError"]), MessageType.Confirm);
+                return;
+            }
             if (changeType == ENUM.ChangeNameType.Player)
                 ChangePlayerNameCheck();
             else
