@@ -270,6 +270,13 @@ public class Popup_CommonObtain : GamePanel
 		m_CanConfirm = false;
 		skip_Obj.SetActive(true);
 		confirm_Obj.SetActive(false);
+		foreach (var sequence in m_SequenceList)
+		{
+			if (sequence != null)
+			{
+				sequence.Kill(false);
+			}
+		}
 		m_SequenceList.Clear();
 		PoolManager.Instance.DespawnList(FAN_OBJ_NAME, m_FanObjList);
 		PoolManager.Instance.DespawnList(LIGHT_OBJ_NAME, m_LightObjList);
