@@ -92,13 +92,15 @@ public class Popup_EquipDowngradeConfirm : GamePanel
         {
             material_Obj[1].GetComponent<Item_OneSlot2>().SetInfo(Utility.LoadString(_data[3]), Utility.LoadInt(_data[4]), ENUM.ItemOneSlotType.Item).EnableLongPressShowItemDetail();
 
-            // Only set on this branch, so m2_back stays as left by any earlier call when the
-            // second id is empty.
+            // Set on this branch; the else branch clears both so no earlier second material is
+            // kept when the second id is empty.
             m2_id = Utility.LoadString(_data[3]);
             m2_back = Utility.LoadInt(_data[4]);
         }
         else
         {
+            m2_id = string.Empty;
+            m2_back = 0;
             material_Obj[1].SetActive(false);
         }
     }
