@@ -214,7 +214,7 @@ public class Popup_EquipQualityUp : GamePanel
             // Complete jumps to the end and fires any pending callbacks, including the quality
             // increment. The overlay is cleared afterwards in case the final callback did not
             // leave it transparent.
-            m_Sequence.Complete();
+            m_Sequence.Complete(true);
             isShowEnd = true;
             itemMask_Image.color = new Color(1, 1, 1, 0);
             tabTip_obj.SetActive(true);

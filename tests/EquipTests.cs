@@ -101,7 +101,10 @@ public class EquipTests
             Assert.Equal(1, (int)ServerEquip(s, 1)[1]);
             Assert.Equal(20000 - 1000, s.Server.Dispatcher.Player.Get("gold"));
             Assert.Equal(20 - 2, s.Server.Dispatcher.Player.ItemCount("3001"));
+            // A tap during the animation skips to its end, where the new quality shows.
+            s.TapSettled("Popup_EquipQualityUp/mask_image");
             s.Until("Popup_EquipQualityUp/tabTip_obj");
+            Assert.Contains("Popup_EquipQualityUp/equip_control/Plus_Text  \"+1\"", s.Screen);
             s.TapSettled("Popup_EquipQualityUp/mask_image");
             s.Until("EquipLevel_Text  \"1 / 15\"");
             // Quality 3 needs unit level 10.
