@@ -46,6 +46,8 @@ public class Popup_EquipStarUp : GamePanel {
 
     public int fakeStarCount = 4;
     private string unitID = string.Empty;
+    private Sequence lightEffectLoopTween;
+    private Sequence lightEffect2LoopTween;
     #endregion
 
 
@@ -55,7 +57,7 @@ public class Popup_EquipStarUp : GamePanel {
         // before CreateStar runs.
         PoolManager.Instance.DespawnList( STAR_ITEM_TAG , starList );
 
-        base.Out();
+        base.Out( action );
     }
 
     void Start()
@@ -105,16 +107,21 @@ public class Popup_EquipStarUp : GamePanel {
         CreateStar();
 
 
+        if ( lightEffectLoopTween != null ) lightEffectLoopTween.Kill ();
+        if ( lightEffect2LoopTween != null ) lightEffect2LoopTween.Kill ();
+
         var finalLightEffectTween = DOTween.Sequence ();
         finalLightEffectTween.Append ( lightEffect1_image.transform.DORotate ( new Vector3 ( 0f , 0f , 180f ) , lightEffectRotSpeed , RotateMode.FastBeyond360 ).SetEase ( Ease.Linear ) ).Join ( lightEffect1_image.transform.DOScale ( new Vector3 ( 1.6f , 1.6f , 1f ) , lightEffectScaleSpeed ) );
         finalLightEffectTween.Append ( lightEffect1_image.transform.DORotate ( new Vector3 ( 0f , 0f , 360f ) , lightEffectRotSpeed , RotateMode.FastBeyond360 ).SetEase ( Ease.Linear ) ).Join ( lightEffect1_image.transform.DOScale ( new Vector3 ( 1.8f , 1.8f , 1f ) , lightEffectScaleSpeed ) );
-        // -1 loops forever; these two light sequences are never killed here, only hidden or
-        // reparented in CloseLight.
+        // -1 loops forever; these two light sequences are killed only when the animation replays,
+        // and are otherwise hidden or reparented in CloseLight.
         finalLightEffectTween.SetLoops ( -1 );
+        lightEffectLoopTween = finalLightEffectTween;
 
         var finalLight2EffectTween = DOTween.Sequence();
         finalLight2EffectTween.Append( lightEffect2_image.transform.DORotate( new Vector3( 0f, 0f, 720f ), lightEffect2RotSpeed, RotateMode.FastBeyond360 ).SetEase( Ease.Linear ) );
         finalLight2EffectTween.SetLoops( -1 );
+        lightEffect2LoopTween = finalLight2EffectTween;
 
         var tempStarTween = DOTween.Sequence ();
         // Resetting positions, scales and alphas first lets the same popup replay the animation
