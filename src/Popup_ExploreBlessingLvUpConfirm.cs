@@ -215,6 +215,10 @@ public class Popup_ExploreBlessingLvUpConfirm : GamePanel
         {
             infoObj.transform.SetColor(Color.gray);
 
+            blessingImage.sprite = MonoBehaviourSingleton<SpriteManager>.Instance.LoadSprite(explore_data.blessing_img);
+            blessingLvText.text = "Lv." + player_explore_data.map_lv;
+            blessingTitleText.text = Localization.GetString(explore_data.name);
+
             finalAdditionText.text = string.Format(Localization.GetString("034000015"), explore_level_data.addition_value);
         }
         else
