@@ -276,12 +276,9 @@ public class Popup_GetNewUnit : GamePanel
             lights_rawImage[1].DOColor(lightAlphaMax, light_duration)
         ).SetLoops(-1, LoopType.Yoyo);
 
-        // Only the first sequence is stored; on later openings the stored entry is the one killed
+        // The latest sequence is stored on every opening; the stored entry is the one killed
         // in OnOut and when the reveal completes.
-        if (!loopAnimationList.ContainsKey("lightEffectSequence"))
-        {
-            loopAnimationList.Add("lightEffectSequence", mv);
-        }
+        loopAnimationList["lightEffectSequence"] = mv;
     }
 
     //初始化
