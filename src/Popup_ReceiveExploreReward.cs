@@ -127,7 +127,7 @@ public class Popup_ReceiveExploreReward : GamePanel
     /// <param name="clickedObj"></param>
     public void OnClickFunction(GameObject clickedObj)
     {
-        if (clickedObj == confirmBtnObj)
+        if (clickedObj == confirmBtnObj || clickedObj == closeBtnObj)
         {
             MonoBehaviourSingleton<AudioManager>.Instance.PlayEffect("sys_ui_con02");
             // The area slot is redrawn before closing so it no longer shows the reward as waiting.
