@@ -594,6 +594,7 @@ public class Popup_Relationship : GamePanel
             }
             else if (!isSuccess)
             {
+                is_Press_Event_End = true;
                 PanelManager.Instance.ShowToastMessage(Localization.GetString(errorCode.ToString()), 1f);
             }
         }), true, null);
@@ -938,23 +939,25 @@ public class Popup_Relationship : GamePanel
         int exp = favorite_Exp;
         // Simulates level-ups on copies of the state so the live values are untouched; one level
         // is checked per frame.
-        while (lv <= max_Lv)
+        while (lv < max_Lv)
         {
             if (_All_Get_Exp >= next_Exp)
             {
                 //當是好感度等級最大時，送禮Batch不斷取上限值，否則則重新從0開始送禮
                 if (lv + 1 == max_Lv)
                 {
+                    exp = _All_Get_Exp - once_GiveGift_Exp * batch_Continued_GiveGift_Quantity;
                     int exp_of_NeedToLevel10_Reminder = (next_Exp - exp);
                     int total_Quantity_of_GiveGift = Utility.LoadInt(Mathf.Ceil(exp_of_NeedToLevel10_Reminder / (float)once_GiveGift_Exp));
                     if (batch_Continued_GiveGift_Quantity > total_Quantity_of_GiveGift) { batch_Continued_GiveGift_Quantity = total_Quantity_of_GiveGift; }
+                    _All_Get_Exp -= next_Exp;
                 }
                 else
                 {
-                    next_Exp = Utility.LoadInt(Mathf.Ceil(master_Data.intimacy_lv_data.GetData((lv + 1).ToString()).exp * exp_Magnification));
+                    _All_Get_Exp -= next_Exp;
+                    next_Exp = Utility.LoadInt(Mathf.Ceil(master_Data.intimacy_lv_data.GetData((lv + 2).ToString()).exp * exp_Magnification));
                     exp = 0;
                 }
-                _All_Get_Exp -= next_Exp;
             }
             else
             {
