@@ -72,7 +72,7 @@ public class Popup_SPStageFinish : GamePanel
     {
 
         // Stars are animated only when at least one condition was met. With none, StarAnimation is
-        // never started, so the tap button is not shown from here.
+        // never started, so the tap button is shown directly from here.
         int stage_star_by_threeStarCondition = 0; 
         for (int i = 0; i < threeStarConditionReachedArray.Length; i++)
         {
@@ -84,6 +84,10 @@ public class Popup_SPStageFinish : GamePanel
         if (stage_star_by_threeStarCondition > 0)
         {
             StarAnimation(0, 1f);
+        }
+        else
+        {
+            tap_btn.SetActive(true);
         }
 
 
