@@ -138,7 +138,7 @@ public class Popup_SoulWeaponCombine : GamePanel {
             // The count owned is checked again live before the server request. The server receives
             // the total copies to consume, changeNum × 2.
             if (targetData.lv <= (int) MonoBehaviourSingleton<GameAPI>.Instance.GetMaster_Data ().game_settings_table_data.soul_weapon_lv_max &&
-                MonoBehaviourSingleton<DataManager>.Instance.GetSoulWeaponCount (targetData.item_id, targetData.lv) > 2) {
+                changeNum > 0 && MonoBehaviourSingleton<DataManager>.Instance.GetSoulWeaponCount (targetData.item_id, targetData.lv) >= changeNum * rateNum) {
                 MonoBehaviourSingleton<GameAPI>.Instance.Player_Lng_Lv_Up (targetData.item_id, changeNum * rateNum, targetData.lv, OnPlayerSoulWeaponLvUp);
             } else {
                 PanelManager.Instance.ShowToastMessage (Localization.GetString ("2803"), 1f);
