@@ -55,6 +55,8 @@ public class Popup_StarUp : GamePanel
 
     private bool isShowEnd;
     private List<GameObject> starList = new List<GameObject>();
+    private Sequence lightEffect1Loop;
+    private Sequence lightEffect2Loop;
 
     public int fakeStarCount = 4;
     private string qualityKey = string.Empty;
@@ -119,16 +121,18 @@ public class Popup_StarUp : GamePanel
         // The boards fade from 0 to 1 while the other locals fade from 1 to 0.
         float boardAlpha = 0;
 
-        // This sequence and the next loop forever (SetLoops(-1)) and are not stored or killed
-        // here, so each In starts another pair on the same transforms.
-        DOTween.Sequence()
+        // This sequence and the next loop forever (SetLoops(-1)); they are stored and the previous
+        // pair is killed here, so each In runs only one pair on the same transforms.
+        if (lightEffect1Loop != null) lightEffect1Loop.Kill();
+        if (lightEffect2Loop != null) lightEffect2Loop.Kill();
+        lightEffect1Loop = DOTween.Sequence()
             .Append(lightEffect1_image.transform.DORotate(new Vector3(0, 0, 180), lightEffectRotSpeed, RotateMode.FastBeyond360).SetEase(Ease.Linear))
             .Join(lightEffect1_image.transform.DOScale(new Vector3(0.9f, 0.9f, 1), lightEffectScaleSpeed))
             .Append(lightEffect1_image.transform.DORotate(new Vector3(0, 0, 360), lightEffectRotSpeed, RotateMode.FastBeyond360).SetEase(Ease.Linear))
                 .Join(lightEffect1_image.transform.DOScale(new Vector3(0.8f, 0.8f, 1), lightEffectScaleSpeed))
             .SetLoops(-1);
 
-        DOTween.Sequence()
+        lightEffect2Loop = DOTween.Sequence()
            .Append(lightEffect2_image.transform.DORotate(new Vector3(0, 0, 720), lightEffect2RotSpeed, RotateMode.FastBeyond360).SetEase(Ease.Linear))
            .SetLoops(-1);
 
