@@ -114,12 +114,12 @@ public class RopeSystem : MonoBehaviour
         link_List.Clear();
         // Both fixed bodies are re-hung on the root, since the clones they pointed to are gone.
         rope_Body.GetComponent<HingeJoint2D>().connectedBody = root_Body;
-        end_Body.GetComponent<HingeJoint2D>().connectedBody = root_Body;
+        if (hasEnd) end_Body.GetComponent<HingeJoint2D>().connectedBody = root_Body;
         rope_Body.GetComponent<RectTransform>().localPosition = Vector3.zero;
-        end_Body.GetComponent<RectTransform>().localPosition = Vector3.zero;
+        if (hasEnd) end_Body.GetComponent<RectTransform>().localPosition = Vector3.zero;
         self_Lr.transform.localPosition = Vector3.zero;
-        end_Lr.transform.localPosition = Vector3.zero;
-        end_Lr.material.SetTextureScale("_MainTex", new Vector2(0, 0));
+        if (hasEnd) end_Lr.transform.localPosition = Vector3.zero;
+        if (hasEnd) end_Lr.material.SetTextureScale("_MainTex", new Vector2(0, 0));
     }
     void Update()
     {
@@ -161,6 +161,10 @@ public class RopeSystem : MonoBehaviour
 
 
             end_Lr.material.SetTextureScale("_MainTex", new Vector2(1, 1));
+        }
+        else
+        {
+            self_Lr.SetPosition(links - 1, link_List[links - 1].transform.position);
         }
         // The texture repeats once per link along the main line.
         self_Lr.material.SetTextureScale("_MainTex", new Vector2(links, 1));
