@@ -49,6 +49,7 @@ public class SPStage_OneSlot : MonoBehaviour, IReset
 
     string stageID = string.Empty;
     string difficultID = string.Empty;
+    Sprite[] starDefaultSprites = null;
 
     #region Virtual function
     /// <summary>
@@ -62,6 +63,18 @@ public class SPStage_OneSlot : MonoBehaviour, IReset
         spine_Skeleton.gameObject.SetActive(false);
         stage_image.gameObject.SetActive(false);
         star_obj.SetActive(false);
+        if (starDefaultSprites == null)
+        {
+            starDefaultSprites = new Sprite[star_obj.transform.childCount];
+            for (int i = 0; i < starDefaultSprites.Length; i++)
+            {
+                starDefaultSprites[i] = star_obj.transform.GetChild(i).GetComponent<Image>().sprite;
+            }
+        }
+        for (int i = 0; i < starDefaultSprites.Length; i++)
+        {
+            star_obj.transform.GetChild(i).GetComponent<Image>().sprite = starDefaultSprites[i];
+        }
     }
     #endregion Virtual function
 
