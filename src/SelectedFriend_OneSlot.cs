@@ -80,9 +80,14 @@ public class SelectedFriend_OneSlot : MonoBehaviour, ElneRo.IReset {
 		lvText.text = "Lv." + supportData.lv;
 		rarityImage.sprite = MonoBehaviourSingleton<SpriteManager>.Instance.GetTalentImage(supportData.leader_unit);
 		
-		// Stars are spawned into m_CharStarObjList and nothing here despawns them, so calling
-		// RefreshUI twice on one card adds to the stars already there.
-		for (int i = 0; i < supportData.unit_star_lv; i++)
+		// Stars already in m_CharStarObjList are reused and any extra ones hidden, so calling
+		// RefreshUI again on one card shows only the current star level.
+		int starLv = supportData.unit_star_lv;
+		for (int i = 0; i < m_CharStarObjList.Count; i++)
+		{
+			m_CharStarObjList[i].SetActive(i < starLv);
+		}
+		for (int i = m_CharStarObjList.Count; i < starLv; i++)
 		{
 			GameObject obj = MonoBehaviourSingleton<PoolManager>.Instance.SpawnInList(CHAR_STAR_OBJ_TAG, charStarObj, m_CharStarObjList);
 			obj.SetActive(true);
