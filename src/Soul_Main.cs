@@ -511,6 +511,7 @@ public class Soul_Main : GamePanel
 		tabType = type;
 		// Changing tab always leaves replace mode.
 		StatusReplace = false;
+		alphaMask_Image.SetActive (false);
 		exclusiveTab_Obj.SetActive (type == (int)ENUM.SoulTab.Exlusive);
 		exclusiveMain_Obj.SetActive (type == (int)ENUM.SoulTab.Exlusive);
 		quenchTab_Obj.SetActive (type == (int)ENUM.SoulTab.Quench);
@@ -541,6 +542,7 @@ public class Soul_Main : GamePanel
 		quenchTabType = type;
 		// Switching the sub-tab also leaves replace mode.
 		StatusReplace = false;
+		alphaMask_Image.SetActive (false);
 		quenchPower_Obj.SetActive (type == (int)ENUM.QuenchTab.Power);
 		starPower_Obj.SetActive (type == (int)ENUM.QuenchTab.StarPower);
 
