@@ -41,8 +41,8 @@ public class Title_Main : GamePanel
     private bool   m_IsUpdating;
     private bool   m_IsCreated;
     /// <summary>
-    /// Guards touch-to-login against repeat taps. Nothing shown sets it back to true after a login
-    /// attempt.
+    /// Guards touch-to-login against repeat taps. It is set back to true when a login attempt
+    /// fails.
     /// </summary>
     private bool   m_CanClick = true;
     private string m_TargetServer;
@@ -236,12 +236,9 @@ public class Title_Main : GamePanel
         string MasterVersion = MonoBehaviourSingleton<GameAPI>.Instance.GetMaster_Version().master_version; 
         MonoBehaviourSingleton<GameAPI>.Instance.SetMasterVersion(MasterVersion);
         // An empty or different stored version triggers a download. The new version is saved
-        // before the download finishes, so a failed download leaves the new version stored anyway.
+        // only after the download succeeds.
         if (Utility.StringCheck(currVersion) == false || currVersion != MasterVersion)
         {
-            currVersion = MasterVersion;
-            ObscuredPrefs.SetString("Master_Version", currVersion);
-
             m_IsUpdating = true;
             MonoBehaviourSingleton<GameAPI>.Instance.Master_Data(OnMaster_Data,true);
         }
@@ -269,13 +266,10 @@ public class Title_Main : GamePanel
         string currVersion = ObscuredPrefs.GetString("Trans_Version", string.Empty);
         string TransVersion = MonoBehaviourSingleton<GameAPI>.Instance.GetMaster_Version().trans_version;
         MonoBehaviourSingleton<GameAPI>.Instance.SetTransVersion(TransVersion);
-        // Same rule as the master-data check. The stored version is written before Trans_Data
+        // Same rule as the master-data check. The stored version is written after Trans_Data
         // reports success.
         if (Utility.StringCheck(currVersion) == false || currVersion != TransVersion)
         {
-            currVersion = TransVersion;
-            ObscuredPrefs.SetString("Trans_Version", currVersion);
-
             m_IsUpdating = true;
             MonoBehaviourSingleton<GameAPI>.Instance.Trans_Data(OnTrans_Data,true);
         }
@@ -362,6 +356,7 @@ public class Title_Main : GamePanel
     {
         if (isSuccess)
         {
+            ObscuredPrefs.SetString("Master_Version", MonoBehaviourSingleton<GameAPI>.Instance.GetMaster_Version().master_version);
             m_IsUpdating = false; 
             CheckTransData(); 
         }
@@ -371,6 +366,7 @@ public class Title_Main : GamePanel
     {
         if (isSuccess)
         {
+            ObscuredPrefs.SetString("Trans_Version", MonoBehaviourSingleton<GameAPI>.Instance.GetMaster_Version().trans_version);
             m_IsUpdating = false;
             SetServerInfo();
         }
@@ -392,6 +388,10 @@ public class Title_Main : GamePanel
             API.EventLog("ROLE_CREATE",new []{ "0" });
             MonoBehaviourSingleton<GameAPI>.Instance.Player_Create(m_TargetServer,OnPlayer_Create,true);
         }
+        else
+        {
+            m_CanClick = true;
+        }
     }
     void OnPlayer_Create(bool isSuccess, int errorCode, object userData)
     {
@@ -407,6 +407,7 @@ public class Title_Main : GamePanel
         else
         {
             MonoBehaviourSingleton<PanelManager>.Instance.ShowToastMessage(Localization.GetString(errorCode.ToString()), 1.0f);
+            m_CanClick = true;
         }
     }
     #endregion
