@@ -111,6 +111,7 @@ public class Unit_OneSlot : MonoBehaviour,IReset{
 					if (MonoBehaviourSingleton<GameAPI>.Instance.GetDungeon_List().stage_list.GetDataByIndex(i).boss_tag_img == (ObscuredString)unitId.ToString())
 					{
 						ShowBounsEffect();
+						break;
 					}
 					else
 					{
