@@ -411,8 +411,11 @@ public class Popup_BattleWin : GamePanel
         m_CanConfirm = false;
         skip_Obj.SetActive(true);
         continueObj.SetActive(true);
-        // This only forgets the tracked sequences. It does not kill them, so tweens left from an
-        // earlier showing can keep running.
+        foreach (Sequence seq in m_SequenceList)
+        {
+            if (seq != null)
+                seq.Kill();
+        }
         m_SequenceList.Clear();
         PoolManager.Instance.DespawnList(CHAR_OBJ_NAME, m_CharObjList);
         PoolManager.Instance.DespawnList(FAN_OBJ_NAME, m_FanObjList);
