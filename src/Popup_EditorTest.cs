@@ -348,12 +348,9 @@ public class Popup_EditorTest : GamePanel
 
         // An empty stored version counts as outdated, so a fresh install or a cleared prefs store
         // always downloads master data instead of loading a local copy. The server version is
-        // saved before the download finishes, so a failed download leaves the stored version
-        // matching and the next login loads whatever local data exists.
+        // saved only after the download succeeds.
         if (!Utility.StringCheck(master_version) || master_version != serverMasterVersion)
         {
-            master_version = serverMasterVersion;
-            CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.SetString("Master_Version", master_version);
             MonoBehaviourSingleton<GameAPI>.Instance.Master_Data(OnMaster_Data);
         }
         else
@@ -365,7 +362,10 @@ public class Popup_EditorTest : GamePanel
     private void OnMaster_Data(bool isSuccess, int errorCode, System.Object userData)
     {
         if (isSuccess)
+        {
+            CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.SetString("Master_Version", MonoBehaviourSingleton<GameAPI>.Instance.GetMaster_Version().master_version);
             CheckTransData();
+        }
     }
     /// <summary>
     /// 檢查現在和遠端版本是否相同
@@ -376,11 +376,9 @@ public class Popup_EditorTest : GamePanel
         string serverTransVersion = MonoBehaviourSingleton<GameAPI>.Instance.GetMaster_Version().trans_version;
         MonoBehaviourSingleton<GameAPI>.Instance.SetTransVersion(serverTransVersion);
         // Same rule as master data: an empty or differing translation version triggers a download,
-        // and the new version is stored before the download result is known.
+        // and the new version is stored only after the download succeeds.
         if (!Utility.StringCheck(trans_version) || trans_version != serverTransVersion)
         {
-            trans_version = serverTransVersion;
-            CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.SetString("Trans_Version", trans_version);
             MonoBehaviourSingleton<GameAPI>.Instance.Trans_Data(OnTrans_Data);
         }
         else
@@ -398,7 +396,10 @@ public class Popup_EditorTest : GamePanel
     private void OnTrans_Data(bool isSuccess, int errorCode, System.Object userData)
     {
         if (isSuccess)
+        {
+            CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.SetString("Trans_Version", MonoBehaviourSingleton<GameAPI>.Instance.GetMaster_Version().trans_version);
             MonoBehaviourSingleton<GameAPI>.Instance.Login("S1", OnLogin);
+        }
     }
     /// <summary>
     /// 登入玩家
