@@ -99,7 +99,7 @@ public class Forging_UpGrade:MonoBehaviour {
 
     void OnClickFunction(GameObject btn) {
         for(int i = 0; i < item_Btn.Length; i++) {
-            if((UnityEngine.Object)item_Btn[i] == (UnityEngine.Object)btn) {
+            if(item_Btn[i] == btn) {
                 int index = i;
                 MonoBehaviourSingleton<AudioManager>.Instance.PlayEffect("sys_ui_su01");
                 var sequence = DOTween.Sequence();
@@ -141,7 +141,7 @@ public class Forging_UpGrade:MonoBehaviour {
         isPress = state;
 
         for(int i = 0; i < item_Btn.Length; i++) {
-            if((UnityEngine.Object)item_Btn[i] == (UnityEngine.Object)btn) {
+            if(item_Btn[i] == btn) {
                 pressIndex = i;
             }
         }
@@ -152,7 +152,7 @@ public class Forging_UpGrade:MonoBehaviour {
                 SendItemList();
             }
             for(int i = 0; i < item_Btn.Length; i++) {
-                if((UnityEngine.Object)item_Btn[i] == (UnityEngine.Object)btn) {
+                if(item_Btn[i] == btn) {
                     expValue_Text.color = Color.white;
                     item_Btn[i].GetComponent<Item_OneSlot2>().expText.color = new Color(255 / 255f, 255 / 255f, 0f);
                     item_Btn[i].GetComponent<Item_OneSlot2>().expText.gameObject.GetComponent<BetterOutline>().effectColor = Color.black;
