@@ -12,7 +12,7 @@ namespace GameServer
 {
     public sealed class Server : IDisposable
     {
-        // The same constants the game names (GameAPI.5.cs KEY/IV): key and IV are MD5 of them, AES-CBC-PKCS7, Base64.
+        // The same constants the game names (GameAPI_Transport.cs KEY/IV): key and IV are MD5 of them, AES-CBC-PKCS7, Base64.
         const string KEY = "YOUR_AES_KEY_16B";
         const string IV = "YOUR_AES_IV_16BY";
         /// <summary>Body of any other file the CDN serves (banner images and the like).</summary>
