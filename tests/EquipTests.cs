@@ -1,4 +1,4 @@
-// The jobs of issue 12: equipment upgrade, souls, soul weapons, the bag and item exchanges.
+// Equipment upgrade, souls, soul weapons, the bag and item exchanges.
 using System.Linq;
 using ElneRo;
 using Newtonsoft.Json.Linq;
@@ -281,7 +281,7 @@ public class EquipTests
         using (var s = new Session())
         {
             s.LogIn();
-            // Forging_Awake's multiFragment_btn opens it with these (the forging screen does not open yet on this branch).
+            // Forging_Awake's multiFragment_btn opens it with these.
             int fragments = DataManager.Instance.GetPlayerItem("frag_105");
             PanelManager.Instance.ShowPopPanel(ENUM.PopPanelType.ItemExchange);
             PanelManager.Instance.SetPopPanelInfo(ENUM.PopPanelType.ItemExchange, new object[] { DataManager.Instance.GetItemData("frag_105"),

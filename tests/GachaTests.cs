@@ -1,4 +1,4 @@
-// The job of issue 13: the gacha from the pools to the draw and its show, back to the pools, and the units in the
+// The gacha from the pools to the draw and its show, back to the pools, and the units in the
 // party's unit list; and the branches it rests on (a new unit is announced, an owned one is not; not enough quartz).
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Issue 15: guild, guardian, field exploration and missions, tapped through from the start against the server stand-in.
+// Guild, guardian, field exploration and missions, tapped through from the start against the server stand-in.
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using StandIn;

@@ -1,5 +1,5 @@
-// Issue 7: from the Title panel a player signs in, picks a server, logs in (the character is created on 601) and reaches
-// the lobby; and issue 6's start checks (Opening to the Title panel, unknown panels reported).
+// From the Title panel a player signs in, picks a server, logs in (the character is created on 601) and reaches
+// the lobby; and the start's checks (Opening to the Title panel, unknown panels reported).
 using System;
 using System.Collections.Generic;
 using System.Linq;
