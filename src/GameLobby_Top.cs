@@ -132,7 +132,6 @@ public class GameLobby_Top : GamePanel
         vip_Text.text = player.user_data.vip_level + "";
         power_Text.text = main_power + "";
         exp_Text.text = player.user_data.exp + " / " + player.user_data.next_exp;
-        float exp_Percent = (player.user_data.next_exp != 0 && player.user_data.exp == 0) ? (player.user_data.exp / player.user_data.next_exp) : 0;
         // Fill is the plain exp ratio, e.g. 30 exp of 120 gives 0.25.
         exp_image.fillAmount = (float)player.user_data.exp / (float)player.user_data.next_exp;
     }
