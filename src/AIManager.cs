@@ -496,7 +496,6 @@ public class AIManager : MonoBehaviourSingleton<AIManager>
         var meleeDict = new Dictionary<string, float>();
         var rangeDict = new Dictionary<string, float>();
 
-        var order = 0;
         var count = 0;
         // Enemy sorting reads m_EnemyAIDict instead, so this dictionary is only used for the
         // player and arena sides.
