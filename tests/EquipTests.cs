@@ -1,4 +1,4 @@
-// The jobs of issue 12: equipment upgrade, souls, soul weapons, the bag and item exchanges.
+// Equipment upgrade, souls, soul weapons, the bag and item exchanges.
 using System.Linq;
 using ElneRo;
 using Newtonsoft.Json.Linq;
@@ -101,7 +101,10 @@ public class EquipTests
             Assert.Equal(1, (int)ServerEquip(s, 1)[1]);
             Assert.Equal(20000 - 1000, s.Server.Dispatcher.Player.Get("gold"));
             Assert.Equal(20 - 2, s.Server.Dispatcher.Player.ItemCount("3001"));
+            // A tap during the animation skips to its end, where the new quality shows.
+            s.TapSettled("Popup_EquipQualityUp/mask_image");
             s.Until("Popup_EquipQualityUp/tabTip_obj");
+            Assert.Contains("Popup_EquipQualityUp/equip_control/Plus_Text  \"+1\"", s.Screen);
             s.TapSettled("Popup_EquipQualityUp/mask_image");
             s.Until("EquipLevel_Text  \"1 / 15\"");
             // Quality 3 needs unit level 10.
@@ -260,6 +263,16 @@ public class EquipTests
             Assert.Equal(60 + 30, (int)s.Server.Dispatcher.Player.User["ap"]);
             Assert.Empty(Player.Exceptions);
         }
+        // A player with no items still gets the bag, on empty slots.
+        using (var s = new Session())
+        {
+            s.Server.Dispatcher.Player.Items.RemoveAll();
+            s.LogIn();
+            s.TapWhenStill("GameLobby_Bottom/box_btn");
+            var bag = PanelManager.Instance.GetPanelScript<Bag_Main>(ENUM.GamePanelType.Bag);
+            Assert.True(Player.RunUntil(() => bag.IsIn, 10), s.Screen);
+            Assert.DoesNotContain("countText", s.Screen);
+        }
     }
 
     [Fact]
@@ -268,7 +281,7 @@ public class EquipTests
         using (var s = new Session())
         {
             s.LogIn();
-            // Forging_Awake's multiFragment_btn opens it with these (the forging screen does not open yet on this branch).
+            // Forging_Awake's multiFragment_btn opens it with these.
             int fragments = DataManager.Instance.GetPlayerItem("frag_105");
             PanelManager.Instance.ShowPopPanel(ENUM.PopPanelType.ItemExchange);
             PanelManager.Instance.SetPopPanelInfo(ENUM.PopPanelType.ItemExchange, new object[] { DataManager.Instance.GetItemData("frag_105"),
