@@ -411,12 +411,16 @@ public class StatusManager : MonoBehaviourSingleton<StatusManager>
             {
                 if (m_StatusList[targetAI][id][i].type != 0)
                 {
-                    // Unlike StatusValue and StatusRate, this loop has no key check after removal.
                     result += m_StatusList[targetAI][id][i].statValue;
 
                     if (m_StatusList[targetAI][id][i].duration == -2f && shouldCheck)
                     {
                         RemoveStatus(m_StatusList[targetAI][id][i], targetAI);
+
+                        if (!m_StatusList.ContainsKey(targetAI) || !m_StatusList[targetAI].ContainsKey(id))
+                        {
+                            break;
+                        }
                     }
                 }
             }
@@ -707,6 +711,15 @@ public class StatusManager : MonoBehaviourSingleton<StatusManager>
             // reaches duration; expiry is done by the timer and Kill, not by the interval ending.
             tempSequence.AppendInterval(effectData.duration + 5f).OnUpdate(delegate ()
             {
+                // A stack removed before its time (dispelled, removed by ID or with its target)
+                // stops its timer and ticks at once.
+                if (!m_StatusList.ContainsKey(targetAI) || !m_StatusList[targetAI].ContainsKey(statusID) || !m_StatusList[targetAI][statusID].Contains(effectData))
+                {
+                    m_SequenceList.Remove(tempSequence);
+                    tempSequence.Kill(false);
+                    return;
+                }
+
                 if (effectData.tick > 0)
                 {
                     // tick starts at float.MaxValue, so the first DOT fires on the first update,
@@ -864,8 +877,6 @@ public class StatusManager : MonoBehaviourSingleton<StatusManager>
                 default:
                     for (int i = 0; i < count; ++i)
                     {
-                        // One call already removes every matching stack of the ID, so count above
-                        // 1 repeats on an empty list.
                         RemoveSingleStatus(statusID, targetAI);
                     }
                     break;
@@ -1042,7 +1053,9 @@ public class StatusManager : MonoBehaviourSingleton<StatusManager>
                         && (StatusType)(int)m_StatusList[targetAI][statusKey][i].type != StatusType.Passive
                         && (StatusType)(int)m_StatusList[targetAI][statusKey][i].type != StatusType.Entry)
                     {
+                        // Only the first matching stack is taken: one call removes one stack.
                         tempIndex.Add(i);
+                        break;
                     }
                 }
                 tempIndex.Reverse();
@@ -1116,7 +1129,8 @@ public class StatusManager : MonoBehaviourSingleton<StatusManager>
         if (m_StatusList.ContainsKey(targetAI))
         {
             string statusKey;
-            foreach (var item in m_StatusList[targetAI].Keys)
+            // Keys are copied so every ID is visited, also after an earlier one empties.
+            foreach (var item in new List<ObscuredString>(m_StatusList[targetAI].Keys))
             {
                 statusKey = item;
                 var tempIndex = new List<int>();
@@ -1146,7 +1160,6 @@ public class StatusManager : MonoBehaviourSingleton<StatusManager>
                         targetAI.onStatus(statusKey, true);
                     }
                     targetAI.ResetState();
-                    break;
                 }
             }
         }
@@ -1163,7 +1176,8 @@ public class StatusManager : MonoBehaviourSingleton<StatusManager>
         if (m_StatusList.ContainsKey(targetAI))
         {
             string statusKey;
-            foreach (var item in m_StatusList[targetAI].Keys)
+            // Keys are copied so every ID is visited, also after an earlier one empties.
+            foreach (var item in new List<ObscuredString>(m_StatusList[targetAI].Keys))
             {
                 statusKey = item;
                 var tempIndex = new List<int>();
@@ -1193,7 +1207,6 @@ public class StatusManager : MonoBehaviourSingleton<StatusManager>
                         targetAI.onStatus(statusKey, true);
                     }
                     targetAI.ResetState();
-                    break;
                 }
             }
         }
@@ -1377,13 +1390,14 @@ public class StatusManager : MonoBehaviourSingleton<StatusManager>
             if (Utility.StringCheck(tempStatus.status_effect_ere))
             {
                 // With an entry effect, the looping effect starts from the entry effect's
-                // callback, so tempEffect is assigned only after it is stored.
+                // callback and is stored in the ID's slot, so RemoveEffect destroys it; a status
+                // removed before the entry effect ends gets no looping effect.
                 UnityAction tempEffectAction = delegate ()
                 {
-                    if (Utility.StringCheck(tempStatus.status_effect))
+                    if (Utility.StringCheck(tempStatus.status_effect) && m_EffectList.ContainsKey(targetAI) && m_EffectList[targetAI].ContainsKey(statusID))
                     {
                         tempEffect = MonoBehaviourSingleton<EffectManager>.Instance.CastParticleEffect(tempStatus.status_effect, fromAI, targetAI, string.Empty, true);
-                        if (m_EffectList.ContainsKey(targetAI) && m_EffectList[targetAI].ContainsKey(statusID)) m_EffectList[targetAI][statusID] = tempEffect;
+                        m_EffectList[targetAI][statusID] = tempEffect;
                     }
                 };
                 MonoBehaviourSingleton<EffectManager>.Instance.CastParticleEffect(tempStatus.status_effect_ere, fromAI, targetAI, string.Empty, false, tempEffectAction);

@@ -237,6 +237,37 @@ public class BattleTests
             Assert.Equal(new[] { 3, 3, 3 }, seen);
             Assert.Equal(elin.MaxHP - 100 - 9, elin.HP);
 
+            // Dispels, on statuses of two stacks: one by ID takes one stack, and the ticks of the stack it took stop; one of
+            // all buffs (or all debuffs) takes them under every ID; a stack a read consumes (duration -2) goes with the
+            // read; a status taken before its entry effect ends (it ends once the fight goes on) gets no looping effect.
+            foreach (var id in new[] { "901", "902" })
+                Master.status_data.Add(id, new Master_Data.Status_Data { status_count = 2, status_effect_ere = id == "902" ? "entry_902" : "", status_effect = id == "902" ? "loop_902" : "" });
+            seen.Clear();
+            elin.SetHP(elin.MaxHP - 100);
+            dot.status = new CodeStage.AntiCheat.ObscuredTypes.ObscuredString[] { "901" };
+            SkillManager.Instance.ApplyEffect(players[0], dot, 1);
+            SkillManager.Instance.ApplyEffect(players[0], dot, 1);
+            StatusManager.Instance.StatusRemoval(elin, "901", 100, 1);
+            Assert.True(StatusManager.Instance.HasStatus("901", elin));
+            Assert.True(Player.RunUntil(() => !StatusManager.Instance.HasStatus("901", elin), 5));
+            Assert.Equal(new[] { 3, 3, 3 }, seen);
+            foreach (var (type, dispel) in new[] { (3, "0"), (4, "1") })
+            {
+                var status = new Master_Data.Effect_Data { skill_type = type, target_faction = 2, target_value_type = 2, target_count = 1,
+                    parameter_a = 5f, status = new CodeStage.AntiCheat.ObscuredTypes.ObscuredString[] { "901", "902" } };
+                SkillManager.Instance.ApplyEffect(players[0], status, 1);
+                StatusManager.Instance.StatusRemoval(elin, dispel, 100, 0);
+                Assert.False(StatusManager.Instance.HasStatus("901", elin) || StatusManager.Instance.HasStatus("902", elin), dispel);
+            }
+            var once = new Master_Data.Effect_Data { skill_type = 3, target_faction = 2, target_value_type = 2, target_count = 1, parameter_a = 5f,
+                parameter_d = -2f, status = new CodeStage.AntiCheat.ObscuredTypes.ObscuredString[] { "901" } };
+            SkillManager.Instance.ApplyEffect(players[0], once, 1);
+            Assert.Equal(5f, StatusManager.Instance.StatusBuffStat("901", elin));
+            Assert.False(StatusManager.Instance.HasStatus("901", elin));
+            SkillManager.Instance.ApplyEffect(players[0], new Master_Data.Effect_Data { skill_type = 3, target_faction = 0,
+                status = new CodeStage.AntiCheat.ObscuredTypes.ObscuredString[] { "902" } }, 1);
+            StatusManager.Instance.StatusRemoval(players[0], "902", 100, 1);
+
             // The stars: one of the party dies (struck down in the middle of its ultimate, which holds the others
             // until it ends: they fight on) and the fight outlasts the stage's time limit (1 s here).
             Master.stage_data.GetData("1002").time_limit = 1;
@@ -247,6 +278,7 @@ public class BattleTests
             GameplayManager.Instance.Pause(false);
             s.Until("Popup_BattleWin/continueObj", 90);
             Assert.True(GameplayManager.Instance.GameTimer > 1f);
+            Assert.DoesNotContain(players[0].transform.Cast<Transform>(), t => t.name == "entry_902" || t.name == "loop_902");
             Assert.True(Player.RunUntil(() => (bool?)ServerStage(s, "1", "1002")["is_finished"] == true, 10));
             Assert.Equal(new[] { 1, 0, 0 }, ServerStage(s, "1", "1002")["evaluate"].Select(t => (int)t));
         }
