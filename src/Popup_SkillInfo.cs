@@ -76,7 +76,7 @@ public class Popup_SkillInfo : GamePanel
         }
 
         //技能類型
-        type_obj.GetComponent<Text>("Title_Text").text = Localization.GetString("033000004");
+        type_obj.GetComponent<Text>("Title_Text").text = Localization.GetString("036000060");
         switch ((int)data.skill_type)
         {
             case (int)ENUM.SkillType.active:
@@ -94,11 +94,11 @@ public class Popup_SkillInfo : GamePanel
         }
 
         //目標
-        target_obj.GetComponent<Text>("Title_Text").text = Localization.GetString("033000004");
+        target_obj.GetComponent<Text>("Title_Text").text = Localization.GetString("036000061");
         target_obj.GetComponent<Text>("Value_Text").text = Localization.GetString((string)data.target_type_text);
 
         //攻撃範囲
-        range_obj.GetComponent<Text>("Title_Text").text = Localization.GetString("033000004");
+        range_obj.GetComponent<Text>("Title_Text").text = Localization.GetString("036000062");
         range_obj.GetComponent<Text>("Value_Text").text = Localization.GetString((string)data.target_count_text);
 
 

@@ -17,14 +17,14 @@ public class StarControl : MonoBehaviour
 	{
 		PoolManager.Instance.DespawnList(CONST.CHARACTER_STAR_SPRITE_NAME, m_objList);
 
+		// The sprite is set on the template before the first spawn, so every star carries it.
+		original_Obj.GetComponent<Image>().sprite = SpriteManager.Instance.LoadSprite(CONST.CHARACTER_STAR_SPRITE_NAME);
+
 		for (int i = 0; i < count; i++)
 		{
 			var spiritObj = PoolManager.Instance.SpawnInList(CONST.CHARACTER_STAR_SPRITE_NAME, original_Obj, m_objList);
 			spiritObj.name = i.ToString();
 
-			// The sprite is set on the template, so only stars spawned after this assignment are
-			// certain to carry it.
-			original_Obj.GetComponent<Image>().sprite = SpriteManager.Instance.LoadSprite(CONST.CHARACTER_STAR_SPRITE_NAME);
 			spiritObj.SetActive(true);
 		}
 

@@ -37,6 +37,11 @@ public class PartyTests
         // An empty slot opens the unit list; the second card (Brann, 107) goes into the party.
         s.TapWhenStill("Party_Bot/1");
         s.Until("PartyUnitSelect_Main/1/name_Text");
+        // Every star shown, the first one spawned too, carries the star sprite.
+        var stars = UnityEngine.GameObject.Find("PanelManager/UIRoot").GetComponentsInChildren<StarControl>().SelectMany(c =>
+            c.original_Obj.transform.parent.Cast<UnityEngine.Transform>().Where(t => t.gameObject != c.original_Obj && t.gameObject.activeSelf)).ToList();
+        Assert.NotEmpty(stars);
+        Assert.All(stars, t => Assert.Equal(CONST.CHARACTER_STAR_SPRITE_NAME, t.GetComponent<UnityEngine.UI.Image>().sprite?.name));
         Assert.Contains("PartyUnitSelect_Main/1/level_Text  \"Lv.4\"", s.Screen);
         // The master data's "null" quality tag (quality 1) is no tag.
         Assert.Contains("PartyUnitSelect_Main/0/name_Text  \"Aria\"", s.Screen);
@@ -194,6 +199,13 @@ public class PartyTests
         Assert.Contains("charSkillUp/skill_obj/Value_Text  \"9/10\"", s.Screen);
         Assert.Equal(gold - 200, (int)server.User["gold"]);
         Assert.Equal(2, (int)server.Units["115"]["skill_info"][0]);
+        // Its info: the rows carry their own titles, and the description its value at this level.
+        s.TapWhenStill("charSkillUp/skills_btn0/skill_info");
+        s.Until("Popup_SkillInfo/description_text  \"Deals 1 damage.\\n\"");
+        Assert.Contains("Popup_SkillInfo/type_obj/Title_Text  \"Skill Type\"", s.Screen);
+        Assert.Contains("Popup_SkillInfo/target_obj/Title_Text  \"Target\"", s.Screen);
+        Assert.Contains("Popup_SkillInfo/range_obj/Title_Text  \"Range\"", s.Screen);
+        s.TapWhenStill("Popup_SkillInfo/close_btn");
 
         // Limit break to quality 2: 2000 gold, two of each material and ten breath.
         s.TapWhenStill("charLimitBreak/limitBreak_btn");
