@@ -47,6 +47,7 @@ public class AssetbundleLoader : MonoBehaviour
 	private static string mAssetbundleVersion = "0";
 
 	private static bool downloadAssetbundleListSuccess = false;
+	private static bool downloadAssetbundleListFailed = false;
 
 	private static AssetbundleLoader instance = null;
 	public static AssetbundleLoader getInstance
@@ -89,7 +90,16 @@ public class AssetbundleLoader : MonoBehaviour
 	}
 	private IEnumerator load(string file, CallBack callback)
 	{
-		while(!downloadAssetbundleListSuccess) yield return 0;
+		while(!downloadAssetbundleListSuccess)
+		{
+			// A failed list ends the wait with null, as a failed file does.
+			if(downloadAssetbundleListFailed)
+			{
+				if(callback != null) callback(null);
+				yield break;
+			}
+			yield return 0;
+		}
 
 		// A file already in flight only gets the extra callback, so one download serves all
 		// callers. A call with no callback is dropped.
@@ -432,12 +442,15 @@ public class AssetbundleLoader : MonoBehaviour
 
 		Initializer init = new Initializer();
 		// Reset before loading so waiting loads block until the new list is ready. An error leaves
-		// it false.
+		// it false, ends the waiting loads and has the next Load ask for the list again.
 		downloadAssetbundleListSuccess = false;
+		downloadAssetbundleListFailed = false;
 		init.onCompleted = () => {
 			downloadAssetbundleListSuccess = true;
 		};
 		init.onError = (string path, Exception e) => {
+			downloadAssetbundleListFailed = true;
+			mNeedDownloadList = true;
 		};
 
 		Manager.Clear();

@@ -208,6 +208,19 @@ public class GachaTests
             OpenPools(s);
             Assert.False(AssetbundleLoader.getInstance.isDownloading());
             Assert.Contains("GemAmount_Text  \"100\"", s.Screen);
+            // The asset list fails to download (the CDN is out of reach): a load waiting on it ends with null; once the
+            // CDN is back, the next load asks for the list again and gets its file.
+            string hosts = System.Environment.GetEnvironmentVariable("GAME_HOSTS");
+            System.Environment.SetEnvironmentVariable("GAME_HOSTS", "login.example=127.0.0.1:" + s.Server.Port + ",cdn.example=127.0.0.1:1");
+            AssetbundleLoader.getInstance.getList(true);
+            var loaded = new List<Object>();
+            AssetbundleLoader.getInstance.Load("BGM/lobby_bgm_Loop.mp3", o => loaded.Add(o));
+            Assert.True(Player.RunUntil(() => loaded.Count == 1, 10));
+            Assert.Null(loaded[0]);
+            System.Environment.SetEnvironmentVariable("GAME_HOSTS", hosts);
+            AssetbundleLoader.getInstance.Load("BGM/lobby_bgm_Loop.mp3", o => loaded.Add(o));
+            Assert.True(Player.RunUntil(() => loaded.Count == 2, 10));
+            Assert.NotNull(loaded[1]);
             TapWhenReady(s, "gachaScrol/0/tenGacha_btn/gacha_btn");
             s.Until("Summon for [quartz] 450?");
             TapWhenReady(s, "Popup_CommonMessage/left_Button");
