@@ -14,6 +14,7 @@ public static class CONST
 
     #region Prefs keys (the player's uid is appended)
     public const string Player_Perfs_Key_Auto_Show_SignIn = "Auto_Show_SignIn_";
+    public const string Player_Perfs_Key_Auto_Show_VIP = "Auto_Show_VIP_";
     public const string Player_Perfs_Key_Last_Entered_Normal_AreaId = "Last_Entered_Normal_AreaId_";
     public const string Player_Perfs_Key_Last_Entered_Elite_AreaId = "Last_Entered_Elite_AreaId_";
     public const string Player_Perfs_Key_Last_Entered_Stage_Type = "Last_Entered_Stage_Type_";

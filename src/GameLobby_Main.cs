@@ -118,15 +118,14 @@ public class GameLobby_Main : GamePanel
             // 開啟跑馬燈功能
             marqueeScript.StartUp();
 
-            // This reads the same day key the sign-in step writes. On a first launch that step has
-            // just set it to today, so this VIP dialog only shows when the chain finishes on a day
-            // the key was not set.
-            int lastShowDay = CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetInt(CONST.Player_Perfs_Key_Auto_Show_SignIn + CONST.Player_Uid);
+            // The VIP dialog keeps its own day key, apart from the sign-in step's, so it shows
+            // once a day.
+            int lastShowDay = CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetInt(CONST.Player_Perfs_Key_Auto_Show_VIP + CONST.Player_Uid);
             if (lastShowDay != DateTime.Now.Day)
             {
                 ElneRo.MonoBehaviourSingleton<ElneRo.API>.Instance.VIPDialog(2, MonoBehaviourSingleton<GameManager>.Instance.OnVipBindBack);
                 ElneRo.MonoBehaviourSingleton<ElneRo.API>.Instance.ToollistVIPCallback(MonoBehaviourSingleton<GameManager>.Instance.OnVipBindBack);
-                CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.SetInt(CONST.Player_Perfs_Key_Auto_Show_SignIn + CONST.Player_Uid, DateTime.Now.Day);
+                CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.SetInt(CONST.Player_Perfs_Key_Auto_Show_VIP + CONST.Player_Uid, DateTime.Now.Day);
             }
         };
     }

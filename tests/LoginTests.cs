@@ -66,6 +66,9 @@ public class LoginTests
             // The first entry of the day shows the big banner, then the sign-in panel.
             s.Tap("Popup_BigBanner/close_btn");
             Assert.True(Player.RunUntil(() => GamePanelManager.Instance.CurrentPanel.type == GamePanelType.SignIn, 5));
+            // Left, the popups run to their end, where the VIP dialog, on a day key of its own, is offered once today.
+            s.TapWhenStill("Member_Top/Back_Btn");
+            Assert.True(Player.RunUntil(() => ObscuredPrefs.GetInt(CONST.Player_Perfs_Key_Auto_Show_VIP + CONST.Player_Uid) == DateTime.Now.Day, 10));
         }
     }
 
